@@ -1,0 +1,27 @@
+using Core;
+using Daldevel.RemoteDesktopManager.Business.Connectors;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// An explicit external request always wins over the entry's own embed setting.
+    /// </summary>
+    public class AppleRemoteDesktopConnectionConnectorDescriptor : ConnectionConnectorDescriptor
+    {
+        protected override BaseConnector CreateConnector(IConnectorFactory connectorFactory, Connection connection, OpenConnectionMode openConnectionMode)
+        {
+            // Embeds only when external was not requested and either the mode or the entry asks
+            // for embedding.
+            bool shouldEmbed = false;
+            if (openConnectionMode != (OpenConnectionMode)OpenConnectionMode.ExternalApplication)
+            {
+                if (connection.OpenEmbedded || openConnectionMode == OpenConnectionMode.Embedded)
+                {
+                    shouldEmbed = true;
+                }
+            }
+
+            return connectorFactory.ConnectorForConnectionTypeDescriptor(this.Descriptor, shouldEmbed);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Core;
+using Daldevel.RemoteDesktopManager.Business.Connectors;
+using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// Adds nothing to the base descriptor.
+    /// </summary>
+    public class ControlUpConnectionConnectorDescriptor : ConnectionConnectorDescriptor
+    {
+
+    }
+}

@@ -1,0 +1,12 @@
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Connectors;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// Adds nothing to the base connector behaviour.
+    /// </summary>
+    public class DamewareConnectionConnectorDescriptor : ConnectionConnectorDescriptor
+    {
+    }
+}

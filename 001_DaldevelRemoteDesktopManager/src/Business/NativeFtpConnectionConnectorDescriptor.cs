@@ -1,0 +1,12 @@
+using Daldevel.RemoteDesktopManager.Business.Connectors;
+using Daldevel.RemoteDesktopManager.Business.Editors.Host;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// Adds nothing to the base connector behaviour.
+    /// </summary>
+    public class NativeFtpConnectionConnectorDescriptor : ConnectionConnectorDescriptor
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    public class SecurityWeaknessAllowPasswordVariable : SecurityWeakness
+    {
+        /// <summary>
+        /// The check passes when the password variable is not allowed, giving 40 of 40.
+        /// </summary>
+        public SecurityWeaknessAllowPasswordVariable(bool allowPasswordVariable) : base(SecurityDashboardWeakness.AllowPasswordVariable, !allowPasswordVariable ? 40 : 0, 40, !allowPasswordVariable ? SeverityLevel.Low : SeverityLevel.High, Properties.MsgResources.SecurityWeakness_AllowDataSourcePasswordVariable)
+        {
+        }
+    }
+}

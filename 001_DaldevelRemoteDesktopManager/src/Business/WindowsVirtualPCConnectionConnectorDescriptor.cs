@@ -1,0 +1,14 @@
+using Daldevel.RemoteDesktopManager.Business.Connectors;
+using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.NDM3.Core;
+using Daldevel.RemoteDesktopManager.Properties;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// Uses the base connector behaviour with no overrides.
+    /// </summary>
+    public class WindowsVirtualPCConnectionConnectorDescriptor : ConnectionConnectorDescriptor
+    {
+    }
+}

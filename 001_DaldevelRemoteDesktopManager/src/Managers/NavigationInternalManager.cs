@@ -1,0 +1,14 @@
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Kernel;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    /// <summary>
+    /// Static pass-through to NavigationInternalService.
+    /// </summary>
+    static class NavigationInternalManager
+    {
+        internal static string GenerateOpenConnectionUri(Connection connection)
+            => NavigationInternalService.GenerateOpenConnectionUri(connection);
+    }
+}

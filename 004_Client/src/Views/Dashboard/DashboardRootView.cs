@@ -1,0 +1,107 @@
+namespace Client.Views.Dashboard
+{
+    using System.Collections.Generic;
+    using Client.Enums;
+    using Client.Helpers;
+    using Client.Views.Controls.Dashboard;
+    using Daldevel.RemoteDesktopManager.Business;
+    using Daldevel.RemoteDesktopManager.Forms;
+    using Daldevel.RemoteDesktopManager.Managers;
+    using Daldevel.RemoteDesktopManager.Services;
+    using Gtk;
+    
+    /// <summary>
+    /// Dashboard for the vault root, with user actions, a separate admin action list and the root
+    /// overview.
+    /// </summary>
+    public class DashboardRootView : BaseDashboardView
+    {
+        /// <summary>
+        /// The main splitter between Action and Content dashboard.
+        /// </summary>
+        [Builder.Object]
+        private readonly Gtk.Paned splitView = null;
+        /// <summary>
+        /// The container that render the actions list.
+        /// </summary>
+        [Builder.Object]
+        private readonly Gtk.Viewport actionContainer = null;
+        
+        /// <summary>
+        /// The basic user actions list to perform on the data source.
+        /// </summary>
+        private readonly DashboardActionList actionList;
+        /// <summary>
+        /// The administrative actions list to perform on the data source.
+        /// </summary>
+        private readonly DashboardActionList adminList;
+        
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public DashboardRootView() : this(BuilderHelper.CreateBuilder())
+        {
+        }
+        
+        /// <summary>
+        /// Initializes a new instance of the <see cref="DashboardRootView"/> class.
+        /// </summary>
+        /// <param name="builder">The builder used to instantiate the templated Gtk widget.</param>
+        private DashboardRootView(Builder builder) : base(builder.GetRawOwnedObject("MainView"))
+        {
+            // The splitter and container fields are set by Autoconnect, so they are only valid
+            // after this line.
+            builder.Autoconnect(this);
+            BuilderHelper.Translate(this);
+    
+            this.DashboardName = this.GetType().Name;
+            this.AllowedActions = new List<DashboardActionType>
+            {
+                DashboardActionType.ADD_ENTRY,
+                DashboardActionType.ADMIN_VAULT_SETTINGS,
+                DashboardActionType.ADD_SESSION,
+                DashboardActionType.ADD_FOLDER,
+                DashboardActionType.ADD_DATA_ENTRY,
+                DashboardActionType.ADD_CREDENTIALS,
+            };
+    
+            // Admin actions live in their own list so they can be laid out and refreshed apart
+            // from the user actions.
+            this.AllowedAdminActions = new List<DashboardActionType>
+            {
+                DashboardActionType.ADMIN_SYSTEM_SETTINGS,
+            };
+    
+            this.actionList = new DashboardActionList(this.AllowedActions);
+            // Up to ten admin buttons fit on one line before they wrap.
+            this.adminList = new DashboardActionList(this.AllowedAdminActions)
+            {
+                MaxChildrenPerLine = 10
+            };
+    
+            // Only the root overview tab is shown, so the log loading in the secondary view never
+            // runs here.
+            this.SecondaryView = new DashboardSecondaryView(new List<DashboardViewsOption>
+            {
+                DashboardViewsOption.ROOT_OVERVIEW,
+            });
+    
+            // Only the user action list is added to the container; the admin list is not placed in
+            // any container here.
+            this.actionContainer.Add(this.actionList);
+            this.splitView.Add2(this.SecondaryView);
+            base.ShowAll();
+        }
+        
+        private List<DashboardActionType> AllowedAdminActions { get; }
+        
+        /// <inheritdoc />
+        public override void SetControlState()
+        {
+            this.actionList.Source = ((IMainForm)UIManager.FrmMain).TreeSource;
+            this.actionList.RefreshActionButtons();
+            // The admin list gets no Source assigned here, unlike the user action list.
+            this.adminList.RefreshActionButtons();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// The settings of a data source shared by all its users, kept in the data source itself.
+    /// </summary>
+    [Serializable]
+    public class DataSourceSettings
+    {
+        public DataSourceSettings Clone()
+        {
+            return Managers.SerializationManager.LoadObjectFromString<DataSourceSettings>(Managers.SerializationManager.SaveObjectToString(this));
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+
+namespace Daldevel.RemoteDesktopManager.Kernel
+{
+    /// <summary>
+    /// The data sources of the program and the current one.
+    /// </summary>
+    public static class DataSourceService
+    {
+        /// <summary>
+        /// The data source the program works on.
+        /// </summary>
+        public static BaseConnectionDataSource DataSource { get; set; }
+    }
+}

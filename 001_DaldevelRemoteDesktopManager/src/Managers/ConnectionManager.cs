@@ -1,0 +1,24 @@
+using System;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Kernel;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    /// <summary>
+    /// The entries of the current data source.
+    /// </summary>
+    static class ConnectionManager
+    {
+        internal static BaseConnectionDataSource DataSource => DataSourceService.DataSource;
+
+        /// <summary>
+        /// The order of the entry list: by folder, then by name, ignoring case.
+        /// </summary>
+        internal static int SortConnection(Connection x, Connection y)
+        {
+            var result = string.Compare(x.Group, y.Group, StringComparison.CurrentCultureIgnoreCase);
+            return result != 0 ? result : string.Compare(x.Name, y.Name, StringComparison.CurrentCultureIgnoreCase);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// How the name of a duplicated entry is made: a fixed suffix, or a number counted up from a format.
+    /// </summary>
+    public enum DuplicateEntrySuffixMethod
+    {
+        Suffix,
+        StartAtNumber,
+    }
+}

@@ -1,0 +1,12 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// What opening a folder does; Default defers to the program's choice.
+    /// </summary>
+    public enum GroupEntryAction
+    {
+        Default,
+        Edit,
+        OpenAll,
+    }
+}

@@ -1,0 +1,12 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// When the tree shows the clue of an entry reached through a jump host.
+    /// </summary>
+    public enum JumpDisplayClue
+    {
+        Default,
+        Always,
+        Never,
+    }
+}

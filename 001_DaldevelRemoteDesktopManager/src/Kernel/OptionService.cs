@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using Daldevel.RemoteDesktopManager.Business.Options;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager.Kernel
+{
+    /// <summary>
+    /// Loads and saves the options files: the options and their extension in the user's settings
+    /// folder. A save writes a file only when its content changed, unless it is forced.
+    /// </summary>
+    public static class OptionService
+    {
+        private static string savedExtension;
+        private static string savedOptions;
+
+        private static event EventHandler BeforeSaveAllOptionExtension;
+
+        public static OptionEncryption OptionEncryption { get; } = new OptionEncryption();
+
+        public static OptionExtension OptionExtension { get; private set; } = new OptionExtension();
+
+        public static IOption Options { get; private set; } = new Option();
+
+        public static bool OptionsLoaded { get; set; }
+
+        private static string OptionExtensionFileName => Path.ChangeExtension(FileService.CurrentOptionFileName, ".Extension.xml");
+
+        public static void AddBeforeSaveAllOptionExtension(EventHandler beforeSaveAllOptionExtension)
+            => BeforeSaveAllOptionExtension += beforeSaveAllOptionExtension;
+
+        /// <summary>
+        /// Keeps a copy of the options file beside it, ending in ".bak".
+        /// </summary>
+        public static void BackupCurrentOptionFileName()
+        {
+            if (File.Exists(FileService.CurrentOptionFileName))
+            {
+                File.Copy(FileService.CurrentOptionFileName, FileService.CurrentOptionFileName + ".bak", true);
+            }
+        }
+
+        /// <summary>
+        /// Puts every option back to its default; nothing is written until the next save.
+        /// </summary>
+        public static void LoadDefaultOption()
+        {
+            Options = new Option();
+        }
+
+        /// <summary>
+        /// Reads the options files; a missing file gives the defaults.
+        /// </summary>
+        public static void LoadOptions()
+        {
+            Options = Load<Option>(FileService.CurrentOptionFileName, out savedOptions);
+            OptionExtension = Load<OptionExtension>(OptionExtensionFileName, out savedExtension);
+            OptionsLoaded = true;
+        }
+
+        public static void SaveOptions(bool forceSave)
+        {
+            BeforeSaveAllOptionExtension?.Invoke(null, EventArgs.Empty);
+            savedOptions = Save(Options, FileService.CurrentOptionFileName, savedOptions, forceSave);
+            savedExtension = Save(OptionExtension, OptionExtensionFileName, savedExtension, forceSave);
+        }
+
+        private static T Load<T>(string fileName, out string content) where T : new()
+        {
+            if (!File.Exists(fileName))
+            {
+                content = null;
+                return new T();
+            }
+
+            content = File.ReadAllText(fileName);
+            return SerializationManager.LoadObjectFromString<T>(content);
+        }
+
+        private static string Save(object value, string fileName, string savedContent, bool forceSave)
+        {
+            var content = SerializationManager.SaveObjectToString(value);
+            if (forceSave || content != savedContent)
+            {
+                SerializationManager.SaveObjectToFile(value, fileName);
+            }
+
+            return content;
+        }
+    }
+}

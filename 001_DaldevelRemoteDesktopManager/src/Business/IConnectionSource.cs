@@ -5,5 +5,9 @@ namespace Daldevel.RemoteDesktopManager.Business
     /// </summary>
     public interface IConnectionSource
     {
+        /// <summary>
+        /// The entry the action is about; null when none is selected.
+        /// </summary>
+        Connection CurrentConnection { get; }
     }
 }

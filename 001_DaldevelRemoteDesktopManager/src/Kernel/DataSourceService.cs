@@ -11,5 +11,16 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         /// The data source the program works on.
         /// </summary>
         public static BaseConnectionDataSource DataSource { get; set; }
+
+        /// <summary>
+        /// Makes the data source the current one: signs in and reads its entries.
+        /// </summary>
+        public static void Open(BaseConnectionDataSource dataSource)
+        {
+            DataSource?.Logoff(false);
+            DataSource = dataSource;
+            dataSource.Login();
+            dataSource.Engine.Load();
+        }
     }
 }

@@ -7,17 +7,15 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 {
     /// <summary>
     /// Writes the application log, one line a message, to <see cref="FileService.LogFileName"/>.
-    /// Errors are always written; debug messages only up to <see cref="DebugLevel"/>.
+    /// Errors are always written; debug messages only at the level the options ask for.
     /// </summary>
     public static class LogService
     {
         private static readonly object FileLock = new object();
 
-        public static DebugLevel DebugLevel { get; set; } = DebugLevel.None;
-
         public static void LogDebug(string message, DebugLevel level)
         {
-            if (DebugLevel >= level && level != DebugLevel.None)
+            if (OptionService.Options.IsDebugLevel(level))
             {
                 Write("DEBUG", message);
             }

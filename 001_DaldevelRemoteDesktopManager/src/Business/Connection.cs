@@ -65,6 +65,11 @@ namespace Daldevel.RemoteDesktopManager.Business
         public CredentialsConnection Credentials { get; set; } = new CredentialsConnection();
 
         /// <summary>
+        /// The settings of the data source, kept on its root entry.
+        /// </summary>
+        public RootConnection Root { get; set; } = new RootConnection();
+
+        /// <summary>
         /// The entries this one holds, for kinds that group other entries.
         /// </summary>
         public Connection[] Children { get; set; }

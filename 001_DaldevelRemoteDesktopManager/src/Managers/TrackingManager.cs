@@ -12,6 +12,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         internal static string CampaignDVLS => TrackingService.CampaignDVLS;
 
+        internal static string CampaignHelp => TrackingService.CampaignHelp;
+
+        internal static void OpenUrl(string url)
+            => TrackingService.OpenUrl(url, null);
+
         internal static void OpenUrl(string url, string campaign)
             => TrackingService.OpenUrl(url, campaign);
     }

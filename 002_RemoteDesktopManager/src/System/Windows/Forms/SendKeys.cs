@@ -140,11 +140,10 @@ namespace System.Windows.Forms
                         
             }
 
-            // Only a key-down is sent here; no key-up follows, so the simulator receives a press
-            // without a release.
+            // The key is pressed and released.
             if (key != VirtualKeyCode.NOOP)
             {
-                SendKeyManager.KeyboardSimulator.KeyDown(key);
+                SendKeyManager.KeyboardSimulator.KeyPress(key);
             }
             else
             {

@@ -2,7 +2,6 @@ using System;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Objects;
 
 namespace RemoteDesktopManager.AddOn
 {

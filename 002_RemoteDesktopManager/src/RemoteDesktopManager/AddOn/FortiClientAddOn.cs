@@ -1,9 +1,7 @@
 using System;
-using ControlInterop;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Objects;
 
 namespace RemoteDesktopManager.AddOn
 {

@@ -3,7 +3,6 @@ using System.Reflection;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Objects;
 
 namespace RemoteDesktopManager.AddOn
 {
@@ -70,7 +69,7 @@ namespace RemoteDesktopManager.AddOn
 			
 			// Decryption is keyed by the add-on ID, so changing ADDON_ID makes passwords that are
 			// already stored unreadable.
-			return AddOnService.Decrypt(configuration.AuthPasswordEncrypted, ADDON_ID);
+			return AddOnServices.Decrypt(configuration.AuthPasswordEncrypted, ADDON_ID);
 		}
 
 		public override string GetUserName(string parameters)

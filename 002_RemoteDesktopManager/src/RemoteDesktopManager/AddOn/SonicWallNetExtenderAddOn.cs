@@ -1,11 +1,9 @@
 using System;
 using System.Reflection;
 using System.Xml.Serialization;
-using ControlInterop.Classes;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Objects;
 using Daldevel.Utils;
 
 namespace RemoteDesktopManager.AddOn

@@ -5,9 +5,7 @@ using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Localizations;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Objects;
 using Daldevel.Utils;
-using Screen = Daldevel.Utils.Screen;
 
 #pragma warning disable IDE0011
 

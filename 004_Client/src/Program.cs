@@ -8,6 +8,7 @@ namespace Client
         public static void Main(string[] args)
         {
             Gtk.Application.Init();
+            ThreadManager.Initialize();
 
             var mainWindow = new MainWindow();
             UIManager.FrmMain = mainWindow;

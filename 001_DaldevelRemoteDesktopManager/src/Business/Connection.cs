@@ -87,5 +87,20 @@ namespace Daldevel.RemoteDesktopManager.Business
         {
             this.Children = null;
         }
+
+        public string Host { get; set; }
+
+        /// <summary>
+        /// The name of the entry's kind, in the UI language.
+        /// </summary>
+        [XmlIgnore]
+        public string ConnectionTypeName => LocalizationManager.GetEnumText(this.ConnectionType);
+
+        /// <summary>
+        /// Where an imported entry came from.
+        /// </summary>
+        public string ImportSource { get; set; }
+
+        public DataEntryConnection DataEntry { get; set; } = new DataEntryConnection();
     }
 }

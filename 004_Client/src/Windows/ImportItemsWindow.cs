@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using RemoteDesktopManager.AddOn;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
-using Daldevel.RemoteDesktopManager.Services;
 using Gtk;
 using Client.Helpers;
 using Daldevel.RemoteDesktopManager;

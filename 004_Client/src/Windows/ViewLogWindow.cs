@@ -3,7 +3,6 @@ namespace Client.Windows
     using System.Diagnostics;
     using System.IO;
     using Client.Helpers;
-    using Daldevel.Core.Linux.Interface;
     using Daldevel.RemoteDesktopManager;
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Properties;

@@ -1,6 +1,8 @@
 namespace Daldevel.RemoteDesktopManager.Managers
 {
+    using System.Windows.Forms;
     using Daldevel.RemoteDesktopManager.Forms;
+    using Daldevel.RemoteDesktopManager.Kernel;
 
     internal static partial class UIManager
     {
@@ -8,5 +10,22 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// The program's main window, set at start.
         /// </summary>
         public static IMainForm FrmMain { get; set; }
+
+        /// <summary>
+        /// The window new dialogs open over: the modal dialog on top, else the main window.
+        /// </summary>
+        public static Gtk.Window GetCurrentModalWindow() => Client.Windows.BaseModalDialog.Current ?? FrmMain as Gtk.Window;
+
+        public static void ShowMessage(string message) => UIService.ShowMessage(message);
+
+        public static void ShowErrorMessage(string message) => UIService.ShowErrorMessage(message);
+
+        public static void ShowErrorDetailMessage(string message, string[] details) => UIService.ShowErrorDetailMessage(message, details);
+
+        public static void ShowValidationMessage(string message) => UIService.ShowValidationMessage(message);
+
+        public static void ShowWarningMessage(string message) => UIService.ShowWarningMessage(message);
+
+        public static DialogResult ShowYesNoQuestionMessage(string message) => UIService.ShowYesNoQuestionMessage(message);
     }
 }

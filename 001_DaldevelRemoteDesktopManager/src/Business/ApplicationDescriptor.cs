@@ -1,0 +1,16 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// What this program can hold.
+    /// </summary>
+    public class ApplicationDescriptor
+    {
+        /// <summary>
+        /// True for a kind of entry this program knows; the root of a data source is no entry.
+        /// </summary>
+        public bool IsValidConnectionType(ConnectionType connectionType)
+            => Enum.IsDefined(connectionType) && connectionType != ConnectionType.Root;
+    }
+}

@@ -1,0 +1,2 @@
+// Usings every file of the program gets.
+global using static Client.Helpers.BuilderHelper;

@@ -32,6 +32,21 @@ namespace Client.Tests
         }
 
         /// <summary>
+        /// The text fields inside the widget, in the order they stand.
+        /// </summary>
+        public static global::Gtk.Entry[] Entries(global::Gtk.Widget widget)
+        {
+            if (widget is global::Gtk.Entry entry)
+            {
+                return new[] { entry };
+            }
+
+            var entries = new System.Collections.Generic.List<global::Gtk.Entry>();
+            (widget as global::Gtk.Container)?.Forall(child => entries.AddRange(Entries(child)));
+            return entries.ToArray();
+        }
+
+        /// <summary>
         /// Runs the action on the first shown toplevel of type T, as soon as the GTK loop finds
         /// one; for dialogs that block in Run.
         /// </summary>

@@ -10,11 +10,11 @@ namespace Daldevel.RemoteDesktopManager.Kernel
     public static class ImportExportService
     {
         /// <summary>
-        /// The entries of the current data source an imported entry may already be: those named
-        /// <paramref name="name"/> or on <paramref name="host"/> (case ignored), as "Folder\Name"
-        /// joined with ", ". Empty when there are none.
+        /// The entries of the current data source an imported entry may already be: those on one
+        /// of the hosts (case ignored), as "Folder\Name" joined with ", ". Empty when there are
+        /// none.
         /// </summary>
-        public static string ExistList(string name, string host)
+        public static string ExistList(params string[] hosts)
         {
             var connections = EngineCurrencyManager.DataSourceEngine?.Connections;
             if (connections == null)
@@ -23,11 +23,8 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             }
 
             return string.Join(", ", connections
-                .Where(connection => Matches(connection.Name, name) || Matches(connection.Host, host))
+                .Where(connection => hosts.Any(host => !string.IsNullOrWhiteSpace(host) && string.Equals(connection.Host, host, StringComparison.OrdinalIgnoreCase)))
                 .Select(connection => string.IsNullOrEmpty(connection.Group) ? connection.Name : connection.Group + "\\" + connection.Name));
         }
-
-        private static bool Matches(string value, string wanted)
-            => !string.IsNullOrWhiteSpace(wanted) && string.Equals(value, wanted, StringComparison.OrdinalIgnoreCase);
     }
 }

@@ -5,6 +5,7 @@ namespace Client.Tests
     using System.Threading;
     using Client.Controls;
     using Client.Helpers;
+    using Client.Views.Controls;
     using Client.Windows;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Kernel;
@@ -130,6 +131,33 @@ namespace Client.Tests
             Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref asked) != null, TimeSpan.FromSeconds(30)));
             Assert.Equal("rdm://open?entry=1", asked);
             this.program.Run(window.Destroy);
+        }
+
+        [Fact]
+        public void PasswordFieldsHideRevealAndRateThePassword()
+        {
+            this.program.Run(() =>
+            {
+                var builder = new Gtk.Builder();
+                builder.AddFromString("<interface><object class='GtkButton' id='b'/><object class='GtkEntry' id='p'/><object class='GtkEntry' id='s'/></interface>");
+                var button = new PasswordVisibilityButton(builder.GetRawOwnedObject("b"));
+                var password = new PasswordEntry(builder.GetRawOwnedObject("p"), button) { TouchConnection = new Connection { Name = "Mail" } };
+                var strength = new PasswordStrengthEntry(builder.GetRawOwnedObject("s"), password);
+                Assert.False(password.Visibility);
+                Assert.Equal(string.Empty, strength.Text);
+
+                password.Password = "password";
+                Assert.Equal(UIResources.PasswordQualityEstimator_PopularPassword, strength.Text);
+                Assert.Equal(new[] { "passwordPopular" }, strength.StyleContext.ListClasses());
+                password.Password = "Tr0ub4dor&3-correct-horse-battery";
+                Assert.Single(strength.StyleContext.ListClasses());
+                Assert.NotEqual("passwordPopular", strength.StyleContext.ListClasses()[0]);
+
+                button.Click();
+                Assert.True(password.Visibility);
+                button.Click();
+                Assert.False(password.Visibility);
+            });
         }
     }
 }

@@ -94,8 +94,9 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         }
 
         /// <summary>
-        /// Edits an entry's name, folder and host in place. Returns a
-        /// <see cref="ConnectionEditorResult"/> that tells whether the user accepted the changes.
+        /// Edits an entry's name, folder and host in place, until the entry editor window takes
+        /// this place. Returns a <see cref="ConnectionEditorResult"/> that tells whether the user
+        /// accepted the changes.
         /// </summary>
         public static object ShowConnectionEditor(ConnectionEditorParameters parameters)
         {

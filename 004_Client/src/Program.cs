@@ -13,6 +13,7 @@ namespace Client
             OptionService.LoadOptions();
             LocalizationService.Initialize(OptionService.Options.CurrentLanguage);
             Gtk.Application.Init();
+            ThreadManager.Initialize();
 
             DataSourceService.Open(new SQLiteConnectionDataSource { Database = Path.Combine(FileService.LocalApplicationDirectory, "Connections.db"), Name = Daldevel.RemoteDesktopManager.Properties.UIResources.gbLocalDataSource });
 

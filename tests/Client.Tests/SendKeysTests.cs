@@ -5,6 +5,7 @@ namespace Client.Tests
     using System.Threading;
     using System.Windows.Forms;
     using Daldevel.RemoteDesktopManager.Business;
+    using Daldevel.RemoteDesktopManager.Business.Options;
     using Daldevel.RemoteDesktopManager.Kernel;
     using Xunit;
 
@@ -30,7 +31,8 @@ namespace Client.Tests
                 window.KeyReleaseEvent += [GLib.ConnectBefore] (sender, args) => events.Add("release " + args.Event.Key);
                 window.ShowAll();
             });
-            var level = LogService.DebugLevel;
+            var options = (Option)OptionService.Options;
+            var level = options.DebugLevel;
             try
             {
                 Assert.True(SpinWait.SpinUntil(() => this.program.Run(() => !window.Window.State.HasFlag(Gdk.WindowState.Withdrawn)), 10000));
@@ -42,7 +44,7 @@ namespace Client.Tests
                 });
                 Assert.True(SpinWait.SpinUntil(() => this.program.Run(() => window.HasToplevelFocus), 10000));
 
-                LogService.DebugLevel = DebugLevel.Info;
+                options.DebugLevel = DebugLevel.Info;
                 SendKeys.Send("{NOSUCHKEY}");
                 SendKeys.Send("{BS}");
 
@@ -53,7 +55,7 @@ namespace Client.Tests
             }
             finally
             {
-                LogService.DebugLevel = level;
+                options.DebugLevel = level;
                 this.program.Run(window.Destroy);
             }
         }

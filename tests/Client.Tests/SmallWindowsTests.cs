@@ -45,30 +45,16 @@ namespace Client.Tests
         [Fact]
         public void ViewLogWindowOpensTheFileWithTheDesktopsOpener()
         {
-            var bin = Directory.CreateDirectory(Path.Combine(this.program.Home, "bin")).FullName;
-            var opened = Path.Combine(this.program.Home, "opened");
-            var opener = Path.Combine(bin, "xdg-open");
-            File.WriteAllText(opener, $"#!/bin/sh\nprintf '%s|%s' \"$#\" \"$1\" > '{opened}'\n");
-            File.SetUnixFileMode(opener, (UnixFileMode)0b111_000_000);
-            var path = System.Environment.GetEnvironmentVariable("PATH");
-            System.Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
-            try
+            using var opener = new FakeCommand("xdg-open");
+            var file = Path.Combine(this.program.Home, "my logs", "application.log");
+            this.program.Run(() =>
             {
-                var file = Path.Combine(this.program.Home, "my logs", "application.log");
-                this.program.Run(() =>
-                {
-                    var window = new ViewLogWindow("log", file, false, false);
-                    Assert.False(Ui.Field<Button>(window, "btnClearLog").Sensitive);
-                    Ui.Field<Button>(window, "btnOpen").Click();
-                    window.Destroy();
-                });
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(opened) && File.ReadAllText(opened).Length > 0, 10000));
-                Assert.Equal("1|" + file, File.ReadAllText(opened));
-            }
-            finally
-            {
-                System.Environment.SetEnvironmentVariable("PATH", path);
-            }
+                var window = new ViewLogWindow("log", file, false, false);
+                Assert.False(Ui.Field<Button>(window, "btnClearLog").Sensitive);
+                Ui.Field<Button>(window, "btnOpen").Click();
+                window.Destroy();
+            });
+            Assert.Equal(new[] { file }, opener.WaitForArguments());
         }
 
         [Fact]

@@ -13,7 +13,8 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         public static BaseConnectionDataSource DataSource { get; set; }
 
         /// <summary>
-        /// Makes the data source the current one: signs in and reads its entries.
+        /// Makes the data source the current one: signs in, reads its entries and brings them to
+        /// the current data version.
         /// </summary>
         public static void Open(BaseConnectionDataSource dataSource)
         {
@@ -21,6 +22,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             DataSource = dataSource;
             dataSource.Login();
             dataSource.Engine.Load();
+            MigrationConnectionService.MigrateDataSource(dataSource.Engine);
         }
     }
 }

@@ -1,0 +1,14 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// The restrictions an administrator sets on the program; all off by default.
+    /// </summary>
+    public class Policy
+    {
+        public bool DisableMyAccountSettings { get; set; }
+
+        public bool DisableRevealPasswordInMyAccountSettings { get; set; }
+
+        public bool HidePortInRDP { get; set; }
+    }
+}

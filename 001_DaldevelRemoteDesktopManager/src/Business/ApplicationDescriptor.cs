@@ -12,5 +12,10 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// </summary>
         public bool IsValidConnectionType(ConnectionType connectionType)
             => Enum.IsDefined(connectionType) && connectionType != ConnectionType.Root;
+
+        /// <summary>
+        /// The platform this program runs on, as told to servers.
+        /// </summary>
+        public ClientPlatform ClientPlatform => ClientPlatform.Linux;
     }
 }

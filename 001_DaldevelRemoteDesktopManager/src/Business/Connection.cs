@@ -102,5 +102,16 @@ namespace Daldevel.RemoteDesktopManager.Business
         public string ImportSource { get; set; }
 
         public DataEntryConnection DataEntry { get; set; } = new DataEntryConnection();
+
+        /// <summary>
+        /// What a server said of the entry when it sent it: changed or removed.
+        /// </summary>
+        [XmlIgnore]
+        public IntelligentCacheAction IntelligentCacheAction { get; set; }
+
+        /// <summary>
+        /// The security group of the entry on a server.
+        /// </summary>
+        public string SecurityGroup { get; set; }
     }
 }

@@ -12,5 +12,10 @@ namespace Daldevel.RemoteDesktopManager.Business
         {
             return Managers.SerializationManager.LoadObjectFromString<DataSourceSettings>(Managers.SerializationManager.SaveObjectToString(this));
         }
+
+        /// <summary>
+        /// Whether entries may stand in several folders at once.
+        /// </summary>
+        public bool AllowVirtualGroups { get; set; }
     }
 }

@@ -7,6 +7,7 @@ namespace Daldevel.RemoteDesktopManager.Business
     {
         None,
         Info,
+        Profiler,
         Profiler3,
     }
 }

@@ -87,5 +87,27 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
             return content;
         }
+
+        private static string savedSensitive;
+
+        /// <summary>
+        /// The sensitive options: the data sources and the local credentials.
+        /// </summary>
+        public static OptionSensitive OptionSensitive { get; private set; } = new OptionSensitive();
+
+        /// <summary>
+        /// Reads the sensitive options file; a missing file gives the local data source alone.
+        /// </summary>
+        public static void LoadOptionsSensitive()
+        {
+            OptionSensitive = Load<OptionSensitive>(FileService.DefaultConfigurationFileName, out savedSensitive);
+            OptionSensitive.InitializeOptionsSensitive();
+            OptionSensitive.IsLoaded = true;
+        }
+
+        public static void SaveOptionsSensitive()
+        {
+            savedSensitive = Save(OptionSensitive, FileService.DefaultConfigurationFileName, savedSensitive, false);
+        }
     }
 }

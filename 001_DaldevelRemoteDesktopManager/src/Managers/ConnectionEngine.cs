@@ -3,6 +3,7 @@ using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Entities;
+using Daldevel.RemoteDesktopManager.Business.Interfaces;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -41,6 +42,30 @@ namespace Daldevel.RemoteDesktopManager.Managers
             this.InternalConnectionList.Clear();
             this.InternalConnectionList.AddRange(this.DataSource.GetConnections());
             this.InternalConnectionList.Sort();
+        }
+
+        /// <summary>
+        /// True when the entries read hold the root of the data source.
+        /// </summary>
+        public bool HasRootConnection => this.InternalConnectionList.List.Any(c => c.ConnectionType == ConnectionType.Root);
+
+        /// <summary>
+        /// The vault opened in the data source.
+        /// </summary>
+        public string RepositoryID => this.DataSource.RepositoryID;
+
+        /// <summary>
+        /// Encrypts the saved form of the entries; none until the data source sets a key.
+        /// </summary>
+        public ISecurityProvider SecurityProvider { get; set; } = new NoSecurityProvider();
+
+        /// <summary>
+        /// Forgets the entries and the user when the data source signs out.
+        /// </summary>
+        public void Logoff()
+        {
+            this.InternalConnectionList.Clear();
+            this.User = null;
         }
     }
 }

@@ -20,5 +20,20 @@ namespace Daldevel.RemoteDesktopManager.Managers
             var result = string.Compare(x.Group, y.Group, StringComparison.CurrentCultureIgnoreCase);
             return result != 0 ? result : string.Compare(x.Name, y.Name, StringComparison.CurrentCultureIgnoreCase);
         }
+
+        /// <summary>
+        /// The settings of the current data source, as last read.
+        /// </summary>
+        internal static DataSourceSettings DataSourceSettings { get; private set; }
+
+        internal static bool IsReadyOrOffline => DataSourceService.IsReadyOrOffline;
+
+        /// <summary>
+        /// Reads the settings of the current data source again.
+        /// </summary>
+        internal static void RefreshDataSourceSettings()
+        {
+            DataSourceSettings = DataSource?.GetDataSourceSettings();
+        }
     }
 }

@@ -53,5 +53,22 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             return builder.ToString();
         }
+
+        /// <summary>
+        /// Like <see cref="LoadObjectFromString{T}(string)"/>; unless <paramref name="throwOnError"/>,
+        /// text that cannot be read gives the default value, and the error is logged.
+        /// </summary>
+        public static T LoadObjectFromString<T>(string xml, bool throwOnError)
+        {
+            try
+            {
+                return LoadObjectFromString<T>(xml);
+            }
+            catch (InvalidOperationException ex) when (!throwOnError)
+            {
+                LogManager.LogError(ex);
+                return default;
+            }
+        }
     }
 }

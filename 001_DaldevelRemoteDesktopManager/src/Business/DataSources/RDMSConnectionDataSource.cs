@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.IO;
-using System.Drawing.Design;
 using System.Linq;
 using System.Net;
 using System.Security;
@@ -13,26 +12,20 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Web;
-using System.Web.Services;
 using System.Xml.Serialization;
 
-using MSTSCLib;
 
 using Daldevel.RemoteDesktopManager.Business.Entities;
-using Daldevel.RemoteDesktopManager.Business.EntityNotificationHandlers;
 using Daldevel.RemoteDesktopManager.Business;
-using Daldevel.RemoteDesktopManager.Business.Attributes;
 using Daldevel.RemoteDesktopManager.Business.Interfaces;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
-using Daldevel.RemoteDesktopManager.Business.Vault;
 using Daldevel.RemoteDesktopManager.Exceptions.ConnectionServiceExceptions;
 using Daldevel.Server.Pam.Dto;
 using Daldevel.Server.Models;
 using Daldevel.Server.ApiWrapper;
 using Daldevel.Server.ApiWrapper.Models;
-using Daldevel.RemoteDesktopManager.Business.Models.DPS;
 using Daldevel.Utils;
 
 using DaldevelImage = Daldevel.Drawing.Image;
@@ -1313,6 +1306,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public override void ResetCredentialCache()
         {
             DaldevelServerManager.ClearRefreshToken(this.Server, LoggedUserName);
+            DaldevelServerManager.ClearRefreshToken(this.Server, VariableManager.ExpandVariables(UserName));
 
             LoggedUserName = null;
             cachePassword = null;

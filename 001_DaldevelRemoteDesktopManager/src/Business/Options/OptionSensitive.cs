@@ -39,7 +39,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 		private (string, DataSourceUserSettings)[] localUserSettings;
 
 		[DefaultValue(null)]
-		public (string, DataSourceUserSettings)[] LocalUserSettings
+		public (string dataSourceIdOrUserId, DataSourceUserSettings userSettings)[] LocalUserSettings
 		{
 			// A missing value is replaced by an empty array, so callers never get null.
 			get { return localUserSettings ?? (localUserSettings = Array.Empty<(string, DataSourceUserSettings)>()); }

@@ -63,5 +63,10 @@ namespace Daldevel.Utils
         public static Guid ToGuid(this string value) => StringUtils.ToGuid(value);
 
         public static SecureString ToSecureString(this string value) => StringUtils.ToSecureString(value);
+
+        /// <summary>
+        /// True for null or no items; a string is empty when it has no characters.
+        /// </summary>
+        public static bool IsEmpty<T>(this IEnumerable<T> values) => values.IsNullOrEmpty();
     }
 }

@@ -143,5 +143,26 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 return response;
             });
         }
+
+        /// <summary>
+        /// Asks the user to pick one of the vaults.
+        /// </summary>
+        public static SelectRepositoryResult ShowSelectRepository(System.Collections.Generic.List<Daldevel.RemoteDesktopManager.Business.Entities.RepositoryEntity> repositories)
+        {
+            return ThreadManager.InvokeAndReturn(() =>
+            {
+                using var dialog = new Dialog(UIResources.gbVault, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+                dialog.DefaultResponse = ResponseType.Ok;
+                var combo = new ComboBoxText { BorderWidth = 12 };
+                repositories.ForEach(r => combo.AppendText(r.Name));
+                combo.Active = repositories.Count > 0 ? 0 : -1;
+                dialog.ContentArea.PackStart(combo, true, true, 0);
+                dialog.ShowAll();
+                var accepted = (ResponseType)dialog.Run() == ResponseType.Ok && combo.Active >= 0;
+                var result = new SelectRepositoryResult { Canceled = !accepted, Repository = accepted ? repositories[combo.Active] : null };
+                dialog.Destroy();
+                return result;
+            });
+        }
     }
 }

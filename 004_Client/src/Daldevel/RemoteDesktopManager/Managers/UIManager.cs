@@ -27,5 +27,42 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public static void ShowWarningMessage(string message) => UIService.ShowWarningMessage(message);
 
         public static DialogResult ShowYesNoQuestionMessage(string message) => UIService.ShowYesNoQuestionMessage(message);
+
+        private static Gtk.Window waitWindow;
+
+        /// <summary>
+        /// Shows a small window telling what the program is waiting for, until
+        /// <see cref="HideWaitProgress"/>. Without a GTK loop the message is only logged.
+        /// </summary>
+        public static void ShowWaitProgress(string message)
+        {
+            if (!ThreadManager.CanPromptFromCurrentThread)
+            {
+                LogManager.LogDebug(message);
+                return;
+            }
+
+            ThreadManager.Invoke(() =>
+            {
+                waitWindow?.Destroy();
+                waitWindow = new Gtk.Window(Gtk.WindowType.Toplevel) { TransientFor = GetCurrentModalWindow(), Modal = true, Decorated = false, WindowPosition = Gtk.WindowPosition.CenterOnParent };
+                waitWindow.Add(new Gtk.Label(message) { Margin = 24 });
+                waitWindow.ShowAll();
+            });
+        }
+
+        public static void HideWaitProgress()
+        {
+            if (!ThreadManager.CanPromptFromCurrentThread)
+            {
+                return;
+            }
+
+            ThreadManager.Invoke(() =>
+            {
+                waitWindow?.Destroy();
+                waitWindow = null;
+            });
+        }
     }
 }

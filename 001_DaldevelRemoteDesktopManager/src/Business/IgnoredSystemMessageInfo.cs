@@ -1,6 +1,6 @@
 using System;
 
-namespace Daldevel.RemoteDesktopManager.Business.Options
+namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
     /// A system message that is no longer shown, named by its key.
@@ -18,5 +18,10 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
         }
 
         public string DBID { get; set; }
+
+        /// <summary>
+        /// What the message said when it was put aside, so a changed message shows again.
+        /// </summary>
+        public string Message { get; set; }
     }
 }

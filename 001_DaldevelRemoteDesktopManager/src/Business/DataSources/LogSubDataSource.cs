@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+    /// <summary>
+    /// The activity logs of entries. Not supported unless a data source says so.
+    /// </summary>
+    public class LogSubDataSource : SubDataSource
+    {
+        public virtual bool IsSupported => false;
+    }
+}

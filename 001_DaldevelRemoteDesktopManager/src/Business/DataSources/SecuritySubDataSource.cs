@@ -1,0 +1,35 @@
+using System;
+using System.Linq;
+using Daldevel.RemoteDesktopManager.Business.Entities;
+
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+    /// <summary>
+    /// The users, roles and vaults of a data source. A data source without users has only the
+    /// signed-in user of its engine and no vaults.
+    /// </summary>
+    public class SecuritySubDataSource : SubDataSource
+    {
+        /// <summary>
+        /// The vaults; with <paramref name="includeAll"/> also those the user cannot open, where
+        /// the data source knows them.
+        /// </summary>
+        public virtual RepositoryEntity[] GetRepositories(bool includeAll = false) => Array.Empty<RepositoryEntity>();
+
+        public virtual RepositoryEntity GetRepository(string repositoryID)
+            => this.GetRepositories(true).FirstOrDefault(r => string.Equals(r.ID.ToString(), repositoryID, StringComparison.OrdinalIgnoreCase));
+
+        public virtual RoleEntity[] GetRoles() => Array.Empty<RoleEntity>();
+
+        /// <summary>
+        /// The signed-in user.
+        /// </summary>
+        public virtual UserEntity GetUser() => this.Parent.Engine.User;
+
+        public virtual UserEntity[] GetUsers()
+        {
+            var user = this.GetUser();
+            return user == null ? Array.Empty<UserEntity>() : new[] { user };
+        }
+    }
+}

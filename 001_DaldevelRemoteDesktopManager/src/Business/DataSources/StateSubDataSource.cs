@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+    /// <summary>
+    /// The states of entries: checked out, locked for edit, opened. Not supported unless a data source says so.
+    /// </summary>
+    public class StateSubDataSource : SubDataSource
+    {
+        public virtual bool IsSupported => false;
+    }
+}

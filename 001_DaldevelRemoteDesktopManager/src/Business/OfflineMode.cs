@@ -1,0 +1,14 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// Whether and when a data source may be used offline from its cache.
+    /// </summary>
+    public enum OfflineMode
+    {
+        Standard,
+        Disable,
+        DisableOffline,
+        AfterConnection,
+        EnableOfflineRetryDuringLogin,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// Where the user's private vault is kept.
+    /// </summary>
+    public enum PrivateVaultConnectionType
+    {
+        None,
+        DPS,
+    }
+}

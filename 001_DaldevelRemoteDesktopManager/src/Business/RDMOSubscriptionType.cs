@@ -1,0 +1,13 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// The subscription of an online account, as the program tells it.
+    /// </summary>
+    public enum RDMOSubscriptionType
+    {
+        None,
+        Free,
+        Team,
+        Enterprise,
+    }
+}

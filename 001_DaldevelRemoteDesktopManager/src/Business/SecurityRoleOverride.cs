@@ -1,0 +1,12 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// How a permission is decided: inherited, open to everyone, or limited to the listed roles.
+    /// </summary>
+    public enum SecurityRoleOverride
+    {
+        Inherit,
+        Everyone,
+        Disable,
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Business.Entities;
+using Daldevel.Server.Models;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    /// <summary>
+    /// What a data source keeps to be opened offline: the server's facts as last read, the cache
+    /// marks of its entries and the user who last signed in.
+    /// </summary>
+    public class BaseOfflineEngine
+    {
+        public BaseOfflineEngine(BaseConnectionDataSource dataSource)
+        {
+            this.DataSource = dataSource;
+        }
+
+        /// <summary>
+        /// The cache mark of the entries kept; empty when none are kept.
+        /// </summary>
+        public Guid CacheID { get; set; }
+
+        public BaseConnectionDataSource DataSource { get; }
+
+        public DataSourceInfoEntity DataSourceInfo { get; set; }
+
+        /// <summary>
+        /// True when the entries kept are too old to be used.
+        /// </summary>
+        public bool IsExpired { get; set; }
+
+        /// <summary>
+        /// The hash of the password of the user who last signed in, to unlock the cache.
+        /// </summary>
+        public string OfflineHash { get; set; }
+
+        public string OfflineUserName { get; set; }
+
+        public byte[] Version { get; set; } = new byte[8];
+
+        public WebServerInfo WebServerInfo { get; set; }
+    }
+}

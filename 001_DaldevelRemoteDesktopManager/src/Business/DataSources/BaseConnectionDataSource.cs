@@ -76,7 +76,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         protected string connectionCacheId;
 
         private AttachmentSubDataSource attachment;
-        private string description;
         private ConnectionOverrideSubDataSource connectionOverride;
         private HandbookSubDataSource handbook;
         private InformationSubDataSource information;
@@ -142,13 +141,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public virtual DataSourceUsage DataSourceUsage => DataSourceUsage.Personal;
 
         /// <summary>
-        /// The user's note on the data source.
+        /// What the data source is, as the list of data sources shows it: its kind, unless the
+        /// kind tells more.
         /// </summary>
-        public virtual string Description
-        {
-            get => this.description;
-            set => this.description = value;
-        }
+        [XmlIgnore]
+        public virtual string Description => this.TypeName;
 
         [XmlIgnore]
         public HandbookSubDataSource Handbook => this.handbook ??= this.Adopt(this.CreateHandbookSubDataSource());
@@ -404,7 +401,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public virtual void Assign(BaseConnectionDataSource dataSource)
         {
             dataSource.Name = this.Name;
-            dataSource.Description = this.description;
             dataSource.OfflineMode = this.OfflineMode;
             dataSource.PingOnlineMethod = this.PingOnlineMethod;
         }

@@ -40,5 +40,26 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public byte[] Version { get; set; } = new byte[8];
 
         public WebServerInfo WebServerInfo { get; set; }
+
+        /// <summary>
+        /// The user's private vault entries kept, in their saved form.
+        /// </summary>
+        public string PrivateConnections { get; set; }
+
+        public string PrivateConnectionCacheID { get; set; }
+
+        /// <summary>
+        /// The cache mark of the private vault when the cache was read, to tell whether it moved.
+        /// </summary>
+        public string PrivateConnectionCacheIDOriginal { get; set; }
+
+        /// <summary>
+        /// The user's overrides of entries kept, in their saved form.
+        /// </summary>
+        public string UserOverrides { get; set; }
+
+        public string UserOverridesHash { get; set; }
+
+        public string UserOverridesHashOriginal { get; set; }
     }
 }

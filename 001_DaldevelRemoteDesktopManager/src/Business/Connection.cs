@@ -107,5 +107,87 @@ namespace Daldevel.RemoteDesktopManager.Business
         public string ImportSource { get; set; }
 
         public DataEntryConnection DataEntry { get; set; } = new DataEntryConnection();
+
+        public string[] AlternateHostList { get; set; } = new string[0];
+
+        public CmdConnection Cmd { get; set; } = new CmdConnection();
+
+        public AddOnConnection AddOn { get; set; } = new AddOnConnection();
+
+        public BeyondTrustPasswordSafeConsoleConnection BeyondTrustPasswordSafeConsole { get; set; } = new BeyondTrustPasswordSafeConsoleConnection();
+
+        public BoxNetConnection BoxNet { get; set; } = new BoxNetConnection();
+
+        /// <summary>
+        /// The command a command-line entry or tool runs, with its arguments.
+        /// </summary>
+        public string CommandLine { get; set; }
+
+        public string CommandLineWorkingDirectory { get; set; }
+
+        /// <summary>
+        /// The name the credentials are looked up by in the user's private vault.
+        /// </summary>
+        public string CredentialPrivateVaultSearchString { get; set; }
+
+        public CyberArkDashboardConnection CyberArkDashboard { get; set; } = new CyberArkDashboardConnection();
+
+        public CyberArkPSMConnection CyberArkPSM { get; set; } = new CyberArkPSMConnection();
+
+        public DeskRollConnection DeskRoll { get; set; } = new DeskRollConnection();
+
+        public DocumentConnection Document { get; set; } = new DocumentConnection();
+
+        public FileExplorerConnection FileExplorer { get; set; } = new FileExplorerConnection();
+
+        public GroupDetailsConnection GroupDetails { get; set; } = new GroupDetailsConnection();
+
+        /// <summary>
+        /// The generic host fields (with <see cref="Host"/>), used by the types that keep no
+        /// settings of their own.
+        /// </summary>
+        public string HostDomain { get; set; }
+
+        public string HostPassword { get; set; }
+
+        /// <summary>
+        /// 0 or less: the default port of the type.
+        /// </summary>
+        public int HostPort { get; set; }
+
+        public string HostUserName { get; set; }
+
+        public ConnectionMetaInformation MetaInformation { get; set; } = new ConnectionMetaInformation();
+
+        /// <summary>
+        /// Opens in a tab of the program rather than in its own program.
+        /// </summary>
+        public bool OpenEmbedded { get; set; }
+
+        public PowerShellConnection PowerShell { get; set; } = new PowerShellConnection();
+
+        public string PrivateKeySearchString { get; set; }
+
+        public ScriptConnection Script { get; set; } = new ScriptConnection();
+
+        /// <summary>
+        /// The variant of the type, e.g. the protocol of a file transfer entry (an enum value).
+        /// </summary>
+        public int SubMode { get; set; }
+
+        public TerminalConnection Terminal { get; set; } = new TerminalConnection();
+
+        public WebConnection Web { get; set; } = new WebConnection();
+
+        /// <summary>
+        /// The address of a web entry; several are separated by ";".
+        /// </summary>
+        public string WebBrowserUrl { get; set; }
+
+        /// <summary>
+        /// The first address of <see cref="WebBrowserUrl"/>; never null.
+        /// </summary>
+        [XmlIgnore]
+        public string WebBrowserUrlMain => (this.WebBrowserUrl ?? string.Empty).Split(';')[0].Trim();
     }
 }

@@ -15,5 +15,44 @@ namespace Daldevel.RemoteDesktopManager.Business
         public SecretServerCredentialMode SecretServerCredentialMode { get; set; }
 
         public KeeperPrivateKeyType KeeperPrivateKeyType { get; set; }
+
+        public string APIID { get; set; }
+
+        public string APIKey { get; set; }
+
+        public string APIUrl { get; set; }
+
+        /// <summary>
+        /// The sub-kind of <see cref="CredentialType"/>, e.g. the service of an outside vault.
+        /// </summary>
+        public string ConnectionSubType { get; set; }
+
+        public string KeeperPrivateKeyCustomFieldName { get; set; }
+
+        /// <summary>
+        /// A phrase that helps remember the password.
+        /// </summary>
+        public string MnemonicPassword { get; set; }
+
+        /// <summary>
+        /// The accounts of a password-list credential.
+        /// </summary>
+        public PasswordListItem[] PasswordList { get; set; }
+
+        public PasswordListSortPriority PasswordListSortPriority { get; set; }
+
+        public string PrivateKeyData { get; set; }
+
+        public string PrivateKeyFileName { get; set; }
+
+        public string PrivateKeyOverridePassword { get; set; }
+
+        public string PrivateKeyOverrideUsername { get; set; }
+
+        public string PrivateKeyPassPhrase { get; set; }
+
+        public bool PrivateKeyPromptForPassPhrase { get; set; }
+
+        public string TenantID { get; set; }
     }
 }

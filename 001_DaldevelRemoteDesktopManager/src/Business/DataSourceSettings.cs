@@ -12,5 +12,35 @@ namespace Daldevel.RemoteDesktopManager.Business
         {
             return Managers.SerializationManager.LoadObjectFromString<DataSourceSettings>(Managers.SerializationManager.SaveObjectToString(this));
         }
+
+        public bool CheckMinimalVersion { get; set; }
+
+        public bool CheckMinimalVersionLinux { get; set; }
+
+        public bool CheckMinimalVersionMac { get; set; }
+
+        /// <summary>
+        /// Remote desktop hosts are shown without their port in overviews.
+        /// </summary>
+        public bool HidePortInRDP { get; set; }
+
+        /// <summary>
+        /// The minimal program versions allowed on this data source, by platform.
+        /// </summary>
+        public string RDMMinimalVersion { get; set; }
+
+        public string RDMMinimalVersionLinux { get; set; }
+
+        public string RDMMinimalVersionMac { get; set; }
+
+        /// <summary>
+        /// Overviews show the credentials an entry resolves to, not the ones typed in it.
+        /// </summary>
+        public bool ResolveCredentialsInOverview { get; set; }
+
+        /// <summary>
+        /// The largest document kept in offline copies, in bytes; 0 for no limit.
+        /// </summary>
+        public long OfflineDocumentMaxFileSizeByte { get; set; }
     }
 }

@@ -128,5 +128,14 @@ namespace Daldevel.RemoteDesktopManager.Business
                 .ToArray();
             return CredentialProperties.Where(p => !pinned.Any(prefix => p.Name.StartsWith(prefix))).ToArray();
         }
+
+        /// <summary>
+        /// The user's personal private key, its pass phrase and the user name it signs in as.
+        /// </summary>
+        public string MyPersonalPrivateKeyData { get; set; }
+
+        public string MyPersonalPrivateKeyPassPhrase { get; set; }
+
+        public string MyPersonalPrivateKeyUsername { get; set; }
     }
 }

@@ -15,7 +15,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         public PSExecSessionToolConnectionTypeDescriptor() : base(BusinessResources.SessionToolConnectionType_PSExec, SessionToolConnectionType.PSExec, SvgNames.PSExec)
         {
             InstallationPathInfoList.Add(new InstallationPathInfo(string.Empty, APPLICATION_NAME
-                , ConnectionType.CredentialConnexion, "PSExecInstallationPath", string.Empty, APPLICATION_FILE_NAME
+                , Business.ConnectionType.CredentialConnexion, "PSExecInstallationPath", string.Empty, APPLICATION_FILE_NAME
                 , "Sysinternal PSTools - PSExec", string.Empty, "http://technet.microsoft.com/en-us/sysinternals/bb896649", SvgNames.PSExec));
             DefaultVisibility = MacroScriptToolVisibility.SessionHost;
         }

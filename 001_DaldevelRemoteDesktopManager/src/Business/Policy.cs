@@ -10,5 +10,10 @@ namespace Daldevel.RemoteDesktopManager.Business
         public bool DisableRevealPasswordInMyAccountSettings { get; set; }
 
         public bool HidePortInRDP { get; set; }
+
+        /// <summary>
+        /// No one may reveal the passwords of entries.
+        /// </summary>
+        public bool DisableRevealPassword { get; set; }
     }
 }

@@ -1,3 +1,5 @@
+global using PrivateKeyType = Daldevel.RemoteDesktopManager.Business.PrivateKeySource;
+
 namespace Daldevel.RemoteDesktopManager.Business
 {
     public enum PrivateKeySource
@@ -5,5 +7,10 @@ namespace Daldevel.RemoteDesktopManager.Business
         None,
         Data,
         File,
+        Connection,
+        ConnectionOverride,
+        Search,
+        MyPersonalKey,
+        PrivateKeyBase64,
     }
 }

@@ -24,5 +24,15 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             dataSource.Engine.Load();
             MigrationConnectionService.MigrateDataSource(dataSource.Engine);
         }
+
+        /// <summary>
+        /// The settings of the current data source shared by its users.
+        /// </summary>
+        public static Business.DataSourceSettings DataSourceSettings { get; set; } = new Business.DataSourceSettings();
+
+        /// <summary>
+        /// The user's own settings for the current data source ("my account settings").
+        /// </summary>
+        public static Business.DataSourceUserSettings UserSettings { get; set; } = new Business.DataSourceUserSettings();
     }
 }

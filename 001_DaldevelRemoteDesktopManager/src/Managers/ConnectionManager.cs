@@ -20,5 +20,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
             var result = string.Compare(x.Group, y.Group, StringComparison.CurrentCultureIgnoreCase);
             return result != 0 ? result : string.Compare(x.Name, y.Name, StringComparison.CurrentCultureIgnoreCase);
         }
+
+        internal static DataSourceSettings DataSourceSettings => DataSourceService.DataSourceSettings;
+
+        /// <summary>
+        /// The comment the user gives for viewing a password; none is asked for.
+        /// </summary>
+        internal static OpenSessionComment GetMessagePasswordViewed(Connection connection) => null;
     }
 }

@@ -11,5 +11,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
     static class HtmlExportManager
     {
         internal static string GetRowValueDate(DateTime? dateTime, bool longDateFormat = false) => HtmlExportService.GetRowValueDate(dateTime, longDateFormat);
+
+        internal static string Export(System.Collections.Generic.List<Connection> connections, string title, HtmlExportParameters parameters)
+            => HtmlExportService.Export(connections, title, parameters);
+
+        internal static string GetImageFromConnection(Connection connection) => HtmlExportService.GetImageFromConnection(connection);
     }
 }

@@ -50,5 +50,25 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 GlobalVariables["TIME"] = DateTime.Now.ToShortTimeString();
             }
         }
+
+        internal const string HostParentVariable = "$PARENT_HOST$";
+
+        internal const string HostVariable = "$HOST$";
+
+        internal const string HostWithoutDomainVariable = "$HOST_WITHOUT_DOMAIN$";
+
+        /// <summary>
+        /// "server.example.com" gives "server"; an IP address is given back as it is.
+        /// </summary>
+        internal static string GetHostWithoutDomain(string host)
+        {
+            if (string.IsNullOrEmpty(host) || System.Net.IPAddress.TryParse(host, out _))
+            {
+                return host;
+            }
+
+            var index = host.IndexOf('.');
+            return index > 0 ? host.Substring(0, index) : host;
+        }
     }
 }

@@ -6,5 +6,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
     public class SQLServerConnectionDataSource : BaseConnectionDataSource
     {
         public override DataSourceType DataSourceType => DataSourceType.SQLServer;
+
+        /// <summary>
+        /// While above 0, a lost database connection is not retried (see
+        /// ResilientDatabaseConnectionHandlingDisabler).
+        /// </summary>
+        public static int DisableResilientDatabaseConnectionHandling { get; set; }
     }
 }

@@ -1,0 +1,141 @@
+// Namespaces the business files name in their usings and that hold nothing the build uses yet.
+
+namespace Core
+{
+}
+
+namespace Daldevel.Automation.Data
+{
+}
+
+namespace Daldevel.CompilationDirectives
+{
+}
+
+namespace Daldevel.OPVault.Style
+{
+}
+
+namespace Daldevel.Offline.Otp
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.AddOn
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Connectors.ControlUp
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Connectors.CyberArkDashboard
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Connectors.Google.drive
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Connectors.ITerm2
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Connectors.Locale
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Connectors.Sql.DbSource
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Connectors.Terminal
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Editors.ControlUp
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Editors.CyberArkDashboard
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Editors.FileExplorer
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Editors.Host
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Editors.NativePortForward
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Editors.Sql.DataReport
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.NativeScp
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Utils
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Core.Utils
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.DataSource
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Enums
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Exceptions
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Json
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Managers.BusinessManager
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.NDM3.Core
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Model
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.ScriptConsole
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Shell
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Tools.Model
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.UserControls
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Utils
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Views
+{
+}

@@ -1,0 +1,57 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// The information kept about an entry: contact details and the server's web pages.
+    /// </summary>
+    [Serializable]
+    public class ConnectionMetaInformation
+    {
+        public string Address { get; set; }
+
+        public string Cell { get; set; }
+
+        public string City { get; set; }
+
+        public string Company { get; set; }
+
+        public string ContactDomain { get; set; }
+
+        public string ContactPassword { get; set; }
+
+        public string ContactUsername { get; set; }
+
+        public string Country { get; set; }
+
+        public string Email { get; set; }
+
+        public DateTime? Expiration { get; set; }
+
+        public string Fax { get; set; }
+
+        public string FirstName { get; set; }
+
+        public Gender Gender { get; set; }
+
+        public string LastName { get; set; }
+
+        public string Phone { get; set; }
+
+        public string ServerHomePageUrl { get; set; }
+
+        public string ServerRemoteManagementUrl { get; set; }
+
+        public string Skype { get; set; }
+
+        public string State { get; set; }
+
+        public string Title { get; set; }
+
+        public string Website { get; set; }
+
+        public string WorkPhone { get; set; }
+
+        public string ZipCode { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// When credentials are resolved.
+    /// </summary>
+    public enum CredentialResolveMode
+    {
+        Always,
+        WhenNecessary,
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// The settings of a document entry: its kind.
+    /// </summary>
+    [Serializable]
+    public class DocumentConnection
+    {
+        public string ConnectionSubType { get; set; }
+
+        public DocumentConnectionType DocumentType { get; set; }
+
+        public DocumentDataMode DocumentDataMode { get; set; }
+
+        /// <summary>
+        /// The size of the document in bytes; -1 when it is not known.
+        /// </summary>
+        public long Size { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// The kinds of documents.
+    /// </summary>
+    public enum DocumentConnectionType
+    {
+        Email,
+        Html,
+        OpenXmlDocument,
+        RDPSentinelPassword,
+        RichText,
+        Spreadsheet,
+        TextEditor,
+        Video,
+    }
+}

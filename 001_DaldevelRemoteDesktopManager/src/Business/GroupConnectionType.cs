@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// The kinds of folders.
+    /// </summary>
+    public enum GroupConnectionType
+    {
+        Folder,
+        Computer,
+    }
+}

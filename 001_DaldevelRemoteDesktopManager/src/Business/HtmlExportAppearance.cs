@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// The colours of an HTML overview.
+    /// </summary>
+    public enum HtmlExportAppearance
+    {
+        Default,
+        Dark,
+    }
+}

@@ -1,0 +1,16 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// A type of entry as the type pickers list it.
+    /// </summary>
+    public interface IConnectionTypeDescriptor
+    {
+        Daldevel.Drawing.Image DefaultSmallImage { get; }
+
+        string[] Keywords { get; }
+
+        string Name { get; }
+
+        string SvgName { get; }
+    }
+}

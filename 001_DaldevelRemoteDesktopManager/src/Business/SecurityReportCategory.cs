@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// The part of the security dashboard a setting belongs to.
+    /// </summary>
+    public enum SecurityReportCategory
+    {
+        Security,
+        Datasource,
+    }
+}

@@ -1,0 +1,17 @@
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager.Kernel
+{
+    /// <summary>
+    /// The actions run on entries.
+    /// </summary>
+    public static class ActionService
+    {
+        /// <summary>
+        /// The value as it is used: its variables expanded.
+        /// </summary>
+        public static string ResolveSensitiveOrPassword(Connection connection, string value)
+            => VariableManager.ExpandVariables(value);
+    }
+}

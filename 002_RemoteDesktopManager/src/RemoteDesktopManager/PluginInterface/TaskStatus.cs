@@ -1,0 +1,9 @@
+namespace RemoteDesktopManager.PluginInterface
+{
+    /// <summary>
+    /// The state of a plugin task.
+    /// </summary>
+    public enum TaskStatus
+    {
+    }
+}

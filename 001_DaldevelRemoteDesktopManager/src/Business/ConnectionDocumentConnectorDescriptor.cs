@@ -61,9 +61,8 @@ namespace Daldevel.RemoteDesktopManager.Business
                 Value = string.Join(", ", connection.AlternateHostList)
             });
 
-            // The password row is added only in shared viewing, and only when a password is
-            // present.
-            if (parameters.Mode == HtmlExportMode.SharedViewing)
+            // The password row is left out in shared viewing, and when no password is present.
+            if (parameters.Mode != HtmlExportMode.SharedViewing)
             {
                 var pwd = ConnectionTypeManager.GetHostPassword(connection, false);
                 if (!string.IsNullOrEmpty(pwd))

@@ -55,7 +55,7 @@ namespace Daldevel.RemoteDesktopManager.Business
                 new OverviewRow(){ClassName = "BankAccountOwner", Label = UIResources.lblAccountOwner, Value = de.BankAccountOwner},
                 new OverviewRow(){ClassName = "BankAccountNumber", Label = UIResources.lblAccountNumber, Value = de.BankAccountNumber},
                 new OverviewRow(){ClassName = "BankRoutingNumber", Label = UIResources.lblRoutingNumber, Value = de.BankRoutingNumber},
-                new OverviewRowPassword(UIResources.lblSecureCode, de.CreditCardSecureCode, 
+                new OverviewRowPassword(UIResources.lblSecureCode, de.BankPin, 
                     parameters.Password,
                     parameters.Mode != HtmlExportMode.Database &&
                     !SecurityManager.RevealPasswordDisabled &&

@@ -127,7 +127,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
             // For vault credentials, an empty CredentialInfo is returned and no host values are
             // read.
-            if (credentialManager.Category == CredentialCategory.Vault) return credentialInfo;
+            if (credentialManager?.Category == CredentialCategory.Vault) return credentialInfo;
 
             credentialInfo.UserName = ConnectionTypeService.GetHostUserName(connection, false);
             credentialInfo.Domain = ConnectionTypeService.GetHostDomain(connection, false);

@@ -91,9 +91,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public override string[] GetCsvColumns(Connection connection)
         {
-            // Only two column names, while the values list holds two entries per code; three codes
-            // give six values against these two columns.
-            var vals = new List<string>(new[] { "DoorLocation", "DoorCode" });
+            // Two columns per code, numbered from 1, in the order of GetCsvValues.
+            var vals = new List<string>();
+            for (var i = 1; i <= connection.DataEntry.GetDataEntryDoorCodeValues().Length; i++)
+                vals.AddRange(new[] { "DoorLocation" + i, "DoorCode" + i });
             return vals.ToArray();
         }
 

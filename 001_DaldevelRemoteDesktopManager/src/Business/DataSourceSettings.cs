@@ -42,5 +42,20 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// The largest document kept in offline copies, in bytes; 0 for no limit.
         /// </summary>
         public long OfflineDocumentMaxFileSizeByte { get; set; }
+
+        /// <summary>
+        /// Entries may not use their password as a variable.
+        /// </summary>
+        public bool DisablePasswordVariable { get; set; }
+
+        /// <summary>
+        /// The engine that rates the strength of passwords typed in this data source.
+        /// </summary>
+        public PasswordStrengthCalculator PasswordStrengthMethod { get; set; } = PasswordStrengthCalculator.Default;
+
+        /// <summary>
+        /// The data source uses security groups rather than permissions.
+        /// </summary>
+        public bool UseLegacySecurity { get; set; }
     }
 }

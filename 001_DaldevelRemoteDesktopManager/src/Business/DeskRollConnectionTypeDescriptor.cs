@@ -11,7 +11,7 @@ namespace Daldevel.RemoteDesktopManager.Business
     }
 
     /// <summary>
-    /// Embedded-only type whose credentials are written through the DeskRoll settings viewed as a
+    /// Embedded-only type whose credentials are kept in the DeskRoll settings viewed as a
     /// WebConnection.
     /// </summary>
     public class DeskRollConnectionTypeDescriptor : ConnectionTypeDescriptor
@@ -25,6 +25,10 @@ namespace Daldevel.RemoteDesktopManager.Business
             SupportCredentials = true;
             ConnectionCategory = ConnectionCategory.Other;
         }
+
+        public override string GetHostPassword(Connection connection, bool resolving = true) => ((WebConnection)connection.DeskRoll).Password;
+
+        public override string GetHostUserName(Connection connection) => ((WebConnection)connection.DeskRoll).UserName;
 
         /// <summary>
         /// Always reports success; there is no null check on the connection or its settings.

@@ -11,12 +11,18 @@ namespace Daldevel.RemoteDesktopManager.Business
         public HtmlDashboardPieChartSmallPanel(string title, int score, string securityLevel, Drawing.Color color, string url = null, params HtmlDashboardPieChartValue[] values) : base(title, true, url, null)
         {
             this.Score = score;
+            this.SecurityLevel = securityLevel;
+            this.Color = color;
             // Copies the slices into a new list, so later changes to the passed array do not
             // affect the panel.
             Values = new List<HtmlDashboardPieChartValue>(values);
         }
 
+        public Drawing.Color Color { get; set; }
+
         public int Score { get; set; }
+
+        public string SecurityLevel { get; set; }
 
         public List<HtmlDashboardPieChartValue> Values { get; set; }
     }

@@ -76,8 +76,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         #region Methods
 
         /// <summary>
-        /// Presence is tested by Name, but the value is then picked by FieldLabel. If no label
-        /// matches, the result is null.
+        /// The custom field is found by its Name; null when there is none or it has no value.
         /// </summary>
         public DataPrivateKey GetPrivateKey(CredentialsConnection credentialsConnection)
         {
@@ -88,7 +87,7 @@ namespace Daldevel.RemoteDesktopManager.Business
                     return null;
                 }
 
-                var privateKey = _record.Custom.FirstOrDefault(x => string.Equals(x.FieldLabel, credentialsConnection.KeeperPrivateKeyCustomFieldName, StringComparison.InvariantCultureIgnoreCase));
+                var privateKey = _record.Custom.FirstOrDefault(x => string.Equals(x.Name, credentialsConnection.KeeperPrivateKeyCustomFieldName, StringComparison.InvariantCultureIgnoreCase));
 
                 if (privateKey == null || privateKey.Value == null)
                 {

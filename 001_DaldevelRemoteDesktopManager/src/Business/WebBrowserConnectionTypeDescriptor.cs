@@ -87,7 +87,7 @@ namespace Daldevel.RemoteDesktopManager.Business
             SupportBuiltIn = true;
             // Names here must match the application names used for installation paths, or the
             // browser is not recognised.
-            SupportedApplications = new string[] { SAFARI_APPLICATION_NAME, GOOGLE_CHROME_APPLICATION_NAME, "Internet Explorer", "Mozilla Firefox", "Microsoft Edge", "Opera" };
+            SupportedApplications = new string[] { SAFARI_APPLICATION_NAME, GOOGLE_CHROME_APPLICATION_NAME, "Internet Explorer", FIREFOX_APPLICATION_NAME, "Microsoft Edge", "Opera" };
             SupportHostRepository = Managers.HostTypeManager.IsRepositorySupported;
 
             RegisterInstallationPaths();

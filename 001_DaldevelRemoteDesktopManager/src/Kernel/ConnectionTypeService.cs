@@ -25,6 +25,13 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
         private static readonly Lazy<Dictionary<ConnectionTypeDescriptor, ConnectionConnectorDescriptor>> Registry = new Lazy<Dictionary<ConnectionTypeDescriptor, ConnectionConnectorDescriptor>>(CreateRegistry);
 
+        /// <summary>
+        /// The types a new entry may have: the Free edition does not offer the types excluded from
+        /// it.
+        /// </summary>
+        public static ConnectionTypeDescriptor[] AvailableDescriptors
+            => Descriptors.Where(descriptor => !(descriptor.IsExcludedFromFree && RegistrationService.IsFreeEdition)).ToArray();
+
         public static ConnectionConnectorDescriptor[] ConnectorDescriptors => Registry.Value.Values.ToArray();
 
         public static ConnectionTypeDescriptor[] Descriptors => Registry.Value.Keys.ToArray();
@@ -47,6 +54,15 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             var descriptor = Find(connection);
             return descriptor == null ? null : Registry.Value[descriptor];
         }
+
+        /// <summary>
+        /// Where the program of one of the type's supported applications is installed; null for an
+        /// application the type does not support or that has no registered path.
+        /// </summary>
+        public static InstallationPathInfo FindInstallationPathInfo(ConnectionTypeDescriptor descriptor, string applicationName)
+            => descriptor.SupportedApplications.Contains(applicationName)
+                ? descriptor.InstallationPathInfoList.FirstOrDefault(info => info.ApplicationName == applicationName)
+                : null;
 
         public static int GetDefaultPort(Connection connection) => Find(connection)?.GetDefaultPort(connection) ?? -1;
 

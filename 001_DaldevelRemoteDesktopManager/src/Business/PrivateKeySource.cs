@@ -1,3 +1,4 @@
+// The business files also name this enum PrivateKeyType.
 global using PrivateKeyType = Daldevel.RemoteDesktopManager.Business.PrivateKeySource;
 
 namespace Daldevel.RemoteDesktopManager.Business

@@ -17,5 +17,50 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// Whether entries may stand in several folders at once.
         /// </summary>
         public bool AllowVirtualGroups { get; set; }
+
+        public bool CheckMinimalVersion { get; set; }
+
+        public bool CheckMinimalVersionLinux { get; set; }
+
+        public bool CheckMinimalVersionMac { get; set; }
+
+        /// <summary>
+        /// Remote desktop hosts are shown without their port in overviews.
+        /// </summary>
+        public bool HidePortInRDP { get; set; }
+
+        /// <summary>
+        /// The minimal program versions allowed on this data source, by platform.
+        /// </summary>
+        public string RDMMinimalVersion { get; set; }
+
+        public string RDMMinimalVersionLinux { get; set; }
+
+        public string RDMMinimalVersionMac { get; set; }
+
+        /// <summary>
+        /// Overviews show the credentials an entry resolves to, not the ones typed in it.
+        /// </summary>
+        public bool ResolveCredentialsInOverview { get; set; }
+
+        /// <summary>
+        /// The largest document kept in offline copies, in bytes; 0 for no limit.
+        /// </summary>
+        public long OfflineDocumentMaxFileSizeByte { get; set; }
+
+        /// <summary>
+        /// Entries may not use their password as a variable.
+        /// </summary>
+        public bool DisablePasswordVariable { get; set; }
+
+        /// <summary>
+        /// The engine that rates the strength of passwords typed in this data source.
+        /// </summary>
+        public PasswordStrengthCalculator PasswordStrengthMethod { get; set; } = PasswordStrengthCalculator.Default;
+
+        /// <summary>
+        /// The data source uses security groups rather than permissions.
+        /// </summary>
+        public bool UseLegacySecurity { get; set; }
     }
 }

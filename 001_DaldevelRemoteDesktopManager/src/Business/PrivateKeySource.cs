@@ -1,3 +1,6 @@
+// The business files also name this enum PrivateKeyType.
+global using PrivateKeyType = Daldevel.RemoteDesktopManager.Business.PrivateKeySource;
+
 namespace Daldevel.RemoteDesktopManager.Business
 {
     public enum PrivateKeySource
@@ -5,5 +8,10 @@ namespace Daldevel.RemoteDesktopManager.Business
         None,
         Data,
         File,
+        Connection,
+        ConnectionOverride,
+        Search,
+        MyPersonalKey,
+        PrivateKeyBase64,
     }
 }

@@ -172,5 +172,10 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
         private static string GetUserSettingsFileName(BaseConnectionDataSource dataSource)
             => Path.Combine(FileService.GetDataSourceDirectory(dataSource), "UserSettings.dat");
+
+        /// <summary>
+        /// The settings of the current data source shared by its users.
+        /// </summary>
+        public static Business.DataSourceSettings DataSourceSettings { get; set; } = new Business.DataSourceSettings();
     }
 }

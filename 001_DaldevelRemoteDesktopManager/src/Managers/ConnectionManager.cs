@@ -21,11 +21,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return result != 0 ? result : string.Compare(x.Name, y.Name, StringComparison.CurrentCultureIgnoreCase);
         }
 
-        /// <summary>
-        /// The settings of the current data source, as last read.
-        /// </summary>
-        internal static DataSourceSettings DataSourceSettings { get; private set; }
-
         internal static bool IsReadyOrOffline => DataSourceService.IsReadyOrOffline;
 
         /// <summary>
@@ -33,7 +28,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         internal static void RefreshDataSourceSettings()
         {
-            DataSourceSettings = DataSource?.GetDataSourceSettings();
+            DataSourceService.DataSourceSettings = DataSource?.GetDataSourceSettings() ?? new DataSourceSettings();
         }
+
+        /// <summary>
+        /// The settings of the current data source, as last read.
+        /// </summary>
+        internal static DataSourceSettings DataSourceSettings => DataSourceService.DataSourceSettings;
+
+        /// <summary>
+        /// The comment the user gives for viewing a password; none is asked for.
+        /// </summary>
+        internal static OpenSessionComment GetMessagePasswordViewed(Connection connection) => null;
     }
 }

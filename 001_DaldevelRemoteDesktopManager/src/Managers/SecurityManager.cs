@@ -1,4 +1,6 @@
 using System;
+using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager.Managers
@@ -7,18 +9,36 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// The signed-in user of the current data source and the user's rights. A data source without
     /// users of its own (one that is not signed in to) is administered by whoever opens it.
     /// </summary>
-    static class SecurityManager
+    static partial class SecurityManager
     {
+        internal static string CurrentLoggedUserName => CurrentUser?.Name ?? Environment.UserName;
+
         internal static bool IsAdministrator
         {
             get
             {
                 var dataSource = DataSourceService.DataSource;
-                var user = dataSource?.Security.GetUser();
+                var user = CurrentUser;
                 return user == null ? dataSource == null || !dataSource.SupportLogOff : user.UserSecurity.IsAdministrator;
             }
         }
 
-        internal static Guid? UserInfoID => DataSourceService.DataSource?.Security.GetUser()?.ID;
+        /// <summary>
+        /// The policy forbids revealing passwords to anyone.
+        /// </summary>
+        internal static bool RevealPasswordDisabled => PolicyManager.Policy.DisableRevealPassword;
+
+        internal static Guid? UserInfoID => CurrentUser?.ID;
+
+        internal static string UserInfoIDValue => UserInfoID?.ToString() ?? string.Empty;
+
+        private static UserEntity CurrentUser => DataSourceService.DataSource?.Security.GetUser();
+
+        /// <summary>
+        /// Whether the user may see the protected password of the entry: administrators may, other
+        /// users when their account allows it.
+        /// </summary>
+        internal static bool AllowRevealPassword(Connection connection, bool showMessage = true)
+            => connection != null && (IsAdministrator || CurrentUser?.AllowRevealPassword == true);
     }
 }

@@ -19,5 +19,19 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
         /// The name shown for the user: the full name when known, else the user name.
         /// </summary>
         public string Display { get; set; }
+
+        /// <summary>
+        /// The user may reveal the protected passwords of entries.
+        /// </summary>
+        public bool AllowRevealPassword { get; set; }
+
+        [System.Xml.Serialization.XmlIgnore]
+        public bool IsAdministrator
+        {
+            get => this.UserSecurity.IsAdministrator;
+            set => this.UserSecurity.IsAdministrator = value;
+        }
+
+        public string[] Roles { get; set; } = new string[0];
     }
 }

@@ -1,13 +1,19 @@
-// Stand-in for the server's web API models (Daldevel.Server), written from the client's calls.
 using System;
 
-namespace Daldevel.Server.Models
+namespace Daldevel.RemoteDesktopManager.Business.Entities
 {
     /// <summary>
     /// What a server tells about itself: what it supports and its limits.
     /// </summary>
     public class WebServerInfo
     {
+        /// <summary>
+        /// The Azure application the server signs its users in with.
+        /// </summary>
+        public string AzureClientID { get; set; }
+
+        public string AzureTenantID { get; set; }
+
         public bool BackupEnabled { get; set; }
 
         public bool DaldevelGatewayEnabled { get; set; }

@@ -1,21 +1,29 @@
 namespace Client
 {
-    using System.IO;
     using Client.Windows;
-    using Daldevel.RemoteDesktopManager.Business.DataSources;
     using Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Managers;
 
     public static class Program
     {
+        /// <summary>
+        /// Starts the program; an argument may be an rdm:// link naming the data source and the
+        /// entry to show.
+        /// </summary>
         public static void Main(string[] args)
         {
             OptionService.LoadOptions();
+            OptionService.LoadOptionsSensitive();
             LocalizationService.Initialize(OptionService.Options.CurrentLanguage);
+            foreach (var argument in args)
+            {
+                ProtocolHandlerManager.Process(argument);
+            }
+
             Gtk.Application.Init();
             ThreadManager.Initialize();
 
-            DataSourceService.Open(new SQLiteConnectionDataSource { Database = Path.Combine(FileService.LocalApplicationDirectory, "Connections.db"), Name = Daldevel.RemoteDesktopManager.Properties.UIResources.gbLocalDataSource });
+            DataSourceService.Open(DataSourceService.FindDataSource(AutoOpenManager.DataSourceID) ?? DataSourceService.GetDefaultDataSource());
 
             var mainWindow = new MainWindow();
             UIManager.FrmMain = mainWindow;
@@ -23,6 +31,7 @@ namespace Client
 
             Gtk.Application.Run();
             OptionService.SaveOptions(false);
+            OptionService.SaveOptionsSensitive();
         }
     }
 }

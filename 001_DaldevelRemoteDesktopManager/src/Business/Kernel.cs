@@ -45,6 +45,11 @@ namespace Daldevel.RemoteDesktopManager.Business
             public static string GetEnumText<T>(T enumValue) => Daldevel.RemoteDesktopManager.Kernel.LocalizationService.GetEnumText(enumValue);
         }
 
+        public static class ReportService
+        {
+            public static ReportDescriptor GetReportDescriptor(System.Guid reportID) => Daldevel.RemoteDesktopManager.Kernel.ReportService.GetReportDescriptor(reportID);
+        }
+
         public static class OptionService
         {
             public static IOption Options => Daldevel.RemoteDesktopManager.Kernel.OptionService.Options;

@@ -19,14 +19,15 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         public static BaseConnectionDataSource DataSource { get; set; }
 
         /// <summary>
-        /// Makes the data source the current one: signs in, reads its entries and brings them to
-        /// the current data version.
+        /// Makes the data source the current one: signs in, reads its settings and entries and
+        /// brings them to the current data version.
         /// </summary>
         public static void Open(BaseConnectionDataSource dataSource)
         {
             DataSource?.Logoff(false);
             DataSource = dataSource;
             dataSource.Login();
+            ConnectionManager.RefreshDataSourceSettings();
             dataSource.Engine.Load();
             MigrationConnectionService.MigrateDataSource(dataSource.Engine);
         }

@@ -10,5 +10,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
     {
         internal static string GenerateOpenConnectionUri(Connection connection)
             => NavigationInternalService.GenerateOpenConnectionUri(connection);
+
+        internal static bool IsInternal(System.Uri uri)
+            => NavigationInternalService.IsInternal(uri);
     }
 }

@@ -1,11 +1,13 @@
 namespace Client.Windows
 {
+    using System;
     using System.Collections.Generic;
     using System.Linq;
     using Client.Helpers;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Forms;
     using Daldevel.RemoteDesktopManager.Kernel;
+    using Daldevel.RemoteDesktopManager.Managers;
     using Gtk;
     using UI = Gtk.Builder.ObjectAttribute;
 
@@ -29,6 +31,7 @@ namespace Client.Windows
         {
             builder.Autoconnect(this);
             this.RefreshView(false);
+            this.SelectConnection(AutoOpenManager.ConnectionIDs.FirstOrDefault());
         }
 
         /// <summary>
@@ -99,6 +102,24 @@ namespace Client.Windows
             var parent = this.GetFolderNode(nodes, separator < 0 ? string.Empty : path.Substring(0, separator), folders);
             var folder = folders.FirstOrDefault(f => string.Equals(f.GroupMain.Trim('\\'), path, System.StringComparison.CurrentCultureIgnoreCase));
             return nodes[path] = this.storeEntries.AppendValues(parent, path.Substring(separator + 1), folder);
+        }
+
+        /// <summary>
+        /// Selects the row of the entry, showing it; an entry not in the tree selects nothing.
+        /// </summary>
+        public void SelectConnection(Guid id)
+        {
+            this.storeEntries.Foreach((model, path, iter) =>
+            {
+                if ((model.GetValue(iter, ColumnConnection) as Connection)?.ID != id || id == Guid.Empty)
+                {
+                    return false;
+                }
+
+                this.tvEntries.ExpandToPath(path);
+                this.tvEntries.Selection.SelectIter(iter);
+                return true;
+            });
         }
 
         private void OnDeleteEvent(object sender, DeleteEventArgs args)

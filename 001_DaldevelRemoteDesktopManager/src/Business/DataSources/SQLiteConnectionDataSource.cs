@@ -27,6 +27,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         private const string MasterKeySaltName = "MasterKeySalt";
         private const string MasterKeyCheckName = "MasterKeyCheck";
         private const string MasterKeyCheckText = "MasterKeyCheck";
+        private const string DataSourceSettingsName = "DataSourceSettings";
         private const int KeyIterations = 100000;
 
         private static readonly string[] Schema =
@@ -109,6 +110,15 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             return this.Execute(database, "DELETE FROM Connections WHERE ID = $id", ("$id", connection.ID.ToString())) > 0;
         }
 
+        /// <summary>
+        /// The settings kept in the database; the defaults until some are saved.
+        /// </summary>
+        public override DataSourceSettings GetDataSourceSettings()
+        {
+            var xml = this.ReadInfo(DataSourceSettingsName);
+            return xml == null ? new DataSourceSettings() : SerializationManager.LoadObjectFromString<DataSourceSettings>(this.Unprotect(xml));
+        }
+
         public override Connection[] GetConnections()
         {
             using var database = this.Open();
@@ -151,6 +161,12 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
             this.masterKey = null;
             return false;
+        }
+
+        public override void SaveDataSourceSettings(DataSourceSettings dataSourceSettings)
+        {
+            using var database = this.Open();
+            this.WriteInfo(database, DataSourceSettingsName, this.Protect(SerializationManager.SaveObjectToString(dataSourceSettings)));
         }
 
         public override bool? SaveConnection(Connection connection)

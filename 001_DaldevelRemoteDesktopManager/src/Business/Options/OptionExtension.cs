@@ -18,5 +18,10 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
         /// The encrypted configuration of the Keeper client.
         /// </summary>
         public string KeeperJsonConfiguration { get; set; }
+
+        /// <summary>
+        /// The refresh tokens of the sign-in service, one per user name.
+        /// </summary>
+        public List<LucidRefreshToken> LucidRefreshTokens { get; set; } = new List<LucidRefreshToken>();
     }
 }

@@ -1,0 +1,110 @@
+namespace Client.Tests.Managers
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using Daldevel.RemoteDesktopManager.Business;
+    using Daldevel.RemoteDesktopManager.Business.DataSources;
+    using Daldevel.RemoteDesktopManager.Business.Options;
+    using Daldevel.RemoteDesktopManager.Kernel;
+    using Daldevel.RemoteDesktopManager.Managers;
+    using Xunit;
+    using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
+
+    /// <summary>
+    /// The options files (A2), rdm:// links (A3) and the texts of the program (A6), as the
+    /// running program uses them.
+    /// </summary>
+    [Collection("Gtk")]
+    public class OptionsAndLinksTests
+    {
+        private readonly GtkProgram program;
+
+        public OptionsAndLinksTests(GtkProgram program) => this.program = program;
+
+        [Fact]
+        public void OptionsAreSavedToTheirFilesAndReadBack()
+        {
+            var sqlite = Assert.IsType<SQLiteConnectionDataSource>(DataSourceService.DataSource);
+            Assert.Equal(Path.Combine(FileService.LocalApplicationDirectory, "Connections.db"), sqlite.Database);
+            Assert.True(File.Exists(sqlite.Database));
+
+            OptionManager.Options.MRUMaxItem = 25;
+            OptionManager.OptionExtension.LucidRefreshTokens.Clear();
+            LucidManager.AddRefreshToken("Jane", "token-1");
+            OptionManager.SaveOptions();
+            OptionManager.SaveOptionsSensitive();
+            var deviceKey = LucidManager.GetOrSetDeviceKey();
+
+            Assert.Contains("<MRUMaxItem>25</MRUMaxItem>", File.ReadAllText(FileService.CurrentOptionFileName));
+            Assert.DoesNotContain("TrayiconIncludeRestore", File.ReadAllText(FileService.CurrentOptionFileName));
+            OptionService.LoadOptions();
+            OptionService.LoadOptionsSensitive();
+
+            Assert.Equal(25, OptionManager.Options.MRUMaxItem);
+            Assert.Equal("token-1", LucidManager.GetRefreshToken("jane"));
+            Assert.Equal(deviceKey.Key, LucidManager.GetDeviceKey().Key);
+            Assert.Equal(sqlite.ID, Assert.Single(OptionManager.OptionSensitive.DataSources).ID);
+            OptionManager.LoadDefaultOption();
+            OptionManager.SaveOptions();
+        }
+
+        [Fact]
+        public void LinkGivenToTheProgramNamesTheEntryToShow()
+        {
+            var entry = new Connection { Name = "web01", Group = "Servers", ConnectionType = ConnectionType.WebBrowser };
+            DataSourceService.DataSource.SaveConnection(entry);
+            try
+            {
+                var link = ProtocolHandlerManager.GenerateUri(entry, ProtocolHandlerAction.Edit);
+                Assert.Equal($"rdm://edit?DataSource={DataSourceService.DataSource.ID}&Repository=&Session={entry.ID}", link);
+
+                Assert.Null(ProtocolHandlerManager.Process(link));
+                Assert.Equal(ProtocolHandlerAction.Edit, AutoOpenManager.Action);
+                Assert.Equal(DataSourceService.DataSource.ID, AutoOpenManager.DataSourceID);
+                Assert.Equal(new[] { entry.ID }, AutoOpenManager.ConnectionIDs);
+
+                var selected = this.program.Run(() =>
+                {
+                    UIManager.FrmMain.RefreshView(true);
+                    ((Client.Windows.MainWindow)UIManager.FrmMain).SelectConnection(AutoOpenManager.ConnectionIDs[0]);
+                    return UIManager.FrmMain.TreeSource.CurrentConnection?.ID;
+                });
+                Assert.Equal(entry.ID, selected);
+            }
+            finally
+            {
+                DataSourceService.DataSource.DeleteConnection(entry);
+            }
+        }
+
+        [Fact]
+        public void LinkFieldsFollowTheirPrecedenceAndUnknownLinksAreIgnored()
+        {
+            ProtocolHandlerManager.Process("rdm://find?Hostname=fallback&Title=plain&TabTitle=wins&Filter=\"a/b\"");
+            Assert.Equal((ProtocolHandlerAction.Find, "fallback", "wins", "a/b"), (AutoOpenManager.Action, AutoOpenManager.HostName, AutoOpenManager.TabTitle, AutoOpenManager.Filter));
+
+            AutoOpenManager.Action = ProtocolHandlerAction.None;
+            ProtocolHandlerManager.Process("rdm://unknown?Host=x");
+            ProtocolHandlerManager.Process("rdm://open?Title=nothing-to-open");
+            Assert.Equal(ProtocolHandlerAction.None, AutoOpenManager.Action);
+
+            DropBoxManager.OAuth2State = "expected";
+            ProtocolHandlerManager.Process("rdm://dropboxlogin#access_token=abc&state=forged");
+            Assert.Null(DropBoxManager.DropboxAccessToken);
+            ProtocolHandlerManager.Process("rdm://dropboxlogin#access_token=abc&state=expected");
+            Assert.Equal("abc", DropBoxManager.DropboxAccessToken);
+        }
+
+        [Fact]
+        public void EnumTextsAndLanguagesComeFromTheResources()
+        {
+            Assert.Equal(Daldevel.RemoteDesktopManager.Properties.BusinessResources.DefaultBoolean_Default, LocalizationManager.GetEnumText(DefaultBoolean.Default));
+            Assert.Equal("Nebula", LocalizationManager.GetEnumText(LinuxUITheme.Nebula));
+            var languages = LocalizationManager.LanguageInfos;
+            Assert.Equal(string.Empty, languages[0].CultureName);
+            Assert.Contains(languages, l => l.CultureName == "en");
+            Assert.Equal(LocalizationManager.OriginalCultureInfo, LocalizationManager.CreateCultureInfo(string.Empty));
+        }
+    }
+}

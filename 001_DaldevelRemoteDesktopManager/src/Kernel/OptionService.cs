@@ -16,6 +16,8 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
         private static event EventHandler BeforeSaveAllOptionExtension;
 
+        public static string GoogleAuthenticatorAccountNameOverride => Options.GoogleAuthenticatorAccountNameOverride;
+
         public static OptionEncryption OptionEncryption { get; } = new OptionEncryption();
 
         public static OptionExtension OptionExtension { get; private set; } = new OptionExtension();

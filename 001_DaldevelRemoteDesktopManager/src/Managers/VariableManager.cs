@@ -11,6 +11,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static readonly Dictionary<string, string> GlobalVariables = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
+        /// Expands the environment variables written %NAME%.
+        /// </summary>
+        internal static string ExpandEnvironmentVariables(string value)
+            => string.IsNullOrEmpty(value) ? value : Environment.ExpandEnvironmentVariables(value);
+
+        /// <summary>
         /// Expands the global variables, then the environment variables written %NAME%.
         /// </summary>
         internal static string ExpandVariables(string value)
@@ -34,6 +40,54 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
 
             return Environment.ExpandEnvironmentVariables(value);
+        }
+
+        /// <summary>
+        /// Replaces in the text the variables of the entry ($NAME$, $HOST$ and the host forms,
+        /// $DOMAIN$, $GROUP$, and $PASSWORD$ when <paramref name="allowPassword"/>), then, when
+        /// asked, the global variables and the environment variables. A replaced value is put in
+        /// double quotes with <paramref name="quoteValues"/>. Variables in the values are replaced
+        /// too, down to <paramref name="depth"/> further passes.
+        /// </summary>
+        internal static string ReplaceVariables(string value, bool allowPassword, bool includeGlobalVariables, Business.Connection connection, int depth, bool includeEnvironmentVariables, bool quoteValues)
+        {
+            if (string.IsNullOrEmpty(value))
+            {
+                return value;
+            }
+
+            var host = connection?.Host ?? string.Empty;
+            var entryVariables = new Dictionary<string, string>
+            {
+                ["NAME"] = connection?.Name,
+                [HostVariable.Trim('$')] = host,
+                [HostParentVariable.Trim('$')] = host,
+                [HostWithoutDomainVariable.Trim('$')] = GetHostWithoutDomain(host),
+                ["DOMAIN"] = connection?.HostDomain,
+                ["GROUP"] = connection?.Group,
+            };
+            if (allowPassword)
+            {
+                entryVariables["PASSWORD"] = connection?.HostPassword;
+            }
+
+            var result = value;
+            foreach (var variable in entryVariables)
+            {
+                var text = variable.Value ?? string.Empty;
+                result = result.Replace("$" + variable.Key + "$", quoteValues ? "\"" + text + "\"" : text, StringComparison.OrdinalIgnoreCase);
+            }
+
+            if (includeGlobalVariables)
+            {
+                result = ExpandVariables(result);
+            }
+            else if (includeEnvironmentVariables)
+            {
+                result = ExpandEnvironmentVariables(result);
+            }
+
+            return depth > 0 && result != value ? ReplaceVariables(result, allowPassword, includeGlobalVariables, connection, depth - 1, includeEnvironmentVariables, quoteValues) : result;
         }
 
         /// <summary>

@@ -630,6 +630,18 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         protected virtual BaseResultEntity SaveLicense(DataSourceLicense[] licenses)
             => new BaseResultEntity { Result = SaveResult.Error, ErrorMessage = "This data source keeps no licences." };
 
+        /// <summary>
+        /// The Duo application the data source checks its users' second factor with, and the
+        /// user name it checks (variables allowed).
+        /// </summary>
+        public string DuoApiHostname { get; set; }
+
+        public string DuoIntegrationKey { get; set; }
+
+        public string DuoSecretKey { get; set; }
+
+        public string DuoUsername { get; set; }
+
         private T Adopt<T>(T subDataSource) where T : SubDataSource
         {
             subDataSource.Parent = this;

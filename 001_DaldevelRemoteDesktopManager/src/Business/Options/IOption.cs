@@ -28,6 +28,12 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 
         GroupEntryAction DefaultGroupEntryAction { get; set; }
 
+        /// <summary>
+        /// The account name second-factor apps show for this program; empty for the program's
+        /// name.
+        /// </summary>
+        string GoogleAuthenticatorAccountNameOverride { get; set; }
+
         bool DisableDragAndDrop { get; set; }
 
         bool DisableLicensesWarnings { get; set; }

@@ -18,6 +18,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
             this.CurrentLanguage = string.Empty;
             this.DuplicateEntryStartAtFormat = " ({0})";
             this.DuplicateEntrySuffix = " - Copy";
+            this.GoogleAuthenticatorAccountNameOverride = string.Empty;
             this.MRUMaxItem = 10;
             this.TrayiconIncludeDataSources = true;
             this.TrayiconIncludeMaximize = true;
@@ -83,6 +84,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 
         [DefaultValue(DuplicateEntrySuffixMethod.Suffix)]
         public DuplicateEntrySuffixMethod DuplicateEntrySuffixMethod { get; set; }
+
+        [DefaultValue("")]
+        public string GoogleAuthenticatorAccountNameOverride { get; set; }
 
         [DefaultValue(JumpDisplayClue.Default)]
         public JumpDisplayClue JumpDisplayClue { get; set; }

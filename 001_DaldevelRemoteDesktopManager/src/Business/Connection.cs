@@ -200,5 +200,10 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// </summary>
         [XmlIgnore]
         public string WebBrowserUrlMain => (this.WebBrowserUrl ?? string.Empty).Split(';')[0].Trim();
+
+        /// <summary>
+        /// The ID of the credential entry this entry takes its credentials from.
+        /// </summary>
+        public string CredentialConnectionID { get; set; }
     }
 }

@@ -96,6 +96,32 @@ namespace Client.Tests.Managers
             Assert.Equal(new[] { "https://links.example/redirection/1;" + TrackingManager.CampaignHelp }, opener.WaitForArguments());
         }
 
+        [Fact]
+        public void ReportTemplatesProfilerLogAndPasswordServerKeysDoTheirWork()
+        {
+            Assert.Contains("{{#each Rows}}", ReportManager.ConnectionStatusReportTemplate);
+            Assert.Null(ReportManager.GetResourceContent("Missing.html"));
+            Assert.Equal("<style type=\"text/css\" >\r\np{}\r\n</style>", ManifestManager.PrepareCssText("p{}"));
+
+            Assert.Equal(PleasantPasswordManager.GenerateDictionaryKey("host", "jane"), PleasantPasswordManager.GenerateDictionaryKey("host", "jane"));
+            Assert.NotEqual(PleasantPasswordManager.GenerateDictionaryKey("host", "jane"), PleasantPasswordManager.GenerateDictionaryKey("host;jane", string.Empty));
+
+            var options = (Daldevel.RemoteDesktopManager.Business.Options.Option)OptionManager.Options;
+            options.DebugLevel = DebugLevel.Profiler3;
+            try
+            {
+                ProfileManager.LogDebug(ProfileManager.CLEAR);
+                ProfileManager.LogDebug("loaded 3 entries", ProfilerLevel.LoadDetails, true);
+                Assert.EndsWith("[LoadDetails]     loaded 3 entries", System.IO.File.ReadAllText(Daldevel.RemoteDesktopManager.Kernel.ProfileService.ProfilerFileName).TrimEnd());
+            }
+            finally
+            {
+                options.DebugLevel = DebugLevel.None;
+            }
+
+            Assert.False(ProfileManager.IsEnabled);
+        }
+
         private static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);

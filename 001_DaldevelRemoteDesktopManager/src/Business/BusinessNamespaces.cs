@@ -1,5 +1,9 @@
 // Namespaces the business files name in their usings and that hold nothing the build uses yet.
 
+namespace Client.Enums
+{
+}
+
 namespace Core
 {
 }

@@ -1,3 +1,6 @@
+// The preferences pages name this enum without importing its namespace.
+global using CredentialEntryAction = Daldevel.RemoteDesktopManager.Business.CredentialEntryAction;
+
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>

@@ -1,3 +1,6 @@
+// The preferences pages name this enum without importing its namespace.
+global using DataEntryAction = Daldevel.RemoteDesktopManager.Business.DataEntryAction;
+
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>

@@ -1,3 +1,6 @@
+// The preferences pages name this enum without importing its namespace.
+global using DuplicateEntrySuffixMethod = Daldevel.RemoteDesktopManager.Business.DuplicateEntrySuffixMethod;
+
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>

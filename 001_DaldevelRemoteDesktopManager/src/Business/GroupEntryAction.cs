@@ -1,3 +1,6 @@
+// The preferences pages name this enum without importing its namespace.
+global using GroupEntryAction = Daldevel.RemoteDesktopManager.Business.GroupEntryAction;
+
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>

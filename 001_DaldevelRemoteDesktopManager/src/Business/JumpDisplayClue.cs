@@ -1,3 +1,6 @@
+// The preferences pages name this enum without importing its namespace.
+global using JumpDisplayClue = Daldevel.RemoteDesktopManager.Business.JumpDisplayClue;
+
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>

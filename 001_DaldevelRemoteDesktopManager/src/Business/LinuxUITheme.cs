@@ -1,3 +1,6 @@
+// The preferences pages name this enum without importing its namespace.
+global using LinuxUITheme = Daldevel.RemoteDesktopManager.Business.LinuxUITheme;
+
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>

@@ -1,3 +1,6 @@
+// The preferences pages name this enum without importing its namespace.
+global using ShortcutOverlayMode = Daldevel.RemoteDesktopManager.Business.ShortcutOverlayMode;
+
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>

@@ -47,11 +47,12 @@ namespace Client.Views.Preferences.UserInterfacePreferences
 
 
         /// <summary>
-        /// Only the three check boxes are written back; the shortcut overlay and jump clue
-        /// selections are not read here.
+        /// Writes the two combo box selections and the three check boxes back.
         /// </summary>
         public bool Save()
         {
+            if (cbShortcutOverlay.GetActiveIter(out Gtk.TreeIter overlay)) OptionManager.Options.ShortcutOverlayMode = (ShortcutOverlayMode)storeShortcutOverlay.GetValue(overlay, 1);
+            if (cbJumpDisplayClue.GetActiveIter(out Gtk.TreeIter clue)) OptionManager.Options.JumpDisplayClue = (JumpDisplayClue)storeJumpDisplayClue.GetValue(clue, 1);
             OptionManager.Options.AutoFocusTabOnItemSelect = chkAutoFocusTabOnItemSelect.Active;
             OptionManager.Options.AutoFocusItemOnTabSelect = chkAutoFocusItemOnTabSelect.Active;
             OptionManager.Options.DisableDragAndDrop = chkDisableDragAndDrop.Active;

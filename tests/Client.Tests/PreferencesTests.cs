@@ -1,0 +1,129 @@
+namespace Client.Tests
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using Client.Helpers;
+    using Client.Views.Preferences;
+    using Client.Windows;
+    using Daldevel.RemoteDesktopManager;
+    using Daldevel.RemoteDesktopManager.Business;
+    using Daldevel.RemoteDesktopManager.Kernel;
+    using Daldevel.RemoteDesktopManager.Managers;
+    using Daldevel.RemoteDesktopManager.Properties;
+    using Xunit;
+    using CheckButton = global::Gtk.CheckButton;
+    using ComboBox = global::Gtk.ComboBox;
+    using Entry = global::Gtk.Entry;
+    using Label = global::Gtk.Label;
+    using MessageDialog = global::Gtk.MessageDialog;
+    using ResponseType = global::Gtk.ResponseType;
+    using Stack = global::Gtk.Stack;
+
+    /// <summary>
+    /// The preferences pages (E1), through the options file. Each test
+    /// gives back the options files and the options the program had.
+    /// </summary>
+    [Collection("Gtk")]
+    public class PreferencesTests : IDisposable
+    {
+        private readonly GtkProgram program;
+        private readonly string[] files = { FileService.CurrentOptionFileName, Path.ChangeExtension(FileService.CurrentOptionFileName, ".Extension.xml") };
+        private readonly string[] contents;
+
+        public PreferencesTests(GtkProgram program)
+        {
+            this.program = program;
+            this.contents = this.files.Select(file => File.Exists(file) ? File.ReadAllText(file) : null).ToArray();
+        }
+
+        public void Dispose()
+        {
+            for (var i = 0; i < this.files.Length; i++)
+            {
+                if (this.contents[i] == null)
+                {
+                    File.Delete(this.files[i]);
+                }
+                else
+                {
+                    File.WriteAllText(this.files[i], this.contents[i]);
+                }
+            }
+
+            OptionService.LoadOptions();
+        }
+
+        [Fact]
+        public void UserInterfacePagesAreSavedToTheOptionsFile()
+        {
+            string[] titles = null;
+            var themeNoticeShown = false;
+            this.program.Run(() => Ui.WhenShown<PreferencesWindow>(window =>
+            {
+                var pages = Ui.Field<Stack>(window, "stack").Children.Cast<BasePreferencesView>().ToDictionary(page => page.Name);
+                titles = pages.Values.Select(page => page.Title).ToArray();
+
+                Ui.Field<ComboBox>(pages["userInterface"], "cbTheme").SetValue<LinuxUITheme>(value => value == LinuxUITheme.Dark);
+                themeNoticeShown = Ui.Field<Label>(pages["userInterface"], "txtThemeChanges").Visible;
+                Ui.Field<CheckButton>(pages["userInterface"], "chkMaskThePassword").Active = true;
+                Ui.Field<CheckButton>(pages["dashboard"], "chkAutoFocusDashboard").Active = true;
+                Ui.Field<CheckButton>(pages["favorites"], "chkShowFavoriteIcon").Active = true;
+                Ui.Field<ComboBox>(pages["taskbar"], "cbTrayiconVisibility").SetValue<UIElementVisibility>(value => value == UIElementVisibility.Never);
+                Ui.Field<CheckButton>(pages["taskbar"], "chkTrayiconIncludeVaults").Active = true;
+                Ui.Field<ComboBox>(pages["treeView"], "cbShortcutOverlay").SetValue<ShortcutOverlayMode>(value => value == ShortcutOverlayMode.Always);
+                Ui.Field<ComboBox>(pages["treeView"], "cbJumpDisplayClue").SetValue<JumpDisplayClue>(value => value == JumpDisplayClue.Never);
+                Ui.Field<CheckButton>(pages["treeView"], "chkDisableDragAndDrop").Active = true;
+                Ui.Button(window, UIResources.butOk).Click();
+            }));
+            UIService.ShowPreferences();
+
+            Assert.Equal(new[] { UIResources.butUserInterface, UIResources.butDashboard, UIResources.butFavorites, UIResources.butTrayiconTaskbar, UIResources.butTreeView, UIResources.butTypes }, titles);
+            Assert.True(themeNoticeShown);
+            OptionService.LoadOptions();
+            var options = OptionManager.Options;
+            Assert.Equal((LinuxUITheme.Dark, true, true, true), (options.LinuxTheme, options.SaveViewPasswordMaskPasswordState, options.AutoFocusDashboard, options.ShowFavoriteInConnectionList));
+            Assert.Equal((UIElementVisibility.Never, true), (options.TrayiconVisibility, options.TrayiconIncludeVaults));
+            Assert.Equal((ShortcutOverlayMode.Always, JumpDisplayClue.Never, true), (options.ShortcutOverlayMode, options.JumpDisplayClue, options.DisableDragAndDrop));
+        }
+
+        [Fact]
+        public void SessionTypePageNeedsANumberInTheStartAtFormat()
+        {
+            string error = null;
+            bool formatShown = false, suffixShown = true, stillOpen = false;
+            this.program.Run(() => Ui.WhenShown<PreferencesWindow>(window =>
+            {
+                var page = Ui.Field<Stack>(window, "stack").Children.Cast<BasePreferencesView>().Single(child => child.Name == "sessionType");
+                Ui.Field<ComboBox>(page, "cbDataEntryAction").SetValue<DataEntryAction>(value => value == DataEntryAction.Start);
+                Ui.Field<ComboBox>(page, "cbCredentialEntryAction").SetValue<CredentialEntryAction>(value => value == CredentialEntryAction.CopyPassword);
+                Ui.Field<ComboBox>(page, "cbGroupEntryAction").SetValue<GroupEntryAction>(value => value == GroupEntryAction.OpenAll);
+                Ui.Field<ComboBox>(page, "cbDuplicateEntrySuffixMethod").SetValue<DuplicateEntrySuffixMethod>(value => value == DuplicateEntrySuffixMethod.StartAtNumber);
+                formatShown = Ui.Field<Entry>(page, "txtStartAtFormat").Visible;
+                suffixShown = Ui.Field<Entry>(page, "txtDuplicateEntrySuffix").Visible;
+
+                Ui.Field<Entry>(page, "txtStartAtFormat").Text = " (copy)";
+                Ui.WhenShown<MessageDialog>(dialog =>
+                {
+                    error = dialog.Text;
+                    dialog.Respond(ResponseType.Ok);
+                });
+                Ui.Button(window, UIResources.butOk).Click();
+                stillOpen = window.Visible;
+
+                Ui.Field<Entry>(page, "txtStartAtFormat").Text = " (copy 2)";
+                Ui.Button(window, UIResources.butOk).Click();
+            }));
+            UIService.ShowPreferences();
+
+            Assert.True(formatShown);
+            Assert.False(suffixShown);
+            Assert.Equal(MsgResources.DuplicateStartAtNumberFormatIsNotValid, error);
+            Assert.True(stillOpen);
+            OptionService.LoadOptions();
+            var options = OptionManager.Options;
+            Assert.Equal((DuplicateEntrySuffixMethod.StartAtNumber, " (copy 2)"), (options.DuplicateEntrySuffixMethod, options.DuplicateEntryStartAtFormat));
+            Assert.Equal((DataEntryAction.Start, CredentialEntryAction.CopyPassword, GroupEntryAction.OpenAll), (options.DefaultDataEntryAction, options.DefaultCredentialEntryAction, options.DefaultGroupEntryAction));
+        }
+    }
+}

@@ -21,7 +21,7 @@ namespace Client.Tests
     using Stack = global::Gtk.Stack;
 
     /// <summary>
-    /// The preferences pages (E1), through the options file. Each test
+    /// The preferences pages (E1) and the update window (E2), through the options file. Each test
     /// gives back the options files and the options the program had.
     /// </summary>
     [Collection("Gtk")]
@@ -124,6 +124,31 @@ namespace Client.Tests
             var options = OptionManager.Options;
             Assert.Equal((DuplicateEntrySuffixMethod.StartAtNumber, " (copy 2)"), (options.DuplicateEntrySuffixMethod, options.DuplicateEntryStartAtFormat));
             Assert.Equal((DataEntryAction.Start, CredentialEntryAction.CopyPassword, GroupEntryAction.OpenAll), (options.DefaultDataEntryAction, options.DefaultCredentialEntryAction, options.DefaultGroupEntryAction));
+        }
+
+        [Fact]
+        public void UpdateWindowSkipsTheVersionAndVisitsTheFreeDownloadPage()
+        {
+            this.program.Run(() =>
+            {
+                var window = new UpdateAvailableWindow(new Version(2025, 3, 1), "about:blank");
+                window.Show();
+                Ui.Button(window, UIResources.butSkipThisVersion).Click();
+                Assert.False(window.Visible);
+                window.Destroy();
+            });
+            OptionService.LoadOptions();
+            Assert.Equal("2025.3.1", OptionManager.Options.CheckForUpdateVersionToSkip);
+
+            using var opener = new FakeCommand("xdg-open");
+            this.program.Run(() =>
+            {
+                var window = new UpdateAvailableWindow(new Version(2025, 3, 1), "about:blank");
+                window.Show();
+                Ui.Button(window, UIResources.butVisitWebsite).Click();
+                window.Destroy();
+            });
+            Assert.Equal(new[] { ApplicationManager.Descriptor.WebSiteDownloadFree }, opener.WaitForArguments());
         }
     }
 }

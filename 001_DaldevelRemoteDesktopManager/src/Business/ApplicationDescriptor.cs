@@ -17,5 +17,15 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// The platform this program runs on, as told to servers.
         /// </summary>
         public ClientPlatform ClientPlatform => ClientPlatform.Linux;
+
+        /// <summary>
+        /// The page the licensed editions are downloaded from.
+        /// </summary>
+        public string WebSiteDownload => "https://downloads.example/linux";
+
+        /// <summary>
+        /// The page the free edition is downloaded from.
+        /// </summary>
+        public string WebSiteDownloadFree => "https://downloads.example/linux/free";
     }
 }

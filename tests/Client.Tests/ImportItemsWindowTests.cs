@@ -55,7 +55,7 @@ namespace Client.Tests
                     Ui.WhenShown<Dialog>(editor =>
                     {
                         Ui.Entries(editor).Single(entry => entry.Text == "b.example").Text = "a.example";
-                        editor.Respond(ResponseType.Ok);
+                        Ui.Button(editor, "OK").Click();
                     });
                     tree.Selection.SelectPath(new TreePath("1"));
                     Ui.Button(window, "Edit").Click();

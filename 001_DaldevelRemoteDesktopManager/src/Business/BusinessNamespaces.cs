@@ -139,3 +139,7 @@ namespace Daldevel.RemoteDesktopManager.Utils
 namespace Daldevel.RemoteDesktopManager.Views
 {
 }
+
+namespace Daldevel.RemoteDesktopManager.Localization
+{
+}

@@ -117,7 +117,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// <summary>
         /// The security group of the entry on a server.
         /// </summary>
-        public string SecurityGroup { get; set; }
+        public Guid SecurityGroup { get; set; }
 
         public string[] AlternateHostList { get; set; } = new string[0];
 
@@ -200,5 +200,79 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// </summary>
         [XmlIgnore]
         public string WebBrowserUrlMain => (this.WebBrowserUrl ?? string.Empty).Split(';')[0].Trim();
+
+        /// <summary>
+        /// Copying the entry's password to the clipboard and revealing it are allowed.
+        /// </summary>
+        public bool AllowClipboard { get; set; } = true;
+
+        /// <summary>
+        /// The password may be used through the $PASSWORD$ variable.
+        /// </summary>
+        public bool AllowPasswordVariable { get; set; } = true;
+
+        /// <summary>
+        /// The user who created the entry; empty for an entry never saved.
+        /// </summary>
+        public string CreatedBy { get; set; }
+
+        public EventsConnection Events { get; set; } = new EventsConnection();
+
+        /// <summary>
+        /// The entry stands inside another entry (in its <see cref="Children"/>).
+        /// </summary>
+        [XmlIgnore]
+        public bool IsChild { get; set; }
+
+        /// <summary>
+        /// A template kept in the user's local templates rather than in the data source.
+        /// </summary>
+        public bool LocalTemplate { get; set; }
+
+        public OTPConnection OTP { get; set; } = new OTPConnection();
+
+        public SecurityConnection Security { get; set; } = new SecurityConnection();
+
+        public TemplateConnection Template { get; set; } = new TemplateConnection();
+
+        public ConnectionUserNameFormat UserNameFormat { get; set; }
+
+        public VPNConnection VPN { get; set; } = new VPNConnection();
+
+        /// <summary>
+        /// A deep copy; with <paramref name="keepID"/> it keeps the entry's ID (so it still finds
+        /// its place among its parents), else it gets a new one. Without
+        /// <paramref name="includeChildren"/> the entries it holds are left out.
+        /// </summary>
+        public Connection Clone(bool keepID, bool includeChildren = true)
+        {
+            var clone = this.Copy();
+            if (!keepID)
+            {
+                clone.ID = Guid.NewGuid();
+            }
+
+            if (!includeChildren)
+            {
+                clone.Children = null;
+            }
+
+            return clone;
+        }
+
+        /// <summary>
+        /// The entry's folder path and name, as "Folder\Sub\Name".
+        /// </summary>
+        [XmlIgnore]
+        public string NameFull => string.IsNullOrEmpty(this.GroupMain) ? this.Name : this.GroupMain.Trim('\\') + "\\" + this.Name;
+
+        /// <summary>
+        /// The security group is handed down to the entries under this folder.
+        /// </summary>
+        public bool SecurityGroupInherited { get; set; }
+
+        public override string ToString() => this.Name;
+
+        public string Description { get; set; }
     }
 }

@@ -6,5 +6,10 @@ namespace Daldevel.RemoteDesktopManager.Business
     public class ConnectionEditorParameters
     {
         public Connection Connection { get; set; }
+
+        /// <summary>
+        /// What the editor is open for: an entry, a template, a view only...
+        /// </summary>
+        public ConnectionEditMode ConnectionEditMode { get; set; }
     }
 }

@@ -53,5 +53,38 @@ namespace Daldevel.RemoteDesktopManager.Business
         public string WorkPhone { get; set; }
 
         public string ZipCode { get; set; }
+
+        public DefaultBoolean AllowMultipleConnections { get; set; }
+
+        public bool CustomField1Hidden { get; set; }
+
+        public string CustomField1Title { get; set; }
+
+        public string CustomField1Value { get; set; }
+
+        public bool CustomField2Hidden { get; set; }
+
+        public string CustomField2Title { get; set; }
+
+        public string CustomField2Value { get; set; }
+
+        public bool CustomField3Hidden { get; set; }
+
+        public string CustomField3Title { get; set; }
+
+        public string CustomField3Value { get; set; }
+
+        public string CustomField4Title { get; set; }
+
+        public string CustomField4Value { get; set; }
+
+        public string CustomField5Title { get; set; }
+
+        public string CustomField5Value { get; set; }
+
+        /// <summary>
+        /// The recovery codes of the account the entry's one-time password is for.
+        /// </summary>
+        public RecoveryCodeItem[] OTPRecoveryCodes { get; set; }
     }
 }

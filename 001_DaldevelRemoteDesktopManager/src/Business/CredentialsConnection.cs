@@ -54,5 +54,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         public bool PrivateKeyPromptForPassPhrase { get; set; }
 
         public string TenantID { get; set; }
+
+        public CredentialEntryAction DefaultAction { get; set; }
     }
 }

@@ -262,5 +262,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public bool HasType(DataEntryConnectionType connectionType)
             => this.ConnectionTypeInfos?.Any(info => info.DataEntryConnectionType == connectionType) == true;
+
+        public DataEntryAction DefaultAction { get; set; }
     }
 }

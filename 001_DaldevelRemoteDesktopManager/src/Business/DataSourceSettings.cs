@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace Daldevel.RemoteDesktopManager.Business
 {
@@ -62,5 +63,42 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// The data source uses security groups rather than permissions.
         /// </summary>
         public bool UseLegacySecurity { get; set; }
+
+        /// <summary>
+        /// Entries of the private vault may take their credentials from other entries.
+        /// </summary>
+        public bool AllowCredentialRepositoryInPrivateVault { get; set; }
+
+        /// <summary>
+        /// The days entries that follow the data source may be opened.
+        /// </summary>
+        public TimeBasedConnectionUsageDays TimeBasedUsageDays { get; set; }
+
+        public TimeBasedConnectionUsageHours TimeBasedUsageHours { get; set; }
+
+        /// <summary>
+        /// The permissions the vault gives on its entries, which its folders inherit.
+        /// </summary>
+        public ConnectionPermission[] VaultPermissions { get; set; } = new ConnectionPermission[0];
+
+        /// <summary>
+        /// Who the vault gives the right to; Inherit when it sets nothing.
+        /// </summary>
+        public PermissionSecurityRoleInfo GetVaultPermissions(SecurityRoleRight right)
+        {
+            var permission = this.VaultPermissions?.FirstOrDefault(p => p.Right == right);
+            return new PermissionSecurityRoleInfo(right) { Override = permission?.Override ?? SecurityRoleOverride.Inherit, Roles = permission?.Roles ?? new string[0] };
+        }
+
+        /// <summary>
+        /// Replaces what the vault says of the right.
+        /// </summary>
+        public void SetVaultPermissions(PermissionSecurityRoleInfo permissions)
+        {
+            this.VaultPermissions = (this.VaultPermissions ?? new ConnectionPermission[0])
+                .Where(p => p.Right != permissions.Right)
+                .Append(new ConnectionPermission { Right = permissions.Right, Override = permissions.Override, Roles = permissions.Roles ?? new string[0] })
+                .ToArray();
+        }
     }
 }

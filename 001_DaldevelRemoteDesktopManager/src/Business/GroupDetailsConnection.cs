@@ -13,5 +13,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         public GroupConnectionType GroupType { get; set; }
 
         public string IP { get; set; }
+
+        public GroupEntryAction DefaultAction { get; set; }
     }
 }

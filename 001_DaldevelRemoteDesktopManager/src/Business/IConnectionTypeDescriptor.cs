@@ -3,7 +3,7 @@ namespace Daldevel.RemoteDesktopManager.Business
     /// <summary>
     /// A type of entry as the type pickers list it.
     /// </summary>
-    public interface IConnectionTypeDescriptor
+    public interface IConnectionTypeDescriptor : ITypeDescriptor
     {
         Daldevel.Drawing.Image DefaultSmallImage { get; }
 

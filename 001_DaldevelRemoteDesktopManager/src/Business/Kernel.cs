@@ -38,6 +38,8 @@ namespace Daldevel.RemoteDesktopManager.Business
             public static DataSources.BaseConnectionDataSource DataSource => Daldevel.RemoteDesktopManager.Kernel.DataSourceService.DataSource;
 
             public static DataSourceUserSettings UserSettings => Daldevel.RemoteDesktopManager.Kernel.DataSourceService.UserSettings;
+
+            public static string DBID => Daldevel.RemoteDesktopManager.Kernel.DataSourceService.DBID;
         }
 
         public static class LocalizationService

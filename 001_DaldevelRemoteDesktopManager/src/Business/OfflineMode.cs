@@ -10,5 +10,6 @@ namespace Daldevel.RemoteDesktopManager.Business
         DisableOffline,
         AfterConnection,
         EnableOfflineRetryDuringLogin,
+        OnEdit,
     }
 }

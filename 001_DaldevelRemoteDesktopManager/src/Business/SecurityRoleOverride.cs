@@ -8,5 +8,12 @@ namespace Daldevel.RemoteDesktopManager.Business
         Inherit,
         Everyone,
         Disable,
+        Default = Inherit,
+        List = Disable,
+        Active,
+        Inactive,
+        Highlight,
+        Nobody,
+        Administrators,
     }
 }

@@ -67,5 +67,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
             this.InternalConnectionList.Clear();
             this.User = null;
         }
+
+        /// <summary>
+        /// The entries that hold a one-time password key of their own, which other entries can
+        /// take their one-time password from.
+        /// </summary>
+        public Connection[] OTPCredentials
+            => this.Connections.Where(c => c.OTP.SourceMode == CredentialSourceMode.Specific && !string.IsNullOrEmpty(c.OTP.Key)).ToArray();
     }
 }

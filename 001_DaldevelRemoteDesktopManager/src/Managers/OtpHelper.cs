@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// <summary>
     /// Reads one-time code settings.
     /// </summary>
-    public static class OtpHelper
+    public static partial class OtpHelper
     {
         /// <summary>
         /// Six digits every 30 seconds with SHA-1, and no secret.

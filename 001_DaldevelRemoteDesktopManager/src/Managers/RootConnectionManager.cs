@@ -5,7 +5,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// <summary>
     /// The root entries of data sources.
     /// </summary>
-    static class RootConnectionManager
+    static partial class RootConnectionManager
     {
         /// <summary>
         /// The root of the "none" vault, which holds nothing.

@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// <summary>
     /// Static pass-through to TemplateService.
     /// </summary>
-    static class TemplateManager
+    static partial class TemplateManager
     {
         internal static bool IsLocalTemplateSupported => TemplateService.IsLocalTemplateSupported;
 

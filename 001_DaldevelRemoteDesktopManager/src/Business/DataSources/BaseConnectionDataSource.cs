@@ -635,5 +635,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             subDataSource.Parent = this;
             return subDataSource;
         }
+
+        /// <summary>
+        /// Entries of the data source carry permissions and security groups.
+        /// </summary>
+        public bool IsSecuritySupported => this.Security.IsSupported;
     }
 }

@@ -38,7 +38,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public string RepositoryID { get; set; }
 
-        public string SecurityGroup { get; set; }
+        public Guid SecurityGroup { get; set; }
 
         public int TodoOpenCount { get; set; }
 

@@ -8,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
     /// The users, roles and vaults of a data source. A data source without users has only the
     /// signed-in user of its engine and no vaults.
     /// </summary>
-    public class SecuritySubDataSource : SubDataSource
+    public class SecuritySubDataSource : SubDataSource, Managers.ISecurityManager
     {
         /// <summary>
         /// The vaults; with <paramref name="includeAll"/> also those the user cannot open, where
@@ -31,5 +31,15 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             var user = this.GetUser();
             return user == null ? Array.Empty<UserEntity>() : new[] { user };
         }
+
+        /// <summary>
+        /// The security groups entries can be placed in; none unless the data source keeps them.
+        /// </summary>
+        public virtual GroupInfoEntity[] GetAllGroupInfos() => Array.Empty<GroupInfoEntity>();
+
+        /// <summary>
+        /// The data source has users of its own, signed in to, whose rights entries set.
+        /// </summary>
+        public virtual bool IsSupported => this.Parent.SupportLogOff;
     }
 }

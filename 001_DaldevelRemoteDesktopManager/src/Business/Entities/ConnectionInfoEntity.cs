@@ -29,7 +29,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
         public Guid? RepositoryID { get; set; }
 
-        public string SecurityGroup { get; set; }
+        public Guid SecurityGroup { get; set; }
 
         public int TodoOpenCount { get; set; }
     }

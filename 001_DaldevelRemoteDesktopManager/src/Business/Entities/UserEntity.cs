@@ -33,5 +33,11 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
         }
 
         public string[] Roles { get; set; } = new string[0];
+
+        /// <summary>
+        /// What lists of users and roles keep of the user: its ID.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public Guid Key => this.ID;
     }
 }

@@ -8,6 +8,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Gtk;
 using Entry = Gtk.Entry;
 using Label = Gtk.Label;
+using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
 namespace Client.Views.Connections
 {

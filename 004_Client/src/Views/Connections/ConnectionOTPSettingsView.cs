@@ -206,9 +206,10 @@ namespace Client.Views.Connections
             connection.OTP.QRCodeAccountName = connection.OTP.SourceMode == CredentialSourceMode.Specific ? txtAccount.Text : String.Empty;
             connection.MetaInformation.OTPRecoveryCodes = connection.OTP.SourceMode == CredentialSourceMode.Specific ? recoveryCodeItems : null;
             connection.OTP.QRCodeApplicationName = connection.OTP.SourceMode == CredentialSourceMode.Specific ? txtApplication.Text : String.Empty;
-            // Defaults written for non-Specific modes: code size 6 and SHA1.
+            // Defaults written for non-Specific modes: code size 6, SHA1 and 30 seconds.
             connection.OTP.CodeSize = connection.OTP.SourceMode == CredentialSourceMode.Specific ? (OTPCodeSize)storeCodeSize.GetValue(iterCodeSize, COMBOBOX_VALUE) : OTPCodeSize.OTPCodeSize6;
             connection.OTP.HashAlgorithm = connection.OTP.SourceMode == CredentialSourceMode.Specific ? (OTPHashAlgorithm)storeHashAlgorithm.GetValue(iterHashAlgorithm, COMBOBOX_VALUE) : OTPHashAlgorithm.SHA1;
+            connection.OTP.TimeStep = connection.OTP.SourceMode == CredentialSourceMode.Specific ? sbTimeStep.ValueAsInt : 30;
 
             // The shared vault and the private vault have separate pickers but write to the same
             // ConnectionID field. Which picker is read depends on the mode.
@@ -301,8 +302,8 @@ namespace Client.Views.Connections
 
             // The size and hash combos are filled from the stored values even when the mode is not
             // Specific.
-            EnumHelper.PopulateLocalized(cbCodeSize, d => d == connection.OTP.CodeSize, null, null);
-            EnumHelper.PopulateLocalized(cbHashAlgorithm, d => d == connection.OTP.HashAlgorithm, null, null);
+            EnumHelper.PopulateLocalized<OTPCodeSize>(cbCodeSize, d => d == connection.OTP.CodeSize, null, null);
+            EnumHelper.PopulateLocalized<OTPHashAlgorithm>(cbHashAlgorithm, d => d == connection.OTP.HashAlgorithm, null, null);
         }
 
         private void OnBrowseOTP(object sender, EventArgs args)

@@ -12,6 +12,7 @@ using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Tools;
 using Daldevel.RemoteDesktopManager.Properties;
+using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
 namespace Client.Views.Connections
 {
@@ -617,7 +618,16 @@ namespace Client.Views.Connections
             // The confirmation uses the Windows Forms DialogResult from UIManager.
             if (UIManager.ShowYesNoQuestionMessage(MsgResources.AreYouSureYouWantToRemoveTheSelectedAuthorizers) == System.Windows.Forms.DialogResult.Yes)
             {
-                tvCurrentAuthorizers.Selection.SelectedForeach((model, path, iter) => storeCurrentAuthorizers.Remove(ref iter));
+                // Rows cannot be removed while the selection is walked: their references are taken
+                // first, then removed.
+                var rows = tvCurrentAuthorizers.Selection.GetSelectedRows().Select(path => new TreeRowReference(storeCurrentAuthorizers, path)).ToList();
+                foreach (var row in rows)
+                {
+                    if (storeCurrentAuthorizers.GetIter(out var iter, row.Path))
+                    {
+                        storeCurrentAuthorizers.Remove(ref iter);
+                    }
+                }
             }
         }
 

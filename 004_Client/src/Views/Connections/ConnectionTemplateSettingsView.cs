@@ -148,7 +148,7 @@ namespace Client.Views.Connections
             chkKeepTemplateHostOnQuickConnect.Active = connection.Template.KeepTemplateHostOnQuickConnect;
             chkKeepTemplateName.Active = connection.Template.KeepTemplateNameOnUse;
 
-            EnumHelper.PopulateLocalized(cbTemplatePortSource, d => d == connection.Template.PortSource, null, null);
+            EnumHelper.PopulateLocalized<TemplatePortSource>(cbTemplatePortSource, d => d == connection.Template.PortSource, null, null);
 
             cbTemplateFolder.Entry.Text = connection.Template.Folder;
             txtDescription.Buffer.Text = connection.Template.Description;

@@ -11,6 +11,8 @@ using System;
 
 namespace Client.Views.Connections
 {
+    using DataSourceSettings = Daldevel.RemoteDesktopManager.Business.DataSourceSettings;
+
     /// <summary>
     /// Editor row for one security right: shows the right's name, an override choice, and the role
     /// list when the choice is a custom list.

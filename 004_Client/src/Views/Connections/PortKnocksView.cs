@@ -155,7 +155,7 @@ namespace Client.Views.Connections
         private void OnAdd(object sender, EventArgs args)
         {
             (this.cbProtocolType.Model as ListStore)?.Clear();
-            Client.Helpers.EnumHelper.PopulateLocalized(this.cbProtocolType, value =>
+            Client.Helpers.EnumHelper.PopulateLocalized<PortKnockProtocolType>(this.cbProtocolType, value =>
             {
                 return value == PortKnockProtocolType.NoPortKnock;
             });
@@ -193,7 +193,7 @@ namespace Client.Views.Connections
                 return;
             }
             (this.cbProtocolType.Model as ListStore)?.Clear();
-            Helpers.EnumHelper.PopulateLocalized(this.cbProtocolType, value =>
+            Helpers.EnumHelper.PopulateLocalized<PortKnockProtocolType>(this.cbProtocolType, value =>
             {
                 return value == portKnock.ProtocolType;
             });

@@ -94,42 +94,19 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         }
 
         /// <summary>
-        /// Edits an entry's name, folder and host in place, until the entry editor window takes
-        /// this place. Returns a <see cref="ConnectionEditorResult"/> that tells whether the user
-        /// accepted the changes.
+        /// Opens the entry editor on the entry, which it edits in place; the entry is not saved to
+        /// the data source. Returns a <see cref="ConnectionEditorResult"/> that tells whether the
+        /// user accepted the changes.
         /// </summary>
         public static object ShowConnectionEditor(ConnectionEditorParameters parameters)
         {
             return ThreadManager.InvokeAndReturn(() =>
             {
-                var connection = parameters.Connection;
-                using var dialog = new Dialog(connection.Name, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
-                dialog.DefaultResponse = ResponseType.Ok;
-                var grid = new Grid { RowSpacing = 6, ColumnSpacing = 12, BorderWidth = 12 };
-                var txtName = AddField(grid, 0, UIResources.lblName, connection.Name);
-                var txtFolder = AddField(grid, 1, UIResources.lblFolder, connection.Group);
-                var txtHost = AddField(grid, 2, UIResources.lblHost, connection.Host);
-                dialog.ContentArea.PackStart(grid, true, true, 0);
-                dialog.ShowAll();
-                var edited = (ResponseType)dialog.Run() == ResponseType.Ok;
-                if (edited)
-                {
-                    connection.Name = txtName.Text;
-                    connection.Group = txtFolder.Text;
-                    connection.Host = txtHost.Text;
-                }
-
-                dialog.Destroy();
+                var editor = new ConnectionEditorWindow(parameters, false);
+                var edited = (ResponseType)editor.Run() == ResponseType.Ok;
+                editor.Destroy();
                 return new ConnectionEditorResult { Edited = edited };
             });
-        }
-
-        private static Entry AddField(Grid grid, int row, string label, string text)
-        {
-            var entry = new Entry { Text = text ?? string.Empty, ActivatesDefault = true, Hexpand = true };
-            grid.Attach(new Label(label) { Xalign = 0 }, 0, row, 1, 1);
-            grid.Attach(entry, 1, row, 1, 1);
-            return entry;
         }
 
         private static ResponseType ShowMessageDialog(MessageType type, ButtonsType buttons, string message, string detail)

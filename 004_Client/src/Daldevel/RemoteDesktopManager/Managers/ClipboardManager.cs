@@ -5,7 +5,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// <summary>
     /// The desktop's clipboard.
     /// </summary>
-    internal static class ClipboardManager
+    internal static partial class ClipboardManager
     {
         /// <summary>
         /// Puts the text on the clipboard; it stays there after the program ends where the

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// A type of entry, of any family.
+    /// </summary>
+    public interface ITypeDescriptor
+    {
+        string Name { get; }
+    }
+}

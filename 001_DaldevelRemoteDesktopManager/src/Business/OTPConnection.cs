@@ -1,0 +1,38 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// The one-time password of an entry: where it comes from and, for its own key, how the code
+    /// is computed.
+    /// </summary>
+    [Serializable]
+    public class OTPConnection
+    {
+        public OTPCodeSize CodeSize { get; set; }
+
+        public OTPCombineMode CombineMode { get; set; }
+
+        /// <summary>
+        /// The ID of the entry that holds the one-time password, for the Repository source modes.
+        /// </summary>
+        public string ConnectionID { get; set; }
+
+        public OTPHashAlgorithm HashAlgorithm { get; set; }
+
+        public string Key { get; set; }
+
+        public string PrivateVaultSearchString { get; set; }
+
+        public string QRCodeAccountName { get; set; }
+
+        public string QRCodeApplicationName { get; set; }
+
+        public CredentialSourceMode SourceMode { get; set; }
+
+        /// <summary>
+        /// The seconds each code lasts.
+        /// </summary>
+        public int TimeStep { get; set; } = 30;
+    }
+}

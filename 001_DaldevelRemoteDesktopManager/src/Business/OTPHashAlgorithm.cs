@@ -1,0 +1,12 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// The hash a one-time password is computed with.
+    /// </summary>
+    public enum OTPHashAlgorithm
+    {
+        SHA1,
+        SHA256,
+        SHA512,
+    }
+}

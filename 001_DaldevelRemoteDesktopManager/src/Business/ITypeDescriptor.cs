@@ -5,6 +5,5 @@ namespace Daldevel.RemoteDesktopManager.Business
     /// </summary>
     public interface ITypeDescriptor
     {
-        string Name { get; }
     }
 }

@@ -16,17 +16,17 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// <summary>
         /// The ID of the entry that holds the one-time password, for the Repository source modes.
         /// </summary>
-        public string ConnectionID { get; set; }
+        public string ConnectionID { get; set; } = string.Empty;
 
         public OTPHashAlgorithm HashAlgorithm { get; set; }
 
-        public string Key { get; set; }
+        public string Key { get; set; } = string.Empty;
 
-        public string PrivateVaultSearchString { get; set; }
+        public string PrivateVaultSearchString { get; set; } = string.Empty;
 
-        public string QRCodeAccountName { get; set; }
+        public string QRCodeAccountName { get; set; } = string.Empty;
 
-        public string QRCodeApplicationName { get; set; }
+        public string QRCodeApplicationName { get; set; } = string.Empty;
 
         public CredentialSourceMode SourceMode { get; set; }
 

@@ -27,10 +27,10 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// <summary>
         /// The headers of the tree columns that show the custom fields 1 to 3.
         /// </summary>
-        public string TreeViewCustomField1ColumnLabel { get; set; }
+        public string TreeViewCustomField1ColumnLabel { get; set; } = string.Empty;
 
-        public string TreeViewCustomField2ColumnLabel { get; set; }
+        public string TreeViewCustomField2ColumnLabel { get; set; } = string.Empty;
 
-        public string TreeViewCustomField3ColumnLabel { get; set; }
+        public string TreeViewCustomField3ColumnLabel { get; set; } = string.Empty;
     }
 }

@@ -9,9 +9,9 @@ namespace Daldevel.RemoteDesktopManager.Business
     [Serializable]
     public class TemplateConnection
     {
-        public string Description { get; set; }
+        public string Description { get; set; } = string.Empty;
 
-        public string Folder { get; set; }
+        public string Folder { get; set; } = string.Empty;
 
         public bool KeepTemplateHostOnQuickConnect { get; set; }
 

@@ -69,7 +69,7 @@ namespace Client.Windows
             var nodes = new Dictionary<string, TreeIter>(System.StringComparer.CurrentCultureIgnoreCase);
             nodes[string.Empty] = this.storeEntries.AppendValues(dataSource.Name, root);
             var folders = connections.Where(c => c.ConnectionType == ConnectionType.Group).ToList();
-            var entries = connections.Where(c => c.ConnectionType != ConnectionType.Group && c.ConnectionType != ConnectionType.Root).ToList();
+            var entries = connections.Where(c => c.ConnectionType != ConnectionType.Group && c.ConnectionType != ConnectionType.Root && !c.IsTemplate).ToList();
             foreach (var group in folders.Select(f => f.GroupMain).Concat(entries.SelectMany(e => e.Groups)))
             {
                 this.GetFolderNode(nodes, group, folders);

@@ -1,7 +1,10 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// How a permission is decided: inherited, open to everyone, or limited to the listed roles.
+    /// How a permission is decided: inherited, open to everyone, nobody, administrators, or
+    /// limited to the listed roles. For an entry as a whole: whether its own permissions apply
+    /// (Active) or those it inherits (Default), and whether it is highlighted or its security
+    /// disabled. Names that stand for the same choice share one value.
     /// </summary>
     public enum SecurityRoleOverride
     {

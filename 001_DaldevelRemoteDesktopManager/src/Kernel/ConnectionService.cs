@@ -4,7 +4,7 @@ using Daldevel.RemoteDesktopManager.Business.DataSources;
 namespace Daldevel.RemoteDesktopManager.Kernel
 {
     /// <summary>
-    /// The data source entries are read from and saved to, with its shared settings.
+    /// The current data source and its settings.
     /// </summary>
     public static class ConnectionService
     {

@@ -216,6 +216,8 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// </summary>
         public string CreatedBy { get; set; }
 
+        public string Description { get; set; }
+
         public EventsConnection Events { get; set; } = new EventsConnection();
 
         /// <summary>
@@ -272,7 +274,5 @@ namespace Daldevel.RemoteDesktopManager.Business
         public bool SecurityGroupInherited { get; set; }
 
         public override string ToString() => this.Name;
-
-        public string Description { get; set; }
     }
 }

@@ -143,3 +143,7 @@ namespace Daldevel.RemoteDesktopManager.Utils
 namespace Daldevel.RemoteDesktopManager.Views
 {
 }
+
+namespace Daldevel.RemoteDesktopManager.Localization
+{
+}

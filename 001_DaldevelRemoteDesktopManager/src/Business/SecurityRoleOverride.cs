@@ -1,12 +1,22 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// How a permission is decided: inherited, open to everyone, or limited to the listed roles.
+    /// How a permission is decided: inherited, open to everyone, nobody, administrators, or
+    /// limited to the listed roles. For an entry as a whole: whether its own permissions apply
+    /// (Active) or those it inherits (Default), and whether it is highlighted or its security
+    /// disabled. Names that stand for the same choice share one value.
     /// </summary>
     public enum SecurityRoleOverride
     {
         Inherit,
         Everyone,
         Disable,
+        Default = Inherit,
+        List = Disable,
+        Active,
+        Inactive,
+        Highlight,
+        Nobody,
+        Administrators,
     }
 }

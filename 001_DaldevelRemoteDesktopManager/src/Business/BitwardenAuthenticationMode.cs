@@ -2,6 +2,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 {
     public enum BitwardenAuthenticationMode
     {
-        Default,
+        BrowserAccount,
+        Browser_Account,
+        ApiKey,
     }
 }

@@ -200,5 +200,31 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// </summary>
         [XmlIgnore]
         public string WebBrowserUrlMain => (this.WebBrowserUrl ?? string.Empty).Split(';')[0].Trim();
+
+        /// <summary>
+        /// The entry's own image (the bytes of its file); null shows the image of its type.
+        /// </summary>
+        public byte[] ConnectionImage { get; set; }
+
+        public string CreatedBy { get; set; }
+
+        public DateTime? CreationDateTime { get; set; }
+
+        /// <summary>
+        /// Content to keep as the entry's private attachment when it is saved, for data sources
+        /// that keep documents apart from the entry.
+        /// </summary>
+        [XmlIgnore]
+        public global::RemoteDesktopManager.AddOn.EmbeddedDataInfo EmbeddedDataInfo { get; set; }
+
+        public GoogleDriveConnection GoogleDrive { get; set; } = new GoogleDriveConnection();
+
+        /// <summary>
+        /// True for an entry kept inside another entry (see <see cref="Children"/>).
+        /// </summary>
+        [XmlIgnore]
+        public bool IsChild { get; set; }
+
+        public SecurityConnection Security { get; set; } = new SecurityConnection();
     }
 }

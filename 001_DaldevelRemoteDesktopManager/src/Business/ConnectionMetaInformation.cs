@@ -53,5 +53,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         public string WorkPhone { get; set; }
 
         public string ZipCode { get; set; }
+
+        public RecoveryCodeItem[] OTPRecoveryCodes { get; set; }
     }
 }

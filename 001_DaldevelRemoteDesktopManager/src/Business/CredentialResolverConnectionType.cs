@@ -15,5 +15,8 @@ namespace Daldevel.RemoteDesktopManager.Business
         PrivateKey,
         SecretServer,
         SecretServerAPI,
+        Bitwarden,
+        ConnectionString,
+        CyberArkAim,
     }
 }

@@ -262,5 +262,10 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public bool HasType(DataEntryConnectionType connectionType)
             => this.ConnectionTypeInfos?.Any(info => info.DataEntryConnectionType == connectionType) == true;
+
+        /// <summary>
+        /// The security questions of the site of a web entry, with their answers.
+        /// </summary>
+        public SecurityQuestionItem[] SecurityQuestions { get; set; } = new SecurityQuestionItem[0];
     }
 }

@@ -62,5 +62,10 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// The data source uses security groups rather than permissions.
         /// </summary>
         public bool UseLegacySecurity { get; set; }
+
+        /// <summary>
+        /// The largest document, in bytes, that can be kept in an entry.
+        /// </summary>
+        public long MaxFileSizeByte { get; set; } = 50L * 1024 * 1024;
     }
 }

@@ -18,5 +18,33 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// The size of the document in bytes; -1 when it is not known.
         /// </summary>
         public long Size { get; set; }
+
+        /// <summary>
+        /// The allowed preview of a rich text document in the dashboard.
+        /// </summary>
+        public bool AllowPreview { get; set; }
+
+        /// <summary>
+        /// The content of a document kept in the entry.
+        /// </summary>
+        public byte[] Data { get; set; }
+
+        /// <summary>
+        /// The ID the content of an edited document is kept under.
+        /// </summary>
+        public string EmbeddedDataID { get; set; }
+
+        /// <summary>
+        /// The file name of an embedded document, the path of a linked file, or the address of a
+        /// web document.
+        /// </summary>
+        public string Filename { get; set; }
+
+        public PDFViewerType PDFViewer { get; set; }
+
+        /// <summary>
+        /// A web document is fetched with the user's default network credentials.
+        /// </summary>
+        public bool UseWebDefaultCredentials { get; set; }
     }
 }

@@ -8,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
     /// <summary>
     /// The document types of the program.
     /// </summary>
-    public class DocumentTypeService : IBaseConnectionTypeService<DocumentConnectionType, DocumentTypeDescriptor>
+    public partial class DocumentTypeService : IBaseConnectionTypeService<DocumentConnectionType, DocumentTypeDescriptor>
     {
         private static readonly Lazy<DocumentTypeDescriptor[]> AllDescriptors = new Lazy<DocumentTypeDescriptor[]>(DescriptorCatalog.CreateAll<DocumentTypeDescriptor>);
 

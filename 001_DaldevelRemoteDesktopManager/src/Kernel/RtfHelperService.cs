@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
     /// <summary>
     /// Reads the text of RTF documents.
     /// </summary>
-    public static class RtfHelperService
+    public static partial class RtfHelperService
     {
         /// <summary>
         /// Control words whose group holds no text of the document.

@@ -3,7 +3,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// <summary>
     /// The file-dialog filters of the document types, "Description|*.ext;*.ext".
     /// </summary>
-    public static class FilterConsts
+    public static partial class FilterConsts
     {
         public static readonly string[] EMAIL_FILTER = { "Outlook messages (*.msg)|*.msg", "E-mail messages (*.eml)|*.eml" };
 

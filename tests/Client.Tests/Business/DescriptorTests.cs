@@ -37,7 +37,7 @@ namespace Client.Tests.Business
             var bank = DataEntryConnectionTypeService.Find(DataEntryConnectionType.Bank, null);
             Assert.Equal("Bank", bank.NameID);
             Assert.Equal(DataEntryCategory.Company, bank.Category);
-            Assert.Equal(6, DocumentTypeService.Descriptors.Length);
+            Assert.Equal(20, DocumentTypeService.Descriptors.Length);
             Assert.Equal(3, ContactTypeService.Descriptors.Length);
             Assert.Equal(8, SessionToolTypeManager.Descriptors.Length);
             Assert.IsType<ApiKeyCredentialResolverConnectionTypeDescriptor>(CredentialTypeManager.Find(CredentialResolverConnectionType.ApiKey, null));

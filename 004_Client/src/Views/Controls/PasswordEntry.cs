@@ -13,7 +13,7 @@ namespace Client.Views.Controls
     {
         private readonly Button visibilityButton;
 
-        public PasswordEntry(IntPtr raw, Button visibilityButton) : base(raw)
+        public PasswordEntry(IntPtr raw, Button visibilityButton) : base(Client.Helpers.GtkWrapper.Adopt(raw))
         {
             this.Visibility = false;
             this.visibilityButton = visibilityButton;

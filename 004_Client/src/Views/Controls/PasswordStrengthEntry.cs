@@ -13,7 +13,7 @@ namespace Client.Views.Controls
     {
         private readonly PasswordEntry passwordEntry;
 
-        public PasswordStrengthEntry(IntPtr raw, PasswordEntry passwordEntry) : base(raw)
+        public PasswordStrengthEntry(IntPtr raw, PasswordEntry passwordEntry) : base(GtkWrapper.Adopt(raw))
         {
             this.IsEditable = false;
             this.CanFocus = false;

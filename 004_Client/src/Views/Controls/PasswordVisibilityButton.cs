@@ -9,7 +9,7 @@ namespace Client.Views.Controls
     /// </summary>
     public class PasswordVisibilityButton : Button
     {
-        public PasswordVisibilityButton(IntPtr raw) : base(raw)
+        public PasswordVisibilityButton(IntPtr raw) : base(Client.Helpers.GtkWrapper.Adopt(raw))
         {
             PasswordEntry.ShowVisibility(this, false);
         }

@@ -34,8 +34,8 @@ namespace Client.Views.Connections.CredentialSettings
 		[Builder.Object] private readonly Label lblClientId;
 		[Builder.Object] private readonly Entry txtClientId;
 		[Builder.Object] private readonly Label lblClientSecret;
-		[Builder.Object] private readonly Button butSecretVisibility;
-		[Builder.Object] private readonly Button butPasswordVisibility;
+		private readonly Button butSecretVisibility;
+		private readonly Button butPasswordVisibility;
 		[Builder.Object] private readonly CheckButton chkAskPassword;
 		[Builder.Object] private readonly Entry txtCredentials;
 		[Builder.Object] private readonly Button butBrowseCredentials;
@@ -67,9 +67,9 @@ namespace Client.Views.Connections.CredentialSettings
 
 			// The master password and client secret are wrapped in PasswordEntry so their text
 			// goes through the Password property and a visibility button, not a plain Entry.
-			txtMasterPassword = new PasswordEntry(builder.GetRawOwnedObject("txtMasterPassword"), new PasswordVisibilityButton(butPasswordVisibility.OwnedHandle)) { TouchConnection = credentialsConnection };
+			txtMasterPassword = new PasswordEntry(builder.GetRawOwnedObject("txtMasterPassword"), butPasswordVisibility = new PasswordVisibilityButton(builder.GetRawOwnedObject("butPasswordVisibility"))) { TouchConnection = credentialsConnection };
 			new PasswordStrengthEntry(builder.GetRawOwnedObject("txtPasswordStrength"), txtMasterPassword);
-			txtClientSecret = new PasswordEntry(builder.GetRawOwnedObject("txtClientSecret"), new PasswordVisibilityButton(butSecretVisibility.OwnedHandle)) { TouchConnection = credentialsConnection };
+			txtClientSecret = new PasswordEntry(builder.GetRawOwnedObject("txtClientSecret"), butSecretVisibility = new PasswordVisibilityButton(builder.GetRawOwnedObject("butSecretVisibility"))) { TouchConnection = credentialsConnection };
 
 			// LoadSettings runs last because it writes into txtMasterPassword and txtClientSecret,
 			// which are only created just above.

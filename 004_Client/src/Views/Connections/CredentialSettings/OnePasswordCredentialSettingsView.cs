@@ -8,6 +8,7 @@ namespace Client.Views.Connections.CredentialSettings {
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Properties;
+    using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
     [EditorForTypeDescriptor(typeof(OnePasswordCredentialResolverConnectionTypeDescriptor))]
     public class OnePasswordCredentialSettingsView : BaseConnectionSettingsView {
@@ -40,7 +41,7 @@ namespace Client.Views.Connections.CredentialSettings {
         [Builder.Object] private readonly CheckButton chkUseMyAccountSettings;
         [Builder.Object] private readonly CheckButton chkAlwaysAskWebPassword;
         [Builder.Object] private readonly CheckButton chkWebAlwaysPromptWithList;
-        [Builder.Object] private readonly Button butWebPasswordVisibility;
+        private readonly Button butWebPasswordVisibility;
         [Builder.Object] private readonly Button butWebTitle;
         [Builder.Object] private readonly Button butWebCheck;
         [Builder.Object] private readonly SizeGroup sgRegion;
@@ -101,7 +102,7 @@ namespace Client.Views.Connections.CredentialSettings {
             
             this.connection = connection;
             
-            var butWebPasswordVisibility = new PasswordVisibilityButton(builder.GetRawOwnedObject("butWebPasswordVisibility"));
+            this.butWebPasswordVisibility = new PasswordVisibilityButton(builder.GetRawOwnedObject("butWebPasswordVisibility"));
             this.butKeyVisibility = new PasswordVisibilityButton(builder.GetRawOwnedObject("butKeyVisibility"));
             this.txtWebPassword = new PasswordEntry(builder.GetRawOwnedObject("txtWebPassword"), (builder.GetObject("butWebPasswordVisibility") as Button)) { TouchConnection = this.connection };
             this.txtWebSecretKey = new PasswordEntry(builder.GetRawOwnedObject("txtWebSecretKey"), this.butKeyVisibility) { TouchConnection = this.connection };
@@ -121,7 +122,7 @@ namespace Client.Views.Connections.CredentialSettings {
         public override bool Save() {
             // For any other credential type, nothing is written and saving always succeeds, so
             // switching away from this type leaves these fields as they were.
-            if (connection.Credentials.CredentialType != Daldevel.RemoteDesktopManager.CredentialResolverConnectionType.OnePassword) {
+            if (connection.Credentials.CredentialType != Daldevel.RemoteDesktopManager.Business.CredentialResolverConnectionType.OnePassword) {
                 return true;
             }
 

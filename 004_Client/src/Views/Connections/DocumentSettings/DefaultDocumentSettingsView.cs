@@ -68,9 +68,9 @@ namespace Client.Views.Connections.DocumentSettings
 
             this.documentConnection = documentConnection;
 
-            // isNew is still false at this point because LoadConnection sets it afterwards, so
-            // only the Embedded test can take effect here. An embedded document is therefore shown
-            // as External, since Embedded is left out of the mode list.
+            // A new document is made External when its data source keeps private attachments. An
+            // embedded document is shown as External, since Embedded is left out of the mode list.
+            isNew = string.IsNullOrEmpty(this.documentConnection.Document.Filename);
             if (isNew && ((this.documentConnection.IsPrivate &&
                     PrivateConnectionManager.PrivateDataSource.Attachment
                         .IsPrivateAttachmentSupported) ||
@@ -113,7 +113,7 @@ namespace Client.Views.Connections.DocumentSettings
 
                     // Only the file name is stored and the directory is dropped, so the full path
                     // remains only in txtURI.
-                    documentConnection.Document.Filename = Path.GetFileName(txtURI.Text);
+                    documentConnection.Document.Filename = System.IO.Path.GetFileName(txtURI.Text);
                     documentConnection.Document.Size = FileUtils.GetFileSize(txtURI.Text);
 
                     var dataSourceSettings = ConnectionManager.DataSourceSettings;
@@ -253,9 +253,9 @@ namespace Client.Views.Connections.DocumentSettings
 
             if (fileChooser.Run() == (int) ResponseType.Ok)
             {
-                // Returning here skips Destroy below, so the dialog is not destroyed in this case.
                 if (fileChooser.Filenames.Length == 0)
                 {
+                    fileChooser.Destroy();
                     return;
                 }
 

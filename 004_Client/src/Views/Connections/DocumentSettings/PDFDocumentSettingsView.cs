@@ -44,7 +44,7 @@ namespace Client.Views.Connections.DocumentSettings
             stackPages.AddTitled(gridAdvanced, UIResources.gbAdvanced, UIResources.gbAdvanced);
 
             // Only Pdfium and Native are offered, with the current viewer preselected.
-            EnumHelper.PopulateLocalized(cbMode, value => value == this.documentConnection.Document.PDFViewer, new PDFViewerType[] {PDFViewerType.Pdfium, PDFViewerType.Native}, null);
+            EnumHelper.PopulateLocalizedFromList(cbMode, new PDFViewerType[] {PDFViewerType.Pdfium, PDFViewerType.Native}, value => value == this.documentConnection.Document.PDFViewer);
           }
 
         public override bool Save()

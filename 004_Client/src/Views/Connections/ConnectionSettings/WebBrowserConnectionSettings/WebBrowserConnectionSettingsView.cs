@@ -97,7 +97,7 @@ namespace Client.Views.Connections.ConnectionSettings.WebBrowserConnectionSettin
             txtPassword.Password = connection.Web.Password;
             
             chkEnableDWL.Active = connection.Web.EnableWebBrowserExtension;
-            EnumHelper.PopulateLocalized(cbCompareType, value => value == connection.Web.BrowserExtensionLinkerCompareType);
+            EnumHelper.PopulateLocalized<BrowserExtensionLinkerCompareType>(cbCompareType, value => value == connection.Web.BrowserExtensionLinkerCompareType);
             
             txtRegex.Text = connection.Web.RegularExpression;
             
@@ -139,7 +139,7 @@ namespace Client.Views.Connections.ConnectionSettings.WebBrowserConnectionSettin
             sbRefreshOnceDelay.Sensitive = connection.Web.DelayedRefreshTime > 0;
             sbRefreshOnceDelay.Value = connection.Web.DelayedRefreshTime;
             
-            EnumHelper.PopulateLocalized(cbTabsVisible, value => value == connection.Web.TabPageMode);
+            EnumHelper.PopulateLocalized<WebTabPageMode>(cbTabsVisible, value => value == connection.Web.TabPageMode);
             
             otpRecoveryCodes = connection.MetaInformation.OTPRecoveryCodes;
         }

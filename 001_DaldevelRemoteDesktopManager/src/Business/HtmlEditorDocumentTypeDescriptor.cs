@@ -1,0 +1,44 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    using Daldevel.RemoteDesktopManager.Business.Connectors;
+    using Daldevel.RemoteDesktopManager.Managers;
+    using Daldevel.RemoteDesktopManager.Properties;
+
+    /// <summary>
+    /// Document type for HTML text written in the program's editor and kept with the entry.
+    /// </summary>
+    public class HtmlEditorDocumentTypeDescriptor : DocumentTypeDescriptor
+    {
+        public HtmlEditorDocumentTypeDescriptor()
+            : base(
+                BusinessResources.DocumentConnectionType_HtmlEditor,
+                DocumentConnectionType.HtmlEditor, SvgNames.Html)
+        {
+            SupportEmbedded = true;
+            this.Filter = FilterConsts.HTML_FILTER;
+        }
+
+        public override string DefaultExtension
+        {
+            get { return ".html"; }
+        }
+
+        /// <summary>
+        /// An external window request always opens externally; otherwise the document is embedded
+        /// when the connection asks for it or the mode is Embedded.
+        /// </summary>
+        public override BaseConnector CreateConnector(Connection connection, OpenConnectionMode openConnectionMode)
+        {
+            var embedded = false;
+            if (openConnectionMode != OpenConnectionMode.ExternalWindow)
+            {
+                if (connection.OpenEmbedded || openConnectionMode == OpenConnectionMode.Embedded)
+                {
+                    embedded = true;
+                }
+            }
+
+            return Daldevel.RemoteDesktopManager.Kernel.ConnectorFactory.ConnectorForConnectionTypeDescriptor(this, embedded);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// The viewer a PDF document opens in.
+    /// </summary>
+    public enum PDFViewerType
+    {
+        Pdfium,
+        Native,
+    }
+}

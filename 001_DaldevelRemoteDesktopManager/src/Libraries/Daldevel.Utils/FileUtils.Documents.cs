@@ -1,0 +1,14 @@
+using System.IO;
+
+namespace Daldevel.Utils
+{
+    public static partial class FileUtils
+    {
+        /// <summary>
+        /// The size of the file in bytes; 0 when there is no such file.
+        /// </summary>
+        public static long GetFileSize(string path) => File.Exists(path) ? new FileInfo(path).Length : 0;
+
+        public static byte[] ReadAllBytes(string path) => File.ReadAllBytes(path);
+    }
+}

@@ -194,6 +194,11 @@ namespace Client.Views.Connections.ConnectionSettings.WebBrowserConnectionSettin
                 connection.Web.TabPageMode = (WebTabPageMode)cbTabsVisible.Model.GetValue(tabsIter, COMBOBOX_COLUMN_VALUE);
             }
 
+            if (cbAuthMode.GetActiveIter(out var authModeIter))
+            {
+                connection.Web.AuthenticationMode = (WebBrowserAuthenticationMode)cbAuthMode.Model.GetValue(authModeIter, COMBOBOX_COLUMN_VALUE);
+            }
+
             // Each authentication page writes its own settings; the first one that returns false
             // ends the save.
             foreach (var child in nbAuthModeDetails.Children)

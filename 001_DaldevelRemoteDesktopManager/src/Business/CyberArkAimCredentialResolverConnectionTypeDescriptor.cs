@@ -12,6 +12,10 @@ namespace Daldevel.RemoteDesktopManager.Business
         {
         }
 
+        /// <summary>
+        /// None: the AIM web service is an enterprise feature this program is not licensed for
+        /// (see the settings page), so the entry resolves no credentials.
+        /// </summary>
         public override CredentialResolver CreateResolver(CredentialsConnection credentialsConnection)
         {
             return null;

@@ -14,7 +14,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public override CredentialResolver CreateResolver(CredentialsConnection credentialsConnection)
         {
-            return null;
+            return new CredentialOnePasswordResolver(credentialsConnection);
         }
     }
 }

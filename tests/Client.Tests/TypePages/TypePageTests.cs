@@ -187,6 +187,10 @@ namespace Client.Tests.TypePages
             });
 
             Assert.Equal((item.Id, "Router"), (bitwarden.Credentials.BitwardenAccountId, bitwarden.Credentials.BitwardenAccountName));
+            var resolved = CredentialTypeManager.GetProcessedCredentials(bitwarden, DataEntryConnectionType.Username);
+            Assert.Equal(("admin", "r0uter"), (resolved.UserName, resolved.Password));
+            resolved = CredentialTypeManager.GetProcessedCredentials(database, DataEntryConnectionType.Username);
+            Assert.Equal(("app", "x"), (resolved.UserName, resolved.Password));
             Assert.Equal((ConnectionStringDataSourceType.MySQL, ConnectionStringDataProviderType.MySqlData), (database.Credentials.DataSourceType, database.Credentials.DataProviderType));
             Assert.Equal("Host=db;Username=app;Password=x", database.Credentials.ConnectionString);
             Assert.Equal(("pw", "A3-SECRET", OnePasswordWebEndpoint.EU), (onePassword.Credentials.OnePasswordDatabasePassword, onePassword.Credentials.OnePasswordSecretKey, onePassword.Credentials.OnePasswordWebEndpoint));

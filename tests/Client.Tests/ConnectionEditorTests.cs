@@ -42,7 +42,8 @@ namespace Client.Tests
                 {
                     Radio(editor, "Web browser").Active = true;
                     Ui.Field<Gtk.Entry>(editor, "txtName").Text = "Intranet";
-                    Ui.Field<Gtk.Entry>(editor, "txtHost").Text = "intranet.example";
+                    var page = Ui.Field<Gtk.Stack>(editor, "stack").Children.OfType<Client.Views.Connections.ConnectionSettings.WebBrowserConnectionSettings.WebBrowserConnectionSettingsView>().Single();
+                    Ui.Field<Gtk.Entry>(page, "txtUrl").Text = "https://intranet.example";
                     Ui.Button(editor, "OK").Click();
                 });
                 return ActionManager.ShowConnectionEditor(new ConnectionEditorParameters { Connection = entry });

@@ -52,7 +52,11 @@ namespace Client.Tests
                     done.Set();
                 }
             });
-            done.Wait();
+            if (!done.Wait(TimeSpan.FromMinutes(2)))
+            {
+                throw new TimeoutException("The GTK thread did not answer: a dialog may be waiting for a user.");
+            }
+
             if (error != null)
             {
                 ExceptionDispatchInfo.Throw(error);

@@ -279,5 +279,21 @@ namespace Daldevel.RemoteDesktopManager.Business
         public bool SecurityGroupInherited { get; set; }
 
         public override string ToString() => this.Name;
+
+        /// <summary>
+        /// The entry's own image (the bytes of its file); null shows the image of its type.
+        /// </summary>
+        public byte[] ConnectionImage { get; set; }
+
+        public DateTime? CreationDateTime { get; set; }
+
+        /// <summary>
+        /// Content to keep as the entry's private attachment when it is saved, for data sources
+        /// that keep documents apart from the entry.
+        /// </summary>
+        [XmlIgnore]
+        public global::RemoteDesktopManager.AddOn.EmbeddedDataInfo EmbeddedDataInfo { get; set; }
+
+        public GoogleDriveConnection GoogleDrive { get; set; } = new GoogleDriveConnection();
     }
 }

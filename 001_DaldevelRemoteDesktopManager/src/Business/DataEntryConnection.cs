@@ -264,5 +264,9 @@ namespace Daldevel.RemoteDesktopManager.Business
             => this.ConnectionTypeInfos?.Any(info => info.DataEntryConnectionType == connectionType) == true;
 
         public DataEntryAction DefaultAction { get; set; }
+        /// <summary>
+        /// The security questions of the site of a web entry, with their answers.
+        /// </summary>
+        public SecurityQuestionItem[] SecurityQuestions { get; set; } = new SecurityQuestionItem[0];
     }
 }

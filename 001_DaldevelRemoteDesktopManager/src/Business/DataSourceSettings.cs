@@ -100,5 +100,10 @@ namespace Daldevel.RemoteDesktopManager.Business
                 .Append(new ConnectionPermission { Right = permissions.Right, Override = permissions.Override, Roles = permissions.Roles ?? new string[0] })
                 .ToArray();
         }
+
+        /// <summary>
+        /// The largest document, in bytes, that can be kept in an entry.
+        /// </summary>
+        public long MaxFileSizeByte { get; set; } = 50L * 1024 * 1024;
     }
 }

@@ -1,7 +1,9 @@
 namespace Client.Helpers
 {
+    using System;
     using System.IO;
     using System.Runtime.CompilerServices;
+    using System.Runtime.InteropServices;
     using Daldevel.RemoteDesktopManager.Managers;
     using Gtk;
 
@@ -36,53 +38,120 @@ namespace Client.Helpers
         /// <summary>
         /// Replaces every text of the widget and of the widgets it holds (labels, button labels,
         /// titles, tooltips, placeholders, column titles) that is a key of the string resources
-        /// with the key's text. Other texts stay as they are.
+        /// with the key's text. Other texts stay as they are. It works on the native widgets and
+        /// makes no managed wrappers for the ones it walks, so a class may still wrap a widget of
+        /// its layout in a type of its own afterwards (GTK allows one wrapper an object).
         /// </summary>
         public static void Translate(this Widget widget)
         {
-            if (widget == null)
+            if (widget != null)
             {
-                return;
+                TranslateNative(widget.Handle, IntPtr.Zero);
+            }
+        }
+
+        private static void TranslateNative(IntPtr widget, IntPtr data)
+        {
+            foreach (var (getType, property) in TextProperties)
+            {
+                if (g_type_check_instance_is_a(widget, getType()))
+                {
+                    TranslateProperty(widget, property);
+                }
             }
 
-            switch (widget)
+            TranslateProperty(widget, "tooltip-text");
+            if (g_type_check_instance_is_a(widget, gtk_tree_view_get_type()))
             {
-                case Window window when window.Title != null:
-                    window.Title = TranslateText(window.Title);
-                    break;
-                case Label label:
-                    label.LabelProp = TranslateText(label.LabelProp);
-                    break;
-                case Button button when button.Label != null:
-                    button.Label = TranslateText(button.Label);
-                    break;
-                case Frame frame when frame.Label != null:
-                    frame.Label = TranslateText(frame.Label);
-                    break;
-                case Expander expander when expander.Label != null:
-                    expander.Label = TranslateText(expander.Label);
-                    break;
-                case Entry entry when entry.PlaceholderText != null:
-                    entry.PlaceholderText = TranslateText(entry.PlaceholderText);
-                    break;
-                case TreeView treeView:
-                    foreach (var column in treeView.Columns)
-                    {
-                        column.Title = TranslateText(column.Title);
-                    }
+                var columns = gtk_tree_view_get_columns(widget);
+                for (var item = columns; item != IntPtr.Zero; item = Marshal.ReadIntPtr(item, IntPtr.Size))
+                {
+                    TranslateProperty(Marshal.ReadIntPtr(item), "title");
+                }
 
-                    break;
-            }
-
-            if (widget.TooltipText != null)
-            {
-                widget.TooltipText = TranslateText(widget.TooltipText);
+                g_list_free(columns);
             }
 
             // Forall also reaches the inner widgets: a dialog's button area, a frame's or a
             // notebook page's label.
-            (widget as Container)?.Forall(Translate);
+            if (g_type_check_instance_is_a(widget, gtk_container_get_type()))
+            {
+                gtk_container_forall(widget, ForallCallback, IntPtr.Zero);
+            }
         }
+
+        private static void TranslateProperty(IntPtr instance, string property)
+        {
+            var value = new GLib.Value(GLib.GType.String);
+            g_object_get_property(instance, property, ref value);
+            var text = value.Val as string;
+            value.Dispose();
+            var translated = TranslateText(text);
+            if (translated != text)
+            {
+                var newValue = new GLib.Value(translated);
+                g_object_set_property(instance, property, ref newValue);
+                newValue.Dispose();
+            }
+        }
+
+        private delegate void ForallFunc(IntPtr widget, IntPtr data);
+
+        private delegate IntPtr GetTypeFunc();
+
+        private static readonly ForallFunc ForallCallback = TranslateNative;
+
+        private static readonly (GetTypeFunc GetType, string Property)[] TextProperties =
+        {
+            (gtk_window_get_type, "title"),
+            (gtk_label_get_type, "label"),
+            (gtk_button_get_type, "label"),
+            (gtk_frame_get_type, "label"),
+            (gtk_expander_get_type, "label"),
+            (gtk_entry_get_type, "placeholder-text"),
+        };
+
+        [DllImport("libgobject-2.0.so.0")]
+        private static extern bool g_type_check_instance_is_a(IntPtr instance, IntPtr type);
+
+        [DllImport("libgobject-2.0.so.0")]
+        private static extern void g_object_get_property(IntPtr instance, string property, ref GLib.Value value);
+
+        [DllImport("libgobject-2.0.so.0")]
+        private static extern void g_object_set_property(IntPtr instance, string property, ref GLib.Value value);
+
+        [DllImport("libglib-2.0.so.0")]
+        private static extern void g_list_free(IntPtr list);
+
+        [DllImport("libgtk-3.so.0")]
+        private static extern void gtk_container_forall(IntPtr container, ForallFunc callback, IntPtr data);
+
+        [DllImport("libgtk-3.so.0")]
+        private static extern IntPtr gtk_tree_view_get_columns(IntPtr treeView);
+
+        [DllImport("libgtk-3.so.0")]
+        private static extern IntPtr gtk_button_get_type();
+
+        [DllImport("libgtk-3.so.0")]
+        private static extern IntPtr gtk_container_get_type();
+
+        [DllImport("libgtk-3.so.0")]
+        private static extern IntPtr gtk_entry_get_type();
+
+        [DllImport("libgtk-3.so.0")]
+        private static extern IntPtr gtk_expander_get_type();
+
+        [DllImport("libgtk-3.so.0")]
+        private static extern IntPtr gtk_frame_get_type();
+
+        [DllImport("libgtk-3.so.0")]
+        private static extern IntPtr gtk_label_get_type();
+
+        [DllImport("libgtk-3.so.0")]
+        private static extern IntPtr gtk_tree_view_get_type();
+
+        [DllImport("libgtk-3.so.0")]
+        private static extern IntPtr gtk_window_get_type();
 
         /// <summary>
         /// The text of a resource key in the UI language; any other text is returned as it is.

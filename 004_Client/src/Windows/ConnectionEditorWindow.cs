@@ -232,11 +232,13 @@ namespace Client.Windows
             }
 
             var index = 0;
+            var hasTypePage = false;
             foreach (var descriptor in FindDescriptors(this.connection))
             {
                 foreach (var pageType in FindTypePages(descriptor))
                 {
                     this.AddPage((Widget)Activator.CreateInstance(pageType, this.connection), TypePageName + index++, descriptor.Name);
+                    hasTypePage = true;
                 }
             }
 
@@ -280,8 +282,9 @@ namespace Client.Windows
                 this.AddPage(new ConnectionRootUserInterfaceSettingsView(this.connection), "rootUserInterface", UIResources.gbUserInterface);
             }
 
-            // The families that keep no host of their own show none.
-            var hasHost = !isRoot && !isFolder && !ConnectionDefinitionManager.IsDataEntryType(this.connection) && !ConnectionDefinitionManager.IsDocumentType(this.connection)
+            // The families that keep no host of their own show none, and a type with a page of its
+            // own edits its host there.
+            var hasHost = !hasTypePage && !isRoot && !isFolder && !ConnectionDefinitionManager.IsDataEntryType(this.connection) && !ConnectionDefinitionManager.IsDocumentType(this.connection)
                           && !ConnectionDefinitionManager.IsCredentialType(this.connection) && !ConnectionDefinitionManager.IsContactType(this.connection);
             this.lblHost.Visible = this.txtHost.Visible = hasHost;
             this.txtHost.Text = hasHost ? ConnectionTypeService.GetHost(this.connection) ?? string.Empty : string.Empty;

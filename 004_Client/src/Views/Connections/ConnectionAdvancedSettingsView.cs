@@ -8,7 +8,6 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Gtk;
 using Entry = Gtk.Entry;
 using Label = Gtk.Label;
-using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
 namespace Client.Views.Connections
 {

@@ -97,7 +97,7 @@ namespace Client.Views.Connections.ConnectionSettings.WebBrowserConnectionSettin
             txtPassword.Password = connection.Web.Password;
             
             chkEnableDWL.Active = connection.Web.EnableWebBrowserExtension;
-            EnumHelper.PopulateLocalized(cbCompareType, value => value == connection.Web.BrowserExtensionLinkerCompareType);
+            EnumHelper.PopulateLocalized<BrowserExtensionLinkerCompareType>(cbCompareType, value => value == connection.Web.BrowserExtensionLinkerCompareType);
             
             txtRegex.Text = connection.Web.RegularExpression;
             
@@ -139,7 +139,7 @@ namespace Client.Views.Connections.ConnectionSettings.WebBrowserConnectionSettin
             sbRefreshOnceDelay.Sensitive = connection.Web.DelayedRefreshTime > 0;
             sbRefreshOnceDelay.Value = connection.Web.DelayedRefreshTime;
             
-            EnumHelper.PopulateLocalized(cbTabsVisible, value => value == connection.Web.TabPageMode);
+            EnumHelper.PopulateLocalized<WebTabPageMode>(cbTabsVisible, value => value == connection.Web.TabPageMode);
             
             otpRecoveryCodes = connection.MetaInformation.OTPRecoveryCodes;
         }
@@ -192,6 +192,11 @@ namespace Client.Views.Connections.ConnectionSettings.WebBrowserConnectionSettin
             if (cbTabsVisible.GetActiveIter(out var tabsIter))
             {
                 connection.Web.TabPageMode = (WebTabPageMode)cbTabsVisible.Model.GetValue(tabsIter, COMBOBOX_COLUMN_VALUE);
+            }
+
+            if (cbAuthMode.GetActiveIter(out var authModeIter))
+            {
+                connection.Web.AuthenticationMode = (WebBrowserAuthenticationMode)cbAuthMode.Model.GetValue(authModeIter, COMBOBOX_COLUMN_VALUE);
             }
 
             // Each authentication page writes its own settings; the first one that returns false

@@ -200,5 +200,11 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// </summary>
         [XmlIgnore]
         public string WebBrowserUrlMain => (this.WebBrowserUrl ?? string.Empty).Split(';')[0].Trim();
+
+        /// <summary>
+        /// The name with the main folder path before it (Folder\Sub\Name).
+        /// </summary>
+        [XmlIgnore]
+        public string NameFull => string.IsNullOrEmpty(this.GroupMain) ? this.Name : this.GroupMain + "\\" + this.Name;
     }
 }

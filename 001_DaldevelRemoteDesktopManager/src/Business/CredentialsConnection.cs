@@ -54,5 +54,28 @@ namespace Daldevel.RemoteDesktopManager.Business
         public bool PrivateKeyPromptForPassPhrase { get; set; }
 
         public string TenantID { get; set; }
+
+        /// <summary>
+        /// The UID of the Keeper record the entry takes its credentials from.
+        /// </summary>
+        public string KeeperAccountId { get; set; }
+
+        public string KeeperAccountName { get; set; }
+
+        public bool KeeperAlwaysPromptForPassword { get; set; }
+
+        public bool KeeperAlwaysPromptWithList { get; set; }
+
+        public string KeeperEnterpriseDomain { get; set; }
+
+        public KeeperLoginType KeeperLoginType { get; set; }
+
+        public string KeeperPassword { get; set; }
+
+        public bool KeeperUseAlternatePassword { get; set; }
+
+        public bool KeeperUseMyAccountSettings { get; set; }
+
+        public string KeeperUsername { get; set; }
     }
 }

@@ -62,5 +62,10 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// The data source uses security groups rather than permissions.
         /// </summary>
         public bool UseLegacySecurity { get; set; }
+
+        /// <summary>
+        /// Entries may not keep a password of their own for an outside vault; each user gives it.
+        /// </summary>
+        public bool DisableSharedPassword { get; set; }
     }
 }

@@ -4,7 +4,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// The names of the program's vector images; <see cref="ImageResources"/> finds an image by
     /// its name.
     /// </summary>
-    public static class SvgNames
+    public static partial class SvgNames
     {
         public const string Accept = "Accept";
 

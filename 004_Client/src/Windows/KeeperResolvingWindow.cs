@@ -15,6 +15,7 @@ using KeeperSecurity.Authentication.Async;
 using KeeperSecurity.Configuration;
 using KeeperSecurity.Vault;
 using Gtk;
+using Kernel = Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Client.Windows
 {

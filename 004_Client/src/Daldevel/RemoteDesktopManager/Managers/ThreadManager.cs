@@ -9,7 +9,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// Runs work on the GTK thread or in the background. GTK may only be used from the thread
     /// that runs its loop; <see cref="Invoke"/> brings work there from any thread.
     /// </summary>
-    internal static class ThreadManager
+    internal static partial class ThreadManager
     {
         private static Thread gtkThread;
 

@@ -9,6 +9,7 @@ using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 using Daldevel.Utils;
 using Gtk;
+using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
 namespace Client.Views.Connections.CredentialSettings
 {
@@ -186,10 +187,10 @@ namespace Client.Views.Connections.CredentialSettings
 
             // The private key combo is filled before the login type combo; both must be populated
             // before SetControlStates reads their active rows.
-            EnumHelper.PopulateLocalized(this.cbPrivateKey, value => value == connection.Credentials.KeeperPrivateKeyType);
+            EnumHelper.PopulateLocalized<KeeperPrivateKeyType>(this.cbPrivateKey, value => value == connection.Credentials.KeeperPrivateKeyType);
             this.txtCustomFieldName.Text = connection.Credentials.KeeperPrivateKeyCustomFieldName;
 
-            EnumHelper.PopulateLocalized(this.cbLoginType, value => value == connection.Credentials.KeeperLoginType);
+            EnumHelper.PopulateLocalized<KeeperLoginType>(this.cbLoginType, value => value == connection.Credentials.KeeperLoginType);
 
             SetControlStates();
         }

@@ -157,9 +157,12 @@ namespace Client.Windows
             }
 
             // Completion is reported as Reject, which callers must tell apart from OK with a typed
-            // code; Respond and Hide are called from the worker thread.
-            this.Respond(ResponseType.Reject);
-            this.Hide();
+            // code; Respond and Hide run on the GTK thread.
+            ThreadManager.Invoke(() =>
+            {
+                this.Respond(ResponseType.Reject);
+                this.Hide();
+            });
         }
     }
 }

@@ -374,7 +374,7 @@ namespace Client.Windows
                 KeeperManager.DeviceApprovalDone = true;
                 string ssoToken = null;
                 
-                // The SSO dialog is shown from a dedicated STA thread, and this method blocks
+                // The SSO dialog is shown from a dedicated thread, and this method blocks
                 // until that dialog closes. Only after that is the token handed to the SDK.
                 Thread t = new Thread(() =>
                 {
@@ -393,7 +393,6 @@ namespace Client.Windows
                     ssoToken = resultSSOLogin.token;
                 }){Name = "KeeperLogin"};
             
-                t.SetApartmentState(ApartmentState.STA);
                 t.Start();
                 t.Join();
 

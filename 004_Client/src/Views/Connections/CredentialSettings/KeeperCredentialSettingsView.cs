@@ -154,10 +154,6 @@ namespace Client.Views.Connections.CredentialSettings
             this.credentialsConnection.Credentials.KeeperEnterpriseDomain = loginType == KeeperLoginType.Sso ? this.txtEnterpriseDomain.Text : string.Empty;
             this.credentialsConnection.Credentials.KeeperAlwaysPromptForPassword = this.chkAlwaysAskPassword.Active && (loginType == KeeperLoginType.User || loginType == KeeperLoginType.AdminUser && this.chkUseMasterPassword.Active);
             this.credentialsConnection.Credentials.KeeperAlwaysPromptWithList = this.chkAlwaysPromptWithList.Active;
-            // This second assignment overwrites the one above, so its condition is the one stored:
-            // it drops the AdminUser check, so any login type other than User with the
-            // master-password box ticked also keeps the prompt flag.
-            this.credentialsConnection.Credentials.KeeperAlwaysPromptForPassword = this.chkAlwaysAskPassword.Active && (loginType == KeeperLoginType.User || this.chkUseMasterPassword.Active);
             this.credentialsConnection.Credentials.KeeperUseAlternatePassword = this.chkUseMasterPassword.Active;
             // With prompt-with-list on, no fixed record is kept, so the name and id are cleared
             // even if one was browsed earlier.

@@ -159,5 +159,28 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// The user picks the entry from a list each time the credentials are used.
         /// </summary>
         public bool PromptForCredential { get; set; }
+
+        /// <summary>
+        /// The UID of the Keeper record the entry takes its credentials from.
+        /// </summary>
+        public string KeeperAccountId { get; set; }
+
+        public string KeeperAccountName { get; set; }
+
+        public bool KeeperAlwaysPromptForPassword { get; set; }
+
+        public bool KeeperAlwaysPromptWithList { get; set; }
+
+        public string KeeperEnterpriseDomain { get; set; }
+
+        public KeeperLoginType KeeperLoginType { get; set; }
+
+        public string KeeperPassword { get; set; }
+
+        public bool KeeperUseAlternatePassword { get; set; }
+
+        public bool KeeperUseMyAccountSettings { get; set; }
+
+        public string KeeperUsername { get; set; }
     }
 }

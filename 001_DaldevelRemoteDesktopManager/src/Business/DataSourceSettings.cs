@@ -105,5 +105,10 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// The largest document, in bytes, that can be kept in an entry.
         /// </summary>
         public long MaxFileSizeByte { get; set; } = 50L * 1024 * 1024;
+
+        /// <summary>
+        /// Entries may not keep a password of their own for an outside vault; each user gives it.
+        /// </summary>
+        public bool DisableSharedPassword { get; set; }
     }
 }

@@ -15,6 +15,7 @@ using KeeperSecurity.Authentication.Async;
 using KeeperSecurity.Configuration;
 using KeeperSecurity.Vault;
 using Gtk;
+using Kernel = Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Client.Windows
 {
@@ -373,7 +374,7 @@ namespace Client.Windows
                 KeeperManager.DeviceApprovalDone = true;
                 string ssoToken = null;
                 
-                // The SSO dialog is shown from a dedicated STA thread, and this method blocks
+                // The SSO dialog is shown from a dedicated thread, and this method blocks
                 // until that dialog closes. Only after that is the token handed to the SDK.
                 Thread t = new Thread(() =>
                 {
@@ -392,7 +393,6 @@ namespace Client.Windows
                     ssoToken = resultSSOLogin.token;
                 }){Name = "KeeperLogin"};
             
-                t.SetApartmentState(ApartmentState.STA);
                 t.Start();
                 t.Join();
 

@@ -109,6 +109,17 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             });
         }
 
+        /// <summary>
+        /// A labelled text field on a row of a dialog's grid.
+        /// </summary>
+        private static Entry AddField(Grid grid, int row, string label, string text)
+        {
+            var entry = new Entry { Text = text ?? string.Empty, ActivatesDefault = true, Hexpand = true };
+            grid.Attach(new Label(label) { Xalign = 0 }, 0, row, 1, 1);
+            grid.Attach(entry, 1, row, 1, 1);
+            return entry;
+        }
+
         private static ResponseType ShowMessageDialog(MessageType type, ButtonsType buttons, string message, string detail)
         {
             return ThreadManager.InvokeAndReturn(() =>

@@ -1,5 +1,6 @@
 namespace Client
 {
+    using Client.Helpers;
     using Client.Windows;
     using Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Managers;
@@ -22,6 +23,7 @@ namespace Client
 
             Gtk.Application.Init();
             ThreadManager.Initialize();
+            StyleHelper.LoadStyles();
 
             DataSourceService.Open(DataSourceService.FindDataSource(AutoOpenManager.DataSourceID) ?? DataSourceService.GetDefaultDataSource());
 

@@ -147,3 +147,15 @@ namespace Daldevel.RemoteDesktopManager.Views
 namespace Daldevel.RemoteDesktopManager.Localization
 {
 }
+
+namespace Client.Controller
+{
+}
+
+namespace Client.Services
+{
+}
+
+namespace GtkExtensions.Extensions
+{
+}

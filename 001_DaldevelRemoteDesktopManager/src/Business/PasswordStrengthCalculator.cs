@@ -6,10 +6,14 @@ namespace Daldevel.RemoteDesktopManager.Business
     public enum PasswordStrengthCalculator
     {
         None,
-        Default,
         Auto,
         Google,
         ZXCvbn,
         Zxcvbn = ZXCvbn,
+
+        /// <summary>
+        /// The engine used unless another is chosen: zxcvbn, as the security dashboard rates it.
+        /// </summary>
+        Default = ZXCvbn,
     }
 }

@@ -27,6 +27,15 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             DataSource?.Logoff(false);
             DataSource = dataSource;
             dataSource.Login();
+            if (!dataSource.IsLogged && !dataSource.IsOffline)
+            {
+                // Not signed in (a refused or cancelled sign-in, a master key not given): nothing
+                // is read from it.
+                DataSourceSettings = new DataSourceSettings();
+                dataSource.Engine.Logoff();
+                return;
+            }
+
             ConnectionManager.RefreshDataSourceSettings();
             dataSource.Engine.Load();
             MigrationConnectionService.MigrateDataSource(dataSource.Engine);

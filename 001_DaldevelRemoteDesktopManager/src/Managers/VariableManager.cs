@@ -6,7 +6,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// <summary>
     /// The variables of the program, written $NAME$ in entry fields, and their expansion.
     /// </summary>
-    static class VariableManager
+    static partial class VariableManager
     {
         private static readonly Dictionary<string, string> GlobalVariables = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 

@@ -28,5 +28,21 @@ namespace Client.Helpers
 
             return (int)Math.Clamp(Math.Round(result.Entropy), 3, 100);
         }
+
+        /// <summary>
+        /// The rating of the password by its length and by how many kinds of characters it mixes
+        /// (lower case, upper case, digits, others): four points a character, times half the
+        /// number of kinds, from 3 up to 100; -1 for no password.
+        /// </summary>
+        public static int EstimatePasswordWithGoogleMethod(string password)
+        {
+            if (string.IsNullOrEmpty(password))
+            {
+                return -1;
+            }
+
+            var kinds = new Func<char, bool>[] { char.IsLower, char.IsUpper, char.IsDigit, c => !char.IsLetterOrDigit(c) }.Count(kind => password.Any(kind));
+            return Math.Clamp(password.Length * 4 * kinds / 2, 3, 100);
+        }
     }
 }

@@ -11,6 +11,7 @@ namespace Client.Windows
 	using Gtk;
 	using Key = Gdk.Key;
 	using UI = Gtk.Builder.ObjectAttribute;
+	using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
 	/// <summary>
 	/// Modal dialog for setting a data source password. Password holds the result once the dialog

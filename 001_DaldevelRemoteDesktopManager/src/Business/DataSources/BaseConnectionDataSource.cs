@@ -652,5 +652,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// Entries of the data source carry permissions and security groups.
         /// </summary>
         public bool IsSecuritySupported => this.Security.IsSupported;
+
+        /// <summary>
+        /// Whether the data source can be protected by a master key of its own.
+        /// </summary>
+        [XmlIgnore]
+        public virtual bool SupportMasterKey => false;
     }
 }

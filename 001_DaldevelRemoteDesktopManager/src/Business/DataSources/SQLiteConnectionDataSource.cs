@@ -292,5 +292,48 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             command.Parameters.AddWithValue("$id", id.ToString());
             return (long)command.ExecuteScalar() > 0;
         }
+
+        [XmlIgnore]
+        public override bool SupportMasterKey => true;
+
+        /// <summary>
+        /// Opens the database. A database protected by a master key asks for it until it is
+        /// given right; when the user cancels, or no one can be asked, it stays closed.
+        /// </summary>
+        public override void Login()
+        {
+            this.UserCancelled = false;
+            if (this.masterKey == null && this.HasMasterKey)
+            {
+                while (true)
+                {
+                    var key = ThreadManager.CanPromptFromCurrentThread ? UIService.ShowLoginPassword($"{Properties.UIResources.gbMasterKey} - {this.Name}", ImageResources.RibbonChangePasswordLarge) : null;
+                    if (key == null)
+                    {
+                        this.UserCancelled = true;
+                        this.IsLogged = false;
+                        return;
+                    }
+
+                    if (this.OpenWithMasterKey(key))
+                    {
+                        break;
+                    }
+
+                    UIService.ShowErrorMessage(Properties.MsgResources.TheMasterKeyIsInvalid, false);
+                }
+            }
+
+            base.Login();
+        }
+
+        /// <summary>
+        /// Closes the database; a protected one asks for its master key again at the next login.
+        /// </summary>
+        public override void Logoff(bool resetCredentials = true)
+        {
+            this.masterKey = null;
+            base.Logoff(resetCredentials);
+        }
     }
 }

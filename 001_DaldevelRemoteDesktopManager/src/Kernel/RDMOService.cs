@@ -11,7 +11,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
     /// The online account of the user with the maker's service. That service cannot be reached
     /// from this program, so no account is ever signed in; the errors of saves are shown here.
     /// </summary>
-    public static class RDMOService
+    public static partial class RDMOService
     {
         public static bool DisableGoOfflineFromLucidLogin { get; set; }
 

@@ -8,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// <summary>
     /// Static pass-through to RDMOService. Login state is read from the service on every access.
     /// </summary>
-    static class RDMOManager
+    static partial class RDMOManager
     {
         internal static bool DisableGoOfflineFromLucidLogin => RDMOService.DisableGoOfflineFromLucidLogin;
 

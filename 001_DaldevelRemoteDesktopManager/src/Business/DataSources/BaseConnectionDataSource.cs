@@ -658,5 +658,31 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// </summary>
         [XmlIgnore]
         public virtual bool SupportMasterKey => false;
+
+        /// <summary>
+        /// How the entries are backed up, and the settings of that backup.
+        /// </summary>
+        public BackupConnectionType BackupConnectionType { get; set; }
+
+        /// <summary>
+        /// The user was asked once about a missing backup and chose not to set one up.
+        /// </summary>
+        public bool BackupConfirmed { get; set; }
+
+        public string BackupDirectory { get; set; }
+
+        public string BackupFileName { get; set; }
+
+        public RDMExportVersion BackupFileVersion { get; set; }
+
+        /// <summary>
+        /// The master key of the export file.
+        /// </summary>
+        public string BackupMasterkey { get; set; }
+
+        /// <summary>
+        /// The data source of the online account the entries are backed up to.
+        /// </summary>
+        public string OnlineBackupDataSourceName { get; set; }
     }
 }

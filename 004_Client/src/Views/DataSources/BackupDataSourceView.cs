@@ -13,6 +13,7 @@ using Gtk;
 using Daldevel.RemoteDesktopManager.Services;
 using Button = Gtk.Button;
 using Image = Gtk.Image;
+using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
 namespace Client.Views.DataSources
 {

@@ -1,9 +1,12 @@
 namespace Daldevel.RemoteDesktopManager.Kernel
 {
+    using System;
     using System.Linq;
     using System.Security.Cryptography;
     using System.Windows.Forms;
+    using Client.Windows;
     using Daldevel.RemoteDesktopManager.Business;
+    using Daldevel.RemoteDesktopManager.Business.DataSources;
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Properties;
     using Gtk;
@@ -163,6 +166,66 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                     result = (string)store.GetValue(iter, 0);
                 }
 
+                dialog.Destroy();
+                return result;
+            });
+        }
+
+        /// <summary>
+        /// Edits the data source in <see cref="DataSourceEditorWindow"/>; true when the user
+        /// accepted the changes, which are then written to the data source object.
+        /// </summary>
+        public static bool ShowDataSourceEditor(BaseConnectionDataSource dataSource)
+        {
+            return ThreadManager.InvokeAndReturn(() =>
+            {
+                var window = new DataSourceEditorWindow(dataSource);
+                var accepted = (ResponseType)window.Run() == ResponseType.Ok;
+                window.Destroy();
+                return accepted;
+            });
+        }
+
+        /// <summary>
+        /// Asks which kind of data source to add. Returns a new data source of that kind, or null
+        /// when the user cancels.
+        /// </summary>
+        public static BaseConnectionDataSource SelectNewDataSource()
+        {
+            return ThreadManager.InvokeAndReturn(() =>
+            {
+                var kinds = new Func<BaseConnectionDataSource>[]
+                {
+                    () => new SQLiteConnectionDataSource(),
+                    () => new XmlConnectionDataSource(),
+                    () => new RDMSConnectionDataSource(),
+                    () => new HubConnectionDataSource(),
+                    () => new HubPersonalConnectionDataSource(),
+                    () => new SQLServerConnectionDataSource(),
+                    () => new MySQLConnectionDataSource(),
+                    () => new MariaDBConnectionDataSource(),
+                    () => new DropBoxConnectionDataSource(),
+                    () => new GoogleDriveConnectionDataSource(),
+                    () => new DaldevelOnlineDriveConnectionDataSource(),
+                    () => new RDMOConnectionDataSource(),
+                };
+                using var dialog = new Dialog(UIResources.gbDataSource, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+                dialog.DefaultResponse = ResponseType.Ok;
+                var combo = new ComboBoxText { BorderWidth = 12 };
+                foreach (var kind in kinds)
+                {
+                    var sample = kind();
+                    combo.AppendText(sample.TypeName);
+                    sample.Dispose();
+                }
+
+                combo.Active = 0;
+                var box = new Box(Orientation.Vertical, 6) { BorderWidth = 12 };
+                box.PackStart(new Label(UIResources.lblDataSourceType) { Xalign = 0 }, false, false, 0);
+                box.PackStart(combo, false, false, 0);
+                dialog.ContentArea.PackStart(box, true, true, 0);
+                dialog.ShowAll();
+                var result = (ResponseType)dialog.Run() == ResponseType.Ok && combo.Active >= 0 ? kinds[combo.Active]() : null;
                 dialog.Destroy();
                 return result;
             });

@@ -279,5 +279,17 @@ namespace Daldevel.RemoteDesktopManager.Business
         public bool SecurityGroupInherited { get; set; }
 
         public override string ToString() => this.Name;
+
+        private string templateName;
+
+        /// <summary>
+        /// The name of the template the entry is, as the vault's template list shows it: the
+        /// entry's name unless one is set.
+        /// </summary>
+        public string TemplateName
+        {
+            get => string.IsNullOrEmpty(this.templateName) ? this.Name : this.templateName;
+            set => this.templateName = value;
+        }
     }
 }

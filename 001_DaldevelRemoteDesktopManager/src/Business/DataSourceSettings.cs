@@ -100,5 +100,66 @@ namespace Daldevel.RemoteDesktopManager.Business
                 .Append(new ConnectionPermission { Right = permissions.Right, Override = permissions.Override, Roles = permissions.Roles ?? new string[0] })
                 .ToArray();
         }
+
+        /// <summary>
+        /// How new entries of the vault are begun, and the name shown on its root.
+        /// </summary>
+        public AddEntryMode AddEntryMode { get; set; }
+
+        public VaultRootLabel DefaultVaultRootLabel { get; set; }
+
+        /// <summary>
+        /// Whether entries may hold other entries (sub connections).
+        /// </summary>
+        public DefaultBoolean AllowSubConnection { get; set; }
+
+        public bool AllowConnectionStates { get; set; }
+
+        public bool AllowDatabaseCleanUp { get; set; }
+
+        public bool AllowLogCommentsEditing { get; set; }
+
+        public bool AllowShortcuts { get; set; } = true;
+
+        public bool AllowUserSpecificSettings { get; set; } = true;
+
+        /// <summary>
+        /// The least number of characters of a log comment.
+        /// </summary>
+        public int CommentMinimumLength { get; set; }
+
+        /// <summary>
+        /// Users may not keep favorites of their own on this computer.
+        /// </summary>
+        public bool DisableLocalFavorites { get; set; }
+
+        /// <summary>
+        /// Log entries left open are closed after <see cref="FlagAsClosedAutomaticallyDays"/> days.
+        /// </summary>
+        public bool FlagAsClosedAutomatically { get; set; }
+
+        public int FlagAsClosedAutomaticallyDays { get; set; } = 30;
+
+        /// <summary>
+        /// Checked-out entries are checked in again after <see cref="AutoCheckInAfter"/> minutes.
+        /// </summary>
+        public bool IsAutoCheckIn { get; set; }
+
+        public int AutoCheckInAfter { get; set; } = 60;
+
+        /// <summary>
+        /// The largest attachment, in megabytes, and the most it may be set to, in bytes.
+        /// </summary>
+        public int MaxFileSizeMByte { get; set; } = 50;
+
+        [System.Xml.Serialization.XmlIgnore]
+        public int FileSizeAboluteMaxBytes => 1024 * 1024 * 1024;
+
+        /// <summary>
+        /// Who the vault permissions apply to, and the templates of the vault's root.
+        /// </summary>
+        public SecurityRoleOverride VaultSecurityRoleOverride { get; set; }
+
+        public Connection[] VaultTemplates { get; set; } = new Connection[0];
     }
 }

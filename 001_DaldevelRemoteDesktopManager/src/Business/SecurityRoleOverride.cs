@@ -18,5 +18,12 @@ namespace Daldevel.RemoteDesktopManager.Business
         Highlight,
         Nobody,
         Administrators,
+
+        /// <summary>
+        /// The names the vault settings give to the choices above: no one, and a custom list.
+        /// </summary>
+        Never = Nobody,
+        Deny = Nobody,
+        Custom = List,
     }
 }

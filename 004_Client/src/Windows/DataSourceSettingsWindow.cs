@@ -18,6 +18,7 @@ namespace Client.Windows
 	using Gtk;
 	using GtkExtensions.Extensions;
 	using UI = Gtk.Builder.ObjectAttribute;
+	using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
 	/// <summary>
 	/// Settings dialog with one stack page per section. It also forwards option changes from one

@@ -6,5 +6,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
     public class LogSubDataSource : SubDataSource
     {
         public virtual bool IsSupported => false;
+
+        /// <summary>
+        /// Whether log entries left open are closed by themselves after some days.
+        /// </summary>
+        public virtual bool IsFlagAsClosedAutomaticallySupported => false;
     }
 }

@@ -12,5 +12,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// ResilientDatabaseConnectionHandlingDisabler).
         /// </summary>
         public static int DisableResilientDatabaseConnectionHandling { get; set; }
+
+        /// <summary>
+        /// The database is administered by a team server, whose rules it follows.
+        /// </summary>
+        public bool IsRDMSMode { get; set; }
     }
 }

@@ -41,5 +41,25 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// The data source has users of its own, signed in to, whose rights entries set.
         /// </summary>
         public virtual bool IsSupported => this.Parent.SupportLogOff;
+
+        /// <summary>
+        /// What the data source settings may set: shortcuts, installed add-ons, default tags,
+        /// the password policy of custom users and the user template; none unless a data source
+        /// says so.
+        /// </summary>
+        public virtual bool IsAllowShortcutSupported => false;
+
+        public virtual bool IsCustomUserPasswordPolicySupported => false;
+
+        public virtual bool IsDefaultTagsSupported => false;
+
+        public virtual bool IsInstalledAddOnsSupported => false;
+
+        public virtual bool IsUserTemplateSupported => false;
+
+        /// <summary>
+        /// The kinds of users the data source's server knows; none without a server.
+        /// </summary>
+        public virtual ServerUserType[] SupportedServerUserTypes() => Array.Empty<ServerUserType>();
     }
 }

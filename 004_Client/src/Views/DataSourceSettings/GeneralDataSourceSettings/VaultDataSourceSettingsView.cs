@@ -156,10 +156,10 @@ namespace Client.Views.DataSourceSettings.GeneralDataSourceSettings
             chkAllowShortcuts.Visible =  dataSource.Security.IsAllowShortcutSupported;
             chkAllowDatabaseCleanUp.Active = settings.AllowDatabaseCleanUp;
 
-            EnumHelper.PopulateLocalized(cbAddEntryMode, value => value == settings.AddEntryMode);
-            EnumHelper.PopulateLocalized(cbDefaultVaultRootLabel, r => r == settings.DefaultVaultRootLabel);
+            EnumHelper.PopulateLocalized<AddEntryMode>(cbAddEntryMode, value => value == settings.AddEntryMode);
+            EnumHelper.PopulateLocalized<VaultRootLabel>(cbDefaultVaultRootLabel, r => r == settings.DefaultVaultRootLabel);
             
-            EnumHelper.PopulateLocalized(cbAllowSubConnections, value => value == settings.AllowSubConnection);
+            EnumHelper.PopulateLocalized<DefaultBoolean>(cbAllowSubConnections, value => value == settings.AllowSubConnection);
 
             chkAutomaticCheckInAfter.Active = settings.IsAutoCheckIn;
             // The minutes are only copied in when check-in is on; otherwise the spin button keeps

@@ -12,6 +12,7 @@ using Gtk;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
 namespace Client.Views.DataSourceSettings.GeneralDataSourceSettings
 {
@@ -308,7 +309,7 @@ namespace Client.Views.DataSourceSettings.GeneralDataSourceSettings
             foreach (var path in paths)
             {
                 TreeIter iter = new TreeIter();
-                if (this.sortStoreVaultTemplates.GetIter(ref iter, path))
+                if (this.sortStoreVaultTemplates.GetIter(out iter, path))
                 {
                     // Each path is resolved in the sorted model and then mapped to the child
                     // store, since only the store supports removal.

@@ -199,6 +199,12 @@ namespace Daldevel.Server.ApiWrapper
 
             public StoredUser FindUser(string name)
                 => this.Users.FirstOrDefault(u => string.Equals(u.Name, name, StringComparison.OrdinalIgnoreCase));
+
+            /// <summary>
+            /// The security groups; an entry placed in one is seen only by administrators and the
+            /// users assigned to it.
+            /// </summary>
+            public List<GroupInfoEntity> Groups = new List<GroupInfoEntity>();
         }
 
         public class StoredEntry
@@ -293,6 +299,11 @@ namespace Daldevel.Server.ApiWrapper
             public string TwoFactorAccount;
 
             public TwoFactorAuthenticationType TwoFactorType;
+
+            /// <summary>
+            /// The security groups the user is assigned to.
+            /// </summary>
+            public List<Guid> GroupIDs = new List<Guid>();
         }
 
         public class StoredDuoDevice

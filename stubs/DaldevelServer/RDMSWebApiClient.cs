@@ -27,7 +27,7 @@ namespace Daldevel.Server.ApiWrapper
     /// for the address in the data source's Server setting; every call but the server information
     /// needs a session opened by <see cref="DVLSOauthConnector"/> or <see cref="Login"/>.
     /// </summary>
-    public class RDMSWebApiClient
+    public partial class RDMSWebApiClient
     {
         private const string InvalidSession = "Invalid session provided!!!";
 
@@ -824,7 +824,8 @@ namespace Daldevel.Server.ApiWrapper
         }
 
         private static bool CanSee(StoredUser user, LocalServerStore.StoredEntry entry)
-            => LocalServerStore.CanAccess(user, entry.Info.RepositoryID ?? Guid.Empty) && (!entry.Info.IsPrivate || entry.OwnerID == user.ID);
+            => LocalServerStore.CanAccess(user, entry.Info.RepositoryID ?? Guid.Empty) && (!entry.Info.IsPrivate || entry.OwnerID == user.ID)
+                && (entry.Info.SecurityGroup == Guid.Empty || user.IsAdministrator || user.GroupIDs.Contains(entry.Info.SecurityGroup));
 
         private static bool CanSee(StoredUser user, AccessRequestEntity request)
             => user.IsAdministrator || request.RequestedBy == user.Name;

@@ -1,4 +1,5 @@
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -10,5 +11,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         internal static Connection CreateConnectionInstance(ConnectionType connectionType, bool applyDefaultTemplate)
             => new Connection { ConnectionType = connectionType };
+
+        /// <summary>
+        /// Forgets the cache marks of the data source's entries (the current data source's when
+        /// null), so the next load reads them all.
+        /// </summary>
+        internal static void ResetCache(BaseConnectionDataSource dataSource)
+            => (dataSource ?? DataSource)?.ResetConnectionCache();
     }
 }

@@ -669,20 +669,20 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// </summary>
         public bool BackupConfirmed { get; set; }
 
-        public string BackupDirectory { get; set; }
+        public string BackupDirectory { get; set; } = string.Empty;
 
-        public string BackupFileName { get; set; }
+        public string BackupFileName { get; set; } = string.Empty;
 
         public RDMExportVersion BackupFileVersion { get; set; }
 
         /// <summary>
         /// The master key of the export file.
         /// </summary>
-        public string BackupMasterkey { get; set; }
+        public string BackupMasterkey { get; set; } = string.Empty;
 
         /// <summary>
         /// The data source of the online account the entries are backed up to.
         /// </summary>
-        public string OnlineBackupDataSourceName { get; set; }
+        public string OnlineBackupDataSourceName { get; set; } = string.Empty;
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business.Entities;
+using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
@@ -61,5 +62,38 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// The kinds of users the data source's server knows; none without a server.
         /// </summary>
         public virtual ServerUserType[] SupportedServerUserTypes() => Array.Empty<ServerUserType>();
+
+        /// <summary>
+        /// What the data source's users can do here: have users of their own, security groups,
+        /// and change their password; none unless a data source says so.
+        /// </summary>
+        public virtual bool IsUserSupported => false;
+
+        public virtual bool IsSecurityGroupSupported => false;
+
+        public virtual bool IsChangePasswordAllowed => false;
+
+        /// <summary>
+        /// Changes the signed-in user's password; false when the data source cannot.
+        /// </summary>
+        public virtual bool ChangePassword(string newPassword) => false;
+
+        public virtual SaveDataRowResult SaveGroupInfo(GroupInfoEntity groupInfo) => SaveDataRowResult.Failed;
+
+        public virtual bool DeleteGroupInfo(Guid groupInfoID) => false;
+
+        public virtual Guid[] GetUserGroupInfos(Guid userInfoID) => Array.Empty<Guid>();
+
+        public virtual void SaveGroupInfoUsers(Guid groupInfoID, Guid[] userInfoIDs)
+            => throw new NotSupportedException();
+
+        /// <summary>
+        /// The changes to security groups are written to the application log.
+        /// </summary>
+        public void LogGroupAdded(GroupInfoEntity groupInfo) => LogManager.LogDebug($"Security group \"{groupInfo.Name}\" ({groupInfo.ID}) added by {SecurityManager.CurrentLoggedUserName}.");
+
+        public void LogGroupEdited(GroupInfoEntity groupInfo) => LogManager.LogDebug($"Security group \"{groupInfo.Name}\" ({groupInfo.ID}) edited by {SecurityManager.CurrentLoggedUserName}.");
+
+        public void LogGroupDeleted(GroupInfoEntity groupInfo) => LogManager.LogDebug($"Security group \"{groupInfo.Name}\" ({groupInfo.ID}) deleted by {SecurityManager.CurrentLoggedUserName}.");
     }
 }

@@ -15,5 +15,9 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
         public string Description { get; set; }
 
         public override string ToString() => this.Name;
+
+        [System.Xml.Serialization.XmlIgnore]
+        [System.Text.Json.Serialization.JsonIgnore]
+        public Daldevel.Drawing.Image SmallImage => Managers.ImageResources.GetSvgImage("SecurityGroup", Managers.ImagePaletteType.Color);
     }
 }

@@ -68,5 +68,10 @@ namespace Daldevel.Utils
         /// True for null or no items; a string is empty when it has no characters.
         /// </summary>
         public static bool IsEmpty<T>(this IEnumerable<T> values) => values.IsNullOrEmpty();
+
+        /// <summary>
+        /// An ID that is a Guid already, as the callers of <see cref="ToGuid(string)"/> read IDs.
+        /// </summary>
+        public static Guid ToGuid(this Guid value) => value;
     }
 }

@@ -14,6 +14,7 @@ namespace Client.Views.Management
     using Gtk;
     using System;
     using System.Linq;
+    using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
     /// <summary>A security groups view.</summary>
     public class SecurityGroupsView : Gtk.Box

@@ -36,7 +36,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         {
             return ThreadManager.InvokeAndReturn(() =>
             {
-                using var dialog = new Dialog(title, parent ?? UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+                var dialog = new Dialog(title, parent ?? UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
                 dialog.DefaultResponse = ResponseType.Ok;
                 var grid = new Grid { RowSpacing = 6, ColumnSpacing = 12, BorderWidth = 12 };
                 if (image != null)
@@ -64,7 +64,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         {
             return ThreadManager.InvokeAndReturn(() =>
             {
-                using var dialog = new Dialog(UIResources.lblPasswordGenerator, parent ?? UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent);
+                var dialog = new Dialog(UIResources.lblPasswordGenerator, parent ?? UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent);
                 if (returnPassword)
                 {
                     dialog.AddButton(UIResources.butCancel, ResponseType.Cancel);
@@ -120,12 +120,14 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         {
             return ThreadManager.InvokeAndReturn(() =>
             {
-                using var dialog = new MessageDialog(UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, MessageType.Question, ButtonsType.None, false, string.Empty);
+                var dialog = new MessageDialog(UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, MessageType.Question, ButtonsType.None, false, string.Empty);
                 dialog.Text = message;
                 if (image != null)
                 {
+#pragma warning disable CS0612 // Deprecated since GTK 3.12, the image is still shown beside the message.
                     dialog.Image = new Image(image.ToPixbuf());
                     dialog.Image.Show();
+#pragma warning restore CS0612
                 }
 
                 dialog.AddButton(cancel, ResponseType.Cancel);
@@ -145,7 +147,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         {
             return ThreadManager.InvokeAndReturn(() =>
             {
-                using var dialog = new Dialog(UIResources.lblVariables, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+                var dialog = new Dialog(UIResources.lblVariables, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
                 dialog.SetDefaultSize(360, 400);
                 var store = new ListStore(typeof(string));
                 foreach (var variable in VariableManager.GetVariables(parameter))
@@ -209,7 +211,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                     () => new DaldevelOnlineDriveConnectionDataSource(),
                     () => new RDMOConnectionDataSource(),
                 };
-                using var dialog = new Dialog(UIResources.gbDataSource, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+                var dialog = new Dialog(UIResources.gbDataSource, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
                 dialog.DefaultResponse = ResponseType.Ok;
                 var combo = new ComboBoxText { BorderWidth = 12 };
                 foreach (var kind in kinds)
@@ -226,6 +228,46 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.ContentArea.PackStart(box, true, true, 0);
                 dialog.ShowAll();
                 var result = (ResponseType)dialog.Run() == ResponseType.Ok && combo.Active >= 0 ? kinds[combo.Active]() : null;
+                dialog.Destroy();
+                return result;
+            });
+        }
+
+        /// <summary>
+        /// Asks for a new password, typed twice. Returns it, or null when the user cancels.
+        /// </summary>
+        public static string ShowChangePassword()
+        {
+            return ThreadManager.InvokeAndReturn(() =>
+            {
+                var dialog = new Dialog(UIResources.lblChangePassword, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+                dialog.DefaultResponse = ResponseType.Ok;
+                var grid = new Grid { RowSpacing = 6, ColumnSpacing = 12, BorderWidth = 12 };
+                var password = new Entry { Visibility = false, ActivatesDefault = true, Hexpand = true };
+                var confirm = new Entry { Visibility = false, ActivatesDefault = true, Hexpand = true };
+                grid.Attach(new Label(UIResources.lblNewPassword) { Xalign = 0 }, 0, 0, 1, 1);
+                grid.Attach(password, 1, 0, 1, 1);
+                grid.Attach(new Label(UIResources.lblReEnterPassword) { Xalign = 0 }, 0, 1, 1, 1);
+                grid.Attach(confirm, 1, 1, 1, 1);
+                dialog.ContentArea.PackStart(grid, true, true, 0);
+                dialog.ShowAll();
+                string result = null;
+                while (result == null && (ResponseType)dialog.Run() == ResponseType.Ok)
+                {
+                    if (string.IsNullOrEmpty(password.Text))
+                    {
+                        ShowValidationMessage(MsgResources.TheNewPasswordIsRequired);
+                    }
+                    else if (password.Text != confirm.Text)
+                    {
+                        ShowValidationMessage(MsgResources.YourPasswordsDonTMatch);
+                    }
+                    else
+                    {
+                        result = password.Text;
+                    }
+                }
+
                 dialog.Destroy();
                 return result;
             });

@@ -2,12 +2,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
     using System;
     using Client.Windows;
+    using Client.Windows.Management;
     using Daldevel.RemoteDesktopManager.Business.DataSources;
     using Daldevel.RemoteDesktopManager.Kernel;
+    using Daldevel.RemoteDesktopManager.Properties;
     using Gtk;
 
     /// <summary>
-    /// The commands of the data sources: adding and editing them, and their master key.
+    /// The commands of the data sources: adding and editing them, their settings, master key and
+    /// security groups, and the password of their user.
     /// </summary>
     static partial class ActionManager
     {
@@ -98,6 +101,98 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 DataSourceService.Open(dataSource);
                 UIManager.FrmMain?.RefreshView(false);
             }
+        }
+
+        /// <summary>
+        /// Opens the settings of the current data source (at the section given), and reads them
+        /// again once saved.
+        /// </summary>
+        internal static void ShowDataSourceSettings(DataSourceSettingsSections? section = null)
+        {
+            var dataSource = ConnectionManager.DataSource;
+            if (dataSource == null)
+            {
+                return;
+            }
+
+            ThreadManager.Invoke(() =>
+            {
+                var window = new DataSourceSettingsWindow(dataSource);
+                if (section != null)
+                {
+                    window.OpenedSection = section.Value;
+                }
+
+                if (window.Run() == (int)ResponseType.Ok)
+                {
+                    ConnectionManager.RefreshDataSourceSettings();
+                }
+
+                window.Destroy();
+            });
+        }
+
+        /// <summary>
+        /// Opens the security groups of the current data source.
+        /// </summary>
+        internal static void ShowSecurityGroups()
+        {
+            var manager = SecurityManager.DefaultManager;
+            if (manager == null)
+            {
+                return;
+            }
+
+            ThreadManager.Invoke(() =>
+            {
+                var window = new SecurityGroupsWindow(manager);
+                window.Run();
+                window.Destroy();
+            });
+        }
+
+        /// <summary>
+        /// Changes the signed-in user's password on the current data source to the one the user
+        /// gives twice. The password the data source keeps to sign in with follows.
+        /// </summary>
+        internal static void ChangePassword()
+        {
+            var dataSource = ConnectionManager.DataSource;
+            if (dataSource?.Security.IsChangePasswordAllowed != true)
+            {
+                return;
+            }
+
+            var password = UIService.ShowChangePassword();
+            if (password == null)
+            {
+                return;
+            }
+
+            bool changed;
+            try
+            {
+                changed = dataSource.Security.ChangePassword(password);
+            }
+            catch (Exception exception)
+            {
+                LogManager.LogError(exception);
+                changed = false;
+            }
+
+            if (!changed)
+            {
+                UIManager.ShowErrorMessage(MsgResources.UnableToChangePassword);
+                return;
+            }
+
+            if (dataSource is RDMSConnectionDataSource serverDataSource && !string.IsNullOrEmpty(serverDataSource.Password))
+            {
+                serverDataSource.Password = password;
+                OptionManager.SaveOptionsSensitive();
+            }
+
+            UIManager.ShowMessage(MsgResources.YourPasswordHasBeenChanged);
         }
     }
 }

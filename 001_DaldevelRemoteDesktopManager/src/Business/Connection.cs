@@ -295,5 +295,17 @@ namespace Daldevel.RemoteDesktopManager.Business
         public global::RemoteDesktopManager.AddOn.EmbeddedDataInfo EmbeddedDataInfo { get; set; }
 
         public GoogleDriveConnection GoogleDrive { get; set; } = new GoogleDriveConnection();
+
+        private string templateName;
+
+        /// <summary>
+        /// The name of the template the entry is, as the vault's template list shows it: the
+        /// entry's name unless one is set.
+        /// </summary>
+        public string TemplateName
+        {
+            get => string.IsNullOrEmpty(this.templateName) ? this.Name : this.templateName;
+            set => this.templateName = value;
+        }
     }
 }

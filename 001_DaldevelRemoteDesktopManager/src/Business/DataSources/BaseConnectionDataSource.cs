@@ -652,5 +652,37 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// Entries of the data source carry permissions and security groups.
         /// </summary>
         public bool IsSecuritySupported => this.Security.IsSupported;
+
+        /// <summary>
+        /// Whether the data source can be protected by a master key of its own.
+        /// </summary>
+        [XmlIgnore]
+        public virtual bool SupportMasterKey => false;
+
+        /// <summary>
+        /// How the entries are backed up, and the settings of that backup.
+        /// </summary>
+        public BackupConnectionType BackupConnectionType { get; set; }
+
+        /// <summary>
+        /// The user was asked once about a missing backup and chose not to set one up.
+        /// </summary>
+        public bool BackupConfirmed { get; set; }
+
+        public string BackupDirectory { get; set; } = string.Empty;
+
+        public string BackupFileName { get; set; } = string.Empty;
+
+        public RDMExportVersion BackupFileVersion { get; set; }
+
+        /// <summary>
+        /// The master key of the export file.
+        /// </summary>
+        public string BackupMasterkey { get; set; } = string.Empty;
+
+        /// <summary>
+        /// The data source of the online account the entries are backed up to.
+        /// </summary>
+        public string OnlineBackupDataSourceName { get; set; } = string.Empty;
     }
 }

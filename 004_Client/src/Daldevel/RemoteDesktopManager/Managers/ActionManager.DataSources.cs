@@ -1,0 +1,198 @@
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    using System;
+    using Client.Windows;
+    using Client.Windows.Management;
+    using Daldevel.RemoteDesktopManager.Business.DataSources;
+    using Daldevel.RemoteDesktopManager.Kernel;
+    using Daldevel.RemoteDesktopManager.Properties;
+    using Gtk;
+
+    /// <summary>
+    /// The commands of the data sources: adding and editing them, their settings, master key and
+    /// security groups, and the password of their user.
+    /// </summary>
+    static partial class ActionManager
+    {
+        /// <summary>
+        /// Sets, changes or removes the master key of the current data source with the password
+        /// given in <see cref="ManagePasswordWindow"/>; cancelling changes nothing.
+        /// </summary>
+        internal static void ChangeMasterKey()
+        {
+            if (ConnectionManager.DataSource is SQLiteConnectionDataSource dataSource)
+            {
+                ChangeMasterKey(dataSource);
+            }
+        }
+
+        /// <summary>
+        /// Changes the master key of the SQLite data source, opening it first (with its current
+        /// key) when it is not open; nothing changes when it cannot be opened.
+        /// </summary>
+        internal static void ChangeMasterKey(SQLiteConnectionDataSource dataSource)
+        {
+            ThreadManager.Invoke(() =>
+            {
+                if (!dataSource.IsLogged)
+                {
+                    dataSource.Login();
+                    if (!dataSource.IsLogged)
+                    {
+                        return;
+                    }
+                }
+
+                var window = new ManagePasswordWindow();
+                try
+                {
+                    if (window.Run() == (int)ResponseType.Ok)
+                    {
+                        dataSource.ChangeMasterKey(window.Password);
+                    }
+                }
+                catch (Exception exception)
+                {
+                    UIManager.ShowErrorMessage(exception.Message);
+                }
+                finally
+                {
+                    window.Destroy();
+                }
+            });
+        }
+
+        /// <summary>
+        /// Adds a data source of the kind the user picks, edited in the data source editor, to
+        /// the sensitive options, and saves them.
+        /// </summary>
+        internal static void AddDataSource()
+        {
+            var dataSource = UIService.SelectNewDataSource();
+            if (dataSource == null || !UIService.ShowDataSourceEditor(dataSource))
+            {
+                return;
+            }
+
+            OptionManager.OptionSensitive.AddDataSource(dataSource);
+            OptionManager.SaveOptionsSensitive();
+        }
+
+        /// <summary>
+        /// Edits the data source (the current one by default) in the data source editor and saves
+        /// the sensitive options. The current data source is opened again with its new settings.
+        /// </summary>
+        internal static void EditDataSource(BaseConnectionDataSource dataSource = null)
+        {
+            dataSource ??= ConnectionManager.DataSource;
+            if (dataSource == null || !UIService.ShowDataSourceEditor(dataSource))
+            {
+                return;
+            }
+
+            if (!OptionManager.OptionSensitive.UpdateDataSource(dataSource))
+            {
+                OptionManager.OptionSensitive.AddDataSource(dataSource);
+            }
+
+            OptionManager.SaveOptionsSensitive();
+            if (dataSource == ConnectionManager.DataSource)
+            {
+                DataSourceService.Open(dataSource);
+                UIManager.FrmMain?.RefreshView(false);
+            }
+        }
+
+        /// <summary>
+        /// Opens the settings of the current data source (at the section given), and reads them
+        /// again once saved.
+        /// </summary>
+        internal static void ShowDataSourceSettings(DataSourceSettingsSections? section = null)
+        {
+            var dataSource = ConnectionManager.DataSource;
+            if (dataSource == null)
+            {
+                return;
+            }
+
+            ThreadManager.Invoke(() =>
+            {
+                var window = new DataSourceSettingsWindow(dataSource);
+                if (section != null)
+                {
+                    window.OpenedSection = section.Value;
+                }
+
+                if (window.Run() == (int)ResponseType.Ok)
+                {
+                    ConnectionManager.RefreshDataSourceSettings();
+                }
+
+                window.Destroy();
+            });
+        }
+
+        /// <summary>
+        /// Opens the security groups of the current data source.
+        /// </summary>
+        internal static void ShowSecurityGroups()
+        {
+            var manager = SecurityManager.DefaultManager;
+            if (manager == null)
+            {
+                return;
+            }
+
+            ThreadManager.Invoke(() =>
+            {
+                var window = new SecurityGroupsWindow(manager);
+                window.Run();
+                window.Destroy();
+            });
+        }
+
+        /// <summary>
+        /// Changes the signed-in user's password on the current data source to the one the user
+        /// gives twice. The password the data source keeps to sign in with follows.
+        /// </summary>
+        internal static void ChangePassword()
+        {
+            var dataSource = ConnectionManager.DataSource;
+            if (dataSource?.Security.IsChangePasswordAllowed != true)
+            {
+                return;
+            }
+
+            var password = UIService.ShowChangePassword();
+            if (password == null)
+            {
+                return;
+            }
+
+            bool changed;
+            try
+            {
+                changed = dataSource.Security.ChangePassword(password);
+            }
+            catch (Exception exception)
+            {
+                LogManager.LogError(exception);
+                changed = false;
+            }
+
+            if (!changed)
+            {
+                UIManager.ShowErrorMessage(MsgResources.UnableToChangePassword);
+                return;
+            }
+
+            if (dataSource is RDMSConnectionDataSource serverDataSource && !string.IsNullOrEmpty(serverDataSource.Password))
+            {
+                serverDataSource.Password = password;
+                OptionManager.SaveOptionsSensitive();
+            }
+
+            UIManager.ShowMessage(MsgResources.YourPasswordHasBeenChanged);
+        }
+    }
+}

@@ -139,3 +139,27 @@ namespace Daldevel.RemoteDesktopManager.Utils
 namespace Daldevel.RemoteDesktopManager.Views
 {
 }
+
+namespace Daldevel.Forms
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Connections.Attributes
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Results
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Controls
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Presentation
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Shared.Managers
+{
+}

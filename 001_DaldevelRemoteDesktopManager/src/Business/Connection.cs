@@ -200,5 +200,140 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// </summary>
         [XmlIgnore]
         public string WebBrowserUrlMain => (this.WebBrowserUrl ?? string.Empty).Split(';')[0].Trim();
+
+        public string ConnectionSubType { get; set; }
+
+        /// <summary>
+        /// Who created the entry, as the data source tells it.
+        /// </summary>
+        public string CreatedBy { get; set; }
+
+        public DateTime? CreationDateTime { get; set; }
+
+        public string Description { get; set; }
+
+        /// <summary>
+        /// The keys of the entry on a hub.
+        /// </summary>
+        public HubConnection Hub { get; set; } = new HubConnection();
+
+        /// <summary>
+        /// Set for an entry the user may only look at, such as a shortcut.
+        /// </summary>
+        public bool IsReadOnly { get; set; }
+
+        public SecurityConnection Security { get; set; } = new SecurityConnection();
+
+        /// <summary>
+        /// A template shared by the vaults of the data source.
+        /// </summary>
+        public bool SharedTemplate { get; set; }
+
+        public ShortcutConnection Shortcut { get; set; } = new ShortcutConnection();
+
+        public string TemplateName { get; set; }
+
+        public DateTime? UpdateDateTime { get; set; }
+
+        public string UpdatedBy { get; set; }
+
+        /// <summary>
+        /// A root entry, the one that holds the settings of a data source.
+        /// </summary>
+        public static Connection CreateRoot() => new Connection { ConnectionType = ConnectionType.Root };
+
+        /// <summary>
+        /// The secret value written in <paramref name="value"/>: an encrypted property, or the
+        /// value in clear as the data of a property.
+        /// </summary>
+        public static SensitiveProperty LoadSensitivePropertyFromValue(string value)
+            => SensitiveProperty.TryRead(value) ?? new SensitiveProperty { Data = value };
+
+        public string DecryptForeignSensitiveOrPassword(SensitiveProperty property, byte[] key)
+            => Daldevel.Cryptography.Managed.DecryptWithKeyAsUtf8String(property.Data, key) ?? Newtonsoft.Json.JsonConvert.SerializeObject(property);
+
+        public void DecryptPasswords(byte[] key) => this.DecryptOwn(SensitivePropertyType.Password, key);
+
+        public void DecryptSensitives(byte[] key) => this.DecryptOwn(SensitivePropertyType.Sensitive, key);
+
+        public void EncryptPasswords(byte[] key) => this.EncryptOwn(SensitivePropertyType.Password, key);
+
+        public void EncryptSensitives(byte[] key) => this.EncryptOwn(SensitivePropertyType.Sensitive, key);
+
+        /// <summary>
+        /// The secret values of the kind taken from other entries, still encrypted with their keys.
+        /// </summary>
+        public System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<SensitivePropertyDefinition, SensitiveProperty>> GetForeignSensitivePropertyDefinitions(SensitivePropertyType type)
+            => this.GetEncrypted(type)
+                .Where(p => !this.IsOwn(p.Value))
+                .ToArray();
+
+        public bool IsAnyPasswordEncrypted() => this.GetEncrypted(SensitivePropertyType.Password).Any(p => this.IsOwn(p.Value));
+
+        public bool IsAnySensitiveEncrypted() => this.GetEncrypted(SensitivePropertyType.Sensitive).Any(p => this.IsOwn(p.Value));
+
+        /// <summary>
+        /// Marks the entry's own encrypted passwords as coming from the entry where it is now.
+        /// </summary>
+        public void PreparePasswords() => this.PrepareOwn(SensitivePropertyType.Password);
+
+        public void PrepareSensitives() => this.PrepareOwn(SensitivePropertyType.Sensitive);
+
+        public void SetSensitivePropertyValueFromString(System.Collections.Generic.KeyValuePair<SensitivePropertyDefinition, SensitiveProperty> definition, string value) => definition.Key.Value = value;
+
+        private void DecryptOwn(SensitivePropertyType type, byte[] key)
+        {
+            foreach (var pair in this.GetEncrypted(type).Where(p => this.IsOwn(p.Value)))
+            {
+                var value = Daldevel.Cryptography.Managed.DecryptWithKeyAsUtf8String(pair.Value.Data, key);
+                if (value != null)
+                {
+                    pair.Key.Value = value;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Encrypts the values in clear of the kind with <paramref name="key"/>, as values of this
+        /// entry; values already encrypted stay as they are.
+        /// </summary>
+        private void EncryptOwn(SensitivePropertyType type, byte[] key)
+        {
+            foreach (var definition in SensitivePropertyDefinition.GetAll(this).Where(d => d.Type == type))
+            {
+                var value = definition.Value;
+                if (string.IsNullOrEmpty(value) || SensitiveProperty.TryRead(value) != null)
+                {
+                    continue;
+                }
+
+                definition.Value = Newtonsoft.Json.JsonConvert.SerializeObject(new SensitiveProperty
+                {
+                    Data = Daldevel.Cryptography.Managed.EncryptWithKeyAsBase64String(value, key),
+                    Type = type,
+                    SourceRepositoryId = this.RepositoryID,
+                    SourceConnectionId = this.ID.ToString(),
+                });
+            }
+        }
+
+        private System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<SensitivePropertyDefinition, SensitiveProperty>> GetEncrypted(SensitivePropertyType type)
+            => SensitivePropertyDefinition.GetAll(this)
+                .Where(d => d.Type == type)
+                .Select(d => new System.Collections.Generic.KeyValuePair<SensitivePropertyDefinition, SensitiveProperty>(d, SensitiveProperty.TryRead(d.Value)))
+                .Where(p => p.Value != null);
+
+        private bool IsOwn(SensitiveProperty property)
+            => string.IsNullOrEmpty(property.SourceConnectionId) || string.Equals(property.SourceConnectionId, this.ID.ToString(), StringComparison.OrdinalIgnoreCase);
+
+        private void PrepareOwn(SensitivePropertyType type)
+        {
+            foreach (var pair in this.GetEncrypted(type).Where(p => this.IsOwn(p.Value)).ToArray())
+            {
+                pair.Value.SourceRepositoryId = this.RepositoryID;
+                pair.Value.SourceConnectionId = this.ID.ToString();
+                pair.Key.Value = Newtonsoft.Json.JsonConvert.SerializeObject(pair.Value);
+            }
+        }
     }
 }

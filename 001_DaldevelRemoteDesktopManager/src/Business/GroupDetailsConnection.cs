@@ -13,5 +13,11 @@ namespace Daldevel.RemoteDesktopManager.Business
         public GroupConnectionType GroupType { get; set; }
 
         public string IP { get; set; }
+
+        /// <summary>
+        /// A folder implied by the path of an entry, not saved as an entry of its own.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public bool IsVirtual { get; set; }
     }
 }

@@ -11,5 +11,34 @@ namespace Daldevel.RemoteDesktopManager.Business
         public string ID { get; set; }
 
         public string Name { get; set; }
+
+        public string CustomCharacters { get; set; }
+
+        public int CustomCharactersMin { get; set; }
+
+        public int DigitsMin { get; set; }
+
+        public string ExcludeCharacters { get; set; }
+
+        public bool IncludeDigits { get; set; }
+
+        public bool IncludeLowerCase { get; set; }
+
+        public bool IncludeSpecialChar { get; set; }
+
+        public bool IncludeUpperCase { get; set; }
+
+        public int Length { get; set; }
+
+        public int LowerCaseMin { get; set; }
+
+        public PasswordGeneratorMode Mode { get; set; }
+
+        /// <summary>
+        /// The least number of symbols.
+        /// </summary>
+        public int Symbols { get; set; }
+
+        public int UpperCaseMin { get; set; }
     }
 }

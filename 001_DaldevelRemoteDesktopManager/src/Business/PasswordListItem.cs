@@ -14,5 +14,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         public string[] Roles { get; set; }
 
         public string User { get; set; }
+
+        public string Id { get; set; }
     }
 }

@@ -1,10 +1,15 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// The features a licence can grant.
+    /// A licence of a product, by its serial, and the features a licence can grant.
     /// </summary>
-    public static class ProductLicense
+    public class ProductLicense
     {
+        /// <summary>
+        /// The serial of the licence.
+        /// </summary>
+        public string Key { get; set; }
+
         public enum ProductTypes
         {
             EnterpriseFeatureCyberArkAim,

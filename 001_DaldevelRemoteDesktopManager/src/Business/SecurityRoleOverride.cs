@@ -8,5 +8,25 @@ namespace Daldevel.RemoteDesktopManager.Business
         Inherit,
         Everyone,
         Disable,
+
+        /// <summary>
+        /// Granted to the roles listed.
+        /// </summary>
+        Granted,
+
+        /// <summary>
+        /// Denied to the roles listed.
+        /// </summary>
+        Denied,
+
+        /// <summary>
+        /// As the user's groups have it.
+        /// </summary>
+        LinkUserGroup,
+
+        /// <summary>
+        /// As the data source has it.
+        /// </summary>
+        Global,
     }
 }

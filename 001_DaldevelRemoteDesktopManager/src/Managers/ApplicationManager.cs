@@ -5,7 +5,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// <summary>
     /// The program itself.
     /// </summary>
-    static class ApplicationManager
+    static partial class ApplicationManager
     {
         internal static ApplicationDescriptor Descriptor { get; } = new ApplicationDescriptor();
 

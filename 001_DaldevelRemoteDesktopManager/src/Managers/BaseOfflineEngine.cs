@@ -61,5 +61,20 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public string UserOverridesHash { get; set; }
 
         public string UserOverridesHashOriginal { get; set; }
+
+        /// <summary>
+        /// The vaults kept for offline use, in the data source's folder; none when none are kept.
+        /// </summary>
+        public RepositoryEntity[] GetOfflineRepositories()
+        {
+            var fileName = System.IO.Path.Combine(Kernel.FileService.GetDataSourceDirectory(this.DataSource), "Repositories.xml");
+            return System.IO.File.Exists(fileName) ? SerializationManager.LoadObjectFromFile<RepositoryEntity[]>(fileName) : Array.Empty<RepositoryEntity>();
+        }
+
+        /// <summary>
+        /// Keeps the vaults for offline use.
+        /// </summary>
+        public void SetOfflineRepositories(RepositoryEntity[] repositories)
+            => SerializationManager.SaveObjectToFile(repositories ?? Array.Empty<RepositoryEntity>(), System.IO.Path.Combine(Kernel.FileService.GetDataSourceDirectory(this.DataSource), "Repositories.xml"));
     }
 }

@@ -67,5 +67,37 @@ namespace Daldevel.RemoteDesktopManager.Managers
             this.InternalConnectionList.Clear();
             this.User = null;
         }
+
+        /// <summary>
+        /// The entry <paramref name="id"/>, of the vault <paramref name="repositoryID"/> when one is
+        /// given.
+        /// </summary>
+        public Connection FindConnection(Guid id, string repositoryID)
+        {
+            var connection = this.FindConnection(id);
+            return repositoryID == null || connection == null || string.Equals(connection.RepositoryID, repositoryID, StringComparison.OrdinalIgnoreCase) ? connection : null;
+        }
+
+        /// <summary>
+        /// Forgets what was read, before the data source is read again: the entries (left to
+        /// their other users), the signed-in user, the key of the saved form.
+        /// </summary>
+        public void Reset(bool connections, bool user, bool securityProvider)
+        {
+            if (connections)
+            {
+                this.InternalConnectionList.Clear(false);
+            }
+
+            if (user)
+            {
+                this.User = null;
+            }
+
+            if (securityProvider)
+            {
+                this.SecurityProvider = new NoSecurityProvider();
+            }
+        }
     }
 }

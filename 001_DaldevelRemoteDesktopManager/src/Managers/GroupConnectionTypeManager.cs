@@ -8,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// <summary>
     /// The kinds of folders of the program.
     /// </summary>
-    static class GroupConnectionTypeManager
+    static partial class GroupConnectionTypeManager
     {
         private static readonly Lazy<GroupConnectionTypeDescriptor[]> AllDescriptors = new Lazy<GroupConnectionTypeDescriptor[]>(DescriptorCatalog.CreateAll<GroupConnectionTypeDescriptor>);
 

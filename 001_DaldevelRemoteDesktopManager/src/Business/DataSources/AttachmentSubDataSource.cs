@@ -1,3 +1,6 @@
+using System;
+using Daldevel.Utils;
+
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
     /// <summary>
@@ -8,5 +11,39 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public virtual bool IsPrivateAttachmentSupported => false;
 
         public virtual bool IsSupported => false;
+
+        public virtual bool IsAttachmentHistorySupported => false;
+
+        public virtual bool IsUpdateSupported => false;
+
+        public virtual void DeleteAttachment(AttachmentItem attachmentItem) => throw new NotSupportedException();
+
+        /// <summary>
+        /// Deletes all the attachments of the entry, within <paramref name="transaction"/> where the
+        /// data source has transactions.
+        /// </summary>
+        public virtual void DeleteAttachments(Connection connection, object transaction) => throw new NotSupportedException();
+
+        public virtual SortableBindingList<AttachmentItem> GetAttachments(Connection connection) => new SortableBindingList<AttachmentItem>();
+
+        /// <summary>
+        /// The content of the attachment.
+        /// </summary>
+        public virtual byte[] GetDocument(AttachmentItem attachmentItem, bool officeCacheSync = false) => null;
+
+        public virtual AttachmentItem GetEmbeddedAttachment(string connectionID, PrivateAttachmentType privateSubType, bool officeCacheSync = false) => null;
+
+        public virtual AttachmentItem GetLastPrivateAttachment(Connection connection, string privateSubType) => null;
+
+        public virtual SortableBindingList<AttachmentItem> GetPrivateAttachments(Connection connection, PrivateAttachmentType privateSubType) => new SortableBindingList<AttachmentItem>();
+
+        public virtual void SaveAttachment(AttachmentItem attachmentItem) => throw new NotSupportedException();
+
+        public virtual void SaveAttachment(AttachmentItem attachmentItem, string fileName, byte[] data) => throw new NotSupportedException();
+
+        /// <summary>
+        /// Replaces the file of the attachment with the one at <paramref name="attachmentPath"/>.
+        /// </summary>
+        public virtual void UpdateAttachment(AttachmentItem attachmentItem, string filename, byte[] nullableBytes, string attachmentPath) => throw new NotSupportedException();
     }
 }

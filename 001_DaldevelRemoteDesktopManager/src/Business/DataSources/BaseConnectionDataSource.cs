@@ -635,5 +635,83 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             subDataSource.Parent = this;
             return subDataSource;
         }
+
+        /// <summary>
+        /// Secret fields are shown as secret fields wherever the entry type has them.
+        /// </summary>
+        [XmlIgnore]
+        public virtual bool ForceSecureFieldsWhenAvailable => false;
+
+        /// <summary>
+        /// The data source keeps its offline cache its own way, through its offline sub data source.
+        /// </summary>
+        [XmlIgnore]
+        public virtual bool IsCustomOffline => false;
+
+        [XmlIgnore]
+        public virtual bool IsCustomOfflineModeAvailable => false;
+
+        [XmlIgnore]
+        public virtual bool IsDataSourceSettingsSupported => true;
+
+        [XmlIgnore]
+        public virtual bool MustFetchBadges => false;
+
+        /// <summary>
+        /// The secret values of the entries read stay encrypted until one of the Resolve methods
+        /// opens them.
+        /// </summary>
+        [XmlIgnore]
+        public virtual bool MustResolveSensitiveProperties => false;
+
+        [XmlIgnore]
+        public virtual bool SupportBackup => false;
+
+        [XmlIgnore]
+        public virtual bool SupportReports => false;
+
+        /// <summary>
+        /// The offline mode the offline cache follows; a data source may take another's.
+        /// </summary>
+        [XmlIgnore]
+        protected virtual OfflineMode OfflineModeOverride => this.OfflineMode;
+
+        /// <summary>
+        /// Readies entries read from a file before they are imported into this data source.
+        /// </summary>
+        public virtual Connection[] BeforeImportFromFile(Connection[] connections) => connections;
+
+        /// <summary>
+        /// A password as it is used: the value itself where the data source keeps secrets in clear.
+        /// </summary>
+        public virtual string ResolvePassword(string password) => password;
+
+        public virtual void ResolvePasswords(Connection connection)
+        {
+        }
+
+        public virtual void ResolvePasswords(Connection connection, AttachmentItem attachmentItem)
+        {
+        }
+
+        public virtual string ResolveSensitive(string sensitiveValue) => sensitiveValue;
+
+        public virtual string ResolveSensitiveOrPassword(string value) => value;
+
+        public virtual string ResolveSensitiveOrPassword(Connection connection, string value) => value;
+
+        /// <summary>
+        /// The password of an earlier version of the entry, as it is used.
+        /// </summary>
+        public virtual string ResolveSensitiveOrPassword(Connection connection, PasswordHistory passwordHistory) => passwordHistory.Password;
+
+        public virtual void ResolveSensitives(Connection connection)
+        {
+        }
+
+        /// <summary>
+        /// A new data source of the same kind, to copy this one into.
+        /// </summary>
+        protected virtual BaseConnectionDataSource Create() => (BaseConnectionDataSource)Activator.CreateInstance(this.GetType());
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
     /// <summary>
@@ -5,5 +8,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
     /// </summary>
     public class ConnectionOverrideSubDataSource : SubDataSource
     {
+        /// <summary>
+        /// The overrides of the signed-in user.
+        /// </summary>
+        public virtual IEnumerable<BaseConnectionOverride> GetConnectionOverrides() => Array.Empty<BaseConnectionOverride>();
     }
 }

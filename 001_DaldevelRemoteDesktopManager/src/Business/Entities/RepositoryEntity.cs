@@ -13,5 +13,16 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
         public Guid ID { get; set; }
 
         public string Name { get; set; }
+
+        /// <summary>
+        /// The user may keep the vault offline.
+        /// </summary>
+        public bool IsAllowedOffline { get; set; }
+
+        /// <summary>
+        /// The vault as the server described it.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public object Tag { get; set; }
     }
 }

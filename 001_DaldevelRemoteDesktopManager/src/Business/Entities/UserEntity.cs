@@ -33,5 +33,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
         }
 
         public string[] Roles { get; set; } = new string[0];
+
+        public UserProfileEntity UserProfile { get; set; } = new UserProfileEntity();
     }
 }

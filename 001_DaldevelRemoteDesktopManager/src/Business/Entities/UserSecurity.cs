@@ -1,3 +1,5 @@
+// The Hub files also name this class UserSecurityEntity.
+global using UserSecurityEntity = Daldevel.RemoteDesktopManager.Business.Entities.UserSecurity;
 using System;
 using System.Collections.Generic;
 
@@ -16,5 +18,27 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
         public List<RepositoryEntity> Repositories { get; set; } = new List<RepositoryEntity>();
 
         public RepositoryEntity[] GetRepositories() => this.Repositories.ToArray();
+
+        public bool CanAdd { get; set; }
+
+        public bool CanDelete { get; set; }
+
+        public bool CanEdit { get; set; }
+
+        /// <summary>
+        /// The settings made for this user alone, such as the offline mode.
+        /// </summary>
+        public CustomSecurity CustomSecurityEntity { get; set; } = new CustomSecurity();
+
+        public string LoginEmail { get; set; }
+
+        public string Name { get; set; }
+
+        /// <summary>
+        /// The licence serials the data source gives the user.
+        /// </summary>
+        public UserSerial[] Serials { get; private set; } = new UserSerial[0];
+
+        public void SetSerials(UserSerial[] serials) => this.Serials = serials ?? new UserSerial[0];
     }
 }

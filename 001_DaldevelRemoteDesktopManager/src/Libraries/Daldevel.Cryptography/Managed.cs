@@ -9,7 +9,7 @@ namespace Daldevel.Cryptography
     /// (SHA-256, the given iterations, a random salt). The text is Base64 of salt, IV and cipher
     /// text.
     /// </summary>
-    public static class Managed
+    public static partial class Managed
     {
         private const int IvSize = 16;
         private const int KeySize = 32;

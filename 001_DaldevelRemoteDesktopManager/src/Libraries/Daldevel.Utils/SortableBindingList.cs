@@ -21,5 +21,14 @@ namespace Daldevel.Utils
             this.RaiseListChangedEvents = raise;
             this.ResetBindings();
         }
+
+        public SortableBindingList()
+        {
+        }
+
+        public SortableBindingList(IList<T> items)
+            : base(items)
+        {
+        }
     }
 }

@@ -1,6 +1,6 @@
 using System;
 
-namespace Daldevel.RemoteDesktopManager.Exceptions.ConnectionServiceExceptions
+namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
     /// The user cancelled the sign-in to a data source, or it could not be asked from here.

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager.Business.DataSources
+{
+    /// <summary>
+    /// The activity logs of a Hub: the Hub writes a line at each change of a vault.
+    /// </summary>
+    public class HubLogSubDataSource : LogSubDataSource
+    {
+        public override bool IsSupported => true;
+    }
+}

@@ -1,0 +1,10 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// What a password template generates.
+    /// </summary>
+    public enum PasswordGeneratorMode
+    {
+        Password,
+    }
+}

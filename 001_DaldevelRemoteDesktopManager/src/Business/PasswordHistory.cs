@@ -1,0 +1,26 @@
+using System;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// An earlier password of an entry, from one version of it.
+    /// </summary>
+    public class PasswordHistory
+    {
+        public bool IsRevealed { get; set; }
+
+        /// <summary>
+        /// The version the password comes from.
+        /// </summary>
+        public string ItemID { get; set; }
+
+        public string LoggedModifiedBy { get; set; }
+
+        public DateTime ModifiedDateTime { get; set; }
+
+        /// <summary>
+        /// The password as that version kept it: encrypted until resolved.
+        /// </summary>
+        public string Password { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// The kinds of private items of an entry.
+    /// </summary>
+    public enum PrivateAttachmentType
+    {
+        Attachment,
+        Note,
+    }
+}

@@ -902,7 +902,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                             var shortcutGroup = BuildConnectionGroup(connectionsById, shortcut, string.Empty);
                             // A shortcut pointing into the folder the target already sits in adds
                             // nothing and is skipped.
-                            if (shortcutGroup.Equals(connection.Groups))
+                            if (shortcutGroup.Equals(connection.Group))
                             {
                                 continue;
                             }
@@ -1158,7 +1158,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                         IsRevealed = false,
                         ItemID = entry.Metadata.Version.ToString(),
                         LoggedModifiedBy = users.First(u => u.Id.Equals(entry.Audit.ModifiedBy)).Name,
-                        ModifiedDateTime = entry.Audit.ModifiedDate,
+                        ModifiedDateTime = entry.Audit.ModifiedDate.ToLocalTime(),
                         Password = connection.Password
                     });
                 }
@@ -1708,6 +1708,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     virtualGroup.GroupDetails.IsVirtual = false;
                     SaveConnectionAsEntry(dataSourceID, repositoryID, virtualGroup, currentConnections.ToArray());
                     AddToCurrentConnections(dataSourceID, repositoryID, virtualGroup);
+                    currentConnections.Add(virtualGroup);
                 }
             }
 

@@ -1,0 +1,190 @@
+namespace Client.Tests
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using Daldevel.Hub.Clients;
+    using Daldevel.RemoteDesktopManager.Business;
+    using Daldevel.RemoteDesktopManager.Business.DataSources;
+    using Daldevel.RemoteDesktopManager.Kernel;
+    using Daldevel.RemoteDesktopManager.Managers;
+    using Daldevel.RemoteDesktopManager.Properties;
+    using Xunit;
+
+    /// <summary>
+    /// The Hub data source against the local hub and sign-in service of stubs/DaldevelHub and
+    /// stubs/LucidSignIn, opened as the program opens a data source: listed in the sensitive
+    /// options, made current, signed in, its engine loaded.
+    /// </summary>
+    [Collection("Gtk")]
+    public class HubDataSourceTests : IDisposable
+    {
+        private readonly BaseConnectionDataSource current = DataSourceService.DataSource;
+
+        private readonly BaseConnectionDataSource currentPrivate = PrivateConnectionManager.PrivateDataSource;
+
+        private readonly GtkProgram program;
+
+        private readonly System.Collections.Generic.List<HubConnectionDataSource> opened = new System.Collections.Generic.List<HubConnectionDataSource>();
+
+        public HubDataSourceTests(GtkProgram program)
+        {
+            this.program = program;
+        }
+
+        /// <summary>
+        /// Signs out and gives the program back the data source it had.
+        /// </summary>
+        public void Dispose()
+        {
+            foreach (var dataSource in this.opened)
+            {
+                dataSource.Logoff();
+                OptionService.OptionSensitive.RemoveDataSource(dataSource);
+            }
+
+            DataSourceService.DataSource = this.current;
+            PrivateConnectionManager.PrivateDataSource = this.currentPrivate;
+        }
+
+        [Fact]
+        public void SignInSaveAPasswordReadItBackDecryptedAndDelete()
+        {
+            var host = NewHub();
+            var dataSource = this.Open(host, "jane@hub.test");
+            var entry = new Connection { Name = "Mail", Group = "Servers", ConnectionType = ConnectionType.Computer, Host = "mail01", HostPassword = "S3cret!" };
+            Assert.True(dataSource.SaveConnection(entry));
+
+            // Signed out, then in again from this device's key (no browser), on a new data source.
+            dataSource.Logoff(false);
+            var again = this.Open(host, "jane@hub.test", dataSource.ID);
+            var read = again.Engine.FindConnection(entry.ID);
+            Assert.Equal(("Mail", "Servers", "mail01"), (read.Name, read.Group, read.Host));
+            Assert.NotEqual("S3cret!", read.HostPassword);
+            again.ResolvePasswords(read);
+            Assert.Equal("S3cret!", read.HostPassword);
+
+            Assert.True(again.DeleteConnection(read));
+            again.Engine.Load();
+            Assert.Null(again.Engine.FindConnection(entry.ID));
+        }
+
+        [Fact]
+        public void PrivateVaultKeepsItsOwnEntries()
+        {
+            var dataSource = this.Open(NewHub(), "paul@hub.test");
+            var privateVault = Assert.IsType<HubPrivateConnectionDataSource>(dataSource.PrivateVaultDataSource);
+            var entry = new Connection { Name = "Bank", ConnectionType = ConnectionType.DataEntry, HostPassword = "1234" };
+            Assert.True(privateVault.SaveConnection(entry));
+
+            var read = privateVault.GetConnections().Single(c => c.ID == entry.ID);
+            privateVault.ResolvePasswords(read);
+            Assert.Equal(("Bank", "1234", privateVault.RepositoryID), (read.Name, read.HostPassword, read.RepositoryID));
+            Assert.DoesNotContain(dataSource.GetConnections(), c => c.ID == entry.ID);
+        }
+
+        [Fact]
+        public void AttachmentsAreSavedReadAndDeleted()
+        {
+            var dataSource = this.Open(NewHub(), "anna@hub.test");
+            var entry = new Connection { Name = "Router", ConnectionType = ConnectionType.Computer };
+            dataSource.SaveConnection(entry);
+
+            var attachment = new AttachmentItem { ConnectionID = entry.ID, Title = "Manual", Password = "pdf-pw" };
+            dataSource.Attachment.SaveAttachment(attachment, "/docs/manual.txt", new byte[] { 1, 2, 3 });
+
+            var read = Assert.Single(dataSource.Attachment.GetAttachments(entry));
+            Assert.Equal(("Manual", "manual.txt", 3L), (read.Title, read.Filename, read.Size));
+            Assert.Equal(new byte[] { 1, 2, 3 }, dataSource.Attachment.GetDocument(read));
+            dataSource.ResolvePasswords(entry, read);
+            Assert.Equal("pdf-pw", read.Password);
+
+            dataSource.Attachment.DeleteAttachment(read);
+            Assert.Empty(dataSource.Attachment.GetAttachments(entry));
+        }
+
+        [Fact]
+        public void EntryIsCheckedOutAndIn()
+        {
+            var dataSource = this.Open(NewHub(), "carl@hub.test");
+            var entry = new Connection { Name = "Server", ConnectionType = ConnectionType.Computer };
+            dataSource.SaveConnection(entry);
+
+            Assert.True(dataSource.State.CheckOut(entry, "Patching", null));
+            var checkOut = dataSource.State.GetCheckOut(entry.ID.ToString());
+            Assert.Equal((ConnectionStateType.CheckOut, "Patching", "carl"), (checkOut.State, checkOut.Comment, checkOut.CreationUsername));
+
+            Assert.True(dataSource.State.CheckIn(entry.ID));
+            Assert.Null(dataSource.State.GetCheckOut(entry.ID.ToString()));
+            Assert.Contains(DaldevelHubDataSourceManager.GetConnectionLogs(dataSource.ID, Guid.Parse(dataSource.RepositoryID), entry.ID), l => l.Message == "Server was checked in.");
+        }
+
+        [Fact]
+        public void OfflineOpensTheCachedEntriesWithTheKeysKeptOnTheDevice()
+        {
+            var dataSource = this.Open(NewHub(), "olga@hub.test");
+            var entry = new Connection { Name = "Switch", ConnectionType = ConnectionType.Computer, HostPassword = "sw1tch" };
+            dataSource.SaveConnection(entry);
+            var cached = dataSource.GetConnections().Single(c => c.ID == entry.ID).Copy();
+
+            dataSource.Offline.GoOnline();
+            Assert.False(DaldevelHubDataSourceManager.HasHubKey(dataSource.ID));
+            var connections = new System.Collections.Generic.List<Connection> { cached };
+            dataSource.Offline.PrepareConnections(connections);
+            Assert.Equal("sw1tch", Assert.Single(connections).HostPassword);
+
+            dataSource.LucidEncryptionContextJson = null;
+            DaldevelHubDataSourceManager.LogOff(dataSource.ID);
+            connections = new System.Collections.Generic.List<Connection> { cached };
+            dataSource.Offline.PrepareConnections(connections);
+            Assert.Empty(connections);
+        }
+
+        [Fact]
+        public void WrongKeysUnknownVaultsAndUninvitedAccountsAreRefused()
+        {
+            var host = NewHub();
+            var dataSource = this.Open(host, "eve@hub.test");
+            var context = JsonManager.LoadObjectFromString<Daldevel.Hub.Lucid.Clients.EncryptionContext>(dataSource.LucidEncryptionContextJson);
+            var otherKey = new AuthenticationResult
+            {
+                AuthenticatedUser = new AuthenticatedUser { IsEnabled = true },
+                EncryptedHubKey = Convert.ToBase64String(Daldevel.Cryptography.Managed.EncryptAsymmetric(new byte[32], Daldevel.Cryptography.Managed.GenerateKeyPair().PublicKey)),
+            };
+            Assert.False(DaldevelHubDataSourceManager.DecryptHubKeyViaDeviceKey(dataSource, otherKey, context));
+
+            Assert.True(Assert.Throws<ApiException>(() => DaldevelHubDataSourceManager.GetVault(dataSource.ID, Guid.NewGuid())).IsNotFound());
+
+            string shown = null;
+            this.program.Run(() => Ui.WhenShown<Gtk.MessageDialog>(dialog =>
+            {
+                shown = dialog.Text;
+                dialog.Respond(Gtk.ResponseType.Ok);
+            }));
+            var stranger = new HubConnectionDataSource { HubHost = host, UserName = "mallory@hub.test" };
+            Assert.Throws<UserCancelConnectionException>(() => stranger.Login());
+            Assert.Equal(MsgResources.YouMustDoTheInitialSetupViaTheWeb, shown);
+            Assert.False(stranger.IsLogged);
+        }
+
+        private static string NewHub() => "https://hub-" + Guid.NewGuid().ToString("N") + ".test/";
+
+        /// <summary>
+        /// Opens a Hub data source as the program does (see DataSourceService.Open), without
+        /// closing the data source the program has.
+        /// </summary>
+        private HubConnectionDataSource Open(string host, string userName, Guid? id = null)
+        {
+            var dataSource = new HubConnectionDataSource { Name = "Hub", HubHost = host, UserName = userName };
+            dataSource.ID = id ?? dataSource.ID;
+            this.opened.ForEach(OptionService.OptionSensitive.RemoveDataSource);
+            OptionService.OptionSensitive.AddDataSource(dataSource);
+            this.opened.Add(dataSource);
+            DataSourceService.DataSource = dataSource;
+            dataSource.Login();
+            Assert.True(dataSource.IsLogged);
+            dataSource.Engine.Load();
+            return dataSource;
+        }
+    }
+}

@@ -7,7 +7,5 @@ namespace Daldevel.Hub.Lucid.Clients
     public class EncryptionContext
     {
         public string DeviceEncryptedPrivateKey { get; set; }
-
-        public string DeviceKeyId { get; set; }
     }
 }

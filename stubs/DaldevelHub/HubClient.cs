@@ -14,19 +14,19 @@ namespace Daldevel.Hub.Clients
     /// The calls of the Hub vault service. Each call is posted, with its arguments as a JSON array,
     /// through the HttpClient the program gives (so its handlers add the bearer token and the
     /// platform header) to the local hub running in this process, which keeps one store per
-    /// <see cref="BaseUrl"/>. An error status comes back as an <see cref="ApiException"/>.
+    /// base URL. An error status comes back as an <see cref="ApiException"/>.
     /// </summary>
     public class HubClient
     {
+        private readonly string baseUrl;
+
         private readonly HttpClient httpClient;
 
         public HubClient(string baseUrl, HttpClient httpClient)
         {
-            this.BaseUrl = baseUrl;
+            this.baseUrl = baseUrl;
             this.httpClient = httpClient;
         }
-
-        public string BaseUrl { get; }
 
         public void DeleteAllEntryState(Guid vaultId, Guid entryId) => this.Call(nameof(DeleteAllEntryState), vaultId, entryId);
 
@@ -206,7 +206,7 @@ namespace Daldevel.Hub.Clients
             {
                 Content = new StringContent(JsonConvert.SerializeObject(arguments, LocalHubServer.JsonSettings), Encoding.UTF8, "application/json"),
             };
-            request.Headers.Add(LocalHubServer.BaseUrlHeader, this.BaseUrl ?? string.Empty);
+            request.Headers.Add(LocalHubServer.BaseUrlHeader, this.baseUrl ?? string.Empty);
 
             var response = Task.Run(() => this.httpClient.SendAsync(request)).GetAwaiter().GetResult();
 

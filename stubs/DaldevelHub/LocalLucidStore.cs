@@ -95,7 +95,7 @@ namespace Daldevel.Hub.Clients
                 throw new LocalHubException(404, "This device keeps no key of the account.");
             }
 
-            return new EncryptionContext { DeviceKeyId = deviceKeyId, DeviceEncryptedPrivateKey = encrypted };
+            return new EncryptionContext { DeviceEncryptedPrivateKey = encrypted };
         }
 
         /// <summary>

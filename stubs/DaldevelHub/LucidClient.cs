@@ -8,20 +8,20 @@ using Newtonsoft.Json;
 namespace Daldevel.Hub.Lucid.Clients
 {
     /// <summary>
-    /// The account calls of the sign-in service at <see cref="Authority"/>, sent through the given
+    /// The account calls of the sign-in service at an authority, sent through the given
     /// HttpClient (whose handlers add the bearer token of the account).
     /// </summary>
     public class LucidClient
     {
+        private readonly string authority;
+
         private readonly HttpClient httpClient;
 
         public LucidClient(string authority, HttpClient httpClient)
         {
-            this.Authority = authority;
+            this.authority = authority;
             this.httpClient = httpClient;
         }
-
-        public string Authority { get; }
 
         /// <summary>
         /// The account's private key as this device saved it, encrypted with the device key.
@@ -32,7 +32,7 @@ namespace Daldevel.Hub.Lucid.Clients
             {
                 Content = new StringContent(JsonConvert.SerializeObject(new object[] { deviceKeyId }), Encoding.UTF8, "application/json"),
             };
-            request.Headers.Add(LocalHubServer.BaseUrlHeader, this.Authority ?? string.Empty);
+            request.Headers.Add(LocalHubServer.BaseUrlHeader, this.authority ?? string.Empty);
 
             using var response = Task.Run(() => this.httpClient.SendAsync(request)).GetAwaiter().GetResult();
             var body = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();

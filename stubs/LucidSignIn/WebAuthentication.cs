@@ -42,7 +42,6 @@ namespace Daldevel.RemoteDesktopManager.Business.WebAuthentication
             var privateKey = Convert.FromBase64String(account.PrivateKey);
             return new WebAuthenticationUser
             {
-                UserName = account.Email,
                 PrivateKeyBase64Url = Daldevel.Cryptography.Utils.EncodeToBase64UrlString(Managed.EncryptAsymmetric(privateKey, Daldevel.Cryptography.Utils.DecodeFromBase64Url(publicKey))),
             };
         }

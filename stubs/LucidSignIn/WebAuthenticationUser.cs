@@ -8,7 +8,5 @@ namespace Daldevel.RemoteDesktopManager.Business.WebAuthentication
     public class WebAuthenticationUser
     {
         public string PrivateKeyBase64Url { get; set; }
-
-        public string UserName { get; set; }
     }
 }

@@ -2087,11 +2087,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     || connection.UpdateDateTime <= connection.CreationDateTime
                     || connection.SharedTemplate)
                 {
+                    ResolveSensitives(dataSourceID, connection);
+                    ResolvePasswords(dataSourceID, connection);
                     connection.Hub.SensitiveKey = Managed.GenerateKey(32);
                     entry.Metadata.SensitiveKey = Utils.EncodeToBase64String(connection.Hub.SensitiveKey);
 
                     connection.Hub.PasswordKey = Managed.GenerateKey(32);
                     entry.Metadata.PasswordKey = Utils.EncodeToBase64String(connection.Hub.PasswordKey);
+                    sensitiveKeys.Set(dataSourceID, sourceRepositoryID, connection.ID, new EntrySensitive { SensitiveKey = entry.Metadata.SensitiveKey });
+                    passwordKeys.Set(dataSourceID, sourceRepositoryID, connection.ID, new EntryPassword { PasswordKey = entry.Metadata.PasswordKey });
                 }
                 else
                 {

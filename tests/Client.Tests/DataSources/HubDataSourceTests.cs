@@ -61,8 +61,14 @@ namespace Client.Tests
             var read = again.Engine.FindConnection(entry.ID);
             Assert.Equal(("Mail", "Servers", "mail01"), (read.Name, read.Group, read.Host));
             Assert.NotEqual("S3cret!", read.HostPassword);
+
+            // Renamed as read, its password still encrypted.
+            read.Name = "Mail server";
+            Assert.False(again.SaveConnection(read));
+            again.Engine.Load();
+            read = again.Engine.FindConnection(entry.ID);
             again.ResolvePasswords(read);
-            Assert.Equal("S3cret!", read.HostPassword);
+            Assert.Equal(("Mail server", "S3cret!"), (read.Name, read.HostPassword));
 
             Assert.True(again.DeleteConnection(read));
             again.Engine.Load();

@@ -1,12 +1,14 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// Whether an entry is kept in the offline cache: as the root says, never, or only while checked out.
+    /// Whether an entry is kept in the offline cache. "Disable" and "No" are one value.
     /// </summary>
     public enum AllowOffline
     {
         Default,
-        Disable,
+        Yes,
+        No,
+        Disable = No,
         OnlyCheckOutIn,
     }
 }

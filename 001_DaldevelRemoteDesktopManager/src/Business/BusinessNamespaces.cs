@@ -1,6 +1,14 @@
 // Namespaces the business files name in their usings and that hold nothing the build uses yet.
 
+namespace Client.Controller
+{
+}
+
 namespace Client.Enums
+{
+}
+
+namespace Client.Services
 {
 }
 
@@ -16,7 +24,7 @@ namespace Daldevel.CompilationDirectives
 {
 }
 
-namespace Daldevel.OPVault.Style
+namespace Daldevel.Forms
 {
 }
 
@@ -24,7 +32,15 @@ namespace Daldevel.Offline.Otp
 {
 }
 
+namespace Daldevel.OPVault.Style
+{
+}
+
 namespace Daldevel.RemoteDesktopManager.AddOn
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Business.Connections.Attributes
 {
 }
 
@@ -84,7 +100,15 @@ namespace Daldevel.RemoteDesktopManager.Business.NativeScp
 {
 }
 
+namespace Daldevel.RemoteDesktopManager.Business.Results
+{
+}
+
 namespace Daldevel.RemoteDesktopManager.Business.Utils
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Controls
 {
 }
 
@@ -108,11 +132,11 @@ namespace Daldevel.RemoteDesktopManager.Json
 {
 }
 
-namespace Daldevel.RemoteDesktopManager.Managers.BusinessManager
+namespace Daldevel.RemoteDesktopManager.Localization
 {
 }
 
-namespace Daldevel.RemoteDesktopManager.NDM3.Core
+namespace Daldevel.RemoteDesktopManager.Managers.BusinessManager
 {
 }
 
@@ -120,7 +144,19 @@ namespace Daldevel.RemoteDesktopManager.Model
 {
 }
 
+namespace Daldevel.RemoteDesktopManager.NDM3.Core
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Presentation
+{
+}
+
 namespace Daldevel.RemoteDesktopManager.ScriptConsole
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Shared.Managers
 {
 }
 
@@ -141,18 +177,6 @@ namespace Daldevel.RemoteDesktopManager.Utils
 }
 
 namespace Daldevel.RemoteDesktopManager.Views
-{
-}
-
-namespace Daldevel.RemoteDesktopManager.Localization
-{
-}
-
-namespace Client.Controller
-{
-}
-
-namespace Client.Services
 {
 }
 

@@ -15,5 +15,11 @@ namespace Daldevel.RemoteDesktopManager.Business
         public string IP { get; set; }
 
         public GroupEntryAction DefaultAction { get; set; }
+
+        /// <summary>
+        /// A folder implied by the path of an entry, not saved as an entry of its own.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public bool IsVirtual { get; set; }
     }
 }

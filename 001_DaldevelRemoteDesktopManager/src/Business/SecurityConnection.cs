@@ -23,6 +23,8 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// </summary>
         public SecurityRoleOverride RoleOverride { get; set; }
 
+        public SecurityRoleOverride ViewOverride { get; set; }
+
         /// <summary>
         /// The days of <see cref="TimeBasedUsageDays"/> TheseDays, as <see cref="Days"/> flags.
         /// </summary>

@@ -25,5 +25,25 @@ namespace Daldevel.RemoteDesktopManager.Business
         Never = Nobody,
         Deny = Nobody,
         Custom = List,
+
+        /// <summary>
+        /// Granted to the roles listed.
+        /// </summary>
+        Granted,
+
+        /// <summary>
+        /// Denied to the roles listed.
+        /// </summary>
+        Denied,
+
+        /// <summary>
+        /// As the user's groups have it.
+        /// </summary>
+        LinkUserGroup,
+
+        /// <summary>
+        /// As the data source has it.
+        /// </summary>
+        Global,
     }
 }

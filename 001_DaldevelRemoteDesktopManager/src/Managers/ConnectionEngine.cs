@@ -35,6 +35,16 @@ namespace Daldevel.RemoteDesktopManager.Managers
             => this.InternalConnectionList.List.FirstOrDefault(c => c.ID == id);
 
         /// <summary>
+        /// The entry of the ID, when it stands in the vault <paramref name="repositoryID"/> (any
+        /// vault when null).
+        /// </summary>
+        public Connection FindConnection(Guid id, string repositoryID)
+        {
+            var connection = this.FindConnection(id);
+            return repositoryID == null || connection == null || string.Equals(connection.RepositoryID, repositoryID, StringComparison.OrdinalIgnoreCase) ? connection : null;
+        }
+
+        /// <summary>
         /// Reads the entries of the data source again.
         /// </summary>
         public void Load()
@@ -74,5 +84,27 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         public Connection[] OTPCredentials
             => this.Connections.Where(c => c.OTP.SourceMode == CredentialSourceMode.Specific && !string.IsNullOrEmpty(c.OTP.Key)).ToArray();
+
+        /// <summary>
+        /// Forgets what was read, before the data source is read again: the entries (left to
+        /// their other users), the signed-in user, the key of the saved form.
+        /// </summary>
+        public void Reset(bool connections, bool user, bool securityProvider)
+        {
+            if (connections)
+            {
+                this.InternalConnectionList.Clear(false);
+            }
+
+            if (user)
+            {
+                this.User = null;
+            }
+
+            if (securityProvider)
+            {
+                this.SecurityProvider = new NoSecurityProvider();
+            }
+        }
     }
 }

@@ -39,5 +39,7 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
         /// </summary>
         [System.Xml.Serialization.XmlIgnore]
         public Guid Key => this.ID;
+
+        public UserProfileEntity UserProfile { get; set; } = new UserProfileEntity();
     }
 }

@@ -1,9 +1,9 @@
 namespace Daldevel.RemoteDesktopManager.Business.DataSources
 {
     /// <summary>
-    /// A file attached to an entry, as its data source lists it.
+    /// The entries the user of a Hub opened last.
     /// </summary>
-    public class AttachmentItem
+    public class HubMRUSubDataSource : MRUSubDataSource
     {
     }
 }

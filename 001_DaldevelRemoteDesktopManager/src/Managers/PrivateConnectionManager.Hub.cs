@@ -1,0 +1,8 @@
+using Daldevel.RemoteDesktopManager.Kernel;
+
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    static partial class PrivateConnectionManager
+    {
+    }
+}

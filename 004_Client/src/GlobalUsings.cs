@@ -1,2 +1,4 @@
 // Usings every file of the program gets.
 global using static Client.Helpers.BuilderHelper;
+// The action states are named in files of other namespaces (the state manager of the menus).
+global using ActionState = Client.Views.Controls.ActionState;

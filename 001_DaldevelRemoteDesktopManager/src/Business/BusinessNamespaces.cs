@@ -1,5 +1,17 @@
 // Namespaces the business files name in their usings and that hold nothing the build uses yet.
 
+namespace Client.Converters
+{
+}
+
+namespace Client.PropertyGrids.EditEditor
+{
+}
+
+namespace Client.ValidationRules
+{
+}
+
 namespace Core
 {
 }
@@ -9,6 +21,22 @@ namespace Daldevel.Automation.Data
 }
 
 namespace Daldevel.CompilationDirectives
+{
+}
+
+namespace Daldevel.CreateDatabase
+{
+}
+
+namespace Daldevel.HandleBarHelpers
+{
+}
+
+namespace Daldevel.IdentityModel
+{
+}
+
+namespace Daldevel.Images
 {
 }
 
@@ -84,6 +112,14 @@ namespace Daldevel.RemoteDesktopManager.Business.Utils
 {
 }
 
+namespace Daldevel.RemoteDesktopManager.Client.Views.Controls
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Client.Windows.Attachments
+{
+}
+
 namespace Daldevel.RemoteDesktopManager.Core.Utils
 {
 }
@@ -116,7 +152,23 @@ namespace Daldevel.RemoteDesktopManager.Model
 {
 }
 
+namespace Daldevel.RemoteDesktopManager.Plugins
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Plugins.BuiltIn.AutomationAPI.BLL
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Plugins.BuiltIn.AutomationAPI.Mappers
+{
+}
+
 namespace Daldevel.RemoteDesktopManager.ScriptConsole
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Scripting
 {
 }
 
@@ -137,5 +189,25 @@ namespace Daldevel.RemoteDesktopManager.Utils
 }
 
 namespace Daldevel.RemoteDesktopManager.Views
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Web
+{
+}
+
+namespace Daldevel.Resources.Translation
+{
+}
+
+namespace Daldevel.VisualWebView
+{
+}
+
+namespace RemoteDesktopManager.Plugins.BuiltIn.AutomationAPI
+{
+}
+
+namespace RemoteDesktopManager.Rpc
 {
 }

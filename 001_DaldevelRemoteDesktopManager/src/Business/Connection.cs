@@ -200,5 +200,16 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// </summary>
         [XmlIgnore]
         public string WebBrowserUrlMain => (this.WebBrowserUrl ?? string.Empty).Split(';')[0].Trim();
+
+        /// <summary>
+        /// The ID of the credential entry whose credentials this entry uses.
+        /// </summary>
+        public string CredentialConnectionID { get; set; }
+
+        /// <summary>
+        /// The content of the document as the offline cache keeps it; null when not cached.
+        /// </summary>
+        [XmlIgnore]
+        public OfflineEmbeddedDataInfo OfflineEmbeddedDataInfo { get; set; }
     }
 }

@@ -137,5 +137,31 @@ namespace Daldevel.RemoteDesktopManager.Business
         public string MyPersonalPrivateKeyPassPhrase { get; set; }
 
         public string MyPersonalPrivateKeyUsername { get; set; }
+
+        public string GoogleDriveUsername { get; set; }
+
+        public string HubPassword { get; set; }
+
+        public string HubUsername { get; set; }
+
+        public string PasswordStatePassword { get; set; }
+
+        public string PasswordStateUsername { get; set; }
+
+        public string PMProPassword { get; set; }
+
+        public string PMProUsername { get; set; }
+
+        public string TeamPassPassword { get; set; }
+
+        public string TeamPassUsername { get; set; }
+
+        public string PleasantPasswordPassword { get; set; }
+
+        public string PleasantPasswordUsername { get; set; }
+
+        public string SecretServerPassword { get; set; }
+
+        public string SecretServerUsername { get; set; }
     }
 }

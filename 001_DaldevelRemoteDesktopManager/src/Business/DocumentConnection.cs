@@ -18,5 +18,15 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// The size of the document in bytes; -1 when it is not known.
         /// </summary>
         public long Size { get; set; }
+
+        /// <summary>
+        /// Users who may run actions on the entry may save the document to a file.
+        /// </summary>
+        public bool AllowExport { get; set; } = true;
+
+        /// <summary>
+        /// Every user may save the document to a file, whatever their rights.
+        /// </summary>
+        public bool AllowExportForEveryone { get; set; }
     }
 }

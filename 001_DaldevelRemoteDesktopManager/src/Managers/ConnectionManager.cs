@@ -8,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// <summary>
     /// The entries of the current data source.
     /// </summary>
-    static class ConnectionManager
+    static partial class ConnectionManager
     {
         internal static BaseConnectionDataSource DataSource => DataSourceService.DataSource;
 

@@ -5,7 +5,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// <summary>
     /// The engines the program works on.
     /// </summary>
-    static class EngineCurrencyManager
+    static partial class EngineCurrencyManager
     {
         /// <summary>
         /// The engine of the current data source.

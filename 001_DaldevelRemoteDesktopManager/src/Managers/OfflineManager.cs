@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// <summary>
     /// Whether the current data source works offline, and whether its settings allow it.
     /// </summary>
-    static class OfflineManager
+    static partial class OfflineManager
     {
         /// <summary>
         /// Set while the current data source is switching to its offline cache.

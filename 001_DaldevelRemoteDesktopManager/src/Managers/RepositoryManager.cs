@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     /// <summary>
     /// The vaults of the current data source and the one opened.
     /// </summary>
-    static class RepositoryManager
+    static partial class RepositoryManager
     {
         /// <summary>
         /// The vault that holds the templates shared by all vaults.

@@ -18,5 +18,10 @@ namespace Daldevel.RemoteDesktopManager.Forms
         /// Shows the current data source again; with <paramref name="reload"/>, read from it first.
         /// </summary>
         void RefreshView(bool reload);
+
+        /// <summary>
+        /// Selects the entry in the tree.
+        /// </summary>
+        void SelectConnection(System.Guid id);
     }
 }

@@ -8,5 +8,15 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public virtual bool IsPrivateAttachmentSupported => false;
 
         public virtual bool IsSupported => false;
+
+        /// <summary>
+        /// The file kept for a document entry; null when none is kept.
+        /// </summary>
+        public virtual byte[] GetDocumentData(Connection connection) => null;
+
+        /// <summary>
+        /// Keeps the file of a document entry; false when the data source keeps no files.
+        /// </summary>
+        public virtual bool SaveDocumentData(Connection connection, byte[] data) => false;
     }
 }

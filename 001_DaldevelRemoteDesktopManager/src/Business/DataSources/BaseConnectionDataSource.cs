@@ -635,5 +635,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             subDataSource.Parent = this;
             return subDataSource;
         }
+
+        /// <summary>
+        /// The data source can be protected by a master key of its own.
+        /// </summary>
+        public virtual bool SupportMasterKey => false;
     }
 }

@@ -292,5 +292,37 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             command.Parameters.AddWithValue("$id", id.ToString());
             return (long)command.ExecuteScalar() > 0;
         }
+
+        /// <summary>
+        /// The database can be protected by a master key.
+        /// </summary>
+        public override bool SupportMasterKey => true;
+
+        protected override AttachmentSubDataSource CreateAttachmentSubDataSource() => new SQLiteAttachmentSubDataSource();
+
+        /// <summary>
+        /// The content kept for the entry (a document's file), protected like the entries; null
+        /// when none is kept.
+        /// </summary>
+        internal byte[] ReadAttachment(Guid id)
+        {
+            using var database = this.Open();
+            this.Execute(database, "CREATE TABLE IF NOT EXISTS Attachments (ConnectionID TEXT PRIMARY KEY, Data TEXT NOT NULL)");
+            using var command = database.CreateCommand();
+            command.CommandText = "SELECT Data FROM Attachments WHERE ConnectionID = $id";
+            command.Parameters.AddWithValue("$id", id.ToString());
+            return command.ExecuteScalar() is string data ? Convert.FromBase64String(this.Unprotect(data)) : null;
+        }
+
+        internal void WriteAttachment(Guid id, byte[] content)
+        {
+            using var database = this.Open();
+            this.Execute(database, "CREATE TABLE IF NOT EXISTS Attachments (ConnectionID TEXT PRIMARY KEY, Data TEXT NOT NULL)");
+            this.Execute(
+                database,
+                "INSERT INTO Attachments (ConnectionID, Data) VALUES ($id, $data) ON CONFLICT(ConnectionID) DO UPDATE SET Data = excluded.Data",
+                ("$id", id.ToString()),
+                ("$data", this.Protect(Convert.ToBase64String(content))));
+        }
     }
 }

@@ -31,5 +31,28 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             var user = this.GetUser();
             return user == null ? Array.Empty<UserEntity>() : new[] { user };
         }
+
+        /// <summary>
+        /// The data source has users and rights of its own.
+        /// </summary>
+        public virtual bool IsSupported => false;
+
+        public virtual bool IsUserSupported => false;
+
+        public virtual bool IsRoleSupported => false;
+
+        public virtual bool IsSecurityGroupSupported => false;
+
+        public virtual bool IsRepositorySupported => false;
+
+        /// <summary>
+        /// The signed-in user may change the password.
+        /// </summary>
+        public virtual bool IsChangePasswordAllowed => false;
+
+        /// <summary>
+        /// Changes the signed-in user's password; false when the data source cannot.
+        /// </summary>
+        public virtual bool ChangePassword(string newPassword) => false;
     }
 }

@@ -6,5 +6,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
     public class StateSubDataSource : SubDataSource
     {
         public virtual bool IsSupported => false;
+
+        /// <summary>
+        /// The entry is checked out; with <paramref name="byCurrentUser"/>, by the signed-in user.
+        /// </summary>
+        public virtual bool IsCheckedOut(Connection connection, bool byCurrentUser) => false;
     }
 }

@@ -26,7 +26,7 @@ namespace Daldevel.Drawing
             }
         }
 
-        public static explicit operator Gdk.Pixbuf(Image image) => image?.ToPixbuf();
+        public static implicit operator Gdk.Pixbuf(Image image) => image?.ToPixbuf();
 
         public static explicit operator Image(Gdk.Pixbuf pixbuf)
             => pixbuf == null ? null : new Image(pixbuf.SaveToBuffer("png")) { pixbuf = pixbuf };

@@ -7,6 +7,7 @@ namespace Client.Views.Controls
     using Daldevel.RemoteDesktopManager.Managers;
     using Gtk;
     using System;
+    using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
     /// <summary>
     /// Class that encapsulates a control alongside an actionable state with validation.

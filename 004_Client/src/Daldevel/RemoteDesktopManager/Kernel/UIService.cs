@@ -1,7 +1,7 @@
 namespace Daldevel.RemoteDesktopManager.Kernel
 {
     using System.Windows.Forms;
-    using Client.Windows;
+    using global::Client.Windows;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Properties;

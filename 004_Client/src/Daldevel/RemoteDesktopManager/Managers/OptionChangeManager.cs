@@ -2,7 +2,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
     using System.Collections.Generic;
     using System.Linq;
-    using Client.Interfaces;
+    using global::Client.Interfaces;
 
     /// <summary>
     /// Hands the change a settings page makes to the window it stands in, which tells its other

@@ -14,7 +14,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// The window new dialogs open over: the modal dialog on top, else the main window.
         /// </summary>
-        public static Gtk.Window GetCurrentModalWindow() => Client.Windows.BaseModalDialog.Current ?? FrmMain as Gtk.Window;
+        public static Gtk.Window GetCurrentModalWindow() => global::Client.Windows.BaseModalDialog.Current ?? FrmMain as Gtk.Window;
 
         public static void ShowMessage(string message) => UIService.ShowMessage(message);
 

@@ -4,7 +4,7 @@ using Daldevel.RemoteDesktopManager.Business;
 using Gdk;
 using GLib;
 using Gtk;
-using Border = Gdk.Border;
+using Border = Gtk.Border;
 using Label = Gtk.Label;
 using Menu = Gtk.Menu;
 using Timeout = GLib.Timeout;

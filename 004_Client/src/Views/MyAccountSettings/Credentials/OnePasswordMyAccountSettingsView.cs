@@ -7,6 +7,7 @@ namespace Client.Views.MyAccountSettings.Credentials
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Properties;
     using Gtk;
+    using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
     /// <summary>A OnePassword my account settings view.</summary>
     public class OnePasswordMyAccountSettingsView : BaseMyAccountSettingsView

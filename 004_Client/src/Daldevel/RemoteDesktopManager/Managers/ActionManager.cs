@@ -1,0 +1,207 @@
+namespace Daldevel.RemoteDesktopManager.Managers
+{
+    using System;
+    using System.IO;
+    using global::Client.Windows;
+    using Daldevel.RemoteDesktopManager.Business;
+    using Daldevel.RemoteDesktopManager.Kernel;
+    using Daldevel.RemoteDesktopManager.Properties;
+    using Gtk;
+
+    /// <summary>
+    /// What the program's commands do: the menus and dashboard buttons run these through the
+    /// states of <see cref="ActionStateManager"/>.
+    /// </summary>
+    internal static partial class ActionManager
+    {
+        /// <summary>
+        /// The password age chart of the root dashboard reads the entries' password history,
+        /// which the program keeps.
+        /// </summary>
+        internal static bool SupportEntrySecurityAnalyzer => true;
+
+        /// <summary>
+        /// Ends the program: the GTK loop stops and the start saves the options.
+        /// </summary>
+        internal static void QuitApplication()
+        {
+            Application.Quit();
+        }
+
+        /// <summary>
+        /// Shows the application log, which can be copied, cleared or opened.
+        /// </summary>
+        internal static void ApplicationLogs()
+        {
+            var fileName = FileService.LogFileName;
+            var text = File.Exists(fileName) ? File.ReadAllText(fileName) : string.Empty;
+            var window = new ViewLogWindow(text, fileName, true, true);
+            window.SetMonospace();
+            window.Run();
+            window.Destroy();
+        }
+
+        /// <summary>
+        /// Opens the entry the way the mode asks, through the connector its type gives.
+        /// </summary>
+        internal static void ExecuteEntry(Connection connection, OpenConnectionMode mode)
+        {
+            if (connection == null)
+            {
+                return;
+            }
+
+            var descriptor = ConnectionTypeService.FindConnectorDescriptor(connection);
+            var connector = descriptor?.CreateConnector(connection, mode);
+            if (connector?.Connect(connection) == null)
+            {
+                UIManager.ShowErrorMessage(string.Format(MsgResources.UnableToOpenX, connection.Name));
+            }
+        }
+
+        /// <summary>
+        /// Shows the user name and the password of the entry.
+        /// </summary>
+        internal static void ViewPassword(Connection connection)
+        {
+            if (connection == null || !SecurityManager.AllowRevealPassword(connection))
+            {
+                return;
+            }
+
+            var userName = ConnectionTypeService.GetHostUserName(connection);
+            var password = ConnectionTypeService.GetHostPassword(connection);
+            using var dialog = new MessageDialog(UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, MessageType.Info, ButtonsType.Close, false, string.Empty)
+            {
+                Text = connection.Name,
+                SecondaryText = $"{UIResources.lblUserName} {userName}\n{UIResources.lblPassword} {password}",
+            };
+            dialog.Run();
+            dialog.Destroy();
+        }
+
+        /// <summary>
+        /// Replaces the content of the selected document with a file the user picks.
+        /// </summary>
+        internal static void UpdateDocument(IConnectionSource source)
+        {
+            var connection = source?.CurrentConnection;
+            if (connection == null)
+            {
+                return;
+            }
+
+            var fileName = ChooseFile(UIResources.lblUpdateDocument, FileChooserAction.Open, null);
+            if (fileName == null)
+            {
+                return;
+            }
+
+            var data = File.ReadAllBytes(fileName);
+            connection.Document.Size = data.Length;
+            AttachmentManager.SaveDocumentData(connection, data);
+            ConnectionManager.DataSource.SaveConnection(connection);
+        }
+
+        /// <summary>
+        /// Saves the content of the selected document to a file the user names.
+        /// </summary>
+        internal static void ExportDocumentAs(IConnectionSource source)
+        {
+            var connection = source?.CurrentConnection;
+            var data = connection == null ? null : AttachmentManager.GetDocumentData(connection);
+            if (data == null)
+            {
+                return;
+            }
+
+            var fileName = ChooseFile(UIResources.lblSaveDocumentAs, FileChooserAction.Save, connection.Name);
+            if (fileName != null)
+            {
+                File.WriteAllBytes(fileName, data);
+            }
+        }
+
+        /// <summary>
+        /// Changes the signed-in user's password on the data source.
+        /// </summary>
+        internal static void ChangePassword()
+        {
+            var dataSource = ConnectionManager.DataSource;
+            var password = UIService.ShowTextFieldDialog(UIResources.lblChangePassword, string.Empty, UIResources.lblNewPassword);
+            if (string.IsNullOrEmpty(password))
+            {
+                return;
+            }
+
+            if (!dataSource.Security.ChangePassword(password))
+            {
+                UIManager.ShowErrorMessage(MsgResources.UnableToChangePassword);
+            }
+        }
+
+        private static string ChooseFile(string title, FileChooserAction action, string name)
+        {
+            using var chooser = new FileChooserDialog(title, UIManager.GetCurrentModalWindow(), action, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Accept)
+            {
+                DoOverwriteConfirmation = true,
+            };
+            if (name != null)
+            {
+                chooser.CurrentName = name;
+            }
+
+            var fileName = (ResponseType)chooser.Run() == ResponseType.Accept ? chooser.Filename : null;
+            chooser.Destroy();
+            return fileName;
+        }
+
+        /// <summary>
+        /// Edits the entry (or folder) in the entry editor and saves it when the user accepts.
+        /// </summary>
+        internal static void EditEntry(Connection connection)
+        {
+            if (connection == null)
+            {
+                return;
+            }
+
+            var copy = connection.Copy();
+            if (UIService.ShowConnectionEditor(new ConnectionEditorParameters { Connection = copy }) is ConnectionEditorResult { Edited: true })
+            {
+                ConnectionManager.DataSource.SaveConnection(copy);
+                UIManager.FrmMain.RefreshView(true);
+                UIManager.FrmMain.SelectConnection(copy.ID);
+            }
+        }
+
+        /// <summary>
+        /// Adds an entry of the kind in the folder of the selected node (at the top for the root),
+        /// edited in the entry editor first; nothing is saved when the user cancels.
+        /// </summary>
+        internal static void AddEntry(Connection selected, ConnectionType connectionType)
+        {
+            var folder = selected == null || selected.ConnectionType == ConnectionType.Root ? string.Empty : selected.GroupMain;
+            var connection = new Connection { ConnectionType = connectionType, Group = folder };
+            if (connectionType == ConnectionType.Group)
+            {
+                var name = UIService.ShowTextFieldDialog(UIResources.lblAddFolder, string.Empty, UIResources.lblName);
+                if (string.IsNullOrWhiteSpace(name))
+                {
+                    return;
+                }
+
+                connection.Name = name.Trim();
+                connection.Group = string.IsNullOrEmpty(folder) ? connection.Name : folder + "\\" + connection.Name;
+            }
+            else if (!(UIService.ShowConnectionEditor(new ConnectionEditorParameters { Connection = connection }) is ConnectionEditorResult { Edited: true }))
+            {
+                return;
+            }
+
+            ConnectionManager.DataSource.SaveConnection(connection);
+            UIManager.FrmMain.RefreshView(true);
+            UIManager.FrmMain.SelectConnection(connection.ID);
+        }
+    }
+}

@@ -27,7 +27,7 @@ namespace Client.Tests
             var rows = this.program.Run(() =>
             {
                 UIManager.FrmMain.RefreshView(true);
-                var tree = (TreeView)((ScrolledWindow)((Window)UIManager.FrmMain).Child).Child;
+                var tree = Ui.Field<TreeView>(UIManager.FrmMain, "tvEntries");
                 var paths = new List<string>();
                 tree.Model.Foreach((model, path, iter) =>
                 {

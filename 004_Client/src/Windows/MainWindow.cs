@@ -4,6 +4,7 @@ namespace Client.Windows
     using System.Collections.Generic;
     using System.Linq;
     using Client.Helpers;
+    using Client.Views.Controls;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Forms;
     using Daldevel.RemoteDesktopManager.Kernel;
@@ -12,8 +13,8 @@ namespace Client.Windows
     using UI = Gtk.Builder.ObjectAttribute;
 
     /// <summary>
-    /// The program's main window: the entry tree of the current data source. Closing it ends the
-    /// program.
+    /// The program's main window: the menus, the entry tree of the current data source and the
+    /// dashboard of the selected node. Closing it ends the program.
     /// </summary>
     public class MainWindow : Window, IMainForm, IConnectionSource
     {
@@ -24,14 +25,25 @@ namespace Client.Windows
         private readonly TreeStore storeEntries = null;
         [UI]
         private readonly TreeView tvEntries = null;
+        [UI]
+        private readonly MenuBar menuBar = null;
+
+        /// <summary>
+        /// The menu items, each over the state of its action; checked again at each selection.
+        /// </summary>
+        private readonly List<ActionButton> menuButtons = new List<ActionButton>();
 
         public MainWindow() : this(BuilderHelper.CreateBuilder()) { }
 
         private MainWindow(Builder builder) : base(builder.GetRawOwnedObject("MainWindow"))
         {
             builder.Autoconnect(this);
+            this.CreateMenus();
+            this.Translate();
             this.RefreshView(false);
             this.SelectConnection(AutoOpenManager.ConnectionIDs.FirstOrDefault());
+            this.SetControlState();
+            this.RefreshDashboard();
         }
 
         /// <summary>
@@ -44,6 +56,18 @@ namespace Client.Windows
 
         public void RefreshDashboard()
         {
+        }
+
+        /// <summary>
+        /// Shows or hides, enables or disables each menu item for the selected node.
+        /// </summary>
+        public void SetControlState()
+        {
+            var states = new ConnectionControlStates(this);
+            foreach (var button in this.menuButtons)
+            {
+                button.SetControlState(this, states);
+            }
         }
 
         /// <summary>
@@ -125,6 +149,103 @@ namespace Client.Windows
         private void OnDeleteEvent(object sender, DeleteEventArgs args)
         {
             Application.Quit();
+        }
+
+        private void OnSelectionChanged(object sender, EventArgs args)
+        {
+            this.SetControlState();
+            this.RefreshDashboard();
+        }
+
+        private void CreateMenus()
+        {
+            var myAccountSettings = new Menu();
+            foreach (var state in new[]
+            {
+                (ActionStateManager.DashlaneMyAccountSettingsState, "Dashlane"),
+                (ActionStateManager.DPSMyAccountSettingsState, "DPS"),
+                (ActionStateManager.GoogleDriveMyAccountSettingsState, "Google Drive"),
+                (ActionStateManager.KasperskyMyAccountSettingsState, "Kaspersky"),
+                (ActionStateManager.KeeperMyAccountSettingsState, "Keeper"),
+                (ActionStateManager.OnePasswordMyAccountSettingsState, "1Password"),
+                (ActionStateManager.PasswordStateMyAccountSettingsState, "PasswordState"),
+                (ActionStateManager.PleasantPasswordMyAccountSettingsState, "Pleasant Password Server"),
+                (ActionStateManager.PMProMyAccountSettingsState, "Password Manager Pro"),
+                (ActionStateManager.SecretServerMyAccountSettingsState, "Secret Server"),
+                (ActionStateManager.TeamPassMyAccountSettingsState, "TeamPass"),
+                (ActionStateManager.DaldevelPasswordHubState, "Password Hub"),
+            })
+            {
+                myAccountSettings.Append(this.CreateMenuItem(state.Item2, state.Item1));
+            }
+
+            var myAccountSettingsItem = new MenuItem("mnuMyAccountSettings") { Submenu = myAccountSettings };
+
+            this.AppendMenu("mnuFile", new Widget[]
+            {
+                this.CreateMenuItem("lblViewLog", ActionStateManager.ViewLogState),
+                this.CreateMenuItem("lblChangeMasterKey", ActionStateManager.ChangeMasterKeyState),
+                this.CreateMenuItem("lblChangePassword", ActionStateManager.ChangePasswordState),
+                myAccountSettingsItem,
+                new SeparatorMenuItem(),
+                this.CreateMenuItem("lblExit", ActionStateManager.ExitState),
+            });
+            this.AppendMenu("mnuEntry", new Widget[]
+            {
+                this.CreateMenuItem("lblOpen", ActionStateManager.OpenState),
+                this.CreateMenuItem("lblView", ActionStateManager.ViewState),
+                this.CreateMenuItem("lblViewPassword", ActionStateManager.ViewPasswordState),
+                this.CreateMenuItem("lblProperties", ActionStateManager.PropertiesState),
+                this.CreateMenuItem("lblUpdateDocument", ActionStateManager.UpdateDocumentState),
+                this.CreateMenuItem("lblSaveDocumentAs", ActionStateManager.SaveDocumentAsState),
+                new SeparatorMenuItem(),
+                this.CreateMenuItem("lblCopyUserName", ActionStateManager.CopyUsernameState),
+                this.CreateMenuItem("lblCopyPassword", ActionStateManager.CopyPasswordState),
+                this.CreateMenuItem("lblCopyDomain", ActionStateManager.CopyDomainState),
+                this.CreateMenuItem("lblNavigateUrl", ActionStateManager.NavigateUrlState),
+            });
+            this.AppendMenu("mnuAdd", new Widget[]
+            {
+                this.CreateMenuItem("lblAddFolder", ActionStateManager.AddFolderState),
+                this.CreateMenuItem("lblAddSession", ActionStateManager.AddSessionState),
+                this.CreateMenuItem("lblAddDataEntry", ActionStateManager.AddDataEntryState),
+                this.CreateMenuItem("lblAddCredentials", ActionStateManager.AddCredentialsState),
+            });
+            TranslateMenu(this.menuBar);
+            this.menuBar.ShowAll();
+        }
+
+        /// <summary>
+        /// Translates the items of the menu and of its sub-menus, which are not its children.
+        /// </summary>
+        private static void TranslateMenu(MenuShell menu)
+        {
+            foreach (var item in menu.Children.OfType<MenuItem>())
+            {
+                item.Translate();
+                if (item.Submenu is MenuShell submenu)
+                {
+                    TranslateMenu(submenu);
+                }
+            }
+        }
+
+        private void AppendMenu(string label, Widget[] items)
+        {
+            var menu = new Menu();
+            foreach (var item in items)
+            {
+                menu.Append(item);
+            }
+
+            this.menuBar.Append(new MenuItem(label) { Submenu = menu, UseUnderline = true });
+        }
+
+        private MenuItem CreateMenuItem(string label, ActionState state)
+        {
+            var item = new MenuItem(label);
+            this.menuButtons.Add(new ActionButton(item) { ActionState = state });
+            return item;
         }
     }
 }

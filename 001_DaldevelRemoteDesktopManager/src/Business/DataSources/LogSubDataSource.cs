@@ -6,5 +6,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
     public class LogSubDataSource : SubDataSource
     {
         public virtual bool IsSupported => false;
+
+        /// <summary>
+        /// The activity log of the entry, newest first.
+        /// </summary>
+        public virtual ConnectionLog[] GetConnectionLogs(Connection connection) => System.Array.Empty<ConnectionLog>();
     }
 }

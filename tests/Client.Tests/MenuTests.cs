@@ -1,0 +1,196 @@
+namespace Client.Tests
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using Client.Views.Controls;
+    using Client.Windows;
+    using Daldevel.RemoteDesktopManager.Business;
+    using Daldevel.RemoteDesktopManager.Client.Windows.MyAccountSettings;
+    using Daldevel.RemoteDesktopManager.Kernel;
+    using Daldevel.RemoteDesktopManager.Managers;
+    using Gtk;
+    using Xunit;
+    using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
+
+    [Collection("Gtk")]
+    public class MenuTests : IDisposable
+    {
+        private readonly GtkProgram program;
+        private readonly Connection[] made;
+
+        public MenuTests(GtkProgram program)
+        {
+            this.program = program;
+            var dataEntry = new Connection { Name = "Bank card", ConnectionType = ConnectionType.DataEntry };
+            var document = new Connection { Name = "Contract", ConnectionType = ConnectionType.Document };
+            document.Document.DocumentDataMode = DocumentDataMode.Embedded;
+            var folder = new Connection { Name = "Papers", Group = "Papers", ConnectionType = ConnectionType.Group };
+            var web = new Connection { Name = "web01", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://intranet.example" };
+            this.made = new[] { dataEntry, document, folder, web };
+            foreach (var connection in this.made)
+            {
+                DataSourceService.DataSource.SaveConnection(connection);
+            }
+
+            this.program.Run(() => UIManager.FrmMain.RefreshView(true));
+        }
+
+        public void Dispose()
+        {
+            foreach (var connection in this.made)
+            {
+                DataSourceService.DataSource.DeleteConnection(connection);
+            }
+
+            this.program.Run(() => UIManager.FrmMain.RefreshView(true));
+        }
+
+        private static MenuItem FindItem(string label)
+            => Ui.Field<MenuBar>(UIManager.FrmMain, "menuBar").Children.OfType<MenuItem>()
+                .SelectMany(menu => ((Menu)menu.Submenu).Children.OfType<MenuItem>())
+                .First(item => item.Label == label);
+
+        [Fact]
+        public void ViewLogOpensTheApplicationLogAndExitEndsTheLoop()
+        {
+            LogManager.LogError("menu test line");
+            var shown = this.program.Run(() =>
+            {
+                string text = null;
+                Ui.WhenShown<ViewLogWindow>(window =>
+                {
+                    text = Ui.Field<TextView>(window, "txtvLog").Buffer.Text;
+                    window.Respond(ResponseType.Close);
+                    window.Hide();
+                });
+                FindItem("View log").Activate();
+                return text;
+            });
+            Assert.Contains("menu test line", shown);
+
+            // Exit quits the GTK loop it runs in: here a loop of the test's own, inside the program's.
+            var quit = this.program.Run(() =>
+            {
+                var ended = false;
+                GLib.Idle.Add(() =>
+                {
+                    FindItem("Exit").Activate();
+                    return false;
+                });
+                GLib.Timeout.Add(5000, () => { Application.Quit(); return false; });
+                var started = DateTime.Now;
+                Application.Run();
+                ended = DateTime.Now - started < TimeSpan.FromSeconds(4);
+                return ended;
+            });
+            Assert.True(quit);
+        }
+
+        [Fact]
+        public void EntryStatesFollowTheSelection()
+        {
+            var (dataEntry, document, folder, web) = (this.made[0], this.made[1], this.made[2], this.made[3]);
+            (bool Visible, bool Enabled) Check(Connection selected, ActionState state)
+                => this.program.Run(() =>
+                {
+                    UIManager.FrmMain.SelectConnection(selected.ID);
+                    var item = FindItem(new[] { "View", "View password", "Update document", "Save document as" }[Array.IndexOf(new[] { ActionStateManager.ViewState, ActionStateManager.ViewPasswordState, ActionStateManager.UpdateDocumentState, ActionStateManager.SaveDocumentAsState }, state)]);
+                    return (item.Visible, item.Sensitive);
+                });
+
+            Assert.Equal((true, true), Check(dataEntry, ActionStateManager.ViewState));
+            Assert.False(Check(folder, ActionStateManager.ViewState).Visible);
+            Assert.False(Check(web, ActionStateManager.ViewState).Visible);
+
+            Assert.Equal((true, true), Check(web, ActionStateManager.ViewPasswordState));
+            Assert.False(Check(document, ActionStateManager.ViewPasswordState).Visible);
+            Assert.False(Check(folder, ActionStateManager.ViewPasswordState).Visible);
+
+            Assert.Equal((true, true), Check(document, ActionStateManager.UpdateDocumentState));
+            Assert.False(Check(web, ActionStateManager.UpdateDocumentState).Visible);
+            Assert.Equal((true, true), Check(document, ActionStateManager.SaveDocumentAsState));
+
+            // A document kept at a path has no content in the data source to update or save.
+            document.Document.DocumentDataMode = DocumentDataMode.External;
+            DataSourceService.DataSource.SaveConnection(document);
+            this.program.Run(() => UIManager.FrmMain.RefreshView(true));
+            Assert.Equal((true, false), Check(document, ActionStateManager.UpdateDocumentState));
+            Assert.Equal((true, false), Check(document, ActionStateManager.SaveDocumentAsState));
+        }
+
+        [Fact]
+        public void AccountSettingsAreHiddenAndRefusedInTheFreeEdition()
+        {
+            Assert.True(RegistrationService.IsFreeEdition);
+            var states = new[] { ActionStateManager.DashlaneMyAccountSettingsState, ActionStateManager.TeamPassMyAccountSettingsState, ActionStateManager.DaldevelPasswordHubState, ActionStateManager.KasperskyMyAccountSettingsState };
+            var source = UIManager.FrmMain.TreeSource;
+            var shown = this.program.Run(() =>
+            {
+                var controlStates = new ConnectionControlStates(source);
+                Assert.All(states, state => Assert.False(state.Visible(source, controlStates)));
+                var opened = false;
+                Ui.WhenShown<BaseModalDialog>(window => { opened = true; window.Respond(ResponseType.Cancel); window.Hide(); });
+                foreach (var state in states)
+                {
+                    state.Command(source);
+                }
+
+                return opened;
+            });
+            Assert.False(shown);
+        }
+
+        [Fact]
+        public void AccountSettingsWindowsSaveTheirCredentialsToTheUserSettings()
+        {
+            var settings = DataSourceManager.UserSettings;
+            var saved = SerializationManager.SaveObjectToString(settings);
+            try
+            {
+                this.program.Run(() =>
+                {
+                    void Save(BaseModalDialog window, params string[] values)
+                    {
+                        var fields = new[] { "txtUsername", "txtEmail", "txtPassword", "txtDeviceID" }.Select(name => window.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(window)).OfType<Entry>().ToArray();
+                        for (var i = 0; i < values.Length; i++)
+                        {
+                            fields[i].Text = values[i];
+                        }
+
+                        Ui.Button(window, "OK").Click();
+                        window.Destroy();
+                    }
+
+                    Save(new global::Client.Windows.MyAccountSettings.DashlaneMyAccountSettingsWindow(), "ann@example.com", "s3cret", "device-1");
+                    Save(new global::Client.Windows.MyAccountSettings.DPSMyAccountSettingsWindow(), "ann");
+                    Save(new global::Client.Windows.MyAccountSettings.BitWardenMyAccountSettingsWindow(), "ann@example.com", "bw-pass");
+                    Save(new TeamPassMyAccountSettingsWindow(), "team", "tp-pass");
+                    Save(new HubMyAccountSettingsWindow(), "hub-user", "hub-pass");
+
+                    // A user name without its password is refused and nothing is kept.
+                    Ui.WhenShown<MessageDialog>(dialog => dialog.Respond(ResponseType.Ok));
+                    Save(new PasswordStateMyAccountSettingsWindow(), "only-user", string.Empty);
+                });
+
+                var reread = DataSourceManager.UserSettings;
+                Assert.Equal(("ann@example.com", "s3cret", "device-1"), (reread.DashlaneUsername, reread.DashlanePassword, reread.DashlaneUki));
+                Assert.Equal("ann", reread.DPSUsername);
+                Assert.Equal(("ann@example.com", "bw-pass"), (reread.BitwardenUsername, reread.BitwardenPassword));
+                Assert.Equal(("team", "tp-pass"), (reread.TeamPassUsername, reread.TeamPassPassword));
+                Assert.Equal(("hub-user", "hub-pass"), (reread.HubUsername, reread.HubPassword));
+                Assert.Null(reread.PasswordStateUsername);
+            }
+            finally
+            {
+                var original = SerializationManager.LoadObjectFromString<DataSourceUserSettings>(saved);
+                foreach (var property in typeof(DataSourceUserSettings).GetProperties().Where(p => p.CanWrite))
+                {
+                    property.SetValue(settings, property.GetValue(original));
+                }
+
+                DataSourceManager.SaveUserSettings();
+            }
+        }
+    }
+}

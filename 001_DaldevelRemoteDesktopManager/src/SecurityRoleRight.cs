@@ -59,5 +59,7 @@ namespace Daldevel.RemoteDesktopManager
         BaseConnectionEntryHandbookView = HandbookRole_ViewHandbook,
         BaseConnectionEntryHandbookEdit = HandbookRole_EditHandbook,
         LogView = ReadLogs,
+        View = General_View,
+        ViewPassword = PasswordRole_ViewPassword,
     }
 }

@@ -235,7 +235,7 @@ namespace Client.Tests
         {
             return this.program.Run(() =>
             {
-                var tree = (Gtk.TreeView)((Gtk.ScrolledWindow)((Gtk.Window)UIManager.FrmMain).Child).Child;
+                var tree = Ui.Field<Gtk.TreeView>(UIManager.FrmMain, "tvEntries");
                 var names = new List<string>();
                 tree.Model.Foreach((model, path, iter) =>
                 {

@@ -39,6 +39,7 @@ namespace Client.Tests
             using var done = new ManualResetEventSlim();
             Gtk.Application.Invoke((sender, args) =>
             {
+                Ui.Generation++;
                 try
                 {
                     result = func();

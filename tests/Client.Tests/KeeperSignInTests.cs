@@ -60,7 +60,7 @@ namespace Client.Tests
                         Assert.True(Ui.Field<Label>(second, "lblInvalidCode").Visible);
                         Ui.Field<Entry>(second, "txtCode").Text = new Totp(Base32Encoding.ToBytes(secret)).ComputeTotp();
                         Ui.Button(second, "OK").Click();
-                    });
+                    }, second => second != first && Ui.Field<bool>(second, "invalidCode"));
                 });
                 Ui.WhenShown<SelectKeeperCredentialsWindow>(select =>
                 {

@@ -11,6 +11,12 @@ namespace Client.Tests
     internal static class Ui
     {
         /// <summary>
+        /// Counts the GTK calls of the tests; a window awaited before the last call began is no
+        /// longer awaited.
+        /// </summary>
+        public static int Generation;
+
+        /// <summary>
         /// The widget a window keeps in a private field.
         /// </summary>
         public static T Field<T>(object owner, string name)
@@ -48,13 +54,23 @@ namespace Client.Tests
 
         /// <summary>
         /// Runs the action on the first shown toplevel of type T, as soon as the GTK loop finds
-        /// one; for dialogs that block in Run.
+        /// one; for dialogs that block in Run. Only windows that were not shown yet count, and it
+        /// stops looking at the next GTK call of a test or after ten seconds, so a window that
+        /// never came cannot be answered in a later test. Call it on the GTK thread.
         /// </summary>
-        public static void WhenShown<T>(Action<T> action) where T : global::Gtk.Window
+        public static void WhenShown<T>(Action<T> action, Func<T, bool> other = null) where T : global::Gtk.Window
         {
+            var until = DateTime.Now.AddSeconds(10);
+            var generation = Generation;
+            var before = global::Gtk.Window.ListToplevels().Where(w => w.Visible).Select(w => w.Handle).ToHashSet();
             GLib.Timeout.Add(50, () =>
             {
-                var window = global::Gtk.Window.ListToplevels().OfType<T>().FirstOrDefault(w => w.Visible);
+                if (DateTime.Now > until || generation != Generation)
+                {
+                    return false;
+                }
+
+                var window = global::Gtk.Window.ListToplevels().OfType<T>().FirstOrDefault(w => w.Visible && !before.Contains(w.Handle) && (other == null || other(w)));
                 if (window == null)
                 {
                     return true;

@@ -4,11 +4,23 @@ namespace Client.Controller
 {
 }
 
+namespace Client.Converters
+{
+}
+
 namespace Client.Enums
 {
 }
 
+namespace Client.PropertyGrids.EditEditor
+{
+}
+
 namespace Client.Services
+{
+}
+
+namespace Client.ValidationRules
 {
 }
 
@@ -24,7 +36,23 @@ namespace Daldevel.CompilationDirectives
 {
 }
 
+namespace Daldevel.CreateDatabase
+{
+}
+
 namespace Daldevel.Forms
+{
+}
+
+namespace Daldevel.HandleBarHelpers
+{
+}
+
+namespace Daldevel.IdentityModel
+{
+}
+
+namespace Daldevel.Images
 {
 }
 
@@ -108,6 +136,14 @@ namespace Daldevel.RemoteDesktopManager.Business.Utils
 {
 }
 
+namespace Daldevel.RemoteDesktopManager.Client.Views.Controls
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Client.Windows.Attachments
+{
+}
+
 namespace Daldevel.RemoteDesktopManager.Controls
 {
 }
@@ -148,11 +184,27 @@ namespace Daldevel.RemoteDesktopManager.NDM3.Core
 {
 }
 
+namespace Daldevel.RemoteDesktopManager.Plugins
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Plugins.BuiltIn.AutomationAPI.BLL
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Plugins.BuiltIn.AutomationAPI.Mappers
+{
+}
+
 namespace Daldevel.RemoteDesktopManager.Presentation
 {
 }
 
 namespace Daldevel.RemoteDesktopManager.ScriptConsole
+{
+}
+
+namespace Daldevel.RemoteDesktopManager.Scripting
 {
 }
 
@@ -180,6 +232,26 @@ namespace Daldevel.RemoteDesktopManager.Views
 {
 }
 
+namespace Daldevel.RemoteDesktopManager.Web
+{
+}
+
+namespace Daldevel.Resources.Translation
+{
+}
+
+namespace Daldevel.VisualWebView
+{
+}
+
 namespace GtkExtensions.Extensions
+{
+}
+
+namespace RemoteDesktopManager.Plugins.BuiltIn.AutomationAPI
+{
+}
+
+namespace RemoteDesktopManager.Rpc
 {
 }

@@ -429,5 +429,11 @@ namespace Daldevel.RemoteDesktopManager.Business
                 pair.Key.Value = Newtonsoft.Json.JsonConvert.SerializeObject(pair.Value);
             }
         }
+
+        /// <summary>
+        /// The content of the document as the offline cache keeps it; null when not cached.
+        /// </summary>
+        [XmlIgnore]
+        public OfflineEmbeddedDataInfo OfflineEmbeddedDataInfo { get; set; }
     }
 }

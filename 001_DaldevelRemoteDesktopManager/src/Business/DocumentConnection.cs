@@ -46,5 +46,15 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// A web document is fetched with the user's default network credentials.
         /// </summary>
         public bool UseWebDefaultCredentials { get; set; }
+
+        /// <summary>
+        /// Users who may run actions on the entry may save the document to a file.
+        /// </summary>
+        public bool AllowExport { get; set; } = true;
+
+        /// <summary>
+        /// Every user may save the document to a file, whatever their rights.
+        /// </summary>
+        public bool AllowExportForEveryone { get; set; }
     }
 }

@@ -7,10 +7,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
     static partial class ConnectionManager
     {
-        /// <summary>
-        /// The entries of the current data source.
-        /// </summary>
-        internal static Connection[] Connections => DataSource?.Engine.Connections ?? Array.Empty<Connection>();
 
         /// <summary>
         /// Copies of the entries with new IDs; the shortcuts among them follow the new IDs of the

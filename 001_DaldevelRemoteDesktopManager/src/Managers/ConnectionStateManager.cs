@@ -1,3 +1,4 @@
+using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Kernel;
 
@@ -30,5 +31,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
             var mode = connection.Security.CheckOutMode;
             return mode == CheckOutMode.Default ? RootConnectionManager.RootConnection.Security.CheckOutMode : mode;
         }
+
+        internal static bool IsCheckoutSupported => IsSupported;
+
+        /// <summary>
+        /// The entry is checked out; with <paramref name="byCurrentUser"/>, by the signed-in user.
+        /// </summary>
+        internal static bool IsCheckedOut(Connection connection, bool byCurrentUser)
+            => connection != null && IsSupported && DataSourceService.DataSource.State.IsCheckedOut(connection, byCurrentUser);
+
+        /// <summary>
+        /// How many entries the signed-in user has checked out.
+        /// </summary>
+        internal static int CheckoutCount => ConnectionManager.Connections.Count(c => IsCheckedOut(c, true));
     }
 }

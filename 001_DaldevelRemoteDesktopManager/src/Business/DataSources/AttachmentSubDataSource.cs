@@ -22,7 +22,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// </summary>
         public virtual AttachmentItem GetEmbeddedAttachment(string connectionID, PrivateAttachmentType privateSubType, bool officeCacheSync = false) => null;
 
-
         public virtual bool IsAttachmentHistorySupported => false;
 
         public virtual bool IsUpdateSupported => false;
@@ -49,5 +48,15 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// Replaces the file of the attachment with the one at <paramref name="attachmentPath"/>.
         /// </summary>
         public virtual void UpdateAttachment(AttachmentItem attachmentItem, string filename, byte[] nullableBytes, string attachmentPath) => throw new NotSupportedException();
+
+        /// <summary>
+        /// The file kept for a document entry; null when none is kept.
+        /// </summary>
+        public virtual byte[] GetDocumentData(Connection connection) => null;
+
+        /// <summary>
+        /// Keeps the file of a document entry; false when the data source keeps no files.
+        /// </summary>
+        public virtual bool SaveDocumentData(Connection connection, byte[] data) => false;
     }
 }

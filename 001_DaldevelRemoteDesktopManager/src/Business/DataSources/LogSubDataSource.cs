@@ -11,5 +11,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// Whether log entries left open are closed by themselves after some days.
         /// </summary>
         public virtual bool IsFlagAsClosedAutomaticallySupported => false;
+
+        /// <summary>
+        /// The activity log of the entry, newest first.
+        /// </summary>
+        public virtual ConnectionLog[] GetConnectionLogs(Connection connection) => System.Array.Empty<ConnectionLog>();
     }
 }

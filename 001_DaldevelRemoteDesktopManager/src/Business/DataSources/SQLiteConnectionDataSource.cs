@@ -34,6 +34,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             "CREATE TABLE IF NOT EXISTS Connections (ID TEXT PRIMARY KEY, Data TEXT NOT NULL, LastUpdate TEXT NOT NULL)",
             "CREATE TABLE IF NOT EXISTS DatabaseInfo (Name TEXT PRIMARY KEY, Value TEXT NOT NULL)",
+            "CREATE TABLE IF NOT EXISTS Attachments (ConnectionID TEXT PRIMARY KEY, Data TEXT NOT NULL)",
         };
 
         private byte[] masterKey;
@@ -81,6 +82,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             }
 
             var connections = this.GetConnections();
+            var settings = this.ReadInfo(DataSourceSettingsName) == null ? null : this.GetDataSourceSettings();
+            var attachments = this.ReadAttachments();
             using var database = this.Open();
             using var transaction = database.BeginTransaction();
             this.Execute(database, "DELETE FROM DatabaseInfo WHERE Name IN ($salt, $check)", ("$salt", MasterKeySaltName), ("$check", MasterKeyCheckName));
@@ -96,6 +99,16 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             foreach (var connection in connections)
             {
                 this.Write(database, connection);
+            }
+
+            if (settings != null)
+            {
+                this.WriteInfo(database, DataSourceSettingsName, this.Protect(SerializationManager.SaveObjectToString(settings)));
+            }
+
+            foreach (var (id, content) in attachments)
+            {
+                this.WriteAttachment(database, id, content);
             }
 
             transaction.Commit();
@@ -173,6 +186,21 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             using var database = this.Open();
             return this.Write(database, connection);
+        }
+
+        private List<(Guid Id, byte[] Content)> ReadAttachments()
+        {
+            using var database = this.Open();
+            using var command = database.CreateCommand();
+            command.CommandText = "SELECT ConnectionID, Data FROM Attachments";
+            using var reader = command.ExecuteReader();
+            var attachments = new List<(Guid, byte[])>();
+            while (reader.Read())
+            {
+                attachments.Add((Guid.Parse(reader.GetString(0)), Convert.FromBase64String(this.Unprotect(reader.GetString(1)))));
+            }
+
+            return attachments;
         }
 
         private static byte[] DeriveKey(string masterKeyText, byte[] salt)
@@ -334,6 +362,36 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
             this.masterKey = null;
             base.Logoff(resetCredentials);
+        }
+
+        protected override AttachmentSubDataSource CreateAttachmentSubDataSource() => new SQLiteAttachmentSubDataSource();
+
+        /// <summary>
+        /// The content kept for the entry (a document's file), protected like the entries; null
+        /// when none is kept.
+        /// </summary>
+        internal byte[] ReadAttachment(Guid id)
+        {
+            using var database = this.Open();
+            using var command = database.CreateCommand();
+            command.CommandText = "SELECT Data FROM Attachments WHERE ConnectionID = $id";
+            command.Parameters.AddWithValue("$id", id.ToString());
+            return command.ExecuteScalar() is string data ? Convert.FromBase64String(this.Unprotect(data)) : null;
+        }
+
+        internal void WriteAttachment(Guid id, byte[] content)
+        {
+            using var database = this.Open();
+            this.WriteAttachment(database, id, content);
+        }
+
+        private void WriteAttachment(SqliteConnection database, Guid id, byte[] content)
+        {
+            this.Execute(
+                database,
+                "INSERT INTO Attachments (ConnectionID, Data) VALUES ($id, $data) ON CONFLICT(ConnectionID) DO UPDATE SET Data = excluded.Data",
+                ("$id", id.ToString()),
+                ("$data", this.Protect(Convert.ToBase64String(content))));
         }
     }
 }

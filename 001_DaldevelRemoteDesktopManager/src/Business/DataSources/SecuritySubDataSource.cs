@@ -148,5 +148,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// The address of the web page that manages <paramref name="mode"/>, or null.
         /// </summary>
         protected virtual string GetWebUIUrl(SecurityManagementOpenMode mode) => null;
+
+        public virtual bool IsRoleSupported => false;
     }
 }

@@ -38,5 +38,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public virtual bool MarkAsClosedRunnings(Guid connectionID) => false;
 
         public virtual bool ReleaseLockEdit(Guid connectionID) => false;
+
+        /// <summary>
+        /// The entry is checked out; with <paramref name="byCurrentUser"/>, by the signed-in user.
+        /// </summary>
+        public virtual bool IsCheckedOut(Connection connection, bool byCurrentUser) => false;
     }
 }

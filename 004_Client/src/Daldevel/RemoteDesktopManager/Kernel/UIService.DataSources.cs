@@ -4,7 +4,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
     using System.Linq;
     using System.Security.Cryptography;
     using System.Windows.Forms;
-    using Client.Windows;
+    using global::Client.Windows;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Business.DataSources;
     using Daldevel.RemoteDesktopManager.Managers;

@@ -1,7 +1,7 @@
 namespace Daldevel.RemoteDesktopManager.Kernel
 {
     using System.Windows.Forms;
-    using Client.Windows;
+    using global::Client.Windows;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Properties;
@@ -124,35 +124,6 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             });
         }
 
-        /// <summary>
-        /// Edits the Keeper account of the user's own settings (e-mail and password) and saves
-        /// them; false when the user cancels.
-        /// </summary>
-        public static bool ShowKeeperMyAccountSettings()
-        {
-            return ThreadManager.InvokeAndReturn(() =>
-            {
-                var settings = DataSourceManager.UserSettings;
-                using var dialog = new Dialog(UIResources.gbKeeperMyAccountSettings, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
-                dialog.DefaultResponse = ResponseType.Ok;
-                var grid = new Grid { RowSpacing = 6, ColumnSpacing = 12, BorderWidth = 12 };
-                var txtEmail = AddField(grid, 0, UIResources.lblEmail, settings.KeeperUsername);
-                var txtPassword = AddField(grid, 1, UIResources.lblPassword, settings.KeeperPassword);
-                txtPassword.Visibility = false;
-                dialog.ContentArea.PackStart(grid, true, true, 0);
-                dialog.ShowAll();
-                var saved = (ResponseType)dialog.Run() == ResponseType.Ok;
-                if (saved)
-                {
-                    settings.KeeperUsername = txtEmail.Text;
-                    settings.KeeperPassword = txtPassword.Text;
-                    DataSourceManager.SaveUserSettings();
-                }
-
-                dialog.Destroy();
-                return saved;
-            });
-        }
 
         private static DialogResult ToDialogResult(int response)
         {

@@ -1,6 +1,6 @@
 namespace Daldevel.RemoteDesktopManager.Kernel
 {
-    using Client.Windows;
+    using global::Client.Windows;
     using Daldevel.RemoteDesktopManager.Managers;
 
     /// <summary>

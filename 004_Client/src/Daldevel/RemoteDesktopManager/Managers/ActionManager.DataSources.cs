@@ -1,8 +1,8 @@
 namespace Daldevel.RemoteDesktopManager.Managers
 {
     using System;
-    using Client.Windows;
-    using Client.Windows.Management;
+    using global::Client.Windows;
+    using global::Client.Windows.Management;
     using Daldevel.RemoteDesktopManager.Business.DataSources;
     using Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Properties;

@@ -4,7 +4,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
-    using Client.Windows;
+    using global::Client.Windows;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Kernel;
     using Gtk;

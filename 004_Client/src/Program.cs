@@ -27,9 +27,7 @@ namespace Client
 
             DataSourceService.Open(DataSourceService.FindDataSource(AutoOpenManager.DataSourceID) ?? DataSourceService.GetDefaultDataSource());
 
-            var mainWindow = new MainWindow();
-            UIManager.FrmMain = mainWindow;
-            mainWindow.Show();
+            new MainWindow().Show();
 
             Gtk.Application.Run();
             OptionService.SaveOptions(false);

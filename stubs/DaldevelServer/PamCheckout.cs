@@ -1,5 +1,6 @@
 // Stand-in for the server's privileged access models (Daldevel.Server), written from the client's calls.
 using System;
+using Daldevel.Server.Managers.Pam.Enums;
 
 namespace Daldevel.Server.Pam.Dto
 {
@@ -16,6 +17,8 @@ namespace Daldevel.Server.Pam.Dto
 
         public Guid CredentialID { get; set; }
 
+        public string CredentialName { get; set; }
+
         public int Duration { get; set; }
 
         public Guid ID { get; set; }
@@ -24,17 +27,21 @@ namespace Daldevel.Server.Pam.Dto
 
         public DateTime RequestDate { get; set; }
 
-        public string RequestedBy { get; set; }
+        public PamCheckoutPermissions ResolvedPermissions { get; set; }
 
-        public PamCheckoutStatus Status { get; set; }
+        public CheckoutStatus Status { get; set; }
+
+        public string UserName { get; set; }
     }
 
-    public enum PamCheckoutStatus
+    /// <summary>
+    /// What the current user may do with a checkout.
+    /// </summary>
+    public class PamCheckoutPermissions
     {
-        Pending,
-        Active,
-        CheckedIn,
-        Denied,
+        public bool CanApproveCheckoutRequest { get; set; }
+
+        public bool CanForceCheckin { get; set; }
     }
 
     /// <summary>
@@ -47,5 +54,16 @@ namespace Daldevel.Server.Pam.Dto
         public string Name { get; set; }
 
         public string UserName { get; set; }
+    }
+}
+
+namespace Daldevel.Server.Managers.Pam.Enums
+{
+    public enum CheckoutStatus
+    {
+        PendingApproval,
+        InUse,
+        CheckedIn,
+        Denied,
     }
 }

@@ -9,6 +9,7 @@ using System.Text;
 using System.Text.Json;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.Server.Managers.Pam.Enums;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Server.ApiWrapper.Models;
@@ -65,14 +66,14 @@ namespace Daldevel.Server.ApiWrapper
         {
             return this.Write((data, user) =>
             {
-                var checkout = data.PamCheckouts.FirstOrDefault(c => c.CredentialID == pamCredentialID && c.RequestedBy == user.Name && c.Status == PamCheckoutStatus.Active);
+                var checkout = data.PamCheckouts.FirstOrDefault(c => c.CredentialID == pamCredentialID && c.UserName == user.Name && c.Status == CheckoutStatus.InUse);
 
                 if (checkout == null)
                 {
                     return false;
                 }
 
-                checkout.Status = PamCheckoutStatus.CheckedIn;
+                checkout.Status = CheckoutStatus.CheckedIn;
                 checkout.CheckInDate = DateTime.UtcNow;
                 return true;
             });
@@ -92,9 +93,9 @@ namespace Daldevel.Server.ApiWrapper
                 }
 
                 checkout.ID = Guid.NewGuid();
-                checkout.RequestedBy = user.Name;
+                checkout.UserName = user.Name;
                 checkout.RequestDate = DateTime.UtcNow;
-                checkout.Status = user.IsAdministrator ? PamCheckoutStatus.Active : PamCheckoutStatus.Pending;
+                checkout.Status = user.IsAdministrator ? CheckoutStatus.InUse : CheckoutStatus.PendingApproval;
                 checkout.ApprovedBy = user.IsAdministrator ? user.Name : null;
                 checkout.ApprovalDate = user.IsAdministrator ? checkout.RequestDate : (DateTime?)null;
                 data.PamCheckouts.Add(checkout);
@@ -180,9 +181,16 @@ namespace Daldevel.Server.ApiWrapper
         public PamCheckout[] GetActivePendingPamCheckouts()
         {
             return this.Read((data, user) => data.PamCheckouts
-                .Where(c => c.Status == PamCheckoutStatus.Active || c.Status == PamCheckoutStatus.Pending)
-                .Where(c => user.IsAdministrator || c.RequestedBy == user.Name)
+                .Where(c => c.Status == CheckoutStatus.InUse || c.Status == CheckoutStatus.PendingApproval)
+                .Where(c => user.IsAdministrator || c.UserName == user.Name)
                 .Select(Clone)
+                .Select(c =>
+                {
+                    // An administrator approves pending checkouts and may check in those in use.
+                    c.CredentialName = data.PamCredentials.FirstOrDefault(p => p.ID == c.CredentialID)?.Name;
+                    c.ResolvedPermissions = new PamCheckoutPermissions { CanApproveCheckoutRequest = user.IsAdministrator, CanForceCheckin = user.IsAdministrator };
+                    return c;
+                })
                 .ToArray());
         }
 
@@ -421,14 +429,14 @@ namespace Daldevel.Server.ApiWrapper
         {
             return this.Read((data, user) =>
             {
-                var checkout = data.PamCheckouts.LastOrDefault(c => c.CredentialID == connectionID && c.RequestedBy == user.Name && (c.Status == PamCheckoutStatus.Active || c.Status == PamCheckoutStatus.Pending));
+                var checkout = data.PamCheckouts.LastOrDefault(c => c.CredentialID == connectionID && c.UserName == user.Name && (c.Status == CheckoutStatus.InUse || c.Status == CheckoutStatus.PendingApproval));
 
                 if (checkout == null)
                 {
                     return EntryNextActionValue.CheckOut;
                 }
 
-                return checkout.Status == PamCheckoutStatus.Pending ? EntryNextActionValue.WaitForApproval : EntryNextActionValue.None;
+                return checkout.Status == CheckoutStatus.PendingApproval ? EntryNextActionValue.WaitForApproval : EntryNextActionValue.None;
             });
         }
 
@@ -441,7 +449,7 @@ namespace Daldevel.Server.ApiWrapper
             {
                 var id = credentialPAMID.ToGuid();
 
-                if (!data.PamCheckouts.Any(c => c.CredentialID == id && c.RequestedBy == user.Name && c.Status == PamCheckoutStatus.Active))
+                if (!data.PamCheckouts.Any(c => c.CredentialID == id && c.UserName == user.Name && c.Status == CheckoutStatus.InUse))
                 {
                     throw new UnauthorizedAccessException("The credential is not checked out.");
                 }
@@ -621,7 +629,7 @@ namespace Daldevel.Server.ApiWrapper
 
                 var request = Clone(accessRequest);
                 request.ID = request.ID == Guid.Empty ? Guid.NewGuid() : request.ID;
-                request.RequestedBy = user.Name;
+                request.RequestedLoggedUserName = user.Name;
                 request.CreationDate = DateTime.UtcNow;
                 request.Status = AccessRequestStatus.Pending;
                 request.AuthorizedBy = null;
@@ -786,7 +794,7 @@ namespace Daldevel.Server.ApiWrapper
         {
             this.ChangeAccessRequest(id, false, (request, user) =>
             {
-                if (!user.IsAdministrator && (request.RequestedBy != user.Name || status != AccessRequestStatus.Cancelled))
+                if (!user.IsAdministrator && (request.RequestedLoggedUserName != user.Name || status != AccessRequestStatus.Cancelled))
                 {
                     throw new UnauthorizedAccessException("Only administrators can answer access requests.");
                 }
@@ -828,7 +836,7 @@ namespace Daldevel.Server.ApiWrapper
                 && (entry.Info.SecurityGroup == Guid.Empty || user.IsAdministrator || user.GroupIDs.Contains(entry.Info.SecurityGroup));
 
         private static bool CanSee(StoredUser user, AccessRequestEntity request)
-            => user.IsAdministrator || request.RequestedBy == user.Name;
+            => user.IsAdministrator || request.RequestedLoggedUserName == user.Name;
 
         private static T Clone<T>(T value)
             => JsonSerializer.Deserialize<T>(JsonSerializer.Serialize(value, CloneOptions), CloneOptions);

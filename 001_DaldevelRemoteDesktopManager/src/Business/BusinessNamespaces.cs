@@ -174,6 +174,13 @@ namespace Daldevel.RemoteDesktopManager.Localization
 
 namespace Daldevel.RemoteDesktopManager.Managers.BusinessManager
 {
+    /// <summary>
+    /// The options as the dashboards read them.
+    /// </summary>
+    static class OptionService
+    {
+        internal static int NotificationExpiringDays => OptionManager.Options.NotificationExpiringDays;
+    }
 }
 
 namespace Daldevel.RemoteDesktopManager.Model

@@ -58,6 +58,12 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public bool IsPrivate { get; set; }
 
+        /// <summary>
+        /// The entry stands in a vault outside the current data source's own.
+        /// </summary>
+        [XmlIgnore]
+        public bool IsExternalRepository { get; set; }
+
         public string RepositoryID { get; set; }
 
         public string PrivateKeyConnectionID { get; set; }
@@ -271,6 +277,17 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// The entry's folder path and name, as "Folder\Sub\Name".
         /// </summary>
         [XmlIgnore]
+        /// <summary>
+        /// The name with the entry's variables and the environment variables replaced.
+        /// </summary>
+        public string NameExpanded => VariableManager.ReplaceVariables(this.Name, false, true, this, 0, true, false);
+
+        /// <summary>
+        /// The entry's image at large size, that of its type.
+        /// </summary>
+        [XmlIgnore]
+        public Daldevel.Drawing.Image LargeImage => ImageResources.GetSvgLargeImage(Daldevel.RemoteDesktopManager.Kernel.HtmlExportService.GetSvgName(this), ImagePaletteType.Color);
+
         public string NameFull => string.IsNullOrEmpty(this.GroupMain) ? this.Name : this.GroupMain.Trim('\\') + "\\" + this.Name;
 
         /// <summary>

@@ -36,6 +36,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public string LastName { get; set; }
 
+        /// <summary>
+        /// The earlier passwords of the entry, the latest change first.
+        /// </summary>
+        public PasswordHistory[] PasswordHistory { get; set; }
+
         public string Phone { get; set; }
 
         public string ServerHomePageUrl { get; set; }

@@ -19,6 +19,11 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// </summary>
         public bool AllowVirtualGroups { get; set; }
 
+        /// <summary>
+        /// The logs of the private vault's entries are shown with the others.
+        /// </summary>
+        public bool IncludePrivateVaultLogs { get; set; }
+
         public bool CheckMinimalVersion { get; set; }
 
         public bool CheckMinimalVersionLinux { get; set; }

@@ -19,6 +19,11 @@ namespace Daldevel.RemoteDesktopManager.Business
         public DateTime ModifiedDateTime { get; set; }
 
         /// <summary>
+        /// The date of the change as text; null when it has none.
+        /// </summary>
+        public string ModifiedDateTimeString => this.ModifiedDateTime == default ? null : this.ModifiedDateTime.ToString("s");
+
+        /// <summary>
         /// The password as that version kept it: encrypted until resolved.
         /// </summary>
         public string Password { get; set; }

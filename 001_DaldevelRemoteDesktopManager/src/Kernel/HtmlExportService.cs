@@ -159,7 +159,7 @@ function revealText(link) {
 
         private static string Encode(string value) => WebUtility.HtmlEncode(value ?? string.Empty);
 
-        private static string GetSvgName(Connection connection)
+        internal static string GetSvgName(Connection connection)
         {
             if (connection.ConnectionType == ConnectionType.DataEntry)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 
@@ -17,5 +18,27 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         /// </summary>
         public static bool IsInternal(Uri uri)
             => uri != null && string.Equals(uri.Scheme, "rdm", StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// Follows a link of a dashboard: hides a warning, opens a web page, or selects the entry
+        /// the link names in the main window.
+        /// </summary>
+        public static void Navigate(Uri uri)
+        {
+            var parameter = ProtocolHandlerManager.ExtractUrlDefaultParameter(uri);
+            if (string.Equals(uri.Host, nameof(ProtocolHandlerAction.HideWarning), StringComparison.OrdinalIgnoreCase))
+            {
+                DashboardWarningManager.HideWarning(parameter);
+            }
+            else if (string.Equals(uri.Host, nameof(ProtocolHandlerAction.Url), StringComparison.OrdinalIgnoreCase))
+            {
+                TrackingManager.OpenUrl(parameter);
+            }
+            else
+            {
+                ProtocolHandlerManager.Process(uri.ToString());
+                UIManager.FrmMain?.SelectConnection(AutoOpenManager.ConnectionIDs.FirstOrDefault());
+            }
+        }
     }
 }

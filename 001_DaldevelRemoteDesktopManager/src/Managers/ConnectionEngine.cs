@@ -4,6 +4,7 @@ using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Business.Entities;
 using Daldevel.RemoteDesktopManager.Business.Interfaces;
+using Daldevel.RemoteDesktopManager.Business.Statistics;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -22,6 +23,30 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public BaseConnectionDataSource DataSource { get; }
 
         public InternalConnectionList InternalConnectionList { get; } = new InternalConnectionList();
+
+        /// <summary>
+        /// How many entries of each family the engine holds, templates left out. The program has
+        /// no certificate, session tool or sub-connection entries, so those counts stay at zero.
+        /// </summary>
+        public ConnectionEngineStats Stats
+        {
+            get
+            {
+                var list = this.InternalConnectionList.List;
+                return new ConnectionEngineStats
+                {
+                    EntryCount = list.Count(c => !c.IsTemplate && c.ConnectionType != ConnectionType.Group && c.ConnectionType != ConnectionType.Root),
+                    GroupCount = list.Count(c => ConnectionDefinitionManager.IsGroupType(c, false)),
+                    SessionCount = list.Count(c => ConnectionDefinitionManager.IsSessionType(c, false) || ConnectionDefinitionManager.IsSyncType(c, false)),
+                    VPNCount = list.Count(c => ConnectionDefinitionManager.IsVPNType(c, false)),
+                    SynchronizerCount = list.Count(c => ConnectionDefinitionManager.IsSyncType(c, false)),
+                    DataEntryCount = list.Count(c => ConnectionDefinitionManager.IsDataEntryType(c, false)),
+                    DocumentCount = list.Count(c => ConnectionDefinitionManager.IsDocumentType(c, false)),
+                    CredentialCount = list.Count(c => ConnectionDefinitionManager.IsCredentialType(c, false)),
+                    ContactCount = list.Count(c => ConnectionDefinitionManager.IsContactType(c, false)),
+                };
+            }
+        }
 
         /// <summary>
         /// The signed-in user, for data sources that have users.

@@ -16,6 +16,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
         internal static DebugStopwatch Create(string name) => Create(name, null, true, true);
 
         /// <summary>
+        /// A started stopwatch for a step of the profiler's <paramref name="level"/>; every step is
+        /// logged at the debug level.
+        /// </summary>
+        internal static DebugStopwatch Create(string name, bool nest, ProfilerLevel level) => Create(name, null, true, nest);
+
+        /// <summary>
         /// A stopwatch started at once when <paramref name="start"/>; with <paramref name="nest"/>
         /// the steps made after it on this thread are indented under it until it is disposed.
         /// </summary>

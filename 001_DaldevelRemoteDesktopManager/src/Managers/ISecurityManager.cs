@@ -9,6 +9,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
     {
         GroupInfoEntity[] GetAllGroupInfos();
 
+        /// <summary>
+        /// The licences the data source holds for its users.
+        /// </summary>
+        LicenseEntity[] GetLicenses();
+
         RoleEntity[] GetRoles();
 
         UserEntity[] GetUsers();

@@ -68,6 +68,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static string GetSvgRaw(string svgName, ImagePaletteType paletteType) => GetSvg(svgName, SmallSize);
 
+        public static string GetSvgRaw(string svgName, string color) => GetSvg(svgName, SmallSize);
+
         private static string GetSvg(string svgName, int size)
         {
             using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream($"Daldevel.RemoteDesktopManager.Resources.Svg.{svgName}.svg"))

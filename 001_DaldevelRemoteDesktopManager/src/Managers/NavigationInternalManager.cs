@@ -13,5 +13,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         internal static bool IsInternal(System.Uri uri)
             => NavigationInternalService.IsInternal(uri);
+
+        internal static void Navigate(System.Uri uri)
+            => NavigationInternalService.Navigate(uri);
     }
 }

@@ -71,6 +71,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
             return string.Format("rdm://{0}?accessrequestID={1}", action, accessRequestID);
         }
 
+        public static string GenerateAccessRequestUri(ProtocolHandlerAction action, Guid accessRequestID) => GenerateAccessRequestUri(action, accessRequestID.ToString());
+
         public static string GenerateFilterUri(string value)
         {
             if (string.IsNullOrEmpty(value))

@@ -10,6 +10,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// The current data source takes access requests.
         /// </summary>
+        internal static bool IsRequestedByCurrentUser(Business.Entities.AccessRequestEntity request)
+            => string.Equals(request.RequestedLoggedUserName, SecurityManager.CurrentLoggedUserName, System.StringComparison.OrdinalIgnoreCase);
+
         internal static bool IsSupported => DataSourceService.DataSource?.IsAccessRequestSupported ?? false;
     }
 }

@@ -49,6 +49,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// double quotes with <paramref name="quoteValues"/>. Variables in the values are replaced
         /// too, down to <paramref name="depth"/> further passes.
         /// </summary>
+        /// <summary>
+        /// Replaces the variables of the entry and the global ones, passwords left out.
+        /// </summary>
+        internal static string ReplaceVariables(string value, Business.Connection connection, int depth, bool includeEnvironmentVariables)
+            => ReplaceVariables(value, false, true, connection, depth, includeEnvironmentVariables, false);
+
         internal static string ReplaceVariables(string value, bool allowPassword, bool includeGlobalVariables, Business.Connection connection, int depth, bool includeEnvironmentVariables, bool quoteValues)
         {
             if (string.IsNullOrEmpty(value))

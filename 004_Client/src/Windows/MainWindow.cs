@@ -5,12 +5,14 @@ namespace Client.Windows
     using System.Linq;
     using Client.Helpers;
     using Client.Views.Controls;
+    using Client.Views.Dashboard;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Forms;
     using Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Managers;
     using Gtk;
     using UI = Gtk.Builder.ObjectAttribute;
+    using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
     /// <summary>
     /// The program's main window: the menus, the entry tree of the current data source and the
@@ -27,6 +29,10 @@ namespace Client.Windows
         private readonly TreeView tvEntries = null;
         [UI]
         private readonly MenuBar menuBar = null;
+        [UI]
+        private readonly Box boxDashboard = null;
+
+        private BaseDashboardView dashboard;
 
         /// <summary>
         /// The menu items, each over the state of its action; checked again at each selection.
@@ -38,6 +44,9 @@ namespace Client.Windows
         private MainWindow(Builder builder) : base(builder.GetRawOwnedObject("MainWindow"))
         {
             builder.Autoconnect(this);
+            // The dashboards read the selection through the main form, so it is known before the
+            // first one is shown.
+            UIManager.FrmMain = this;
             this.CreateMenus();
             this.Translate();
             this.RefreshView(false);
@@ -54,8 +63,32 @@ namespace Client.Windows
 
         public IConnectionSource TreeSource => this;
 
+        /// <summary>
+        /// Shows the dashboard of the selected node again: the root's, a folder's, an entry's, or
+        /// that of an entry of a type this program does not know.
+        /// </summary>
         public void RefreshDashboard()
         {
+            var connection = this.CurrentConnection;
+            var root = connection == null || connection.ConnectionType == ConnectionType.Root;
+            var viewType = root
+                ? typeof(DashboardRootView)
+                : connection.ConnectionType == ConnectionType.Group
+                    ? typeof(DashboardGroupView)
+                    : ConnectionTypeManager.Find(connection) == null
+                        ? typeof(DashboardUnsupportedConnectionView)
+                        : typeof(DashboardDataEntryView);
+
+            if (this.dashboard?.GetType() != viewType)
+            {
+                this.boxDashboard.ClearWidgets();
+                this.dashboard = (BaseDashboardView)Activator.CreateInstance(viewType);
+                this.boxDashboard.PackStart(this.dashboard, true, true, 0);
+            }
+
+            this.dashboard.SetConnectionInfo(connection);
+            this.dashboard.SecondaryView?.LoadConnectionViews(root ? null : connection);
+            this.dashboard.SetControlState();
         }
 
         /// <summary>

@@ -39,6 +39,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public virtual GroupInfoEntity[] GetAllGroupInfos() => Array.Empty<GroupInfoEntity>();
 
         /// <summary>
+        /// The licences held for the users; none unless the data source keeps them.
+        /// </summary>
+        public virtual LicenseEntity[] GetLicenses() => Array.Empty<LicenseEntity>();
+
+        /// <summary>
         /// The data source has users of its own, signed in to, whose rights entries set.
         /// </summary>
         public virtual bool IsSupported => this.Parent.SupportLogOff;

@@ -27,10 +27,26 @@ namespace Daldevel.RemoteDesktopManager.Business.Entities
 
         public Guid RepositoryID { get; set; }
 
-        public string RequestedBy { get; set; }
+        public AccessRequestAction RequestedAction { get; set; }
+
+        /// <summary>
+        /// How long the access asked for lasts; empty when it has no end.
+        /// </summary>
+        public string RequestedDurationDisplay => (this.ExpirationDate - this.CreationDate)?.ToString(@"d\.hh\:mm") ?? string.Empty;
+
+        public string RequestedLoggedUserName { get; set; }
 
         public string ResponseMessage { get; set; }
 
         public AccessRequestStatus Status { get; set; }
+    }
+
+    /// <summary>
+    /// What a temporary access request asks to do with the entry.
+    /// </summary>
+    public enum AccessRequestAction
+    {
+        Open,
+        ViewPassword,
     }
 }

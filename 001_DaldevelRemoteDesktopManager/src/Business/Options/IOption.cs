@@ -38,6 +38,8 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 
         bool DisableLicensesWarnings { get; set; }
 
+        System.Collections.Generic.List<string> HiddenDashboardWarnings { get; set; }
+
         bool DisableMultiThreadLoading { get; set; }
 
         string DuplicateEntryStartAtFormat { get; set; }
@@ -95,6 +97,8 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
         UIElementVisibility TrayiconVisibility { get; set; }
 
         bool UseClassicDashboardOverview { get; set; }
+
+        int NotificationExpiringDays { get; set; }
 
         /// <summary>
         /// True when the log is written at this level or a more detailed one.

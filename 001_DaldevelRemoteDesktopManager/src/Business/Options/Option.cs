@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml.Serialization;
 
@@ -72,6 +73,11 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 
         [DefaultValue(false)]
         public bool DisableLicensesWarnings { get; set; }
+
+        /// <summary>
+        /// The dashboard warnings the user chose not to see again, by their Id.
+        /// </summary>
+        public List<string> HiddenDashboardWarnings { get; set; } = new List<string>();
 
         [DefaultValue(false)]
         public bool DisableMultiThreadLoading { get; set; }
@@ -162,6 +168,12 @@ namespace Daldevel.RemoteDesktopManager.Business.Options
 
         [DefaultValue(false)]
         public bool UseClassicDashboardOverview { get; set; }
+
+        /// <summary>
+        /// How many days ahead of its expiration an entry counts as expiring.
+        /// </summary>
+        [DefaultValue(30)]
+        public int NotificationExpiringDays { get; set; } = 30;
 
         public bool IsDebugLevel(DebugLevel level) => level != DebugLevel.None && this.DebugLevel >= level;
     }

@@ -44,6 +44,21 @@ namespace Daldevel.Cryptography
             }
         }
 
+        /// <summary>
+        /// A one-way hash of the data, the same each time for the same data: SHA-256 applied
+        /// <paramref name="iterations"/> times, in Base64.
+        /// </summary>
+        public static string HashPassword(byte[] data, int iterations)
+        {
+            var hash = data;
+            for (var i = 0; i < Math.Max(iterations, 1); i++)
+            {
+                hash = SHA256.HashData(hash);
+            }
+
+            return Convert.ToBase64String(hash);
+        }
+
         private static Aes CreateAes(string password, byte[] salt, uint iterations)
         {
             var aes = Aes.Create();

@@ -9,6 +9,7 @@ namespace Client.Views.Dashboard
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Services;
     using Gtk;
+    using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
     
     /// <summary>
     /// Dashboard for the vault root, with user actions, a separate admin action list and the root

@@ -12,6 +12,7 @@ namespace Client.Views.Dashboard
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Properties;
     using Gtk;
+    using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
     /// <summary>
     /// Provides the right side of the dashboard used to display details about a selected <see cref="Connection"/>.
@@ -270,8 +271,8 @@ namespace Client.Views.Dashboard
                 // name.
                 string html = HtmlExportManager.Export(new[] { connection }.ToList(), connection.NameExpanded, htmlExportParameters);
 
-                connection.Clone(false, true);
-                // Password variables are turned off before ReplaceVariables runs below.
+                connection = connection.Clone(false, true);
+                // Password variables are turned off on the copy before ReplaceVariables runs below.
                 connection.AllowPasswordVariable = false;
 
                 // No variable replacement when the connection is a Note detail type.

@@ -10,6 +10,7 @@ namespace Client.Views.Dashboard
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Services;
     using Gtk;
+    using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
     
     /// <summary>
     /// Provides the dashboard for invalid <see cref="Connection"/>.

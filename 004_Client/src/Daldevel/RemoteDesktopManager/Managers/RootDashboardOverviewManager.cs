@@ -470,6 +470,36 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
         }
 
+        /// <summary>
+        /// The root dashboard page of the current engine: its warnings, counts, entry cards and
+        /// pie charts. With <paramref name="fullLoad"/> the server's PAM checkouts and pending
+        /// access requests are read too. Tasks are listed with <paramref name="includeTasks"/>,
+        /// but no data source of this client keeps any.
+        /// </summary>
+        public static string GenerateHtml(bool fullLoad, bool includeTasks)
+        {
+            var connections = EngineCurrencyManager.CurrentUIEngine.Connections;
+            var expiredConnections = connections.Where(ConnectionStatusManager.IsExpired).ToArray();
+            var expiringConnections = connections.Where(ConnectionStatusManager.IsExpiring).ToArray();
+            PamCheckout[] pamCheckouts = null;
+            AccessRequestEntity[] accessRequests = null;
+            if (fullLoad && ConnectionManager.DataSource is RDMSConnectionDataSource server)
+            {
+                pamCheckouts = server.GetActivePendingPamCheckouts();
+                accessRequests = server.GetAccessRequests().Where(r => r.Status == AccessRequestStatus.Pending).ToArray();
+            }
+
+            TodoEntity[] upcomingTodos = includeTasks ? Array.Empty<TodoEntity>() : null;
+            var template = Handlebars.Compile(Properties.Resources.RootDashboardOverview);
+            return template(new
+            {
+                Warnings = GenerateDashboardWarnings(),
+                InfoCards = GenerateInfoCards(expiringConnections, expiredConnections, pamCheckouts?.Length ?? 0, accessRequests?.Length ?? 0, 0, 0).ToArray(),
+                EntryCards = GenerateEntriesCards(connections, expiringConnections, expiredConnections, pamCheckouts, accessRequests, upcomingTodos).ToArray(),
+                PieCards = GeneratePieCards(connections).Select(card => new { card.Title, card.Hyperlink, card.PieSectors, Gradient = GetPieGradient(card.PieSectors) }).ToArray(),
+            });
+        }
+
         private static IEnumerable<DashboardInfoCard> GenerateInfoCards(
             Connection[] expiringConnections,
             Connection[] expiredConnections,
@@ -794,9 +824,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             // Server licences are checked only for users with the manage licence right. Each
             // licence can yield both Expired and Expiring.
-            if (RemoteDesktopManager.Business.SecurityRoleManager.HasAccess(SecurityRoleDataSourceRight.License_ManageLicense))
+            if (SecurityRoleManager.HasAccess(SecurityRoleDataSourceRight.License_ManageLicense))
             {
-                var licenses = RemoteDesktopManager.Business.SecurityManager.DefaultManager.GetLicenses();
+                var licenses = SecurityManager.DefaultManager.GetLicenses();
                 foreach (var license in licenses)
                 {
                     if (license.IsExpired)
@@ -811,6 +841,22 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
         }
         
+        /// <summary>
+        /// The sectors as the stops of a CSS conic gradient, each from where the one before ends.
+        /// </summary>
+        private static string GetPieGradient(DashboardPieChartCard.PieSector[] sectors)
+        {
+            float start = 0;
+            var stops = new List<string>();
+            foreach (var sector in sectors)
+            {
+                stops.Add(FormattableString.Invariant($"{sector.Color} {start:0.##}% {start + sector.Percent:0.##}%"));
+                start += sector.Percent;
+            }
+
+            return stops.Count == 0 ? "#E0E0E0 0% 100%" : string.Join(", ", stops);
+        }
+
         /// <summary>
         /// This returns an empty string for null, empty, or no more than x items, so the suffix
         /// appears only when the list was truncated.

@@ -10,6 +10,7 @@ namespace Client.Tests
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Properties;
     using Xunit;
+    using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
     /// <summary>
     /// The Hub data source against the local hub and sign-in service of stubs/DaldevelHub and
@@ -113,7 +114,7 @@ namespace Client.Tests
         public void EntryIsCheckedOutAndIn()
         {
             var dataSource = this.Open(NewHub(), "carl@hub.test");
-            var entry = new Connection { Name = "Server", ConnectionType = ConnectionType.Computer };
+            var entry = new Connection { Name = "Server", ConnectionType = ConnectionType.WebBrowser };
             dataSource.SaveConnection(entry);
 
             Assert.True(dataSource.State.CheckOut(entry, "Patching", null));
@@ -123,6 +124,24 @@ namespace Client.Tests
             Assert.True(dataSource.State.CheckIn(entry.ID));
             Assert.Null(dataSource.State.GetCheckOut(entry.ID.ToString()));
             Assert.Contains(DaldevelHubDataSourceManager.GetConnectionLogs(dataSource.ID, Guid.Parse(dataSource.RepositoryID), entry.ID), l => l.Message == "Server was checked in.");
+
+            // The entry's dashboard lists the same lines in its logs tab.
+            var logs = this.program.Run(() =>
+            {
+                UIManager.FrmMain.RefreshView(true);
+                UIManager.FrmMain.SelectConnection(entry.ID);
+                var secondary = Ui.Field<Client.Views.Dashboard.BaseDashboardView>(UIManager.FrmMain, "dashboard").SecondaryView;
+                var box = Ui.Field<Gtk.Box>(secondary, "boxLogs");
+                var rows = new System.Collections.Generic.List<string>();
+                ((Gtk.TreeView)((Gtk.ScrolledWindow)box.Children[0]).Child).Model.Foreach((model, path, iter) =>
+                {
+                    rows.Add((string)model.GetValue(iter, 1) + ": " + model.GetValue(iter, 2));
+                    return false;
+                });
+                return (box.Visible, rows);
+            });
+            Assert.True(logs.Visible);
+            Assert.Contains("carl: Server was checked in.", logs.rows);
         }
 
         [Fact]

@@ -6,5 +6,8 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
     public class HubLogSubDataSource : LogSubDataSource
     {
         public override bool IsSupported => true;
+
+        public override Entities.ConnectionLogEntity[] GetConnectionLogs(Connection connection)
+            => Managers.DaldevelHubDataSourceManager.GetConnectionLogs(this.Parent.ID, System.Guid.Parse(connection.RepositoryID ?? this.Parent.RepositoryID), connection.ID);
     }
 }

@@ -15,6 +15,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// <summary>
         /// The activity log of the entry, newest first.
         /// </summary>
-        public virtual ConnectionLog[] GetConnectionLogs(Connection connection) => System.Array.Empty<ConnectionLog>();
+        public virtual Entities.ConnectionLogEntity[] GetConnectionLogs(Connection connection) => System.Array.Empty<Entities.ConnectionLogEntity>();
     }
 }

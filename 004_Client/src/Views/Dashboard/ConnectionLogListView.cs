@@ -15,7 +15,7 @@ namespace Client.Views.Dashboard
             var store = new ListStore(typeof(string), typeof(string), typeof(string));
             foreach (var log in ConnectionManager.DataSource.Log.GetConnectionLogs(connection))
             {
-                store.AppendValues(log.Date.ToString(LocalizationManager.CurrentDateFormat + " HH:mm"), log.UserName, log.Message);
+                store.AppendValues(log.StartDateTime.ToString(LocalizationManager.CurrentDateFormat + " HH:mm"), log.Username, log.Message);
             }
 
             var tree = new TreeView(store);

@@ -151,9 +151,11 @@ namespace Client.Tests
             {
                 this.program.Run(() =>
                 {
+                    // A password manager's window keeps its fields in the shared base class.
+                    const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
                     void Save(BaseModalDialog window, params string[] values)
                     {
-                        var fields = new[] { "txtUsername", "txtEmail", "txtPassword", "txtDeviceID" }.Select(name => window.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(window)).OfType<Entry>().ToArray();
+                        var fields = new[] { "txtUsername", "txtEmail", "txtPassword", "txtDeviceID" }.Select(name => (window.GetType().GetField(name, Flags) ?? window.GetType().BaseType.GetField(name, Flags))?.GetValue(window)).OfType<Entry>().ToArray();
                         for (var i = 0; i < values.Length; i++)
                         {
                             fields[i].Text = values[i];

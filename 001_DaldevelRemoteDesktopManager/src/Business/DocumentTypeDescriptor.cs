@@ -29,7 +29,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public bool SupportExternal { get; protected set; }
 
+        /// <summary>
+        /// A type that supports it opens embedded when the entry or the mode asks for it, unless
+        /// an external window is asked for; any other type opens externally.
+        /// </summary>
         public virtual BaseConnector CreateConnector(Connection connection, OpenConnectionMode openConnectionMode)
-            => Daldevel.RemoteDesktopManager.Kernel.ConnectorFactory.ConnectorForConnectionTypeDescriptor(this, false);
+            => Daldevel.RemoteDesktopManager.Kernel.ConnectorFactory.ConnectorForConnectionTypeDescriptor(
+                this,
+                this.SupportEmbedded && openConnectionMode != OpenConnectionMode.ExternalWindow && (connection.OpenEmbedded || openConnectionMode == OpenConnectionMode.Embedded));
     }
 }

@@ -1,6 +1,5 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
-    using Daldevel.RemoteDesktopManager.Business.Connectors;
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Properties;
 
@@ -26,24 +25,6 @@ namespace Daldevel.RemoteDesktopManager.Business
         public override string DefaultExtension
         {
             get { return ".rtf"; }
-        }
-
-        /// <summary>
-        /// An external window request always opens externally; otherwise the document is embedded
-        /// when the connection asks for it or the mode is Embedded.
-        /// </summary>
-        public override BaseConnector CreateConnector(Connection connection, OpenConnectionMode openConnectionMode)
-        {
-            var embedded = false;
-            if (openConnectionMode != OpenConnectionMode.ExternalWindow)
-            {
-                if (connection.OpenEmbedded || openConnectionMode == OpenConnectionMode.Embedded)
-                {
-                    embedded = true;
-                }
-            }
-
-            return Daldevel.RemoteDesktopManager.Kernel.ConnectorFactory.ConnectorForConnectionTypeDescriptor(this, embedded);
         }
     }
 }

@@ -473,8 +473,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// The root dashboard page of the current engine: its warnings, counts, entry cards and
         /// pie charts. With <paramref name="fullLoad"/> the server's PAM checkouts and pending
-        /// access requests are read too. Tasks are listed with <paramref name="includeTasks"/>,
-        /// but no data source of this client keeps any.
+        /// access requests are read too. No data source of this client keeps tasks, so
+        /// <paramref name="includeTasks"/> finds none to list.
         /// </summary>
         public static string GenerateHtml(bool fullLoad, bool includeTasks)
         {
@@ -489,13 +489,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 accessRequests = server.GetAccessRequests().Where(r => r.Status == AccessRequestStatus.Pending).ToArray();
             }
 
-            TodoEntity[] upcomingTodos = includeTasks ? Array.Empty<TodoEntity>() : null;
             var template = Handlebars.Compile(Properties.Resources.RootDashboardOverview);
             return template(new
             {
                 Warnings = GenerateDashboardWarnings(),
                 InfoCards = GenerateInfoCards(expiringConnections, expiredConnections, pamCheckouts?.Length ?? 0, accessRequests?.Length ?? 0, 0, 0).ToArray(),
-                EntryCards = GenerateEntriesCards(connections, expiringConnections, expiredConnections, pamCheckouts, accessRequests, upcomingTodos).ToArray(),
+                EntryCards = GenerateEntriesCards(connections, expiringConnections, expiredConnections, pamCheckouts, accessRequests, null).ToArray(),
                 PieCards = GeneratePieCards(connections).Select(card => new { card.Title, card.Hyperlink, card.PieSectors, Gradient = GetPieGradient(card.PieSectors) }).ToArray(),
             });
         }

@@ -80,7 +80,7 @@ namespace Client.Windows
             if (this.saveToDataSource && this.isNew && this.connection.ConnectionType != ConnectionType.Root)
             {
                 this.typeSelection.TypeDescriptor = FindDescriptors(this.connection).LastOrDefault();
-                this.typeSelection.LoadDescriptors(GetNewEntryDescriptors());
+                this.typeSelection.LoadDescriptors(GetNewEntryDescriptors(this.connection));
                 this.typeSelection.SelectedChanged = this.OnTypeChanged;
                 this.typeSelection.AllowChangeType = true;
 
@@ -119,17 +119,23 @@ namespace Client.Windows
         public Connection Connection => this.connection;
 
         /// <summary>
-        /// The types a new entry can be given: the session types and folders, then each kind of
-        /// data entry, document and credential.
+        /// The types a new entry can be given: those of its kind (the session types and folders,
+        /// or the kinds of data entry, document or credential), or every one of them for an entry
+        /// of no known type yet.
         /// </summary>
-        public static IConnectionTypeDescriptor[] GetNewEntryDescriptors()
+        public static IConnectionTypeDescriptor[] GetNewEntryDescriptors(Connection connection)
         {
             var families = new[] { ConnectionType.DataEntry, ConnectionType.Document, ConnectionType.Credential, ConnectionType.Root, ConnectionType.EntryTemplate };
-            return ConnectionTypeService.AvailableDescriptors.Where(d => !families.Contains(d.ConnectionType)).Cast<IConnectionTypeDescriptor>()
-                .Concat(DataEntryConnectionTypeService.Descriptors)
-                .Concat(DocumentTypeService.Descriptors)
-                .Concat(CredentialTypeManager.Descriptors)
-                .ToArray();
+            var sessions = ConnectionTypeService.AvailableDescriptors.Where(d => !families.Contains(d.ConnectionType)).Cast<IConnectionTypeDescriptor>();
+            return (ConnectionTypeService.Find(connection) == null
+                ? sessions.Concat(DataEntryConnectionTypeService.Descriptors).Concat(DocumentTypeService.Descriptors).Concat(CredentialTypeManager.Descriptors)
+                : connection.ConnectionType switch
+                {
+                    ConnectionType.DataEntry => DataEntryConnectionTypeService.Descriptors,
+                    ConnectionType.Document => DocumentTypeService.Descriptors,
+                    ConnectionType.Credential => CredentialTypeManager.Descriptors,
+                    _ => sessions,
+                }).ToArray();
         }
 
         /// <summary>

@@ -229,6 +229,8 @@ namespace Client.Windows
                 this.CreateMenuItem("lblView", ActionStateManager.ViewState),
                 this.CreateMenuItem("lblViewPassword", ActionStateManager.ViewPasswordState),
                 this.CreateMenuItem("lblProperties", ActionStateManager.PropertiesState),
+                this.CreateMenuItem("butDelete", ActionStateManager.DeleteState),
+                this.CreateMenuItem("lblSaveAsTemplate", ActionStateManager.SaveAsTemplateState),
                 this.CreateMenuItem("lblUpdateDocument", ActionStateManager.UpdateDocumentState),
                 this.CreateMenuItem("lblSaveDocumentAs", ActionStateManager.SaveDocumentAsState),
                 new SeparatorMenuItem(),
@@ -239,6 +241,8 @@ namespace Client.Windows
             });
             this.AppendMenu("mnuAdd", new Widget[]
             {
+                this.CreateMenuItem("lblAddEntry", ActionStateManager.AddEntryState),
+                this.CreateMenuItem("lblAddFromTemplate", ActionStateManager.AddFromTemplateState),
                 this.CreateMenuItem("lblAddFolder", ActionStateManager.AddFolderState),
                 this.CreateMenuItem("lblAddSession", ActionStateManager.AddSessionState),
                 this.CreateMenuItem("lblAddDataEntry", ActionStateManager.AddDataEntryState),

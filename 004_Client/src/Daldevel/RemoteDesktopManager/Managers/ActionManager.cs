@@ -2,6 +2,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
     using System;
     using System.IO;
+    using System.Linq;
     using global::Client.Windows;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Kernel;
@@ -140,7 +141,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
-        /// Edits the entry (or folder) in the entry editor and saves it when the user accepts.
+        /// Edits the entry (or folder, or the root) in the entry editor and saves it when the user
+        /// accepts. A folder renamed or moved takes what it holds along.
         /// </summary>
         internal static void EditEntry(Connection connection)
         {
@@ -152,6 +154,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
             var copy = connection.Copy();
             if (UIService.ShowConnectionEditor(new ConnectionEditorParameters { Connection = copy }) is ConnectionEditorResult { Edited: true })
             {
+                if (copy.ConnectionType == ConnectionType.Group)
+                {
+                    MoveFolder(connection.GroupMain, copy);
+                }
+
                 ConnectionManager.DataSource.SaveConnection(copy);
                 UIManager.FrmMain.RefreshView(true);
                 UIManager.FrmMain.SelectConnection(copy.ID);
@@ -159,13 +166,79 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
-        /// Adds an entry of the kind in the folder of the selected node (at the top for the root),
-        /// edited in the entry editor first; nothing is saved when the user cancels.
+        /// Gives the folder the path its name and parent folder now make, and moves the entries
+        /// and folders under its old path there.
         /// </summary>
-        internal static void AddEntry(Connection selected, ConnectionType connectionType)
+        private static void MoveFolder(string oldPath, Connection folder)
         {
-            var folder = selected == null || selected.ConnectionType == ConnectionType.Root ? string.Empty : selected.GroupMain;
-            var connection = new Connection { ConnectionType = connectionType, Group = folder };
+            var parent = folder.GroupMain.Contains('\\') ? folder.GroupMain.Substring(0, folder.GroupMain.LastIndexOf('\\') + 1) : string.Empty;
+            folder.Group = parent + folder.Name;
+            if (string.Equals(oldPath, folder.Group, StringComparison.CurrentCultureIgnoreCase))
+            {
+                return;
+            }
+
+            foreach (var connection in ConnectionManager.DataSource.Engine.Connections.Where(c => c.ID != folder.ID && IsInFolder(c.GroupMain, oldPath)))
+            {
+                connection.Group = folder.Group + connection.Group.Substring(oldPath.Length);
+                ConnectionManager.DataSource.SaveConnection(connection);
+            }
+        }
+
+        private static bool IsInFolder(string path, string folder)
+            => string.Equals(path, folder, StringComparison.CurrentCultureIgnoreCase) || path.StartsWith(folder + "\\", StringComparison.CurrentCultureIgnoreCase);
+
+        /// <summary>
+        /// Deletes the entry, or the folder with the entries and folders it holds, from the
+        /// current data source once the user confirms it.
+        /// </summary>
+        internal static void DeleteEntry(Connection connection)
+        {
+            var isFolder = connection?.ConnectionType == ConnectionType.Group;
+            if (connection == null || UIManager.ShowYesNoQuestionMessage(string.Format(isFolder ? MsgResources.DoYouReallyWantToDeleteTheGroupX : MsgResources.DoYouReallyWantToDeleteTheEntryX, connection.Name)) != System.Windows.Forms.DialogResult.Yes)
+            {
+                return;
+            }
+
+            var deleted = isFolder ? ConnectionManager.DataSource.Engine.Connections.Where(c => !c.IsTemplate && IsInFolder(c.GroupMain, connection.GroupMain)).ToArray() : new[] { connection };
+            foreach (var item in deleted)
+            {
+                ConnectionManager.DataSource.DeleteConnection(item);
+            }
+
+            UIManager.FrmMain.RefreshView(true);
+            UIManager.FrmMain.RefreshDashboard();
+        }
+
+        /// <summary>
+        /// Saves a copy of the entry as a template, edited first in the entry editor with its
+        /// Template page.
+        /// </summary>
+        internal static void SaveAsTemplate(Connection connection)
+        {
+            if (connection != null)
+            {
+                var template = connection.Clone(false);
+                template.IsTemplate = true;
+                ShowConnectionEditor(new ConnectionEditorParameters { Connection = template, ConnectionEditMode = ConnectionEditMode.NewFromTemplate });
+            }
+        }
+
+        /// <summary>
+        /// Adds an entry of the kind (of any type without one) in the folder of the selected node
+        /// (at the top for the root), edited in the entry editor first; nothing is saved when the
+        /// user cancels. The vault may have entries begun from a template.
+        /// </summary>
+        internal static void AddEntry(Connection selected, ConnectionType? connectionType)
+        {
+            if (connectionType == null && ConnectionManager.DataSourceSettings?.AddEntryMode == AddEntryMode.Template)
+            {
+                AddEntryFromTemplate(selected);
+                return;
+            }
+
+            var folder = GetFolder(selected);
+            var connection = new Connection { ConnectionType = connectionType ?? default, Group = folder };
             if (connectionType == ConnectionType.Group)
             {
                 var name = UIService.ShowTextFieldDialog(UIResources.lblAddFolder, string.Empty, UIResources.lblName);
@@ -176,15 +249,38 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 connection.Name = name.Trim();
                 connection.Group = string.IsNullOrEmpty(folder) ? connection.Name : folder + "\\" + connection.Name;
+                ConnectionManager.DataSource.SaveConnection(connection);
+                UIManager.FrmMain.RefreshView(true);
             }
-            else if (!(UIService.ShowConnectionEditor(new ConnectionEditorParameters { Connection = connection }) is ConnectionEditorResult { Edited: true }))
+            else if (ShowConnectionEditor(new ConnectionEditorParameters { Connection = connection }) != System.Windows.Forms.DialogResult.OK)
             {
                 return;
             }
 
-            ConnectionManager.DataSource.SaveConnection(connection);
-            UIManager.FrmMain.RefreshView(true);
             UIManager.FrmMain.SelectConnection(connection.ID);
         }
+
+        /// <summary>
+        /// Adds an entry made from the template the user picks among those offered when adding,
+        /// in the folder of the selected node; the entry must fill what the template requires.
+        /// </summary>
+        internal static void AddEntryFromTemplate(Connection selected)
+        {
+            var template = TemplateManager.SelectHostConnectorTemplate(TemplateService.Templates.Where(t => t.Template.UseInAdd).Select(t => t.ID).ToArray(), false);
+            var connection = template == null ? null : TemplateManager.CreateFromTemplate(template.ID.ToString(), false);
+            if (connection == null)
+            {
+                return;
+            }
+
+            connection.Group = GetFolder(selected);
+            if (ShowConnectionEditor(new ConnectionEditorParameters { Connection = connection }) == System.Windows.Forms.DialogResult.OK)
+            {
+                UIManager.FrmMain.SelectConnection(connection.ID);
+            }
+        }
+
+        private static string GetFolder(Connection selected)
+            => selected == null || selected.ConnectionType == ConnectionType.Root ? string.Empty : selected.GroupMain;
     }
 }

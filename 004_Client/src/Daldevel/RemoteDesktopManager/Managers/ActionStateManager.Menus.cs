@@ -1,5 +1,6 @@
 namespace Daldevel.RemoteDesktopManager.Managers
 {
+    using System.Linq;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Kernel;
 
@@ -31,7 +32,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static ActionState changePasswordState;
         private static ActionState openState;
         private static ActionState propertiesState;
+        private static ActionState deleteState;
+        private static ActionState saveAsTemplateState;
         private static ActionState addFolderState;
+        private static ActionState addEntryState;
+        private static ActionState addFromTemplateState;
         private static ActionState addSessionState;
         private static ActionState addDataEntryState;
         private static ActionState addCredentialsState;
@@ -97,16 +102,50 @@ namespace Daldevel.RemoteDesktopManager.Managers
         };
 
         /// <summary>
-        /// Edits the selected entry or folder and saves it.
+        /// Edits the selected entry, folder or root and saves it.
         /// </summary>
         public static ActionState PropertiesState => propertiesState ??= new ActionState
         {
-            Visible = (source, states) => states.CurrentConnection != null && !states.IsRootSelected,
-            Enabled = (source, states) => AllowEnabled && !OfflineManager.IsOffline && (states.CanEdit || states.IsGroupSelected) && IsActionAllowedByCheckOut(states),
+            Visible = (source, states) => states.CurrentConnection != null,
+            Enabled = (source, states) => AllowEnabled && !OfflineManager.IsOffline && (states.CanEdit || states.IsGroupSelected || states.IsRootSelected) && IsActionAllowedByCheckOut(states),
             Command = source => ActionManager.EditEntry(source.CurrentConnection),
         };
 
+        /// <summary>
+        /// Deletes the selected entry, or the selected folder with what it holds, once confirmed.
+        /// </summary>
+        public static ActionState DeleteState => deleteState ??= new ActionState
+        {
+            Visible = (source, states) => states.CurrentConnection != null && !states.IsRootSelected,
+            Enabled = (source, states) => AllowEnabled && !OfflineManager.IsOffline && (states.IsGroupSelected || SecurityRoleManager.HasAccess(states.Connection, SecurityRoleRight.Delete)) && IsActionAllowedByCheckOut(states),
+            Command = source => ActionManager.DeleteEntry(source.CurrentConnection),
+        };
+
+        /// <summary>
+        /// Saves a copy of the selected entry as a template of the data source.
+        /// </summary>
+        public static ActionState SaveAsTemplateState => saveAsTemplateState ??= new ActionState
+        {
+            Visible = (source, states) => states.HasConnection,
+            Enabled = (source, states) => AllowEnabled && !OfflineManager.IsOffline,
+            Command = source => ActionManager.SaveAsTemplate(source.CurrentConnection),
+        };
+
         public static ActionState AddFolderState => addFolderState ??= AddState(ConnectionType.Group);
+
+        /// <summary>
+        /// Adds an entry of any type, or from a template where the vault begins entries so.
+        /// </summary>
+        public static ActionState AddEntryState => addEntryState ??= AddState(null);
+
+        /// <summary>
+        /// Adds an entry made from a template offered when adding entries.
+        /// </summary>
+        public static ActionState AddFromTemplateState => addFromTemplateState ??= new ActionState
+        {
+            Enabled = (source, states) => AddEntryState.Enabled(source, states) && TemplateService.Templates.Any(t => t.Template.UseInAdd),
+            Command = source => ActionManager.AddEntryFromTemplate(source.CurrentConnection),
+        };
 
         public static ActionState AddSessionState => addSessionState ??= AddState(ConnectionType.WebBrowser);
 
@@ -148,7 +187,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Adds an entry of the kind to the selected folder.
         /// </summary>
-        private static ActionState AddState(ConnectionType connectionType) => new ActionState
+        private static ActionState AddState(ConnectionType? connectionType) => new ActionState
         {
             Enabled = (source, states) => AllowEnabled && !OfflineManager.IsOffline && ConnectionManager.DataSource != null,
             Command = source => ActionManager.AddEntry(source.CurrentConnection, connectionType),

@@ -59,7 +59,7 @@ namespace Client.Views.Controls.Dashboard
         {
             return action switch
             {
-                DashboardActionType.ADD_ENTRY => (ActionStateManager.AddSessionState, UIResources.lblAddSession, SvgNames.Root),
+                DashboardActionType.ADD_ENTRY => (ActionStateManager.AddEntryState, UIResources.lblAddEntry, SvgNames.Root),
                 DashboardActionType.ADD_SESSION => (ActionStateManager.AddSessionState, UIResources.lblAddSession, SvgNames.Web),
                 DashboardActionType.ADD_FOLDER => (ActionStateManager.AddFolderState, UIResources.lblAddFolder, SvgNames.Root),
                 DashboardActionType.ADD_DATA_ENTRY => (ActionStateManager.AddDataEntryState, UIResources.lblAddDataEntry, SvgNames.Root),

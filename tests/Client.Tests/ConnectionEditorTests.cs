@@ -34,28 +34,50 @@ namespace Client.Tests
         [Fact]
         public void AddsAnEntryOfAChosenTypeEditsItAndDeletesIt()
         {
-            var entry = new Connection { Group = "Editor" };
-            this.added.Add(entry);
-            var result = this.program.Run(() =>
+            // Add credentials offers the credential kinds only.
+            var kinds = this.program.Run(() =>
             {
+                string[] labels = null;
                 Ui.WhenShown<ConnectionEditorWindow>(editor =>
                 {
+                    labels = Radios(editor).Select(r => r.Label).ToArray();
+                    editor.Respond(Gtk.ResponseType.Cancel);
+                });
+                MenuItem("Add credentials").Activate();
+                return labels;
+            });
+            Assert.Equal(new[] { "API key", "Bitwarden", "Connection string", "CyberArk AIM", "Keeper Enterprise", "1Password" }, kinds);
+
+            // The root dashboard's Add entry offers every type, in an editor that fits the screen.
+            var height = this.program.Run(() =>
+            {
+                var minimum = 0;
+                UIManager.FrmMain.SelectConnection(DataSourceService.DataSource.Engine.Connections.Single(c => c.ConnectionType == ConnectionType.Root).ID);
+                Ui.WhenShown<ConnectionEditorWindow>(editor =>
+                {
+                    Assert.Contains(Radios(editor), r => r.Label == "PDF");
                     Radio(editor, "Web browser").Active = true;
+                    editor.GetPreferredHeight(out minimum, out _);
                     Ui.Field<Gtk.Entry>(editor, "txtName").Text = "Intranet";
+                    Ui.Field<Gtk.Entry>(editor, "txtFolder").Text = "Editor";
                     var page = Ui.Field<Gtk.Stack>(editor, "stack").Children.OfType<Client.Views.Connections.ConnectionSettings.WebBrowserConnectionSettings.WebBrowserConnectionSettingsView>().Single();
                     Ui.Field<Gtk.Entry>(page, "txtUrl").Text = "https://intranet.example";
                     Ui.Button(editor, "OK").Click();
                 });
-                return ActionManager.ShowConnectionEditor(new ConnectionEditorParameters { Connection = entry });
+                var dashboard = Ui.Field<Client.Views.Dashboard.BaseDashboardView>(UIManager.FrmMain, "dashboard");
+                var add = Ui.Field<Client.Views.Controls.Dashboard.DashboardActionList>(dashboard, "actionList").Children.OfType<Client.Views.Controls.Dashboard.DashboardActionItem>().First(i => Ui.Field<Gtk.Label>(i, "lblTitle").Text == "Add entry");
+                ((Gtk.Button)add.Child).Click();
+                return minimum;
             });
 
-            Assert.Equal(DialogResult.OK, result);
-            var saved = DataSourceService.DataSource.GetConnections().Single(c => c.ID == entry.ID);
-            Assert.Equal((ConnectionType.WebBrowser, "Intranet", "Editor"), (saved.ConnectionType, saved.Name, saved.Group));
+            Assert.InRange(height, 1, 700);
+            var saved = DataSourceService.DataSource.GetConnections().Single(c => c.Name == "Intranet");
+            this.added.Add(saved);
+            Assert.Equal((ConnectionType.WebBrowser, "Editor"), (saved.ConnectionType, saved.Group));
             Assert.Equal("intranet.example", ConnectionTypeService.GetHost(saved));
             Assert.Contains("Intranet", this.TreeNames());
 
-            var stored = DataSourceService.DataSource.Engine.FindConnection(entry.ID);
+            var stored = DataSourceService.DataSource.Engine.FindConnection(saved.ID);
             this.program.Run(() =>
             {
                 Ui.WhenShown<ConnectionEditorWindow>(editor =>
@@ -66,13 +88,87 @@ namespace Client.Tests
                 });
                 ActionManager.ShowConnectionEditor(new ConnectionEditorParameters { Connection = stored });
             });
-            Assert.Equal("Intranet portal", DataSourceService.DataSource.GetConnections().Single(c => c.ID == entry.ID).Name);
+            Assert.Equal("Intranet portal", DataSourceService.DataSource.GetConnections().Single(c => c.ID == saved.ID).Name);
             Assert.Contains("Intranet portal", this.TreeNames());
 
-            DataSourceService.DataSource.DeleteConnection(stored);
-            this.program.Run(() => UIManager.FrmMain.RefreshView(true));
-            Assert.DoesNotContain(DataSourceService.DataSource.GetConnections(), c => c.ID == entry.ID);
+            // Delete asks first; No keeps the entry.
+            foreach (var answer in new[] { Gtk.ResponseType.No, Gtk.ResponseType.Yes })
+            {
+                this.program.Run(() =>
+                {
+                    UIManager.FrmMain.SelectConnection(saved.ID);
+                    Ui.WhenShown<Gtk.MessageDialog>(dialog => dialog.Respond(answer));
+                    MenuItem("Delete").Activate();
+                });
+                Assert.Equal(answer == Gtk.ResponseType.No, DataSourceService.DataSource.GetConnections().Any(c => c.ID == saved.ID));
+            }
+
             Assert.DoesNotContain("Intranet portal", this.TreeNames());
+        }
+
+        [Fact]
+        public void AFolderRenamedShowsAtOnceWithItsEntriesAndIsDeletedWithThem()
+        {
+            var folder = new Connection { Name = "Racks", Group = "Racks", ConnectionType = ConnectionType.Group };
+            var entry = new Connection { Name = "Rack login", Group = "Racks\\Row A", ConnectionType = ConnectionType.Credential };
+            var other = new Connection { Name = "Racks2 login", Group = "Racks2", ConnectionType = ConnectionType.Credential };
+            this.added.AddRange(new[] { folder, entry, other });
+            this.added.ForEach(c => DataSourceService.DataSource.SaveConnection(c));
+            this.program.Run(() =>
+            {
+                UIManager.FrmMain.RefreshView(true);
+                UIManager.FrmMain.SelectConnection(folder.ID);
+                Ui.WhenShown<ConnectionEditorWindow>(editor =>
+                {
+                    Ui.Field<Gtk.Entry>(editor, "txtName").Text = "Cabinets";
+                    Ui.Button(editor, "OK").Click();
+                });
+                MenuItem("Properties").Activate();
+            });
+
+            Assert.Equal(new[] { "Cabinets", "Row A", "Rack login" }, this.TreeNames().SkipWhile(n => n != "Cabinets").Take(3));
+            Assert.Equal("Cabinets\\Row A", DataSourceService.DataSource.GetConnections().Single(c => c.ID == entry.ID).Group);
+
+            this.program.Run(() =>
+            {
+                UIManager.FrmMain.SelectConnection(folder.ID);
+                Ui.WhenShown<Gtk.MessageDialog>(dialog => dialog.Respond(Gtk.ResponseType.Yes));
+                MenuItem("Delete").Activate();
+            });
+            Assert.Equal(new[] { other.ID }, DataSourceService.DataSource.GetConnections().Where(c => this.added.Any(a => a.ID == c.ID)).Select(c => c.ID));
+            Assert.DoesNotContain("Cabinets", this.TreeNames());
+        }
+
+        [Fact]
+        public void PropertiesOfTheRootSaveItsPages()
+        {
+            var root = DataSourceService.DataSource.Engine.Connections.Single(c => c.ConnectionType == ConnectionType.Root);
+            var label = root.Root.TreeViewCustomField1ColumnLabel;
+            try
+            {
+                this.program.Run(() =>
+                {
+                    UIManager.FrmMain.SelectConnection(root.ID);
+                    Ui.WhenShown<ConnectionEditorWindow>(editor =>
+                    {
+                        var stack = Ui.Field<Gtk.Stack>(editor, "stack");
+                        Ui.Field<Gtk.CheckButton>(stack.Children.OfType<ConnectionRootSettingsView>().Single(), "chkAllowRTFDescription").Active = true;
+                        Ui.Field<Gtk.Entry>(stack.Children.OfType<ConnectionRootUserInterfaceSettingsView>().Single(), "txtCustomField1").Text = "Rack";
+                        Ui.Button(editor, "OK").Click();
+                    });
+                    MenuItem("Properties").Activate();
+                });
+
+                var saved = DataSourceService.DataSource.GetConnections().Single(c => c.ID == root.ID);
+                Assert.Equal((true, "Rack"), (saved.Root.AllowRTF, saved.Root.TreeViewCustomField1ColumnLabel));
+            }
+            finally
+            {
+                root.Root.AllowRTF = false;
+                root.Root.TreeViewCustomField1ColumnLabel = label;
+                DataSourceService.DataSource.SaveConnection(root);
+                this.program.Run(() => UIManager.FrmMain.RefreshView(true));
+            }
         }
 
         [Fact]
@@ -175,61 +271,79 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void EntriesAreMadeFromTemplatesWhoseMandatoryFieldsMustBeFilled()
+        public void EntriesAreSavedAsTemplatesAndMadeFromThemFillingWhatTheyRequire()
         {
-            var template = new Connection { Name = "Linux server", ConnectionType = ConnectionType.WebBrowser, IsTemplate = true };
-            template.Template.Folder = "Servers";
-            template.Template.MandatoryProperties = new[] { new MandatoryPropertyEntity { Property = MandatoryProperty.CustomField1, Pattern = "^[A-Z][0-9]$" } };
-            template.MetaInformation.CustomField1Title = "Rack";
+            var source = new Connection { Name = "Linux server", ConnectionType = ConnectionType.WebBrowser, WebBrowserUrl = "https://linux.example" };
+            source.Template.MandatoryProperties = new[] { new MandatoryPropertyEntity { Property = MandatoryProperty.CustomField1, Pattern = "^[A-Z][0-9]$" } };
+            source.MetaInformation.CustomField1Title = "Rack";
+            source.MetaInformation.CustomField1Value = "A1";
+            this.added.Add(source);
+            DataSourceService.DataSource.SaveConnection(source);
+            this.program.Run(() =>
+            {
+                UIManager.FrmMain.RefreshView(true);
+                UIManager.FrmMain.SelectConnection(source.ID);
+                Ui.WhenShown<ConnectionEditorWindow>(editor =>
+                {
+                    var page = Ui.Field<Gtk.Stack>(editor, "stack").Children.OfType<ConnectionTemplateSettingsView>().Single();
+                    Ui.Field<Gtk.ComboBox>(page, "cbTemplateFolder").Entry.Text = "Servers";
+                    Ui.Button(editor, "OK").Click();
+                });
+                MenuItem("Save as template").Activate();
+            });
+
+            var template = DataSourceService.DataSource.GetConnections().Single(c => c.IsTemplate && c.Name == "Linux server");
             this.added.Add(template);
-            DataSourceService.DataSource.SaveConnection(template);
-            DataSourceService.DataSource.Engine.Load();
+            Assert.Single(this.TreeNames(), "Linux server");
             var local = new Connection { Name = "Local web", ConnectionType = ConnectionType.WebBrowser };
             local.Template.Folder = "Mine";
             local.Template.KeepTemplateNameOnUse = true;
             TemplateService.SaveLocalTemplate(local);
-
-            var entry = TemplateManager.CreateFromTemplate(template.ID.ToString());
-            Assert.NotEqual(template.ID, entry.ID);
-            Assert.Equal((false, string.Empty, "Rack"), (entry.IsTemplate, entry.Name, entry.MetaInformation.CustomField1Title));
             Assert.Equal("Local web", TemplateManager.CreateFromTemplate(local.ID.ToString()).Name);
             Assert.Null(TemplateManager.CreateFromTemplate(Guid.NewGuid().ToString(), false));
             Assert.Contains("Servers", TemplateManager.TemplateFolders);
             Assert.Contains("Mine", TemplateManager.TemplateFolders);
 
-            var saved = this.program.Run(() =>
+            // The user picks the template; the entry made from it must fill the field it requires.
+            var refused = this.program.Run(() =>
             {
-                var page = new ConnectionCustomFieldsSettingsView(entry);
-                var results = new List<bool>();
-                foreach (var value in new[] { string.Empty, "rack 1", "B7" })
+                var messages = 0;
+                Ui.WhenShown<Gtk.Dialog>(pick =>
                 {
-                    Ui.Field<Gtk.Entry>(page, "txtCustomValue1").Text = value;
-                    if (value != "B7")
+                    pick.ContentArea.Children.OfType<Gtk.ComboBoxText>().Single().Active = Array.FindIndex(TemplateService.Templates.Where(t => t.Template.UseInAdd).ToArray(), t => t.ID == template.ID);
+                    pick.Respond(Gtk.ResponseType.Ok);
+                }, dialog => dialog.Title == "Template");
+                Ui.WhenShown<ConnectionEditorWindow>(editor =>
+                {
+                    Assert.Equal(string.Empty, Ui.Field<Gtk.Entry>(editor, "txtName").Text);
+                    Ui.Field<Gtk.Entry>(editor, "txtName").Text = "web02";
+                    var fields = Ui.Field<Gtk.Stack>(editor, "stack").Children.OfType<ConnectionCustomFieldsSettingsView>().Single();
+                    foreach (var value in new[] { "rack 1", "B7" })
                     {
-                        Ui.WhenShown<Gtk.MessageDialog>(message => message.Respond(Gtk.ResponseType.Ok));
+                        Ui.Field<Gtk.Entry>(fields, "txtCustomValue1").Text = value;
+                        Ui.WhenShown<Gtk.MessageDialog>(message => { messages++; message.Respond(Gtk.ResponseType.Ok); });
+                        Ui.Button(editor, "OK").Click();
                     }
-
-                    results.Add(page.Save());
-                }
-
-                return results;
+                });
+                MenuItem("Add from template").Activate();
+                return messages;
             });
 
-            Assert.Equal(new[] { false, false, true }, saved);
-            Assert.Equal("B7", entry.MetaInformation.CustomField1Value);
+            Assert.Equal(1, refused);
+            var entry = DataSourceService.DataSource.GetConnections().Single(c => c.Name == "web02");
+            this.added.Add(entry);
+            Assert.Equal((false, "Rack", "B7"), (entry.IsTemplate, entry.MetaInformation.CustomField1Title, entry.MetaInformation.CustomField1Value));
         }
 
-        private static Gtk.RadioButton Radio(Gtk.Widget widget, string label)
-        {
-            if (widget is Gtk.RadioButton radio && radio.Label == label)
-            {
-                return radio;
-            }
+        private static Gtk.MenuItem MenuItem(string label)
+            => Ui.Field<Gtk.MenuBar>(UIManager.FrmMain, "menuBar").Children.OfType<Gtk.MenuItem>()
+                .SelectMany(menu => ((Gtk.Menu)menu.Submenu).Children.OfType<Gtk.MenuItem>())
+                .First(item => item.Label == label);
 
-            Gtk.RadioButton found = null;
-            (widget as Gtk.Container)?.Forall(child => found ??= Radio(child, label));
-            return found;
-        }
+        private static IEnumerable<Gtk.RadioButton> Radios(ConnectionEditorWindow editor)
+            => Ui.Field<Gtk.Box>(Ui.Field<TypeDescriptorSelectionView>(editor, "typeSelection"), "boxDescriptors").Children.SelectMany(e => ((Gtk.Box)e).Children.OfType<Gtk.RadioButton>());
+
+        private static Gtk.RadioButton Radio(ConnectionEditorWindow editor, string label) => Radios(editor).First(r => r.Label == label);
 
         private List<string> TreeNames()
         {

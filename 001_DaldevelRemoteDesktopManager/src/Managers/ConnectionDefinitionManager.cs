@@ -45,10 +45,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
         internal static bool IsSyncType(Connection connection, bool includeTemplates = true) => IsOfType(connection, includeTemplates, ConnectionType.Sync);
 
         /// <summary>
-        /// An entry that is itself a VPN; the program has no such kind (an entry opens its VPN
-        /// through its own VPN settings).
+        /// An entry that opens a VPN through one of the VPN add-ons (its VPN settings).
         /// </summary>
-        internal static bool IsVPNType(Connection connection, bool includeTemplates = true) => false;
+        internal static bool IsVPNType(Connection connection, bool includeTemplates = true)
+            => IsCounted(connection, includeTemplates) && VPNTypeManager.FindAddOn(connection) != null;
 
         /// <summary>
         /// A data entry of the web kinds: a web site or its credentials.

@@ -42,21 +42,25 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
-        /// Opens the entry the way the mode asks, through the connector its type gives.
+        /// Opens the entry the way the mode asks, through the connector its type gives, after the
+        /// VPN of the entry, if any.
         /// </summary>
         internal static void ExecuteEntry(Connection connection, OpenConnectionMode mode)
         {
-            if (connection == null)
+            if (connection == null || !OpenVPN(connection))
             {
                 return;
             }
 
             var descriptor = ConnectionTypeService.FindConnectorDescriptor(connection);
             var connector = descriptor?.CreateConnector(connection, mode);
-            if (connector?.Connect(connection) == null)
+            var result = connector?.Connect(connection);
+            if (result == null)
             {
                 UIManager.ShowErrorMessage(string.Format(MsgResources.UnableToOpenX, connection.Name));
             }
+
+            CloseVPNWhenEnded(connection, result);
         }
 
         /// <summary>

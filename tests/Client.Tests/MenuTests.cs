@@ -46,7 +46,7 @@ namespace Client.Tests
             this.program.Run(() => UIManager.FrmMain.RefreshView(true));
         }
 
-        private static MenuItem FindItem(string label)
+        internal static MenuItem FindItem(string label)
             => Ui.Field<MenuBar>(UIManager.FrmMain, "menuBar").Children.OfType<MenuItem>()
                 .SelectMany(menu => ((Menu)menu.Submenu).Children.OfType<MenuItem>())
                 .First(item => item.Label == label);

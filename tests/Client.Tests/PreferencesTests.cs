@@ -11,6 +11,7 @@ namespace Client.Tests
     using Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Properties;
+    using Daldevel.Update;
     using Xunit;
     using CheckButton = global::Gtk.CheckButton;
     using ComboBox = global::Gtk.ComboBox;
@@ -58,31 +59,36 @@ namespace Client.Tests
         public void UserInterfacePagesAreSavedToTheOptionsFile()
         {
             string[] titles = null;
-            var themeNoticeShown = false;
-            this.program.Run(() => Ui.WhenShown<PreferencesWindow>(window =>
+            bool themeNoticeShown = false, languageNoticeShown = false;
+            this.program.Run(() =>
             {
-                var pages = Ui.Field<Stack>(window, "stack").Children.Cast<BasePreferencesView>().ToDictionary(page => page.Name);
-                titles = pages.Values.Select(page => page.Title).ToArray();
+                Ui.WhenShown<PreferencesWindow>(window =>
+                {
+                    var pages = Ui.Field<Stack>(window, "stack").Children.Cast<BasePreferencesView>().ToDictionary(page => page.Name);
+                    titles = pages.Values.Select(page => page.Title).ToArray();
 
-                Ui.Field<ComboBox>(pages["userInterface"], "cbTheme").SetValue<LinuxUITheme>(value => value == LinuxUITheme.Dark);
-                themeNoticeShown = Ui.Field<Label>(pages["userInterface"], "txtThemeChanges").Visible;
-                Ui.Field<CheckButton>(pages["userInterface"], "chkMaskThePassword").Active = true;
-                Ui.Field<CheckButton>(pages["dashboard"], "chkAutoFocusDashboard").Active = true;
-                Ui.Field<CheckButton>(pages["favorites"], "chkShowFavoriteIcon").Active = true;
-                Ui.Field<ComboBox>(pages["taskbar"], "cbTrayiconVisibility").SetValue<UIElementVisibility>(value => value == UIElementVisibility.Never);
-                Ui.Field<CheckButton>(pages["taskbar"], "chkTrayiconIncludeVaults").Active = true;
-                Ui.Field<ComboBox>(pages["treeView"], "cbShortcutOverlay").SetValue<ShortcutOverlayMode>(value => value == ShortcutOverlayMode.Always);
-                Ui.Field<ComboBox>(pages["treeView"], "cbJumpDisplayClue").SetValue<JumpDisplayClue>(value => value == JumpDisplayClue.Never);
-                Ui.Field<CheckButton>(pages["treeView"], "chkDisableDragAndDrop").Active = true;
-                Ui.Button(window, UIResources.butOk).Click();
-            }));
-            UIService.ShowPreferences();
+                    Ui.Field<ComboBox>(pages["userInterface"], "cbLanguages").SetValue<LocalizationManager.LanguageInfo>(info => info.CultureName == "en");
+                    languageNoticeShown = Ui.Field<Label>(pages["userInterface"], "txtLanguageChanges").Visible;
+                    Ui.Field<ComboBox>(pages["userInterface"], "cbTheme").SetValue<LinuxUITheme>(value => value == LinuxUITheme.Dark);
+                    themeNoticeShown = Ui.Field<Label>(pages["userInterface"], "txtThemeChanges").Visible;
+                    Ui.Field<CheckButton>(pages["userInterface"], "chkMaskThePassword").Active = true;
+                    Ui.Field<CheckButton>(pages["dashboard"], "chkAutoFocusDashboard").Active = true;
+                    Ui.Field<CheckButton>(pages["favorites"], "chkShowFavoriteIcon").Active = true;
+                    Ui.Field<ComboBox>(pages["taskbar"], "cbTrayiconVisibility").SetValue<UIElementVisibility>(value => value == UIElementVisibility.Never);
+                    Ui.Field<CheckButton>(pages["taskbar"], "chkTrayiconIncludeVaults").Active = true;
+                    Ui.Field<ComboBox>(pages["treeView"], "cbShortcutOverlay").SetValue<ShortcutOverlayMode>(value => value == ShortcutOverlayMode.Always);
+                    Ui.Field<ComboBox>(pages["treeView"], "cbJumpDisplayClue").SetValue<JumpDisplayClue>(value => value == JumpDisplayClue.Never);
+                    Ui.Field<CheckButton>(pages["treeView"], "chkDisableDragAndDrop").Active = true;
+                    Ui.Button(window, UIResources.butOk).Click();
+                });
+                MenuTests.FindItem(UIResources.gbPreferences).Activate();
+            });
 
             Assert.Equal(new[] { UIResources.butUserInterface, UIResources.butDashboard, UIResources.butFavorites, UIResources.butTrayiconTaskbar, UIResources.butTreeView, UIResources.butTypes }, titles);
-            Assert.True(themeNoticeShown);
+            Assert.True(themeNoticeShown && languageNoticeShown);
             OptionService.LoadOptions();
             var options = OptionManager.Options;
-            Assert.Equal((LinuxUITheme.Dark, true, true, true), (options.LinuxTheme, options.SaveViewPasswordMaskPasswordState, options.AutoFocusDashboard, options.ShowFavoriteInConnectionList));
+            Assert.Equal(("en", LinuxUITheme.Dark, true, true, true), (options.CurrentLanguage, options.LinuxTheme, options.SaveViewPasswordMaskPasswordState, options.AutoFocusDashboard, options.ShowFavoriteInConnectionList));
             Assert.Equal((UIElementVisibility.Never, true), (options.TrayiconVisibility, options.TrayiconIncludeVaults));
             Assert.Equal((ShortcutOverlayMode.Always, JumpDisplayClue.Never, true), (options.ShortcutOverlayMode, options.JumpDisplayClue, options.DisableDragAndDrop));
         }
@@ -127,18 +133,38 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void UpdateWindowSkipsTheVersionAndVisitsTheFreeDownloadPage()
+        public void UpdateWindowOpensAtStartForANewerVersionUntilSkippedAndVisitsTheFreeDownloadPage()
         {
-            this.program.Run(() =>
+            // The stand-in's file names the latest version; null is no file.
+            bool Start(string version)
             {
-                var window = new UpdateAvailableWindow(new Version(2025, 3, 1), "about:blank");
-                window.Show();
-                Ui.Button(window, UIResources.butSkipThisVersion).Click();
-                Assert.False(window.Visible);
-                window.Destroy();
-            });
-            OptionService.LoadOptions();
-            Assert.Equal("2025.3.1", OptionManager.Options.CheckForUpdateVersionToSkip);
+                File.Delete(UpdateClient.FileName);
+                if (version != null)
+                {
+                    File.WriteAllText(UpdateClient.FileName, $"{{ \"Version\": \"{version}\", \"VersionHistoryUrl\": \"about:blank\" }}");
+                }
+
+                return this.program.Run(() =>
+                {
+                    var shown = false;
+                    Ui.WhenShown<UpdateAvailableWindow>(window =>
+                    {
+                        shown = true;
+                        Ui.Button(window, UIResources.butSkipThisVersion).Click();
+                    });
+                    Program.CheckForUpdate();
+                    return shown;
+                });
+            }
+
+            try
+            {
+                Assert.Equal(new[] { true, false, false, false }, new[] { "2099.1.0", "2099.1.0", ApplicationManager.Version, null }.Select(Start).ToArray());
+            }
+            finally
+            {
+                File.Delete(UpdateClient.FileName);
+            }
 
             using var opener = new FakeCommand("xdg-open");
             this.program.Run(() =>

@@ -32,32 +32,51 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             => BeforeSaveAllOptionExtension += beforeSaveAllOptionExtension;
 
         /// <summary>
-        /// Keeps a copy of the options file beside it, ending in ".bak".
+        /// Keeps a copy of the options files beside them, ending in ".bak".
         /// </summary>
         public static void BackupCurrentOptionFileName()
         {
-            if (File.Exists(FileService.CurrentOptionFileName))
-            {
-                File.Copy(FileService.CurrentOptionFileName, FileService.CurrentOptionFileName + ".bak", true);
-            }
+            Backup(FileService.CurrentOptionFileName);
+            Backup(OptionExtensionFileName);
         }
 
         /// <summary>
-        /// Puts every option back to its default; nothing is written until the next save.
+        /// Puts every option and option extension back to its default; nothing is written until
+        /// the next save.
         /// </summary>
         public static void LoadDefaultOption()
         {
             Options = new Option();
+            OptionExtension = new OptionExtension();
         }
 
         /// <summary>
-        /// Reads the options files; a missing file gives the defaults.
+        /// Reads the options files; a missing file gives the defaults. When one of them does not
+        /// load, both are kept aside under their backup names and the defaults are used.
         /// </summary>
         public static void LoadOptions()
         {
-            Options = Load<Option>(FileService.CurrentOptionFileName, out savedOptions);
-            OptionExtension = Load<OptionExtension>(OptionExtensionFileName, out savedExtension);
+            try
+            {
+                Options = Load<Option>(FileService.CurrentOptionFileName, out savedOptions);
+                OptionExtension = Load<OptionExtension>(OptionExtensionFileName, out savedExtension);
+            }
+            catch (InvalidOperationException exception)
+            {
+                LogManager.LogError(exception);
+                OptionManager.BackupCurrentOptionFileName();
+                OptionManager.LoadDefaultOption();
+            }
+
             OptionsLoaded = true;
+        }
+
+        private static void Backup(string fileName)
+        {
+            if (File.Exists(fileName))
+            {
+                File.Copy(fileName, fileName + ".bak", true);
+            }
         }
 
         public static void SaveOptions(bool forceSave)
@@ -98,11 +117,22 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         public static OptionSensitive OptionSensitive { get; private set; } = new OptionSensitive();
 
         /// <summary>
-        /// Reads the sensitive options file; a missing file gives the local data source alone.
+        /// Reads the sensitive options file; a missing file gives the local data source alone, and
+        /// so does a file that does not load, which is kept aside under its backup name.
         /// </summary>
         public static void LoadOptionsSensitive()
         {
-            OptionSensitive = Load<OptionSensitive>(FileService.DefaultConfigurationFileName, out savedSensitive);
+            try
+            {
+                OptionSensitive = Load<OptionSensitive>(FileService.DefaultConfigurationFileName, out savedSensitive);
+            }
+            catch (InvalidOperationException exception)
+            {
+                LogManager.LogError(exception);
+                Backup(FileService.DefaultConfigurationFileName);
+                OptionSensitive = new OptionSensitive();
+            }
+
             OptionSensitive.InitializeOptionsSensitive();
             OptionSensitive.IsLoaded = true;
         }

@@ -1,5 +1,6 @@
 namespace Client.Helpers
 {
+    using Daldevel.RemoteDesktopManager.Managers;
     using Gtk;
 
     /// <summary>
@@ -21,11 +22,17 @@ namespace Client.Helpers
 ";
 
         /// <summary>
-        /// Adds the style classes to every window of the screen. Called once at start, after GTK
-        /// is set up.
+        /// Adds the style classes to every window of the screen, and sets the dark or light look
+        /// of the theme chosen in the options (the default follows the desktop). Called once at
+        /// start, after GTK is set up.
         /// </summary>
         public static void LoadStyles()
         {
+            if (OptionManager.Options.LinuxTheme != LinuxUITheme.Default)
+            {
+                Settings.Default.ApplicationPreferDarkTheme = OptionManager.Options.LinuxTheme == LinuxUITheme.Dark;
+            }
+
             var provider = new CssProvider();
             provider.LoadFromData(Css);
             StyleContext.AddProviderForScreen(Gdk.Screen.Default, provider, StyleProviderPriority.Application);

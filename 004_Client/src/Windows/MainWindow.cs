@@ -49,6 +49,7 @@ namespace Client.Windows
             UIManager.FrmMain = this;
             this.CreateMenus();
             this.Translate();
+            this.SkipTaskbarHint = OptionManager.Options.TaskbarVisibility == Daldevel.RemoteDesktopManager.UIElementVisibility.Never;
             this.RefreshView(false);
             this.SelectConnection(AutoOpenManager.ConnectionIDs.FirstOrDefault());
             this.SetControlState();
@@ -179,8 +180,18 @@ namespace Client.Windows
             });
         }
 
+        /// <summary>
+        /// Closing the window ends the program, or only minimises it when the options say so.
+        /// </summary>
         private void OnDeleteEvent(object sender, DeleteEventArgs args)
         {
+            if (OptionManager.Options.MinimizeOnClose)
+            {
+                this.Iconify();
+                args.RetVal = true;
+                return;
+            }
+
             Application.Quit();
         }
 
@@ -188,6 +199,15 @@ namespace Client.Windows
         {
             this.SetControlState();
             this.RefreshDashboard();
+            if (OptionManager.Options.AutoFocusDashboard)
+            {
+                // A new dashboard can take the focus only once it is drawn.
+                GLib.Idle.Add(() =>
+                {
+                    this.dashboard.ChildFocus(DirectionType.TabForward);
+                    return false;
+                });
+            }
         }
 
         private void CreateMenus()
@@ -220,6 +240,7 @@ namespace Client.Windows
                 this.CreateMenuItem("lblChangeMasterKey", ActionStateManager.ChangeMasterKeyState),
                 this.CreateMenuItem("lblChangePassword", ActionStateManager.ChangePasswordState),
                 myAccountSettingsItem,
+                this.CreateMenuItem("gbPreferences", ActionStateManager.PreferencesState),
                 new SeparatorMenuItem(),
                 this.CreateMenuItem("lblExit", ActionStateManager.ExitState),
             });

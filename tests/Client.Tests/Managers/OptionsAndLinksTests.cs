@@ -50,6 +50,45 @@ namespace Client.Tests.Managers
         }
 
         [Fact]
+        public void OptionsFilesThatDoNotLoadAreKeptAsideAndTheDefaultsUsed()
+        {
+            // The data sources are written first, so that they come back with their IDs.
+            OptionManager.SaveOptionsSensitive();
+            var files = new[] { FileService.CurrentOptionFileName, FileService.DefaultConfigurationFileName };
+            var contents = files.Select(file => File.Exists(file) ? File.ReadAllText(file) : null).ToArray();
+            var broken = new[] { "<Options>\n  <MRUMaxItem>2", "<OptionSensitive>\n  <DataSources" };
+            OptionManager.Options.MRUMaxItem = 25;
+            try
+            {
+                File.WriteAllText(files[0], broken[0]);
+                File.WriteAllText(files[1], broken[1]);
+                OptionService.LoadOptions();
+                OptionService.LoadOptionsSensitive();
+
+                Assert.Equal(10, OptionManager.Options.MRUMaxItem);
+                Assert.IsType<SQLiteConnectionDataSource>(Assert.Single(OptionManager.OptionSensitive.DataSources));
+                Assert.Equal(broken, files.Select(file => File.ReadAllText(file + ".bak")));
+            }
+            finally
+            {
+                for (var i = 0; i < files.Length; i++)
+                {
+                    if (contents[i] == null)
+                    {
+                        File.Delete(files[i]);
+                    }
+                    else
+                    {
+                        File.WriteAllText(files[i], contents[i]);
+                    }
+                }
+
+                OptionService.LoadOptions();
+                OptionService.LoadOptionsSensitive();
+            }
+        }
+
+        [Fact]
         public void LinkGivenToTheProgramNamesTheEntryToShow()
         {
             var entry = new Connection { Name = "web01", Group = "Servers", ConnectionType = ConnectionType.WebBrowser };

@@ -39,6 +39,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static ActionState copyPasswordState;
         private static ActionState copyDomainState;
         private static ActionState navigateUrlState;
+        private static ActionState preferencesState;
 
         /// <summary>
         /// The data source is signed in to, or works from its offline cache.
@@ -143,6 +144,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
             Visible = (source, states) => !string.IsNullOrEmpty(states.Connection?.WebBrowserUrlMain),
             Enabled = (source, states) => AllowEnabledEvenOffline && states.IsSingle,
             Command = source => TrackingManager.OpenUrl(source.CurrentConnection.WebBrowserUrlMain),
+        };
+
+        /// <summary>
+        /// Opens the preferences window; OK there saves the options file.
+        /// </summary>
+        public static ActionState PreferencesState => preferencesState ??= new ActionState
+        {
+            Command = source => UIService.ShowPreferences(),
         };
 
         /// <summary>

@@ -1,4 +1,5 @@
 // Stand-in for the team server's sign-in (Daldevel.Server): checks the user against the local server store.
+using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
 
 namespace Daldevel.Server.ApiWrapper
@@ -40,6 +41,8 @@ namespace Daldevel.Server.ApiWrapper
     /// Signs in to the local server in place of the server's OAuth pages: with a refresh token
     /// the store issued for the user, else with the user name and password. On the first sign-in
     /// to a server that has no user yet, the account signing in is created as its administrator.
+    /// The session of a user who has a second factor waits for it (see
+    /// <see cref="RDMSWebApiClient.ValidateTwoFactor"/>).
     /// </summary>
     public class DVLSOauthConnector
     {
@@ -89,7 +92,7 @@ namespace Daldevel.Server.ApiWrapper
 
                 var session = LocalServerStore.NewToken();
                 var refresh = LocalServerStore.NewToken();
-                data.Sessions.Add(new LocalServerStore.StoredSession { TokenHash = LocalServerStore.HashToken(session), UserID = user.ID });
+                data.Sessions.Add(new LocalServerStore.StoredSession { TokenHash = LocalServerStore.HashToken(session), UserID = user.ID, SecondFactorPending = user.TwoFactorType != TwoFactorAuthenticationType.None });
                 user.RefreshTokenHashes.Add(LocalServerStore.HashToken(refresh));
                 return new[] { session, refresh };
             });

@@ -136,6 +136,15 @@ namespace Daldevel.Server.ApiWrapper
             /// </summary>
             public Guid CacheID = Guid.NewGuid();
 
+            /// <summary>
+            /// The Duo application (of stubs/Duo) the server checks its Duo users' passcodes with.
+            /// </summary>
+            public string DuoApiHostname;
+
+            public string DuoIntegrationKey;
+
+            public string DuoSecretKey;
+
             public List<StoredEntry> Entries = new List<StoredEntry>();
 
             /// <summary>
@@ -256,6 +265,12 @@ namespace Daldevel.Server.ApiWrapper
 
         public class StoredSession
         {
+            /// <summary>
+            /// Opened by the password of a user who has a second factor, not yet given: only the
+            /// sign-in calls are answered.
+            /// </summary>
+            public bool SecondFactorPending;
+
             public string TokenHash;
 
             public Guid UserID;
@@ -297,6 +312,11 @@ namespace Daldevel.Server.ApiWrapper
             public List<Guid> RepositoryIDs = new List<Guid>();
 
             public string TwoFactorAccount;
+
+            /// <summary>
+            /// The base-32 key of the user's Azure MFA authenticator codes.
+            /// </summary>
+            public string TwoFactorSecret;
 
             public TwoFactorAuthenticationType TwoFactorType;
 

@@ -206,7 +206,7 @@ namespace Daldevel.Server.ApiWrapper
                 }
 
                 return new TwoFactorEntity { UserInfoID = target.ID, TwoFactorAuthenticationType = target.TwoFactorType, AccountName = target.TwoFactorAccount };
-            });
+            }, true);
         }
 
         public ConnectionCacheValuesEntity GetCacheValues(string repositoryID)
@@ -359,7 +359,7 @@ namespace Daldevel.Server.ApiWrapper
         {
             return this.Read((data, user) => (data.FindUser(username)?.DuoDevices ?? new List<LocalServerStore.StoredDuoDevice>())
                 .Select(d => new DuoDevice { Device = d.Device, DisplayName = d.DisplayName, Capabilities = d.Capabilities })
-                .ToArray());
+                .ToArray(), true);
         }
 
         public DataSourceSettings GetEditDataSourceSettings()
@@ -370,7 +370,8 @@ namespace Daldevel.Server.ApiWrapper
         }
 
         /// <summary>
-        /// Signs in with the session the OAuth sign-in opened and tells how it went.
+        /// Signs in with the session the OAuth sign-in opened and tells how it went; a session
+        /// that waits for the user's second factor asks for it (by e-mail, or another kind).
         /// </summary>
         public RDMSLoginInfo GetLoginInfo()
         {
@@ -380,7 +381,11 @@ namespace Daldevel.Server.ApiWrapper
             {
                 var result = ServerLoginResult.Success;
 
-                if (!user.IsEnabled)
+                if (this.FindSession(data).SecondFactorPending)
+                {
+                    result = user.TwoFactorType == TwoFactorAuthenticationType.Email ? ServerLoginResult.TwoFactorEmailRequired : ServerLoginResult.TwoFactorRequired;
+                }
+                else if (!user.IsEnabled)
                 {
                     result = ServerLoginResult.UserDisabled;
                 }
@@ -396,7 +401,7 @@ namespace Daldevel.Server.ApiWrapper
                     ServerVersion = LocalServerStore.ServerVersion,
                     ServerExpiration = data.LicenseExpiration,
                 };
-            });
+            }, true);
         }
 
         public byte[] GetMaxSessionVersion(string repositoryID)
@@ -547,7 +552,7 @@ namespace Daldevel.Server.ApiWrapper
         public int GetTwoFactorEmailInterval() => this.GetStore().Read(data => data.TwoFactorEmailInterval);
 
         public UserEntity[] GetUsers()
-            => this.Read((data, user) => data.Users.Where(u => user.IsAdministrator || u.ID == user.ID).Select(u => ToUserEntity(data, u)).ToArray());
+            => this.Read((data, user) => data.Users.Where(u => user.IsAdministrator || u.ID == user.ID).Select(u => ToUserEntity(data, u)).ToArray(), true);
 
         public UserRoamingSettingModel GetUserRoamingSettings(UserRoamingSettingType settingType, string cacheId)
         {
@@ -771,7 +776,7 @@ namespace Daldevel.Server.ApiWrapper
             {
                 AddValidationCodeEmail(data, user.ID, string.IsNullOrEmpty(email) ? user.Email : email, key);
                 return true;
-            });
+            }, true);
         }
 
         /// <summary>
@@ -801,6 +806,30 @@ namespace Daldevel.Server.ApiWrapper
 
                 request.Status = status;
             });
+        }
+
+        /// <summary>
+        /// Checks the second factor the signed-in user gave, of the kind the user's record names:
+        /// a passcode of one of the user's Duo devices, asked of the server's Duo application; the
+        /// code of the last validation e-mail sent to the user, while it is valid; or the current
+        /// code of the user's Azure MFA authenticator. When it is right the session is let in.
+        /// </summary>
+        public bool ValidateTwoFactor(TwoFactorInfo info)
+        {
+            return this.Write((data, user) =>
+            {
+                var code = info?.ValidationCode?.Trim();
+                var email = data.Outbox.LastOrDefault(e => e.UserID == user.ID);
+                var valid = !string.IsNullOrEmpty(code) && user.TwoFactorType switch
+                {
+                    TwoFactorAuthenticationType.Duo => IsDuoPasscode(data, user, code),
+                    TwoFactorAuthenticationType.Email => email != null && email.Date.AddSeconds(data.TwoFactorEmailInterval) > DateTime.UtcNow && email.Body.EndsWith(" " + code),
+                    TwoFactorAuthenticationType.AzureMFA => TwoFactorManager.ValidateServerMode(new TwoFactorInfo { AuthenticationType = user.TwoFactorType, Key = user.TwoFactorSecret, ValidationCode = code }),
+                    _ => false,
+                };
+                this.FindSession(data).SecondFactorPending &= !valid;
+                return valid;
+            }, true);
         }
 
         public void UpdatePasswordConfiguration(PasswordConfiguration passwordConfiguration)
@@ -865,12 +894,16 @@ namespace Daldevel.Server.ApiWrapper
         private static bool Contains(string value, string text)
             => (value ?? string.Empty).Contains(text, StringComparison.CurrentCultureIgnoreCase);
 
-        private static StoredUser FindSessionUser(StoreData data, string token)
+        /// <summary>
+        /// The user of the session; a session waiting for its second factor serves only the
+        /// sign-in calls (<paramref name="signingIn"/>).
+        /// </summary>
+        private static StoredUser FindSessionUser(StoreData data, string token, bool signingIn = false)
         {
             var session = string.IsNullOrEmpty(token) ? null : data.Sessions.FirstOrDefault(s => s.TokenHash == LocalServerStore.HashToken(token));
             var user = session == null ? null : data.Users.FirstOrDefault(u => u.ID == session.UserID);
 
-            if (user == null)
+            if (user == null || (session.SecondFactorPending && !signingIn))
             {
                 throw new UnauthorizedAccessException(InvalidSession);
             }
@@ -879,6 +912,12 @@ namespace Daldevel.Server.ApiWrapper
         }
 
         private static StoredUser FindSessionUser(StoreData data, Guid userID) => data.Users.First(u => u.ID == userID);
+
+        private static bool IsDuoPasscode(StoreData data, StoredUser user, string passcode)
+        {
+            DuoManager.SetSettings(data.DuoIntegrationKey, data.DuoSecretKey, data.DuoApiHostname);
+            return user.DuoDevices.Any(d => DuoManager.Authenticate(user.TwoFactorAccount, d.Device, passcode));
+        }
 
         private static void RequireAdministrator(StoredUser user)
         {
@@ -948,18 +987,21 @@ namespace Daldevel.Server.ApiWrapper
             });
         }
 
+        private LocalServerStore.StoredSession FindSession(StoreData data)
+            => data.Sessions.First(s => s.TokenHash == LocalServerStore.HashToken(this.webClient.SessionToken));
+
         private LocalServerStore GetStore() => new LocalServerStore(this.Server);
 
-        private T Read<T>(Func<StoreData, StoredUser, T> read)
+        private T Read<T>(Func<StoreData, StoredUser, T> read, bool signingIn = false)
         {
             var token = this.webClient?.SessionToken;
-            return this.GetStore().Read(data => read(data, FindSessionUser(data, token)));
+            return this.GetStore().Read(data => read(data, FindSessionUser(data, token, signingIn)));
         }
 
-        private T Write<T>(Func<StoreData, StoredUser, T> write)
+        private T Write<T>(Func<StoreData, StoredUser, T> write, bool signingIn = false)
         {
             var token = this.webClient?.SessionToken;
-            return this.GetStore().Write(data => write(data, FindSessionUser(data, token)));
+            return this.GetStore().Write(data => write(data, FindSessionUser(data, token, signingIn)));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Kernel
 {
@@ -20,12 +21,13 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             => uri != null && string.Equals(uri.Scheme, "rdm", StringComparison.OrdinalIgnoreCase);
 
         /// <summary>
-        /// Follows a link of a dashboard: hides a warning, opens a web page, or selects the entry
-        /// the link names in the main window.
+        /// Follows a link of a dashboard: hides a warning, opens a web page, approves or rejects an
+        /// access request, or selects the entry the link names in the main window.
         /// </summary>
         public static void Navigate(Uri uri)
         {
             var parameter = ProtocolHandlerManager.ExtractUrlDefaultParameter(uri);
+            var approve = string.Equals(uri.Host, nameof(ProtocolHandlerAction.Approve), StringComparison.OrdinalIgnoreCase);
             if (string.Equals(uri.Host, nameof(ProtocolHandlerAction.HideWarning), StringComparison.OrdinalIgnoreCase))
             {
                 DashboardWarningManager.HideWarning(parameter);
@@ -33,6 +35,10 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             else if (string.Equals(uri.Host, nameof(ProtocolHandlerAction.Url), StringComparison.OrdinalIgnoreCase))
             {
                 TrackingManager.OpenUrl(parameter);
+            }
+            else if (approve || string.Equals(uri.Host, nameof(ProtocolHandlerAction.Reject), StringComparison.OrdinalIgnoreCase))
+            {
+                TemporaryAccessManager.AnswerAccessRequest(ProtocolHandlerManager.ExtractAccessRequestIDParameter(uri).ToGuid(), approve);
             }
             else
             {

@@ -112,6 +112,8 @@ namespace Client.Windows
             var dataSource = DataSourceService.DataSource;
             if (reload)
             {
+                // The settings first: a server data source reads its entries with them.
+                ConnectionManager.RefreshDataSourceSettings();
                 dataSource?.Engine.Load();
             }
 
@@ -219,6 +221,7 @@ namespace Client.Windows
                 this.CreateMenuItem("lblViewLog", ActionStateManager.ViewLogState),
                 this.CreateMenuItem("lblChangeMasterKey", ActionStateManager.ChangeMasterKeyState),
                 this.CreateMenuItem("lblChangePassword", ActionStateManager.ChangePasswordState),
+                this.CreateMenuItem("lblVaults", ActionStateManager.ChangeRepositoryState),
                 myAccountSettingsItem,
                 new SeparatorMenuItem(),
                 this.CreateMenuItem("lblExit", ActionStateManager.ExitState),

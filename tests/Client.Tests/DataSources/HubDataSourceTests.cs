@@ -91,6 +91,19 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void TheVaultsMenuOpensThePrivateVaultAndTheSharedOneAgain()
+        {
+            this.Open(NewHub(), "vera@hub.test");
+            Assert.IsType<HubPrivateConnectionDataSource>(this.ChooseVault(UIResources.gbPrivateVault));
+            var entry = new Connection { Name = "Diary", ConnectionType = ConnectionType.DataEntry };
+            DataSourceService.DataSource.SaveConnection(entry);
+            Assert.Equal("Diary", this.ShownInTree(entry.ID));
+
+            Assert.IsType<HubConnectionDataSource>(this.ChooseVault("Default"));
+            Assert.Null(this.ShownInTree(entry.ID));
+        }
+
+        [Fact]
         public void AttachmentsAreSavedReadAndDeleted()
         {
             var dataSource = this.Open(NewHub(), "anna@hub.test");
@@ -191,6 +204,32 @@ namespace Client.Tests
             Assert.Equal(MsgResources.YouMustDoTheInitialSetupViaTheWeb, shown);
             Assert.False(stranger.IsLogged);
         }
+
+        /// <summary>
+        /// Picks the vault in the dialog of File > Vaults; gives the data source then current.
+        /// </summary>
+        private BaseConnectionDataSource ChooseVault(string name) => this.program.Run(() =>
+        {
+            Ui.WhenShown<Gtk.Dialog>(dialog =>
+            {
+                var vaults = dialog.ContentArea.Children.OfType<Gtk.ComboBoxText>().Single();
+                for (vaults.Active = 0; vaults.ActiveText != name; vaults.Active++)
+                {
+                }
+
+                dialog.Respond(Gtk.ResponseType.Ok);
+            });
+            Ui.Field<Gtk.MenuBar>(UIManager.FrmMain, "menuBar").Children.OfType<Gtk.MenuItem>()
+                .SelectMany(menu => ((Gtk.Menu)menu.Submenu).Children.OfType<Gtk.MenuItem>()).First(item => item.Label == "Vaults").Activate();
+            return DataSourceService.DataSource;
+        });
+
+        private string ShownInTree(Guid id) => this.program.Run(() =>
+        {
+            UIManager.FrmMain.RefreshView(true);
+            UIManager.FrmMain.SelectConnection(id);
+            return UIManager.FrmMain.TreeSource.CurrentConnection?.Name;
+        });
 
         private static string NewHub() => "https://hub-" + Guid.NewGuid().ToString("N") + ".test/";
 

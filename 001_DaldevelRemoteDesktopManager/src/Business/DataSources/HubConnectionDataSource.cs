@@ -122,7 +122,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// </summary>
         public void CreatePrivateVaultDataSource()
         {
-            var privateVault = new HubPrivateConnectionDataSource(this);
+            var privateVault = new HubPrivateConnectionDataSource(this) { Name = UIResources.gbPrivateVault };
             this.PrivateVaultDataSource = privateVault;
 
             if (ReferenceEquals(DataSourceService.DataSource, this))

@@ -1861,6 +1861,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                 OAuthRefreshToken = oauthConnector.RefreshToken;
                 LoginInfo = LoginResponseTreatment();
 
+                if (LoginInfo?.Result == ServerLoginResult.TwoFactorRequired || LoginInfo?.Result == ServerLoginResult.TwoFactorEmailRequired)
+                {
+                    LoginInfo = LoginTwoFactor(LoginInfo);
+                }
+
                 if (LoginInfo != null && LoginInfo.Result == ServerLoginResult.Success)
                 {
                     DaldevelServerManager.AddRefreshToken(Server, username, OAuthRefreshToken);
@@ -1881,6 +1886,41 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             OfflineEngine.OfflineUserName = UseWindowsAuthentication ? GetResolvedUserName(true, true) : username;
 
             return LoginInfo.Result;
+        }
+
+        /// <summary>
+        /// Asks the user for the second factor the server wants, through the descriptor of the
+        /// kind the user's record names, and has the server check it: the sign-in goes on only
+        /// when the server accepts it.
+        /// </summary>
+        private RDMSLoginInfo LoginTwoFactor(RDMSLoginInfo loginInfo)
+        {
+            var userID = loginInfo.User.ID;
+            var entity = TwoFactorService.Descriptors.Select(d => GetBaseUserTwoFactorEntity(userID, d.AuthenticationType)).FirstOrDefault(e => e != null);
+            var descriptor = entity == null ? null : TwoFactorService.Find(entity.TwoFactorAuthenticationType);
+
+            if (descriptor == null)
+            {
+                return loginInfo;
+            }
+
+            var info = new TwoFactorInfo();
+            (descriptor as AzureMFATwoFactorDescriptor)?.Initialize(entity.AccountName);
+            descriptor.InitializeServerMode(descriptor is EmailTwoFactorDescriptor ? userID.ToString() : entity.AccountName, info, Security);
+            descriptor.CanConfigureLater = false;
+
+            if (descriptor.Configure(info, Security, userID))
+            {
+                info.ValidationCode ??= UIService.ShowTextFieldDialog(descriptor.Name, string.Empty, UIResources.lblPasscode);
+
+                if (Client.ValidateTwoFactor(info))
+                {
+                    return LoginResponseTreatment();
+                }
+            }
+
+            UIManager.ShowErrorMessage(MsgResources.InvalidUserNameOrPasswordPleaseVerifyYourCredentials);
+            return loginInfo;
         }
 
         private RDMSLoginInfo LoginResponseTreatment()

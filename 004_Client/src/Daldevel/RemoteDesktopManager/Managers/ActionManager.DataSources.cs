@@ -1,11 +1,14 @@
 namespace Daldevel.RemoteDesktopManager.Managers
 {
     using System;
+    using System.Linq;
     using global::Client.Windows;
     using global::Client.Windows.Management;
     using Daldevel.RemoteDesktopManager.Business.DataSources;
+    using Daldevel.RemoteDesktopManager.Business.Entities;
     using Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Properties;
+    using Daldevel.Utils;
     using Gtk;
 
     /// <summary>
@@ -149,6 +152,33 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 window.Run();
                 window.Destroy();
             });
+        }
+
+        /// <summary>
+        /// Opens the vault the user picks among the shared vaults of the current data source (or
+        /// of the one whose private vault is open) and the user's private vault, which then
+        /// becomes the current data source; the main window shows its entries.
+        /// </summary>
+        internal static void ChangeRepository()
+        {
+            var shared = ConnectionManager.DataSource.PrivateVaultParentDataSource ?? ConnectionManager.DataSource;
+            var privateVault = shared.PrivateVaultDataSource;
+            var repositories = shared.Security.GetRepositories().ToList();
+            if (privateVault != null)
+            {
+                repositories.Add(new RepositoryEntity { ID = privateVault.RepositoryID.ToGuid(), Name = UIResources.gbPrivateVault });
+            }
+
+            var result = UIService.ShowSelectRepository(repositories);
+            if (result.Canceled)
+            {
+                return;
+            }
+
+            DataSourceService.DataSource = result.Repository.ID.ToString() == privateVault?.RepositoryID ? privateVault : shared;
+            RepositoryManager.ChangeRepository(result.Repository.ID);
+            UIManager.FrmMain.RefreshView(true);
+            UIManager.FrmMain.RefreshDashboard();
         }
 
         /// <summary>

@@ -29,6 +29,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static ActionState viewPasswordState;
         private static ActionState changeMasterKeyState;
         private static ActionState changePasswordState;
+        private static ActionState changeRepositoryState;
         private static ActionState openState;
         private static ActionState propertiesState;
         private static ActionState addFolderState;
@@ -143,6 +144,17 @@ namespace Daldevel.RemoteDesktopManager.Managers
             Visible = (source, states) => !string.IsNullOrEmpty(states.Connection?.WebBrowserUrlMain),
             Enabled = (source, states) => AllowEnabledEvenOffline && states.IsSingle,
             Command = source => TrackingManager.OpenUrl(source.CurrentConnection.WebBrowserUrlMain),
+        };
+
+        /// <summary>
+        /// Opens another vault of the data source: one of its shared vaults or the user's private
+        /// vault.
+        /// </summary>
+        public static ActionState ChangeRepositoryState => changeRepositoryState ??= new ActionState
+        {
+            Visible = (source, states) => SupportRepository(states),
+            Enabled = (source, states) => SupportRepository(states),
+            Command = source => ActionManager.ChangeRepository(),
         };
 
         /// <summary>

@@ -71,11 +71,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
                             // Each request gets approve and reject buttons, built from the request
                             // ID.
                             Url = ProtocolHandlerManager.GenerateAccessRequestUri(ProtocolHandlerAction.Approve, request.ID),
+                            LinkMessage = LocalizationManager.GetEnumText(ProtocolHandlerAction.Approve),
                             SVGData = ImageResources.GetSvgRaw(SvgNames.Accept, ImagePaletteType.MultiState_Checkout),
                         },
                         new ActionButton
                         {
                             Url = ProtocolHandlerManager.GenerateAccessRequestUri(ProtocolHandlerAction.Reject, request.ID),
+                            LinkMessage = LocalizationManager.GetEnumText(ProtocolHandlerAction.Reject),
                             SVGData = ImageResources.GetSvgRaw(SvgNames.Delete, ImagePaletteType.Delete_Row),
                         },
                     }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Properties;
 
@@ -18,7 +19,32 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         /// The checks of the settings of the current data source.
         /// </summary>
         public static SecurityDashboardInfoEntity GetSecurityDashboardInfo()
-            => GetSecurityDashboardInfo(DataSourceService.DataSourceSettings);
+            => GetSecurityDashboardInfo(DataSourceService.DataSource);
+
+        /// <summary>
+        /// The checks of the settings the data source has, as its kind tells: its data source
+        /// settings, its master key, its offline mode, the address of its server.
+        /// </summary>
+        public static SecurityDashboardInfoEntity GetSecurityDashboardInfo(BaseConnectionDataSource dataSource)
+        {
+            var info = dataSource?.IsDataSourceSettingsSupported == true ? GetSecurityDashboardInfo(dataSource.GetDataSourceSettings()) : new SecurityDashboardInfoEntity();
+            if (dataSource?.SupportMasterKey == true)
+            {
+                info.AddWeakness(new SecurityWeaknessMasterkeyConfigured((dataSource as SQLiteConnectionDataSource)?.HasMasterKey == true));
+            }
+
+            if (dataSource?.SupportOfflineMode == true)
+            {
+                info.AddWeakness(new SecurityWeaknessAllowOffline(dataSource.OfflineMode is not (OfflineMode.Disable or OfflineMode.DisableOffline)));
+            }
+
+            if (((dataSource as RDMSConnectionDataSource)?.Server ?? (dataSource as HubConnectionDataSource)?.HubHost) is { } address)
+            {
+                info.AddWeakness(new SecurityWeaknessHttpsEnabled(address.StartsWith("https://", System.StringComparison.OrdinalIgnoreCase)));
+            }
+
+            return info;
+        }
 
         public static SecurityDashboardInfoEntity GetSecurityDashboardInfo(DataSourceSettings settings)
         {
@@ -31,8 +57,8 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         }
 
         /// <summary>
-        /// The dashboard page: the overall score, then a pie of each part, then the weak settings
-        /// with their advice.
+        /// The dashboard page: the overall score, then a pie of each part that has checks, then the
+        /// weak settings with their advice.
         /// </summary>
         public static string ExportToHtml(SecurityDashboardInfoEntity info)
         {
@@ -40,7 +66,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             {
                 new HtmlDashboardRow(
                     new HtmlDashboardSimplePanel(UIResources.lblSecurityScore, SvgNames.Vault, $"{info.TotalScore} / {info.TotalScoreMax}", GetColor(info.SecurityDashboardLevelResult), null, LocalizationManager.GetEnumText(info.SecurityDashboardLevelResult))),
-                new HtmlDashboardRow(new[] { SecurityReportCategory.Security, SecurityReportCategory.Datasource }.Select(category => CreatePie(info.GetCategorySpecificEntity(category), LocalizationManager.GetEnumText(category))).ToArray()),
+                new HtmlDashboardRow(new[] { SecurityReportCategory.Security, SecurityReportCategory.Datasource }.Where(category => info.Weakness.Any(weakness => weakness.Category == category)).Select(category => CreatePie(info.GetCategorySpecificEntity(category), LocalizationManager.GetEnumText(category))).ToArray()),
             };
 
             using (var stream = new MemoryStream())

@@ -2298,6 +2298,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             return new UserEntity
             {
+                ID = userToConvert.Id,
                 UserAccount = new UserAccountEntity
                 {
                     ID = userToConvert.Id,

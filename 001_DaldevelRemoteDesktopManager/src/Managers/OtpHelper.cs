@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using System.Web;
 using Daldevel.RemoteDesktopManager.Business;
+using OtpNet;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -13,6 +15,49 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// Six digits every 30 seconds with SHA-1, and no secret.
         /// </summary>
         public static OTPInfo GetDefaultOTPInfo() => new OTPInfo();
+
+        /// <summary>
+        /// The one-time password settings that give the entry its code: its own key, the nearest
+        /// folder's settings for Inherit, the entry it names for Repository; null when they give
+        /// no key.
+        /// </summary>
+        internal static OTPConnection FindOTP(Connection connection)
+        {
+            switch (connection?.OTP.SourceMode)
+            {
+                case CredentialSourceMode.Specific:
+                    return string.IsNullOrWhiteSpace(connection.OTP.Key) ? null : connection.OTP;
+                case CredentialSourceMode.Inherit:
+                    return FindOTP(GroupConnectionTypeManager.GetInheritedGroups(connection, true).FirstOrDefault(parent => parent.OTP.SourceMode != CredentialSourceMode.Inherit));
+                case CredentialSourceMode.Repository:
+                    var holder = EngineCurrencyManager.DataSourceEngine?.FindConnection(connection.OTP.ConnectionID);
+                    return holder?.OTP.SourceMode == CredentialSourceMode.Specific ? FindOTP(holder) : null;
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// The current code of the entry's one-time password (RFC 6238), of the size, hash and
+        /// time step its settings give; null when it has none.
+        /// </summary>
+        internal static string GetOTPCode(Connection connection)
+        {
+            var otp = FindOTP(connection);
+            if (otp == null)
+            {
+                return null;
+            }
+
+            var mode = otp.HashAlgorithm switch
+            {
+                OTPHashAlgorithm.SHA256 => OtpHashMode.Sha256,
+                OTPHashAlgorithm.SHA512 => OtpHashMode.Sha512,
+                _ => OtpHashMode.Sha1,
+            };
+            var key = Base32Encoding.ToBytes(ParseOTPString(otp.Key).Secret);
+            return new Totp(key, otp.TimeStep > 0 ? otp.TimeStep : 30, mode, 6 + (int)otp.CodeSize).ComputeTotp();
+        }
 
         /// <summary>
         /// Reads "otpauth://totp/Label?secret=...&amp;issuer=...&amp;digits=...&amp;period=...&amp;algorithm=...";

@@ -18,5 +18,6 @@ namespace Client.Enums
         LOGS,
         RECORDINGS,
         PERMISSIONS,
+        SECURITY_DASHBOARD,
     }
 }

@@ -40,8 +40,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public virtual bool ReleaseLockEdit(Guid connectionID) => false;
 
         /// <summary>
-        /// The entry is checked out; with <paramref name="byCurrentUser"/>, by the signed-in user.
+        /// The entry is checked out (it has a check-out); with <paramref name="byCurrentUser"/>, by
+        /// the signed-in user.
         /// </summary>
-        public virtual bool IsCheckedOut(Connection connection, bool byCurrentUser) => false;
+        public virtual bool IsCheckedOut(Connection connection, bool byCurrentUser)
+            => this.GetCheckOut(connection.ID.ToString()) is { } checkOut && (!byCurrentUser || checkOut.UserID == Managers.SecurityManager.UserInfoID);
     }
 }

@@ -83,6 +83,7 @@ namespace Client.Views.Dashboard
             };
             
             this.actionList = new DashboardActionList(this.AllowedActions);
+            this.actionList.AddCustomClipboardActions();
             // The secondary view shows the overview and log tabs; their tab order comes from the
             // secondary view, not from this list.
             this.SecondaryView = new DashboardSecondaryView(new List<DashboardViewsOption>

@@ -80,11 +80,12 @@ namespace Client.Views.Dashboard
                 MaxChildrenPerLine = 10
             };
     
-            // Only the root overview tab is shown, so the log loading in the secondary view never
-            // runs here.
+            // The root overview and the security dashboard tabs are shown, so the log loading in
+            // the secondary view never runs here.
             this.SecondaryView = new DashboardSecondaryView(new List<DashboardViewsOption>
             {
                 DashboardViewsOption.ROOT_OVERVIEW,
+                DashboardViewsOption.SECURITY_DASHBOARD,
             });
     
             // Only the user action list is added to the container; the admin list is not placed in

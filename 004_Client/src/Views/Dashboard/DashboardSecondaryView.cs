@@ -8,6 +8,7 @@ namespace Client.Views.Dashboard
     using Client.Helpers;
     using Daldevel.RemoteDesktopManager;
     using Daldevel.RemoteDesktopManager.Business;
+    using Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Forms;
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Properties;
@@ -44,6 +45,11 @@ namespace Client.Views.Dashboard
         private readonly Box boxDashboard = new Box(Orientation.Vertical, 0);
 
         /// <summary>
+        /// The view to display the security dashboard of the current data source.
+        /// </summary>
+        private readonly Box boxSecurity = new Box(Orientation.Vertical, 0);
+
+        /// <summary>
         /// The views to display for this <see cref="DashboardSecondaryView"/> ordered by how the document should be displayed.
         /// </summary>
         private readonly List<DashboardViewsOption> orderedDashboardViews = new()
@@ -60,7 +66,8 @@ namespace Client.Views.Dashboard
             DashboardViewsOption.ASSET,
             DashboardViewsOption.LOGS,
             DashboardViewsOption.RECORDINGS,
-            DashboardViewsOption.PERMISSIONS
+            DashboardViewsOption.PERMISSIONS,
+            DashboardViewsOption.SECURITY_DASHBOARD,
         };
 
         /// <summary>
@@ -99,6 +106,9 @@ namespace Client.Views.Dashboard
                             break;
                         case DashboardViewsOption.LOGS:
                             this.notebookViews.AppendPage(this.boxLogs, new Label(UIResources.gbLogs));
+                            break;
+                        case DashboardViewsOption.SECURITY_DASHBOARD:
+                            this.notebookViews.AppendPage(this.boxSecurity, new Label(UIResources.lblSecurityDashboard));
                             break;
                         // Options without a page here add no tab, even when the caller requests
                         // them.
@@ -210,6 +220,11 @@ namespace Client.Views.Dashboard
                 this.LoadRootOverview();
             }
 
+            if (this.dashboardViews.Contains(DashboardViewsOption.SECURITY_DASHBOARD))
+            {
+                this.LoadSecurityDashboard();
+            }
+
             // Logs need a connection; with null the log box keeps its previous content.
             if (connection is not null && this.dashboardViews.Contains(DashboardViewsOption.LOGS))
             {
@@ -294,6 +309,19 @@ namespace Client.Views.Dashboard
                 LogManager.LogSilentError(ex, true);
                 this.webView.Open("about:blank");
             }
+        }
+
+        /// <summary>
+        /// Loads the security dashboard of the current data source in a <see cref="WebView"/> of
+        /// its own: its score, a pie of each part and the advice for each weak setting.
+        /// </summary>
+        private void LoadSecurityDashboard()
+        {
+            this.boxSecurity.ClearWidgets();
+            nint view = WebView.NewWebView();
+            var securityView = new WebView(view, WebView.webview_get_view(view)) { Visible = true, Expand = true };
+            this.boxSecurity.Add(securityView);
+            securityView.LoadHtml(SecurityDashboardService.ExportToHtml(SecurityDashboardService.GetSecurityDashboardInfo()));
         }
 
         /// <summary>

@@ -49,6 +49,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     if (window.Run() == (int)ResponseType.Ok)
                     {
                         dataSource.ChangeMasterKey(window.Password);
+                        UIManager.FrmMain?.RefreshDashboard();
                     }
                 }
                 catch (Exception exception)

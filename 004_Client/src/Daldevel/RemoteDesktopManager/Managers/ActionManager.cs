@@ -2,6 +2,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
     using System;
     using System.IO;
+    using System.Linq;
     using global::Client.Windows;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Kernel;
@@ -42,7 +43,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
-        /// Opens the entry the way the mode asks, through the connector its type gives.
+        /// Opens the entry the way the mode asks, through the connector its type gives; a folder
+        /// opens its sessions. An opened session is kept until it is closed.
         /// </summary>
         internal static void ExecuteEntry(Connection connection, OpenConnectionMode mode)
         {
@@ -51,11 +53,27 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
             }
 
+            if (connection.ConnectionType == ConnectionType.Group)
+            {
+                foreach (var entry in GetFolderEntries(connection).Where(c => ConnectionDefinitionManager.IsSessionType(c)))
+                {
+                    ExecuteEntry(entry, mode);
+                }
+
+                UIManager.FrmMain.RefreshDashboard();
+                return;
+            }
+
             var descriptor = ConnectionTypeService.FindConnectorDescriptor(connection);
             var connector = descriptor?.CreateConnector(connection, mode);
-            if (connector?.Connect(connection) == null)
+            var result = connector?.Connect(connection);
+            if (result == null)
             {
                 UIManager.ShowErrorMessage(string.Format(MsgResources.UnableToOpenX, connection.Name));
+            }
+            else if (ConnectionDefinitionManager.IsSessionType(connection))
+            {
+                OpenedSessions.Add(result);
             }
         }
 

@@ -39,6 +39,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static ActionState copyPasswordState;
         private static ActionState copyDomainState;
         private static ActionState navigateUrlState;
+        private static ActionState closeSessionState;
+        private static ActionState viewOTPState;
+        private static ActionState copyOTPState;
+        private static ActionState copyUsernamePasswordState;
+        private static ActionState checkInState;
+        private static ActionState checkOutState;
+        private static readonly System.Collections.Generic.Dictionary<object, ActionState> customClipboardStates = new System.Collections.Generic.Dictionary<object, ActionState>();
 
         /// <summary>
         /// The data source is signed in to, or works from its offline cache.
@@ -87,12 +94,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static bool IsOTPCredentialConnection(ConnectionControlStates states) => false;
 
         /// <summary>
-        /// Opens the selected entry.
+        /// Opens the selected entry; a folder opens its entries.
         /// </summary>
         public static ActionState OpenState => openState ??= new ActionState
         {
-            Visible = (source, states) => states.HasConnection,
-            Enabled = (source, states) => states.HasConnection && AllowEnabledEvenOffline && states.CurrentConnectionSupported && IsActionAllowedByCheckOut(states),
+            Visible = (source, states) => states.HasConnection || states.IsGroupSelected,
+            Enabled = (source, states) => (states.HasConnection || states.IsGroupSelected) && AllowEnabledEvenOffline && states.CurrentConnectionSupported && IsActionAllowedByCheckOut(states),
             Command = source => ActionManager.ExecuteEntry(source.CurrentConnection, OpenConnectionMode.Normal),
         };
 
@@ -144,6 +151,89 @@ namespace Daldevel.RemoteDesktopManager.Managers
             Enabled = (source, states) => AllowEnabledEvenOffline && states.IsSingle,
             Command = source => TrackingManager.OpenUrl(source.CurrentConnection.WebBrowserUrlMain),
         };
+
+        /// <summary>
+        /// Closes the sessions opened from the selected entry, or from the entries of the selected
+        /// folder.
+        /// </summary>
+        public static ActionState CloseSessionState => closeSessionState ??= new ActionState
+        {
+            Visible = (source, states) => ActionManager.GetOpenedSessions(states.ConnectionWithGroup).Length > 0,
+            Command = source => ActionManager.CloseSessions(source.CurrentConnection),
+        };
+
+        /// <summary>
+        /// Shows the current one-time password of the entry, made from the key its one-time
+        /// password settings give.
+        /// </summary>
+        public static ActionState ViewOTPState => viewOTPState ??= new ActionState
+        {
+            Visible = (source, states) => states.HasConnection && OtpHelper.FindOTP(states.Connection) != null && IsActionAllowedByCheckOut(states),
+            Enabled = (source, states) => AllowEnabledEvenOffline && states.IsSingle && RepositoryManager.IsLocked == false,
+            Command = source => ActionManager.ViewOTP(source.CurrentConnection),
+        };
+
+        public static ActionState CopyOTPState => copyOTPState ??= new ActionState
+        {
+            Visible = (source, states) => states.HasConnection && OtpHelper.FindOTP(states.Connection) != null && IsActionAllowedByCheckOut(states),
+            Enabled = (source, states) => AllowEnabledEvenOffline && states.IsSingle && RepositoryManager.IsLocked == false,
+            Command = source => ClipboardManager.SetText(OtpHelper.GetOTPCode(source.CurrentConnection)),
+        };
+
+        /// <summary>
+        /// Copies the user name and the password of the entry, one line each.
+        /// </summary>
+        public static ActionState CopyUsernamePasswordState => copyUsernamePasswordState ??= new ActionState
+        {
+            Visible = (source, states) => CopyPasswordState.Visible(source, states) && !string.IsNullOrEmpty(ConnectionTypeService.GetHostUserName(states.Connection, false)),
+            Enabled = (source, states) => CopyPasswordState.Enabled(source, states),
+            Command = source => ClipboardManager.SetText(ConnectionTypeService.GetHostUserName(source.CurrentConnection) + System.Environment.NewLine + ConnectionTypeService.GetHostPassword(source.CurrentConnection)),
+        };
+
+        /// <summary>
+        /// Checks the entry in: the user's own check-out, or another user's where the data source
+        /// lets it be overridden.
+        /// </summary>
+        public static ActionState CheckInState => checkInState ??= new ActionState
+        {
+            Visible = (source, states) => SupportCheckOut(states) && (ConnectionStateManager.IsCheckedOut(states.Connection, true)
+                || (ConnectionManager.DataSource.State.IsSupportedCheckInOverride && ConnectionStateManager.IsCheckedOut(states.Connection, false))),
+            Command = source => ActionManager.CheckIn(source.CurrentConnection),
+        };
+
+        /// <summary>
+        /// Checks the entry out, unless its check-out mode (or the root's) disables it or it is
+        /// checked out already.
+        /// </summary>
+        public static ActionState CheckOutState => checkOutState ??= new ActionState
+        {
+            Visible = (source, states) => SupportCheckOut(states) && !ConnectionStateManager.IsNotSupportedCheckOut(states.Connection) && !ConnectionStateManager.IsCheckedOut(states.Connection, false),
+            Command = source => ActionManager.CheckOut(source.CurrentConnection),
+        };
+
+        /// <summary>
+        /// Copies a value of a data entry of the kind, with its audit: shown on the entries of that
+        /// kind, enabled when the entry has the value.
+        /// </summary>
+        public static ActionState GetCustomClipboardState(DataEntryConnectionTypeDescriptor descriptor, ConnectionCustomAction action)
+            => customClipboardStates.TryGetValue(action, out var state) ? state : customClipboardStates[action] = new ActionState
+            {
+                Visible = (source, states) => states.IsDataEntry && states.Connection.DataEntry.Find(descriptor.ConnectionType, descriptor.SubType) != null,
+                Enabled = (source, states) => AllowEnabledEvenOffline && IsActionAllowedByCheckOut(states) && action.IsEnabled(states.Connection),
+                Command = source => action.Execute(source.CurrentConnection),
+            };
+
+        /// <summary>
+        /// Copies the value a credential kind copies at <paramref name="index"/> (the key of an API
+        /// key entry), with its audit.
+        /// </summary>
+        public static ActionState GetCustomClipboardState(CredentialResolverConnectionTypeDescriptor descriptor, int index)
+            => customClipboardStates.TryGetValue((descriptor, index), out var state) ? state : customClipboardStates[(descriptor, index)] = new ActionState
+            {
+                Visible = (source, states) => states.HasConnection && states.Connection.ConnectionType == ConnectionType.Credential && CredentialTypeManager.Find(states.Connection) == descriptor,
+                Enabled = (source, states) => AllowEnabledEvenOffline && IsActionAllowedByCheckOut(states) && (states.CanCopyPassword || !descriptor.GetCustomClipboardIsPassword(states.Connection, index)),
+                Command = source => descriptor.ExecuteCustomClipboard(source.CurrentConnection, index),
+            };
 
         /// <summary>
         /// Adds an entry of the kind to the selected folder.

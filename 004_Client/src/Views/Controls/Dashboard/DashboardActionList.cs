@@ -4,6 +4,7 @@ namespace Client.Views.Controls.Dashboard
     using System.Linq;
     using Client.Enums;
     using Daldevel.RemoteDesktopManager.Business;
+    using Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Properties;
     using Gtk;
@@ -32,10 +33,38 @@ namespace Client.Views.Controls.Dashboard
                     continue;
                 }
 
-                var item = new DashboardActionItem { Title = state.Title, Image = ImageResources.GetSvgLargeImage(state.SvgName, ImagePaletteType.Color), ActionState = state.State };
-                this.items.Add(item);
-                this.Add(item);
+                this.AddItem(state.State, state.Title, state.SvgName);
             }
+        }
+
+        /// <summary>
+        /// Adds a button for each value a data entry kind or a credential kind copies, shown on the
+        /// entries of that kind.
+        /// </summary>
+        public void AddCustomClipboardActions()
+        {
+            foreach (var descriptor in DataEntryConnectionTypeService.Descriptors)
+            {
+                foreach (var action in descriptor.ClipboardCustomActions)
+                {
+                    this.AddItem(ActionStateManager.GetCustomClipboardState(descriptor, action), action.Text, action.SvgName);
+                }
+            }
+
+            foreach (var descriptor in CredentialTypeManager.Descriptors)
+            {
+                for (var index = 0; descriptor.GetCustomClipboardText(null, index) is { } text; index++)
+                {
+                    this.AddItem(ActionStateManager.GetCustomClipboardState(descriptor, index), text, descriptor.GetCustomClipboardSvgName(null, index));
+                }
+            }
+        }
+
+        private void AddItem(ActionState state, string title, string svgName)
+        {
+            var item = new DashboardActionItem { Title = title, Image = ImageResources.GetSvgLargeImage(svgName, ImagePaletteType.Color), ActionState = state };
+            this.items.Add(item);
+            this.Add(item);
         }
 
         /// <summary>
@@ -72,6 +101,12 @@ namespace Client.Views.Controls.Dashboard
                 DashboardActionType.COPY_USERNAME => (ActionStateManager.CopyUsernameState, UIResources.lblCopyUserName, SvgNames.Root),
                 DashboardActionType.COPY_PASSWORD => (ActionStateManager.CopyPasswordState, UIResources.lblCopyPassword, SvgNames.Root),
                 DashboardActionType.COPY_DOMAIN => (ActionStateManager.CopyDomainState, UIResources.lblCopyDomain, SvgNames.Root),
+                DashboardActionType.CLOSE_SESSION => (ActionStateManager.CloseSessionState, UIResources.lblCloseSession, SvgNames.Root),
+                DashboardActionType.VIEW_OTP => (ActionStateManager.ViewOTPState, UIResources.lblViewOTP, SvgNames.Root),
+                DashboardActionType.COPY_OTP => (ActionStateManager.CopyOTPState, UIResources.lblCopyOTP, SvgNames.Root),
+                DashboardActionType.COPY_USERNAME_PASSWORD => (ActionStateManager.CopyUsernamePasswordState, UIResources.lblCopyUserNameAndPassword, SvgNames.Root),
+                DashboardActionType.CHECK_IN => (ActionStateManager.CheckInState, UIResources.lblCheckIn, SvgNames.CheckIn),
+                DashboardActionType.CHECK_OUT => (ActionStateManager.CheckOutState, UIResources.gbCheckOut, SvgNames.CheckOut),
                 _ => (null, null, null),
             };
         }

@@ -19,15 +19,16 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         /// The checks of the settings of the current data source.
         /// </summary>
         public static SecurityDashboardInfoEntity GetSecurityDashboardInfo()
-            => GetSecurityDashboardInfo(DataSourceService.DataSource);
+            => GetSecurityDashboardInfo(DataSourceService.DataSource, DataSourceService.DataSourceSettings);
 
         /// <summary>
         /// The checks of the settings the data source has, as its kind tells: its data source
-        /// settings, its master key, its offline mode, the address of its server.
+        /// settings (<paramref name="settings"/>), its master key, its offline mode, the address of
+        /// its server.
         /// </summary>
-        public static SecurityDashboardInfoEntity GetSecurityDashboardInfo(BaseConnectionDataSource dataSource)
+        public static SecurityDashboardInfoEntity GetSecurityDashboardInfo(BaseConnectionDataSource dataSource, DataSourceSettings settings)
         {
-            var info = dataSource?.IsDataSourceSettingsSupported == true ? GetSecurityDashboardInfo(dataSource.GetDataSourceSettings()) : new SecurityDashboardInfoEntity();
+            var info = dataSource?.IsDataSourceSettingsSupported == true ? GetSecurityDashboardInfo(settings) : new SecurityDashboardInfoEntity();
             if (dataSource?.SupportMasterKey == true)
             {
                 info.AddWeakness(new SecurityWeaknessMasterkeyConfigured((dataSource as SQLiteConnectionDataSource)?.HasMasterKey == true));

@@ -192,6 +192,38 @@ namespace Client.Tests
             Assert.False(stranger.IsLogged);
         }
 
+        [Fact]
+        public void TheEntryDashboardChecksTheEntryOutAndIn()
+        {
+            var dataSource = this.Open(NewHub(), "omar@hub.test");
+            var entry = new Connection { Name = "Switch", ConnectionType = ConnectionType.WebBrowser };
+            dataSource.SaveConnection(entry);
+
+            string[] ClickAndList(string title) => this.program.Run(() =>
+            {
+                var list = Ui.Field<Client.Views.Controls.Dashboard.DashboardActionList>(Ui.Field<Client.Views.Dashboard.BaseDashboardView>(UIManager.FrmMain, "dashboard"), "actionList");
+                var items = list.Children.OfType<Client.Views.Controls.Dashboard.DashboardActionItem>().Where(item => item.Visible);
+                Ui.Field<Gtk.Button>(items.Single(item => Ui.Field<Gtk.Label>(item, "lblTitle").Text == title), "button").Click();
+                return list.Children.OfType<Client.Views.Controls.Dashboard.DashboardActionItem>().Where(item => item.Visible).Select(item => Ui.Field<Gtk.Label>(item, "lblTitle").Text).ToArray();
+            });
+
+            this.program.Run(() =>
+            {
+                UIManager.FrmMain.RefreshView(true);
+                UIManager.FrmMain.SelectConnection(entry.ID);
+            });
+            var shown = ClickAndList("Check out");
+            Assert.Equal("omar", dataSource.State.GetCheckOut(entry.ID.ToString()).CreationUsername);
+            // Checked out by the signed-in user, the entry is still the user's to use.
+            Assert.Contains("View password", shown);
+            Assert.Contains("Check in", shown);
+            Assert.DoesNotContain("Check out", shown);
+
+            shown = ClickAndList("Check in");
+            Assert.Null(dataSource.State.GetCheckOut(entry.ID.ToString()));
+            Assert.Contains("Check out", shown);
+        }
+
         private static string NewHub() => "https://hub-" + Guid.NewGuid().ToString("N") + ".test/";
 
         /// <summary>

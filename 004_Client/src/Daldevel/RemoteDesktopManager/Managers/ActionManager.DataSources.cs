@@ -127,6 +127,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 if (window.Run() == (int)ResponseType.Ok)
                 {
                     ConnectionManager.RefreshDataSourceSettings();
+                    UIManager.FrmMain.RefreshDashboard();
                 }
 
                 window.Destroy();

@@ -8,8 +8,8 @@ namespace Client.Views.Dashboard
     using Client.Helpers;
     using Daldevel.RemoteDesktopManager;
     using Daldevel.RemoteDesktopManager.Business;
-    using Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Forms;
+    using Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Managers;
     using Daldevel.RemoteDesktopManager.Properties;
     using Gtk;

@@ -173,10 +173,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
             Command = source => ActionManager.ViewOTP(source.CurrentConnection),
         };
 
+        /// <summary>
+        /// Copies the current one-time password of the entry.
+        /// </summary>
         public static ActionState CopyOTPState => copyOTPState ??= new ActionState
         {
-            Visible = (source, states) => states.HasConnection && OtpHelper.FindOTP(states.Connection) != null && IsActionAllowedByCheckOut(states),
-            Enabled = (source, states) => AllowEnabledEvenOffline && states.IsSingle && RepositoryManager.IsLocked == false,
+            Visible = (source, states) => ViewOTPState.Visible(source, states),
+            Enabled = (source, states) => ViewOTPState.Enabled(source, states),
             Command = source => ClipboardManager.SetText(OtpHelper.GetOTPCode(source.CurrentConnection)),
         };
 

@@ -52,6 +52,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     if (window.Run() == (int)ResponseType.Ok)
                     {
                         dataSource.ChangeMasterKey(window.Password);
+                        UIManager.FrmMain?.RefreshDashboard();
                     }
                 }
                 catch (Exception exception)
@@ -129,6 +130,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 if (window.Run() == (int)ResponseType.Ok)
                 {
                     ConnectionManager.RefreshDataSourceSettings();
+                    UIManager.FrmMain.RefreshDashboard();
                 }
 
                 window.Destroy();

@@ -2,6 +2,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 {
     using System;
     using System.IO;
+    using System.Linq;
     using global::Client.Windows;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Kernel;
@@ -43,12 +44,24 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         /// <summary>
         /// Opens the entry the way the mode asks, through the connector its type gives, after the
-        /// VPN of the entry, if any.
+        /// VPN of the entry, if any; a folder opens its sessions. An opened session is kept until
+        /// it is closed.
         /// </summary>
         internal static void ExecuteEntry(Connection connection, OpenConnectionMode mode)
         {
             if (connection == null || !OpenVPN(connection))
             {
+                return;
+            }
+
+            if (connection.ConnectionType == ConnectionType.Group)
+            {
+                foreach (var entry in GetFolderEntries(connection).Where(c => ConnectionDefinitionManager.IsSessionType(c)))
+                {
+                    ExecuteEntry(entry, mode);
+                }
+
+                UIManager.FrmMain.RefreshDashboard();
                 return;
             }
 
@@ -58,6 +71,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
             if (result == null)
             {
                 UIManager.ShowErrorMessage(string.Format(MsgResources.UnableToOpenX, connection.Name));
+            }
+            else if (ConnectionDefinitionManager.IsSessionType(connection))
+            {
+                OpenedSessions.Add(result);
             }
 
             CloseVPNWhenEnded(connection, result);

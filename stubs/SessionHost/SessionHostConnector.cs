@@ -1,4 +1,4 @@
-// Stand-in for the session programs (RDP, SSH, VNC, browsers, document viewers...): it records the opening and starts nothing.
+// Stand-in for the session programs (RDP, SSH, VNC, browsers, document viewers...): it records the opening (with the private key it is handed) and starts nothing.
 using Daldevel.RemoteDesktopManager.Business.Connectors.Results;
 using Daldevel.RemoteDesktopManager.Managers;
 
@@ -18,7 +18,10 @@ namespace Daldevel.RemoteDesktopManager.Business.Connectors
 
         public override ConnectionResult Connect(Connection connection)
         {
-            LogManager.LogDebug($"Opening {connection.Name} ({this.Descriptor?.Name}) {(this.Embedded ? "embedded" : "external")}");
+            // The session program is handed the private key the entry signs in with, if any.
+            var key = Kernel.ConnectionTypeService.GetPrivateKey(connection, false);
+            var keyText = key == null ? string.Empty : $" with private key {key.PrivateKeyType} {(key.PrivateKeyType == PrivateKeyType.File ? connection.Terminal.PrivateKeyFileName : $"of {key.PrivateKeyData?.Length} characters")}";
+            LogManager.LogDebug($"Opening {connection.Name} ({this.Descriptor?.Name}) {(this.Embedded ? "embedded" : "external")}{keyText}");
             return new ConnectionResult
             {
                 Connection = connection,

@@ -50,11 +50,11 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public bool IsDocument => this.CurrentConnection?.ConnectionType == ConnectionType.Document;
 
-        /// <summary>
-        /// Session tools and play lists are not entries of the tree in this program.
-        /// </summary>
-        public bool IsSessionScriptTools => false;
+        public bool IsSessionScriptTools => this.CurrentConnection?.ConnectionType == ConnectionType.SessionTool;
 
+        /// <summary>
+        /// Play lists are not entries of the tree in this program.
+        /// </summary>
         public bool IsPlayList => false;
 
         /// <summary>

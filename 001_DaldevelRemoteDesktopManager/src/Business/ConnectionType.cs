@@ -82,5 +82,6 @@ namespace Daldevel.RemoteDesktopManager.Business
         AddOn,
         Contact,
         Sync,
+        SessionTool,
     }
 }

@@ -17,7 +17,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             ConnectionType.Credential, ConnectionType.DataEntry, ConnectionType.Document, ConnectionType.Group, ConnectionType.Root,
             ConnectionType.Contact, ConnectionType.EntryTemplate, ConnectionType.PrivateKey, ConnectionType.Shortcut, ConnectionType.Sync,
-            ConnectionType.AddOn,
+            ConnectionType.AddOn, ConnectionType.SessionTool,
         };
 
         internal static bool IsContactType(Connection connection, bool includeTemplates = true) => IsOfType(connection, includeTemplates, ConnectionType.Contact);
@@ -41,6 +41,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         internal static bool IsSessionType(Connection connection, bool includeTemplates = true)
             => IsCounted(connection, includeTemplates) && !NonSessionTypes.Contains(connection.ConnectionType) && Kernel.ConnectionTypeService.Find(connection) != null;
+
+        internal static bool IsSessionToolType(Connection connection, bool includeTemplates = true) => IsOfType(connection, includeTemplates, ConnectionType.SessionTool);
 
         internal static bool IsSyncType(Connection connection, bool includeTemplates = true) => IsOfType(connection, includeTemplates, ConnectionType.Sync);
 

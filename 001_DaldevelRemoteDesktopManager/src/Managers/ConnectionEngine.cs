@@ -26,7 +26,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         /// <summary>
         /// How many entries of each family the engine holds, templates left out. The program has
-        /// no certificate, session tool or sub-connection entries, so those counts stay at zero.
+        /// no certificate or sub-connection entries, so those counts stay at zero.
         /// </summary>
         public ConnectionEngineStats Stats
         {
@@ -44,6 +44,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                     DocumentCount = list.Count(c => ConnectionDefinitionManager.IsDocumentType(c, false)),
                     CredentialCount = list.Count(c => ConnectionDefinitionManager.IsCredentialType(c, false)),
                     ContactCount = list.Count(c => ConnectionDefinitionManager.IsContactType(c, false)),
+                    SessionScriptToolCount = list.Count(c => ConnectionDefinitionManager.IsSessionToolType(c, false)),
                 };
             }
         }

@@ -38,7 +38,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
             else
             {
-                privateKeyConnection = EngineCurrencyManager.DataSourceEngine.FindConnection(privateKeyConnectionID);
+                // The name was found in the user's vault, so the entry is taken from there.
+                privateKeyConnection = EngineCurrencyManager.PrivateVaultEngine?.FindConnection(privateKeyConnectionID);
             }
 
             return privateKeyConnection;
@@ -99,8 +100,13 @@ namespace Daldevel.RemoteDesktopManager.Managers
             else
             {
                 // The referenced entry is copied before overrides are applied, so the stored entry
-                // stays unchanged; a chain that loops back on itself would recurse without end.
-                var privateKeyConnection = EngineCurrencyManager.DataSourceEngine.FindConnection(connection.PrivateKeyConnectionID).Copy();
+                // stays unchanged; a chain that loops back on itself would recurse without end. A
+                // deleted key entry gives no key.
+                var privateKeyConnection = EngineCurrencyManager.DataSourceEngine.FindConnection(connection.PrivateKeyConnectionID)?.Copy();
+                if (privateKeyConnection == null)
+                {
+                    return null;
+                }
 
                 ConnectionOverrideManager.ApplyOverride(privateKeyConnection, OverrideMode.Copy, true);
 

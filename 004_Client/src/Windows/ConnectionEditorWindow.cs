@@ -124,7 +124,7 @@ namespace Client.Windows
         /// </summary>
         public static IConnectionTypeDescriptor[] GetNewEntryDescriptors()
         {
-            var families = new[] { ConnectionType.DataEntry, ConnectionType.Document, ConnectionType.Credential, ConnectionType.Root, ConnectionType.EntryTemplate };
+            var families = new[] { ConnectionType.DataEntry, ConnectionType.Document, ConnectionType.Credential, ConnectionType.Root, ConnectionType.EntryTemplate, ConnectionType.SessionTool };
             return ConnectionTypeService.AvailableDescriptors.Where(d => !families.Contains(d.ConnectionType)).Cast<IConnectionTypeDescriptor>()
                 .Concat(DataEntryConnectionTypeService.Descriptors)
                 .Concat(DocumentTypeService.Descriptors)
@@ -134,7 +134,7 @@ namespace Client.Windows
 
         /// <summary>
         /// The descriptors the entry is of: its type, then the kinds it is of within its family
-        /// (document, credential or data entry kinds).
+        /// (document, credential, data entry or session tool kinds; a tool's kind is its SubMode).
         /// </summary>
         public static BaseConnectionTypeDescriptor[] FindDescriptors(Connection connection)
         {
@@ -149,6 +149,9 @@ namespace Client.Windows
                     break;
                 case ConnectionType.DataEntry:
                     descriptors.AddRange(connection.DataEntry.ConnectionTypeInfos.Select(info => DataEntryConnectionTypeService.Find(info.DataEntryConnectionType, info.SubConnectionType)));
+                    break;
+                case ConnectionType.SessionTool:
+                    descriptors.Add(SessionToolTypeManager.Descriptors.FirstOrDefault(d => d.IsOfType((SessionToolConnectionType)connection.SubMode, connection.ConnectionSubType)));
                     break;
             }
 
@@ -175,6 +178,11 @@ namespace Client.Windows
                     connection.ConnectionType = ConnectionType.Credential;
                     connection.Credentials.CredentialType = (CredentialResolverConnectionType)credential.TypeValue;
                     connection.Credentials.ConnectionSubType = credential.SubType;
+                    break;
+                case SessionToolConnectionTypeDescriptor tool:
+                    connection.ConnectionType = ConnectionType.SessionTool;
+                    connection.SubMode = (int)tool.ConnectionType;
+                    connection.ConnectionSubType = tool.SubType;
                     break;
                 case ConnectionTypeDescriptor type:
                     connection.ConnectionType = type.ConnectionType;
@@ -240,6 +248,13 @@ namespace Client.Windows
                     this.AddPage((Widget)Activator.CreateInstance(pageType, this.connection), TypePageName + index++, descriptor.Name);
                     hasTypePage = true;
                 }
+            }
+
+            // A private-key entry edits its key there, as the page of its type.
+            if (PrivateKeyManager.SupportPrivateKey(this.connection))
+            {
+                this.AddPage(new ConnectionPrivateKeySettingsView(this.connection), "privateKey", UIResources.lblPrivateKey);
+                hasTypePage |= this.connection.ConnectionType == ConnectionType.PrivateKey;
             }
 
             var isRoot = this.connection.ConnectionType == ConnectionType.Root;

@@ -220,6 +220,8 @@ namespace Client.Windows
                 this.CreateMenuItem("lblChangeMasterKey", ActionStateManager.ChangeMasterKeyState),
                 this.CreateMenuItem("lblChangePassword", ActionStateManager.ChangePasswordState),
                 myAccountSettingsItem,
+                this.CreateMenuItem("lblImport", ActionStateManager.ImportState),
+                this.CreateMenuItem("lblExport", ActionStateManager.ExportState),
                 new SeparatorMenuItem(),
                 this.CreateMenuItem("lblExit", ActionStateManager.ExitState),
             });
@@ -236,6 +238,7 @@ namespace Client.Windows
                 this.CreateMenuItem("lblCopyPassword", ActionStateManager.CopyPasswordState),
                 this.CreateMenuItem("lblCopyDomain", ActionStateManager.CopyDomainState),
                 this.CreateMenuItem("lblNavigateUrl", ActionStateManager.NavigateUrlState),
+                this.CreateMenuItem("lblRunSessionTool", ActionStateManager.RunSessionToolState),
             });
             this.AppendMenu("mnuAdd", new Widget[]
             {

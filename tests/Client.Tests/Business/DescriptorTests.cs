@@ -27,7 +27,7 @@ namespace Client.Tests.Business
             Assert.Contains(typeof(CyberArkDashboardConnectionTypeDescriptor), types);
             Assert.Contains(typeof(NativePortForwardConnectionTypeDescriptor), types);
             var connectorClasses = typeof(ConnectionConnectorDescriptor).Assembly.GetTypes().Where(t => typeof(ConnectionConnectorDescriptor).IsAssignableFrom(t)).ToArray();
-            Assert.Equal(55, connectorClasses.Length);
+            Assert.Equal(56, connectorClasses.Length);
             Assert.Equal(connectorClasses.OrderBy(t => t.Name), ConnectionTypeService.ConnectorDescriptors.Select(c => c.GetType()).Distinct().OrderBy(t => t.Name));
             var web = ConnectionTypeService.FindConnectorDescriptor(new Connection { ConnectionType = ConnectionType.WebBrowser });
             Assert.IsType<WebBrowserConnectionConnectorDescriptor>(web);
@@ -39,7 +39,7 @@ namespace Client.Tests.Business
             Assert.Equal(DataEntryCategory.Company, bank.Category);
             Assert.Equal(20, DocumentTypeService.Descriptors.Length);
             Assert.Equal(3, ContactTypeService.Descriptors.Length);
-            Assert.Equal(8, SessionToolTypeManager.Descriptors.Length);
+            Assert.Equal(10, SessionToolTypeManager.Descriptors.Length);
             Assert.IsType<ApiKeyCredentialResolverConnectionTypeDescriptor>(CredentialTypeManager.Find(CredentialResolverConnectionType.ApiKey, null));
             Assert.Contains(TwoFactorService.Descriptors, d => d is AzureMFATwoFactorDescriptor);
         }
@@ -61,6 +61,8 @@ namespace Client.Tests.Business
         [InlineData(ConnectionType.AppleRemoteDesktop, OpenConnectionMode.ExternalApplication, true, "external")]
         [InlineData(ConnectionType.Citrix, OpenConnectionMode.Embedded, true, "external")]
         [InlineData(ConnectionType.Ftp, OpenConnectionMode.Display, false, null)]
+        [InlineData(ConnectionType.RDPConfigured, OpenConnectionMode.Normal, true, "embedded")]
+        [InlineData(ConnectionType.RDPConfigured, OpenConnectionMode.External, true, "external")]
         public void TheConnectorFollowsTheOpenMode(ConnectionType type, OpenConnectionMode mode, bool openEmbedded, string expected)
         {
             var connection = new Connection { ConnectionType = type, OpenEmbedded = openEmbedded, SubMode = (int)FtpProtocolMode.FTPS };

@@ -34,10 +34,13 @@ namespace Client.Views.Connections
         [Builder.Object] private readonly ComboBox cbUsernameFormat;
         [Builder.Object] private readonly Label lblDefaultAction;
         [Builder.Object] private readonly ComboBox cbDefaultAction;
+        [Builder.Object] private readonly Label lblDisplayMode;
+        [Builder.Object] private readonly ComboBoxText cbDisplayMode;
 
         private readonly Connection connection;
         private bool isCredentialEntry;
         private bool isDataEntry;
+        private bool isDisplayModeChoice;
         private bool isGroupEntry;
         private bool isPlaylistEntry;
         private bool isSessionEntry;
@@ -68,6 +71,10 @@ namespace Client.Views.Connections
             // Sync and playlist entries are excluded even when they also count as a session or VPN
             // type.
             isSessionOrVpn = (isSessionEntry || isVPNEntry) && !isSyncEntry && !isPlaylistEntry;
+
+            // The entry chooses how it opens only when its type can open both ways.
+            var descriptor = ConnectionTypeManager.Find(this.connection);
+            isDisplayModeChoice = descriptor != null && descriptor.SupportEmbedded && descriptor.SupportExternal;
 
             // Loading must run before SetControlStates, and both run once, so the flags are not
             // refreshed if the entry's type changes later.
@@ -125,6 +132,11 @@ namespace Client.Views.Connections
                 connection.UserNameFormat = (ConnectionUserNameFormat)cbUsernameFormat.Model.GetValue(webDataEntryFormatIter, COMBOBOX_COLUMN_VALUE);
             }
 
+            if (isDisplayModeChoice)
+            {
+                connection.OpenEmbedded = cbDisplayMode.Active == 0;
+            }
+
             return true;
         }
 
@@ -135,6 +147,9 @@ namespace Client.Views.Connections
             txtSessionID.Text = connection.ID.ToString();
             // Built from the data source, repository and entry IDs, so the copied line points at
             // this exact entry.
+            cbDisplayMode.AppendText(Daldevel.RemoteDesktopManager.Properties.UIResources.lblOpenEmbedded);
+            cbDisplayMode.AppendText(Daldevel.RemoteDesktopManager.Properties.UIResources.lblOpenExternal);
+            cbDisplayMode.Active = connection.OpenEmbedded ? 0 : 1;
             txtCommandLine.Text = $"remotedesktopmanager /DataSource:{ConnectionManager.DataSource.ID} /Repository:{connection.RepositoryID} /Session:{connection.ID}"; 
 
             // The default row is labelled with the global option it falls back to, e.g. "Default
@@ -201,6 +216,7 @@ namespace Client.Views.Connections
             lblAllowMultipleConnection.Visible = cbAllowMultipleConnection.Visible = isSessionOrVpn;
             lblUsernameFormat.Visible = cbUsernameFormat.Visible = isSessionOrVpn || isCredentialEntry || isWebDataEntry;
             lblDefaultAction.Visible = cbDefaultAction.Visible = isGroupEntry || isCredentialEntry || isDataEntry;
+            lblDisplayMode.Visible = cbDisplayMode.Visible = isDisplayModeChoice;
         }
 
         private void OnCommandLine(object sender, EventArgs args)

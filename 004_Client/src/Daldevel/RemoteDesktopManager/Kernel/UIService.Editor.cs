@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
     using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
     /// <summary>
-    /// The prompts of the entry editor and of templates.
+    /// The prompts of the entry editor, of templates and of session tools.
     /// </summary>
     public static partial class UIService
     {
@@ -31,6 +31,31 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.ContentArea.PackStart(combo, true, true, 0);
                 dialog.ShowAll();
                 var selected = (ResponseType)dialog.Run() == ResponseType.Ok && combo.Active >= 0 ? templates[combo.Active] : null;
+                dialog.Destroy();
+                return selected;
+            });
+        }
+
+        /// <summary>
+        /// Lets the user pick one of the session tools; null when the user cancels. The first is
+        /// preselected.
+        /// </summary>
+        public static Connection SelectSessionTool(Connection[] tools)
+        {
+            return ThreadManager.InvokeAndReturn(() =>
+            {
+                using var dialog = new Dialog(BusinessResources.ConnectionType_SessionTool, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+                dialog.DefaultResponse = ResponseType.Ok;
+                var combo = new ComboBoxText { BorderWidth = 12 };
+                foreach (var tool in tools)
+                {
+                    combo.AppendText(tool.NameFull);
+                }
+
+                combo.Active = 0;
+                dialog.ContentArea.PackStart(combo, true, true, 0);
+                dialog.ShowAll();
+                var selected = (ResponseType)dialog.Run() == ResponseType.Ok && combo.Active >= 0 ? tools[combo.Active] : null;
                 dialog.Destroy();
                 return selected;
             });

@@ -42,13 +42,29 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
-        /// Opens the entry the way the mode asks, through the connector its type gives.
+        /// Opens the entry the way the mode asks, through the connector its type gives; a session
+        /// tool runs.
         /// </summary>
         internal static void ExecuteEntry(Connection connection, OpenConnectionMode mode)
         {
             if (connection == null)
             {
                 return;
+            }
+
+            // A session tool opened on its own runs without a session.
+            if (connection.ConnectionType == ConnectionType.SessionTool)
+            {
+                ExecuteSessionTool(connection, null);
+                return;
+            }
+
+            // An entry that signs in with a private key is opened with the key it points to.
+            if (PrivateKeyManager.SupportPrivateKey(connection))
+            {
+                connection = connection.Copy();
+                ConnectionTypeManager.GetPrivateKey(connection, true);
+                PrivateKeyManager.ApplyPrivateKey(connection);
             }
 
             var descriptor = ConnectionTypeService.FindConnectorDescriptor(connection);

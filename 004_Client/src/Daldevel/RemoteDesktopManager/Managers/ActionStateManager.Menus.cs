@@ -1,5 +1,6 @@
 namespace Daldevel.RemoteDesktopManager.Managers
 {
+    using System.Linq;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Kernel;
 
@@ -39,6 +40,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static ActionState copyPasswordState;
         private static ActionState copyDomainState;
         private static ActionState navigateUrlState;
+        private static ActionState exportState;
+        private static ActionState importState;
+        private static ActionState runSessionToolState;
 
         /// <summary>
         /// The data source is signed in to, or works from its offline cache.
@@ -143,6 +147,35 @@ namespace Daldevel.RemoteDesktopManager.Managers
             Visible = (source, states) => !string.IsNullOrEmpty(states.Connection?.WebBrowserUrlMain),
             Enabled = (source, states) => AllowEnabledEvenOffline && states.IsSingle,
             Command = source => TrackingManager.OpenUrl(source.CurrentConnection.WebBrowserUrlMain),
+        };
+
+        /// <summary>
+        /// Exports the selected entries, or all of them, to an .rdm file.
+        /// </summary>
+        public static ActionState ExportState => exportState ??= new ActionState
+        {
+            Enabled = (source, states) => AllowEnabledEvenOffline && ConnectionManager.DataSource != null,
+            Command = source => ActionManager.ExportEntries(source),
+        };
+
+        /// <summary>
+        /// Adds to the data source the entries of an .rdm or .rdp file the user keeps.
+        /// </summary>
+        public static ActionState ImportState => importState ??= new ActionState
+        {
+            Enabled = (source, states) => AllowEnabled && !OfflineManager.IsOffline && ConnectionManager.DataSource != null,
+            Command = source => ActionManager.ImportEntries(),
+        };
+
+        /// <summary>
+        /// Runs a session tool of the data source on the selected entry.
+        /// </summary>
+        public static ActionState RunSessionToolState => runSessionToolState ??= new ActionState
+        {
+            Visible = (source, states) => states.HasConnection && !states.IsSessionScriptTools,
+            Enabled = (source, states) => AllowEnabledEvenOffline && states.CurrentConnectionSupported && IsActionAllowedByCheckOut(states)
+                                          && ConnectionManager.DataSource.Engine.Connections.Any(c => ConnectionDefinitionManager.IsSessionToolType(c, false)),
+            Command = source => ActionManager.RunSessionTool(source.CurrentConnection),
         };
 
         /// <summary>

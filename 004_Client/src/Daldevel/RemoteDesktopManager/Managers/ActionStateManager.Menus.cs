@@ -168,11 +168,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
         };
 
         /// <summary>
-        /// Runs a session tool of the data source on the selected entry.
+        /// Runs a session tool of the data source on the selected session entry.
         /// </summary>
         public static ActionState RunSessionToolState => runSessionToolState ??= new ActionState
         {
-            Visible = (source, states) => states.HasConnection && !states.IsSessionScriptTools,
+            Visible = (source, states) => ConnectionDefinitionManager.IsSessionType(states.Connection),
             Enabled = (source, states) => AllowEnabledEvenOffline && states.CurrentConnectionSupported && IsActionAllowedByCheckOut(states)
                                           && ConnectionManager.DataSource.Engine.Connections.Any(c => ConnectionDefinitionManager.IsSessionToolType(c, false)),
             Command = source => ActionManager.RunSessionTool(source.CurrentConnection),

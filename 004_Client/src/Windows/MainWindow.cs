@@ -244,6 +244,8 @@ namespace Client.Windows
                 this.CreateMenuItem("lblVaults", ActionStateManager.ChangeRepositoryState),
                 myAccountSettingsItem,
                 this.CreateMenuItem("gbPreferences", ActionStateManager.PreferencesState),
+                this.CreateMenuItem("lblImport", ActionStateManager.ImportState),
+                this.CreateMenuItem("lblExport", ActionStateManager.ExportState),
                 new SeparatorMenuItem(),
                 this.CreateMenuItem("lblExit", ActionStateManager.ExitState),
             });
@@ -260,6 +262,7 @@ namespace Client.Windows
                 this.CreateMenuItem("lblCopyPassword", ActionStateManager.CopyPasswordState),
                 this.CreateMenuItem("lblCopyDomain", ActionStateManager.CopyDomainState),
                 this.CreateMenuItem("lblNavigateUrl", ActionStateManager.NavigateUrlState),
+                this.CreateMenuItem("lblRunSessionTool", ActionStateManager.RunSessionToolState),
             });
             this.AppendMenu("mnuAdd", new Widget[]
             {

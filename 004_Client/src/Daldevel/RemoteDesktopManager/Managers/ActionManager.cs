@@ -44,8 +44,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         /// <summary>
         /// Opens the entry the way the mode asks, through the connector its type gives, after the
-        /// VPN of the entry, if any; a folder opens its sessions. An opened session is kept until
-        /// it is closed.
+        /// VPN of the entry, if any; a folder opens its sessions and a session tool runs. An opened
+        /// session is kept until it is closed.
         /// </summary>
         internal static void ExecuteEntry(Connection connection, OpenConnectionMode mode)
         {
@@ -63,6 +63,21 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 UIManager.FrmMain.RefreshDashboard();
                 return;
+            }
+
+            // A session tool opened on its own runs without a session.
+            if (connection.ConnectionType == ConnectionType.SessionTool)
+            {
+                ExecuteSessionTool(connection, null);
+                return;
+            }
+
+            // An entry that signs in with a private key is opened with the key it points to.
+            if (PrivateKeyManager.SupportPrivateKey(connection))
+            {
+                connection = connection.Copy();
+                ConnectionTypeManager.GetPrivateKey(connection, true);
+                PrivateKeyManager.ApplyPrivateKey(connection);
             }
 
             var descriptor = ConnectionTypeService.FindConnectorDescriptor(connection);

@@ -1,5 +1,6 @@
 namespace Daldevel.RemoteDesktopManager.Managers
 {
+    using System.Linq;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Kernel;
 
@@ -48,6 +49,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static ActionState checkInState;
         private static ActionState checkOutState;
         private static readonly System.Collections.Generic.Dictionary<object, ActionState> customClipboardStates = new System.Collections.Generic.Dictionary<object, ActionState>();
+        private static ActionState exportState;
+        private static ActionState importState;
+        private static ActionState runSessionToolState;
 
         /// <summary>
         /// The data source is signed in to, or works from its offline cache.
@@ -258,6 +262,35 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 Enabled = (source, states) => AllowEnabledEvenOffline && IsActionAllowedByCheckOut(states) && (states.CanCopyPassword || !descriptor.GetCustomClipboardIsPassword(states.Connection, index)),
                 Command = source => descriptor.ExecuteCustomClipboard(source.CurrentConnection, index),
             };
+
+        /// <summary>
+        /// Exports the selected entries, or all of them, to an .rdm file.
+        /// </summary>
+        public static ActionState ExportState => exportState ??= new ActionState
+        {
+            Enabled = (source, states) => AllowEnabledEvenOffline && ConnectionManager.DataSource != null,
+            Command = source => ActionManager.ExportEntries(source),
+        };
+
+        /// <summary>
+        /// Adds to the data source the entries of an .rdm or .rdp file the user keeps.
+        /// </summary>
+        public static ActionState ImportState => importState ??= new ActionState
+        {
+            Enabled = (source, states) => AllowEnabled && !OfflineManager.IsOffline && ConnectionManager.DataSource != null,
+            Command = source => ActionManager.ImportEntries(),
+        };
+
+        /// <summary>
+        /// Runs a session tool of the data source on the selected session entry.
+        /// </summary>
+        public static ActionState RunSessionToolState => runSessionToolState ??= new ActionState
+        {
+            Visible = (source, states) => ConnectionDefinitionManager.IsSessionType(states.Connection),
+            Enabled = (source, states) => AllowEnabledEvenOffline && states.CurrentConnectionSupported && IsActionAllowedByCheckOut(states)
+                                          && ConnectionManager.DataSource.Engine.Connections.Any(c => ConnectionDefinitionManager.IsSessionToolType(c, false)),
+            Command = source => ActionManager.RunSessionTool(source.CurrentConnection),
+        };
 
         /// <summary>
         /// Adds an entry of the kind to the selected folder.

@@ -56,6 +56,7 @@ namespace Client.Tests
                 Ui.WhenShown<ConnectionEditorWindow>(editor =>
                 {
                     Assert.Contains(Radios(editor), r => r.Label == "PDF");
+                    Assert.Contains(Radios(editor), r => r.Label == Daldevel.RemoteDesktopManager.Properties.BusinessResources.SessionToolConnectionType_AppleScript);
                     Radio(editor, "Web browser").Active = true;
                     editor.GetPreferredHeight(out minimum, out _);
                     Ui.Field<Gtk.Entry>(editor, "txtName").Text = "Intranet";

@@ -120,27 +120,28 @@ namespace Client.Windows
 
         /// <summary>
         /// The types a new entry can be given: those of its kind (the session types and folders,
-        /// or the kinds of data entry, document or credential), or every one of them for an entry
-        /// of no known type yet.
+        /// or the kinds of data entry, document, credential or session tool), or every one of them
+        /// for an entry of no known type yet.
         /// </summary>
         public static IConnectionTypeDescriptor[] GetNewEntryDescriptors(Connection connection)
         {
-            var families = new[] { ConnectionType.DataEntry, ConnectionType.Document, ConnectionType.Credential, ConnectionType.Root, ConnectionType.EntryTemplate };
+            var families = new[] { ConnectionType.DataEntry, ConnectionType.Document, ConnectionType.Credential, ConnectionType.Root, ConnectionType.EntryTemplate, ConnectionType.SessionTool };
             var sessions = ConnectionTypeService.AvailableDescriptors.Where(d => !families.Contains(d.ConnectionType)).Cast<IConnectionTypeDescriptor>();
             return (ConnectionTypeService.Find(connection) == null
-                ? sessions.Concat(DataEntryConnectionTypeService.Descriptors).Concat(DocumentTypeService.Descriptors).Concat(CredentialTypeManager.Descriptors)
+                ? sessions.Concat(DataEntryConnectionTypeService.Descriptors).Concat(DocumentTypeService.Descriptors).Concat(CredentialTypeManager.Descriptors).Concat(SessionToolTypeManager.Descriptors)
                 : connection.ConnectionType switch
                 {
                     ConnectionType.DataEntry => DataEntryConnectionTypeService.Descriptors,
                     ConnectionType.Document => DocumentTypeService.Descriptors,
                     ConnectionType.Credential => CredentialTypeManager.Descriptors,
+                    ConnectionType.SessionTool => SessionToolTypeManager.Descriptors,
                     _ => sessions,
                 }).ToArray();
         }
 
         /// <summary>
         /// The descriptors the entry is of: its type, then the kinds it is of within its family
-        /// (document, credential or data entry kinds).
+        /// (document, credential, data entry or session tool kinds; a tool's kind is its SubMode).
         /// </summary>
         public static BaseConnectionTypeDescriptor[] FindDescriptors(Connection connection)
         {
@@ -155,6 +156,9 @@ namespace Client.Windows
                     break;
                 case ConnectionType.DataEntry:
                     descriptors.AddRange(connection.DataEntry.ConnectionTypeInfos.Select(info => DataEntryConnectionTypeService.Find(info.DataEntryConnectionType, info.SubConnectionType)));
+                    break;
+                case ConnectionType.SessionTool:
+                    descriptors.Add(SessionToolTypeManager.Descriptors.FirstOrDefault(d => d.IsOfType((SessionToolConnectionType)connection.SubMode, connection.ConnectionSubType)));
                     break;
             }
 
@@ -181,6 +185,11 @@ namespace Client.Windows
                     connection.ConnectionType = ConnectionType.Credential;
                     connection.Credentials.CredentialType = (CredentialResolverConnectionType)credential.TypeValue;
                     connection.Credentials.ConnectionSubType = credential.SubType;
+                    break;
+                case SessionToolConnectionTypeDescriptor tool:
+                    connection.ConnectionType = ConnectionType.SessionTool;
+                    connection.SubMode = (int)tool.ConnectionType;
+                    connection.ConnectionSubType = tool.SubType;
                     break;
                 case ConnectionTypeDescriptor type:
                     connection.ConnectionType = type.ConnectionType;
@@ -246,6 +255,13 @@ namespace Client.Windows
                     this.AddPage((Widget)Activator.CreateInstance(pageType, this.connection), TypePageName + index++, descriptor.Name);
                     hasTypePage = true;
                 }
+            }
+
+            // A private-key entry edits its key there, as the page of its type.
+            if (PrivateKeyManager.SupportPrivateKey(this.connection))
+            {
+                this.AddPage(new ConnectionPrivateKeySettingsView(this.connection), "privateKey", UIResources.lblPrivateKey);
+                hasTypePage |= this.connection.ConnectionType == ConnectionType.PrivateKey;
             }
 
             var isRoot = this.connection.ConnectionType == ConnectionType.Root;

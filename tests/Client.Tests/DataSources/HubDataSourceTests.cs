@@ -91,6 +91,19 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void TheVaultsMenuOpensThePrivateVaultAndTheSharedOneAgain()
+        {
+            this.Open(NewHub(), "vera@hub.test");
+            Assert.IsType<HubPrivateConnectionDataSource>(this.ChooseVault(UIResources.gbPrivateVault));
+            var entry = new Connection { Name = "Diary", ConnectionType = ConnectionType.DataEntry };
+            DataSourceService.DataSource.SaveConnection(entry);
+            Assert.Equal("Diary", this.ShownInTree(entry.ID));
+
+            Assert.IsType<HubConnectionDataSource>(this.ChooseVault("Default"));
+            Assert.Null(this.ShownInTree(entry.ID));
+        }
+
+        [Fact]
         public void AttachmentsAreSavedReadAndDeleted()
         {
             var dataSource = this.Open(NewHub(), "anna@hub.test");
@@ -190,6 +203,63 @@ namespace Client.Tests
             Assert.Throws<UserCancelConnectionException>(() => stranger.Login());
             Assert.Equal(MsgResources.YouMustDoTheInitialSetupViaTheWeb, shown);
             Assert.False(stranger.IsLogged);
+        }
+
+        /// <summary>
+        /// Picks the vault in the dialog of File > Vaults; gives the data source then current.
+        /// </summary>
+        private BaseConnectionDataSource ChooseVault(string name) => this.program.Run(() =>
+        {
+            Ui.WhenShown<Gtk.Dialog>(dialog =>
+            {
+                var vaults = dialog.ContentArea.Children.OfType<Gtk.ComboBoxText>().Single();
+                for (vaults.Active = 0; vaults.ActiveText != name; vaults.Active++)
+                {
+                }
+
+                dialog.Respond(Gtk.ResponseType.Ok);
+            });
+            Ui.Field<Gtk.MenuBar>(UIManager.FrmMain, "menuBar").Children.OfType<Gtk.MenuItem>()
+                .SelectMany(menu => ((Gtk.Menu)menu.Submenu).Children.OfType<Gtk.MenuItem>()).First(item => item.Label == "Vaults").Activate();
+            return DataSourceService.DataSource;
+        });
+
+        private string ShownInTree(Guid id) => this.program.Run(() =>
+        {
+            UIManager.FrmMain.RefreshView(true);
+            UIManager.FrmMain.SelectConnection(id);
+            return UIManager.FrmMain.TreeSource.CurrentConnection?.Name;
+        });
+        [Fact]
+        public void TheEntryDashboardChecksTheEntryOutAndIn()
+        {
+            var dataSource = this.Open(NewHub(), "omar@hub.test");
+            var entry = new Connection { Name = "Switch", ConnectionType = ConnectionType.WebBrowser };
+            dataSource.SaveConnection(entry);
+
+            string[] ClickAndList(string title) => this.program.Run(() =>
+            {
+                var list = Ui.Field<Client.Views.Controls.Dashboard.DashboardActionList>(Ui.Field<Client.Views.Dashboard.BaseDashboardView>(UIManager.FrmMain, "dashboard"), "actionList");
+                var items = list.Children.OfType<Client.Views.Controls.Dashboard.DashboardActionItem>().Where(item => item.Visible);
+                Ui.Field<Gtk.Button>(items.Single(item => Ui.Field<Gtk.Label>(item, "lblTitle").Text == title), "button").Click();
+                return list.Children.OfType<Client.Views.Controls.Dashboard.DashboardActionItem>().Where(item => item.Visible).Select(item => Ui.Field<Gtk.Label>(item, "lblTitle").Text).ToArray();
+            });
+
+            this.program.Run(() =>
+            {
+                UIManager.FrmMain.RefreshView(true);
+                UIManager.FrmMain.SelectConnection(entry.ID);
+            });
+            var shown = ClickAndList("Check out");
+            Assert.Equal("omar", dataSource.State.GetCheckOut(entry.ID.ToString()).CreationUsername);
+            // Checked out by the signed-in user, the entry is still the user's to use.
+            Assert.Contains("View password", shown);
+            Assert.Contains("Check in", shown);
+            Assert.DoesNotContain("Check out", shown);
+
+            shown = ClickAndList("Check in");
+            Assert.Null(dataSource.State.GetCheckOut(entry.ID.ToString()));
+            Assert.Contains("Check out", shown);
         }
 
         private static string NewHub() => "https://hub-" + Guid.NewGuid().ToString("N") + ".test/";

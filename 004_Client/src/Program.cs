@@ -1,5 +1,6 @@
 namespace Client
 {
+    using System.Linq;
     using Client.Helpers;
     using Client.Windows;
     using Daldevel.RemoteDesktopManager.Kernel;
@@ -9,7 +10,9 @@ namespace Client
     {
         /// <summary>
         /// Starts the program; an argument may be an rdm:// link naming the data source and the
-        /// entry to show.
+        /// entry to show and what to do with it, or the command line of the Advanced page
+        /// (/DataSource:&lt;id&gt; /Repository:&lt;id&gt; /Session:&lt;id&gt;), which selects the entry as a
+        /// link does.
         /// </summary>
         public static void Main(string[] args)
         {
@@ -21,6 +24,12 @@ namespace Client
                 ProtocolHandlerManager.Process(argument);
             }
 
+            var named = args.Where(argument => argument.StartsWith('/') && argument.Contains(':')).Select(argument => string.Join("=", argument.Substring(1).Split(':', 2))).ToArray();
+            if (named.Length > 0)
+            {
+                ProtocolHandlerManager.Process("rdm://select?" + string.Join("&", named));
+            }
+
             Gtk.Application.Init();
             ThreadManager.Initialize();
             StyleHelper.LoadStyles();
@@ -28,6 +37,11 @@ namespace Client
             DataSourceService.Open(DataSourceService.FindDataSource(AutoOpenManager.DataSourceID) ?? DataSourceService.GetDefaultDataSource());
 
             new MainWindow().Show();
+            GLib.Idle.Add(() =>
+            {
+                ActionManager.RunStartAction();
+                return false;
+            });
 
             Gtk.Application.Run();
             OptionService.SaveOptions(false);

@@ -112,8 +112,8 @@ namespace Client.Tests
             Assert.False(Check(web, ActionStateManager.UpdateDocumentState).Visible);
             Assert.Equal((true, true), Check(document, ActionStateManager.SaveDocumentAsState));
 
-            // A document kept at a path has no content in the data source to update or save.
-            document.Document.DocumentDataMode = DocumentDataMode.External;
+            // A document at a web address has no content in the data source to update or save.
+            document.Document.DocumentDataMode = DocumentDataMode.Binary;
             DataSourceService.DataSource.SaveConnection(document);
             this.program.Run(() => UIManager.FrmMain.RefreshView(true));
             Assert.Equal((true, false), Check(document, ActionStateManager.UpdateDocumentState));

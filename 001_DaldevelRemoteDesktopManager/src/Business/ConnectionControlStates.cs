@@ -79,8 +79,9 @@ namespace Daldevel.RemoteDesktopManager.Business
         public bool CanCheckOut => this.HasConnection && ConnectionStateManager.IsCheckoutSupported;
 
         /// <summary>
-        /// A document whose file is kept in the data source rather than at a path or an address.
+        /// A document whose file the data source keeps, in the entry (embedded) or beside it
+        /// (linked file), rather than at a path or a web address.
         /// </summary>
-        public bool HasEmbeddedDataInAttachment => this.IsDocument && this.CurrentConnection.Document.DocumentDataMode is DocumentDataMode.Embedded or DocumentDataMode.SingleEmbedded or DocumentDataMode.Binary;
+        public bool HasEmbeddedDataInAttachment => this.IsDocument && this.CurrentConnection.Document.DocumentDataMode is DocumentDataMode.Embedded or DocumentDataMode.SingleEmbedded or DocumentDataMode.External;
     }
 }

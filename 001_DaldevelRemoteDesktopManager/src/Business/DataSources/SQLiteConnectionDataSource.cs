@@ -182,9 +182,17 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             this.WriteInfo(database, DataSourceSettingsName, this.Protect(SerializationManager.SaveObjectToString(dataSourceSettings)));
         }
 
+        /// <summary>
+        /// Saves the entry, and the file of a document handed over with it, kept beside it.
+        /// </summary>
         public override bool? SaveConnection(Connection connection)
         {
             using var database = this.Open();
+            if (connection.EmbeddedDataInfo?.Data != null)
+            {
+                this.WriteAttachment(database, connection.ID, connection.EmbeddedDataInfo.Data);
+            }
+
             return this.Write(database, connection);
         }
 

@@ -27,6 +27,8 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
         public static bool ShowBitwardenMyAccountSettings() => RunMyAccountSettings(() => new BitWardenMyAccountSettingsWindow());
 
+        public static bool ShowCyberArkAimMyAccountSettings() => RunMyAccountSettings(() => new CyberArkAimMyAccountSettingsWindow());
+
         public static bool ShowMyAccountSettings(MyAccountSettingsType type) => RunMyAccountSettings(() => new MyAccountSettingWindow(type));
 
         /// <summary>

@@ -1,7 +1,11 @@
 namespace Daldevel.RemoteDesktopManager.Managers
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
+    using System.Linq;
+    using global::Client.Enums;
+    using global::Client.Views.Dashboard;
     using global::Client.Windows;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Kernel;
@@ -42,12 +46,39 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
-        /// Opens the entry the way the mode asks, through the connector its type gives.
+        /// Opens the entry the way the mode asks, through the connector its type gives. A data
+        /// entry or a contact is the program's own data: viewing it shows its content here. A
+        /// credential entry opens to the credentials it gives, as the credential entry action of
+        /// the preferences says.
         /// </summary>
         internal static void ExecuteEntry(Connection connection, OpenConnectionMode mode)
         {
             if (connection == null)
             {
+                return;
+            }
+
+            if (mode == OpenConnectionMode.Display && connection.ConnectionType is ConnectionType.DataEntry or ConnectionType.Contact)
+            {
+                ShowEntryContent(connection);
+                return;
+            }
+
+            if (mode == OpenConnectionMode.Normal && connection.ConnectionType == ConnectionType.Credential)
+            {
+                switch (OptionManager.Options.DefaultCredentialEntryAction)
+                {
+                    case CredentialEntryAction.Edit:
+                        EditEntry(connection);
+                        break;
+                    case CredentialEntryAction.CopyPassword:
+                        ClipboardManager.SetText(CredentialTypeManager.GetProcessedCredentials(connection, DataEntryConnectionType.Username).Password);
+                        break;
+                    default:
+                        ViewPassword(connection);
+                        break;
+                }
+
                 return;
             }
 
@@ -60,7 +91,47 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
-        /// Shows the user name and the password of the entry.
+        /// Shows the fields of the entry, as its overview gives them, in a window of its own.
+        /// </summary>
+        private static void ShowEntryContent(Connection connection)
+        {
+            using var dialog = new Dialog(connection.Name, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butClose, ResponseType.Close)
+            {
+                DefaultWidth = 700,
+                DefaultHeight = 500,
+            };
+            var view = new DashboardSecondaryView(new List<DashboardViewsOption> { DashboardViewsOption.OVERVIEW });
+            dialog.ContentArea.PackStart(view, true, true, 0);
+            view.LoadConnectionViews(connection);
+            dialog.ShowAll();
+            dialog.Run();
+            dialog.Destroy();
+        }
+
+        /// <summary>
+        /// Once the main window shows, does to the entry it selected what the link the program was
+        /// started with asks (open, view or edit), when the menu item of that action would.
+        /// </summary>
+        internal static void RunStartAction()
+        {
+            var state = AutoOpenManager.Action switch
+            {
+                ProtocolHandlerAction.Open => ActionStateManager.OpenState,
+                ProtocolHandlerAction.View => ActionStateManager.ViewState,
+                ProtocolHandlerAction.Edit => ActionStateManager.PropertiesState,
+                _ => null,
+            };
+            var source = UIManager.FrmMain.TreeSource;
+            var states = new ConnectionControlStates(source);
+            if (state != null && source.CurrentConnection?.ID == AutoOpenManager.ConnectionIDs.FirstOrDefault() && state.Visible(source, states) && state.Enabled(source, states))
+            {
+                state.Command(source);
+            }
+        }
+
+        /// <summary>
+        /// Shows the user name and the password of the entry, those of the record a credential
+        /// entry names.
         /// </summary>
         internal static void ViewPassword(Connection connection)
         {
@@ -69,19 +140,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
             }
 
-            var userName = ConnectionTypeService.GetHostUserName(connection);
-            var password = ConnectionTypeService.GetHostPassword(connection);
+            var credentials = CredentialTypeManager.GetProcessedCredentials(connection, DataEntryConnectionType.Username);
             using var dialog = new MessageDialog(UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, MessageType.Info, ButtonsType.Close, false, string.Empty)
             {
                 Text = connection.Name,
-                SecondaryText = $"{UIResources.lblUserName} {userName}\n{UIResources.lblPassword} {password}",
+                SecondaryText = $"{UIResources.lblUserName} {credentials.UserName}\n{UIResources.lblPassword} {credentials.Password}",
             };
             dialog.Run();
             dialog.Destroy();
         }
 
         /// <summary>
-        /// Replaces the content of the selected document with a file the user picks.
+        /// Replaces the content of the selected document with a file the user picks, where the
+        /// document keeps it: in the entry, or beside it in the data source.
         /// </summary>
         internal static void UpdateDocument(IConnectionSource source)
         {
@@ -99,7 +170,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             var data = File.ReadAllBytes(fileName);
             connection.Document.Size = data.Length;
-            AttachmentManager.SaveDocumentData(connection, data);
+            if (connection.Document.Data != null)
+            {
+                connection.Document.Data = data;
+            }
+            else
+            {
+                AttachmentManager.SaveDocumentData(connection, data);
+            }
+
             ConnectionManager.DataSource.SaveConnection(connection);
         }
 
@@ -109,7 +188,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         internal static void ExportDocumentAs(IConnectionSource source)
         {
             var connection = source?.CurrentConnection;
-            var data = connection == null ? null : AttachmentManager.GetDocumentData(connection);
+            var data = connection == null ? null : connection.Document.Data ?? AttachmentManager.GetDocumentData(connection);
             if (data == null)
             {
                 return;

@@ -118,14 +118,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             Visible = (source, states) => states.HasConnection && !states.IsDocument && !states.IsContact,
             Enabled = (source, states) => AllowEnabledEvenOffline && states.IsSingle && IsActionAllowedByCheckOut(states),
-            Command = source => ClipboardManager.SetText(ConnectionTypeService.GetHostUserName(source.CurrentConnection)),
+            Command = source => ClipboardManager.SetText(CredentialTypeManager.GetProcessedCredentials(source.CurrentConnection, DataEntryConnectionType.Username).UserName),
         };
 
         public static ActionState CopyPasswordState => copyPasswordState ??= new ActionState
         {
             Visible = (source, states) => states.HasConnection && !states.IsDocument && !states.IsContact && states.CanCopyPassword && OptionManager.Options.CredentialCopyOption != CredentialCopyOptionMode.Nothing,
             Enabled = (source, states) => AllowEnabledEvenOffline && states.IsSingle && IsActionAllowedByCheckOut(states) && RepositoryManager.IsLocked == false,
-            Command = source => ClipboardManager.SetText(ConnectionTypeService.GetHostPassword(source.CurrentConnection)),
+            Command = source => ClipboardManager.SetText(CredentialTypeManager.GetProcessedCredentials(source.CurrentConnection, DataEntryConnectionType.Username).Password),
         };
 
         public static ActionState CopyDomainState => copyDomainState ??= new ActionState

@@ -1,4 +1,5 @@
 using Client.Helpers;
+using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.RemoteDesktopManager.Services;
 using Gtk;
@@ -95,8 +96,17 @@ namespace Client.Views.Connections.CredentialSettings
 			chkUseMyAccount.Active = credentialsConnection.Credentials.CyberArkAimUseMyAccountSettings;
 		}
 
+		/// <summary>
+		/// Checked by the user (loading the entry sets the box to what it keeps) while licensed,
+		/// with no account settings yet, the box offers the account settings window.
+		/// </summary>
 		private void OnUseMyCredentials(object sender, EventArgs args)
 		{
+			if (boxSettings.Sensitive && chkUseMyAccount.Active && !credentialsConnection.Credentials.CyberArkAimUseMyAccountSettings
+				&& string.IsNullOrEmpty(DataSourceManager.UserSettings.CyberArkAimApplicationID))
+			{
+				UIService.ShowCyberArkAimMyAccountSettings();
+			}
 		}
 
 		private void OnInvalidLicenseHelp(object sender, EventArgs args)

@@ -108,7 +108,9 @@ namespace Client.Views.Connections.DocumentSettings
                     }
                     else
                     {
+                        // The data source keeps the file beside the entry.
                         documentConnection.Document.DocumentDataMode = DocumentDataMode.External;
+                        documentConnection.EmbeddedDataInfo = new EmbeddedDataInfo(txtURI.Text, FileUtils.ReadAllBytes(txtURI.Text));
                     }
 
                     // Only the file name is stored and the directory is dropped, so the full path

@@ -10,25 +10,14 @@ namespace Client
     {
         /// <summary>
         /// Starts the program; an argument may be an rdm:// link naming the data source and the
-        /// entry to show and what to do with it, or the command line of the Advanced page
-        /// (/DataSource:&lt;id&gt; /Repository:&lt;id&gt; /Session:&lt;id&gt;), which selects the entry as a
-        /// link does.
+        /// entry to show and what to do with it.
         /// </summary>
         public static void Main(string[] args)
         {
             OptionService.LoadOptions();
             OptionService.LoadOptionsSensitive();
             LocalizationService.Initialize(OptionService.Options.CurrentLanguage);
-            foreach (var argument in args)
-            {
-                ProtocolHandlerManager.Process(argument);
-            }
-
-            var named = args.Where(argument => argument.StartsWith('/') && argument.Contains(':')).Select(argument => string.Join("=", argument.Substring(1).Split(':', 2))).ToArray();
-            if (named.Length > 0)
-            {
-                ProtocolHandlerManager.Process("rdm://select?" + string.Join("&", named));
-            }
+            ProcessArguments(args);
 
             Gtk.Application.Init();
             ThreadManager.Initialize();
@@ -46,6 +35,25 @@ namespace Client
             Gtk.Application.Run();
             OptionService.SaveOptions(false);
             OptionService.SaveOptionsSensitive();
+        }
+
+        /// <summary>
+        /// Reads the links given, and the command line of the Advanced page
+        /// (/DataSource:&lt;id&gt; /Repository:&lt;id&gt; /Session:&lt;id&gt;), which names the entry to select
+        /// as a link does.
+        /// </summary>
+        internal static void ProcessArguments(string[] args)
+        {
+            foreach (var argument in args)
+            {
+                ProtocolHandlerManager.Process(argument);
+            }
+
+            var named = args.Where(argument => argument.StartsWith('/') && argument.Contains(':')).Select(argument => string.Join("=", argument.Substring(1).Split(':', 2))).ToArray();
+            if (named.Length > 0)
+            {
+                ProtocolHandlerManager.Process("rdm://select?" + string.Join("&", named));
+            }
         }
     }
 }

@@ -121,6 +121,125 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void ViewShowsTheFieldsOfADataEntryInTheProgram()
+        {
+            var shown = this.program.Run(() =>
+            {
+                UIManager.FrmMain.SelectConnection(this.made[0].ID);
+                Widget content = null;
+                Ui.WhenShown<Dialog>(dialog => { content = dialog.ContentArea.Children[0]; dialog.Respond(ResponseType.Close); }, dialog => dialog.Title == "Bank card");
+                FindItem("View").Activate();
+                return content;
+            });
+            Assert.IsType<Client.Views.Dashboard.DashboardSecondaryView>(shown);
+        }
+
+        [Fact]
+        public void CredentialEntriesGiveTheCredentialsOfTheirRecord()
+        {
+            var item = new Bitwarden.Server.BitwardenServer(null).AddItem("erin@example.com", "master", "Mail", "erin", "bw-secret");
+            var bitwarden = new Connection { Name = "Mail", ConnectionType = ConnectionType.Credential };
+            bitwarden.Credentials.CredentialType = CredentialResolverConnectionType.Bitwarden;
+            (bitwarden.Credentials.BitwardenEmail, bitwarden.Credentials.BitwardenPassword, bitwarden.Credentials.BitwardenAccountId) = ("erin@example.com", "master", item.Id);
+            var database = new Connection { Name = "Database", ConnectionType = ConnectionType.Credential };
+            database.Credentials.CredentialType = CredentialResolverConnectionType.ConnectionString;
+            database.Credentials.ConnectionString = "Server=db;User ID=dbadmin;Password=S3cret";
+            DataSourceService.DataSource.SaveConnection(bitwarden);
+            DataSourceService.DataSource.SaveConnection(database);
+            try
+            {
+                var (copied, texts) = this.program.Run(() =>
+                {
+                    UIManager.FrmMain.RefreshView(true);
+                    UIManager.FrmMain.SelectConnection(bitwarden.ID);
+                    FindItem("Copy password").Activate();
+                    var text = ClipboardManager.GetText();
+
+                    // View password, and Open as the credential entry action says by default.
+                    UIManager.FrmMain.SelectConnection(database.ID);
+                    var shownTexts = new System.Collections.Generic.List<string>();
+                    foreach (var label in new[] { "View password", "Open" })
+                    {
+                        Ui.WhenShown<MessageDialog>(dialog => { shownTexts.Add(dialog.SecondaryText); dialog.Respond(ResponseType.Close); });
+                        FindItem(label).Activate();
+                    }
+
+                    return (text, shownTexts);
+                });
+                Assert.Equal("bw-secret", copied);
+                Assert.Equal(2, texts.Count);
+                Assert.All(texts, text => Assert.Equal("User name dbadmin\nPassword S3cret", text));
+            }
+            finally
+            {
+                DataSourceService.DataSource.DeleteConnection(bitwarden);
+                DataSourceService.DataSource.DeleteConnection(database);
+            }
+        }
+
+        [Fact]
+        public void DocumentsKeptByTheDataSourceAreSavedAsAndUpdated()
+        {
+            var folder = Directory.CreateTempSubdirectory("documents").FullName;
+            var plan = Path.Combine(folder, "plan.docx");
+            File.WriteAllText(plan, "plan v1");
+            File.WriteAllText(Path.Combine(folder, "notes.txt"), "notes v2");
+            var linked = new Connection { Name = "Plan", ConnectionType = ConnectionType.Document };
+            linked.Document.DocumentType = DocumentConnectionType.Word;
+            var embedded = new Connection { Name = "Notes", ConnectionType = ConnectionType.Document };
+            embedded.Document.DocumentType = DocumentConnectionType.TextRtf;
+            embedded.Document.DocumentDataMode = DocumentDataMode.Embedded;
+            embedded.Document.Data = System.Text.Encoding.UTF8.GetBytes("notes v1");
+            string Choose(Connection document, string label, string name) => this.program.Run(() =>
+            {
+                UIManager.FrmMain.SelectConnection(document.ID);
+                Ui.WhenShown<FileChooserDialog>(chooser =>
+                {
+                    // The chooser moves to the folder of the file first, then takes the name.
+                    chooser.SetFilename(Path.Combine(folder, name));
+                    GLib.Timeout.Add(300, () =>
+                    {
+                        if (chooser.Action == FileChooserAction.Save)
+                        {
+                            chooser.CurrentName = name;
+                        }
+
+                        chooser.Respond(ResponseType.Accept);
+                        return false;
+                    });
+                });
+                FindItem(label).Activate();
+                return File.Exists(Path.Combine(folder, name)) ? File.ReadAllText(Path.Combine(folder, name)) : null;
+            });
+
+            try
+            {
+                // A linked file made on the document page is kept by the data source beside the entry.
+                this.program.Run(() =>
+                {
+                    var page = new Client.Views.Connections.DocumentSettings.DefaultDocumentSettingsView(linked);
+                    Ui.Field<Entry>(page, "txtURI").Text = plan;
+                    Assert.True(page.Save());
+                    page.Destroy();
+                    DataSourceService.DataSource.SaveConnection(linked);
+                    DataSourceService.DataSource.SaveConnection(embedded);
+                    UIManager.FrmMain.RefreshView(true);
+                });
+                Assert.Equal("plan v1", Choose(linked, "Save document as", "plan-copy.docx"));
+
+                Assert.Equal("notes v1", Choose(embedded, "Save document as", "notes-copy.rtf"));
+                Choose(embedded, "Update document", "notes.txt");
+                Assert.Equal("notes v2", Choose(embedded, "Save document as", "notes-new.rtf"));
+            }
+            finally
+            {
+                DataSourceService.DataSource.DeleteConnection(linked);
+                DataSourceService.DataSource.DeleteConnection(embedded);
+                this.program.Run(() => UIManager.FrmMain.RefreshView(true));
+            }
+        }
+
+        [Fact]
         public void AccountSettingsAreHiddenAndRefusedInTheFreeEdition()
         {
             Assert.True(RegistrationService.IsFreeEdition);

@@ -71,9 +71,25 @@ namespace Client.Tests.Managers
                     return UIManager.FrmMain.TreeSource.CurrentConnection?.ID;
                 });
                 Assert.Equal(entry.ID, selected);
+
+                // Once the window shows, the program does what the link says: here, edit.
+                var edited = this.program.Run(() =>
+                {
+                    string title = null;
+                    Ui.WhenShown<Client.Windows.ConnectionEditorWindow>(editor => { title = editor.Title; editor.Respond(Gtk.ResponseType.Cancel); });
+                    ActionManager.RunStartAction();
+                    return title;
+                });
+                Assert.Equal("web01", edited);
+
+                // The command line of the Advanced page names the entry to select as a link does.
+                Program.ProcessArguments(new[] { $"/DataSource:{DataSourceService.DataSource.ID}", "/Repository:", $"/Session:{entry.ID}" });
+                Assert.Equal((ProtocolHandlerAction.Select, DataSourceService.DataSource.ID, entry.ID), (AutoOpenManager.Action, AutoOpenManager.DataSourceID, AutoOpenManager.ConnectionIDs.Single()));
             }
             finally
             {
+                AutoOpenManager.Action = ProtocolHandlerAction.None;
+                AutoOpenManager.ConnectionIDs = Array.Empty<Guid>();
                 DataSourceService.DataSource.DeleteConnection(entry);
             }
         }

@@ -215,6 +215,34 @@ namespace Client.Tests.TypePages
         }
 
         [Fact]
+        public void CredentialPagesOpenTheAccountSettingsWindowBehindTheLicence()
+        {
+            var onePassword = new Connection { ConnectionType = ConnectionType.Credential };
+            onePassword.Credentials.CredentialType = CredentialResolverConnectionType.OnePassword;
+            onePassword.Credentials.OnePasswordMode = OnePasswordModeType.Web;
+            onePassword.Credentials.OnePasswordUseMyAccountSettings = true;
+            var cyberArk = new Connection { ConnectionType = ConnectionType.Credential };
+            cyberArk.Credentials.CredentialType = CredentialResolverConnectionType.CyberArkAim;
+            var opened = this.program.Run(() =>
+            {
+                var shown = new List<string>();
+                void Answer() => Ui.WhenShown<BaseModalDialog>(window => { shown.Add(window.GetType().Name); window.Respond(global::Gtk.ResponseType.Cancel); window.Hide(); });
+                var page = new OnePasswordCredentialSettingsView(onePassword);
+                Answer();
+                Ui.Field<Button>(page, "butWebTitle").Click();
+                page.Destroy();
+
+                // Without a licence, checking the box of CyberArk AIM opens nothing.
+                var aim = new CyberArkAimCredentialSettingsView(cyberArk);
+                Answer();
+                Ui.Field<CheckButton>(aim, "chkUseMyAccount").Active = true;
+                aim.Destroy();
+                return shown;
+            });
+            Assert.Equal(new[] { nameof(Client.Windows.MyAccountSettings.MyAccountSettingWindow) }, opened);
+        }
+
+        [Fact]
         public void DocumentPagesShowAndSaveTheDocument()
         {
             var file = Path.Combine(this.program.Home, "manual.pdf");

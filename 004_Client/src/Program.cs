@@ -1,10 +1,12 @@
 namespace Client
 {
+    using System;
     using System.Linq;
     using Client.Helpers;
     using Client.Windows;
     using Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Managers;
+    using Daldevel.Update;
 
     public static class Program
     {
@@ -26,6 +28,7 @@ namespace Client
             DataSourceService.Open(DataSourceService.FindDataSource(AutoOpenManager.DataSourceID) ?? DataSourceService.GetDefaultDataSource());
 
             new MainWindow().Show();
+            CheckForUpdate();
             GLib.Idle.Add(() =>
             {
                 ActionManager.RunStartAction();
@@ -35,6 +38,23 @@ namespace Client
             Gtk.Application.Run();
             OptionService.SaveOptions(false);
             OptionService.SaveOptionsSensitive();
+        }
+
+        /// <summary>
+        /// Asks the update service for the latest version and announces it when it is newer than
+        /// this one and is not the version the user chose to skip.
+        /// </summary>
+        internal static void CheckForUpdate()
+        {
+            var latest = UpdateClient.GetLatestVersion();
+            if (latest == null || latest.Version <= new Version(ApplicationManager.Version) || latest.Version.ToString() == OptionManager.Options.CheckForUpdateVersionToSkip)
+            {
+                return;
+            }
+
+            var window = new UpdateAvailableWindow(latest.Version, latest.VersionHistoryUrl);
+            window.Run();
+            window.Destroy();
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             ConnectionType.Credential, ConnectionType.DataEntry, ConnectionType.Document, ConnectionType.Group, ConnectionType.Root,
             ConnectionType.Contact, ConnectionType.EntryTemplate, ConnectionType.PrivateKey, ConnectionType.Shortcut, ConnectionType.Sync,
-            ConnectionType.AddOn,
+            ConnectionType.AddOn, ConnectionType.SessionTool,
         };
 
         internal static bool IsContactType(Connection connection, bool includeTemplates = true) => IsOfType(connection, includeTemplates, ConnectionType.Contact);
@@ -42,13 +42,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
         internal static bool IsSessionType(Connection connection, bool includeTemplates = true)
             => IsCounted(connection, includeTemplates) && !NonSessionTypes.Contains(connection.ConnectionType) && Kernel.ConnectionTypeService.Find(connection) != null;
 
+        internal static bool IsSessionToolType(Connection connection, bool includeTemplates = true) => IsOfType(connection, includeTemplates, ConnectionType.SessionTool);
+
         internal static bool IsSyncType(Connection connection, bool includeTemplates = true) => IsOfType(connection, includeTemplates, ConnectionType.Sync);
 
         /// <summary>
-        /// An entry that is itself a VPN; the program has no such kind (an entry opens its VPN
-        /// through its own VPN settings).
+        /// An entry that opens a VPN through one of the VPN add-ons (its VPN settings).
         /// </summary>
-        internal static bool IsVPNType(Connection connection, bool includeTemplates = true) => false;
+        internal static bool IsVPNType(Connection connection, bool includeTemplates = true)
+            => IsCounted(connection, includeTemplates) && VPNTypeManager.FindAddOn(connection) != null;
 
         /// <summary>
         /// A data entry of the web kinds: a web site or its credentials.

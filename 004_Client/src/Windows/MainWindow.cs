@@ -49,6 +49,7 @@ namespace Client.Windows
             UIManager.FrmMain = this;
             this.CreateMenus();
             this.Translate();
+            this.SkipTaskbarHint = OptionManager.Options.TaskbarVisibility == Daldevel.RemoteDesktopManager.UIElementVisibility.Never;
             this.RefreshView(false);
             this.SelectConnection(AutoOpenManager.ConnectionIDs.FirstOrDefault());
             this.SetControlState();
@@ -112,6 +113,8 @@ namespace Client.Windows
             var dataSource = DataSourceService.DataSource;
             if (reload)
             {
+                // The settings first: a server data source reads its entries with them.
+                ConnectionManager.RefreshDataSourceSettings();
                 dataSource?.Engine.Load();
             }
 
@@ -179,8 +182,18 @@ namespace Client.Windows
             });
         }
 
+        /// <summary>
+        /// Closing the window ends the program, or only minimises it when the options say so.
+        /// </summary>
         private void OnDeleteEvent(object sender, DeleteEventArgs args)
         {
+            if (OptionManager.Options.MinimizeOnClose)
+            {
+                this.Iconify();
+                args.RetVal = true;
+                return;
+            }
+
             Application.Quit();
         }
 
@@ -188,6 +201,15 @@ namespace Client.Windows
         {
             this.SetControlState();
             this.RefreshDashboard();
+            if (OptionManager.Options.AutoFocusDashboard)
+            {
+                // A new dashboard can take the focus only once it is drawn.
+                GLib.Idle.Add(() =>
+                {
+                    this.dashboard.ChildFocus(DirectionType.TabForward);
+                    return false;
+                });
+            }
         }
 
         private void CreateMenus()
@@ -219,7 +241,11 @@ namespace Client.Windows
                 this.CreateMenuItem("lblViewLog", ActionStateManager.ViewLogState),
                 this.CreateMenuItem("lblChangeMasterKey", ActionStateManager.ChangeMasterKeyState),
                 this.CreateMenuItem("lblChangePassword", ActionStateManager.ChangePasswordState),
+                this.CreateMenuItem("lblVaults", ActionStateManager.ChangeRepositoryState),
                 myAccountSettingsItem,
+                this.CreateMenuItem("gbPreferences", ActionStateManager.PreferencesState),
+                this.CreateMenuItem("lblImport", ActionStateManager.ImportState),
+                this.CreateMenuItem("lblExport", ActionStateManager.ExportState),
                 new SeparatorMenuItem(),
                 this.CreateMenuItem("lblExit", ActionStateManager.ExitState),
             });
@@ -236,6 +262,7 @@ namespace Client.Windows
                 this.CreateMenuItem("lblCopyPassword", ActionStateManager.CopyPasswordState),
                 this.CreateMenuItem("lblCopyDomain", ActionStateManager.CopyDomainState),
                 this.CreateMenuItem("lblNavigateUrl", ActionStateManager.NavigateUrlState),
+                this.CreateMenuItem("lblRunSessionTool", ActionStateManager.RunSessionToolState),
             });
             this.AppendMenu("mnuAdd", new Widget[]
             {

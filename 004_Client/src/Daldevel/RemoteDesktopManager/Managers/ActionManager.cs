@@ -46,14 +46,15 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
-        /// Opens the entry the way the mode asks, through the connector its type gives. A data
-        /// entry or a contact is the program's own data: viewing it shows its content here. A
-        /// credential entry opens to the credentials it gives, as the credential entry action of
-        /// the preferences says.
+        /// Opens the entry the way the mode asks, through the connector its type gives, after the
+        /// VPN of the entry, if any; a folder opens its sessions and a session tool runs. An opened
+        /// session is kept until it is closed. A data entry or a contact is the program's own
+        /// data: viewing it shows its content here. A credential entry opens to the credentials it
+        /// gives, as the credential entry action of the preferences says.
         /// </summary>
         internal static void ExecuteEntry(Connection connection, OpenConnectionMode mode)
         {
-            if (connection == null)
+            if (connection == null || !OpenVPN(connection))
             {
                 return;
             }
@@ -82,12 +83,45 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
             }
 
+            if (connection.ConnectionType == ConnectionType.Group)
+            {
+                foreach (var entry in GetFolderEntries(connection).Where(c => ConnectionDefinitionManager.IsSessionType(c)))
+                {
+                    ExecuteEntry(entry, mode);
+                }
+
+                UIManager.FrmMain.RefreshDashboard();
+                return;
+            }
+
+            // A session tool opened on its own runs without a session.
+            if (connection.ConnectionType == ConnectionType.SessionTool)
+            {
+                ExecuteSessionTool(connection, null);
+                return;
+            }
+
+            // An entry that signs in with a private key is opened with the key it points to.
+            if (PrivateKeyManager.SupportPrivateKey(connection))
+            {
+                connection = connection.Copy();
+                ConnectionTypeManager.GetPrivateKey(connection, true);
+                PrivateKeyManager.ApplyPrivateKey(connection);
+            }
+
             var descriptor = ConnectionTypeService.FindConnectorDescriptor(connection);
             var connector = descriptor?.CreateConnector(connection, mode);
-            if (connector?.Connect(connection) == null)
+            var result = connector?.Connect(connection);
+            if (result == null)
             {
                 UIManager.ShowErrorMessage(string.Format(MsgResources.UnableToOpenX, connection.Name));
             }
+            else if (ConnectionDefinitionManager.IsSessionType(connection))
+            {
+                OpenedSessions.Add(result);
+            }
+
+            CloseVPNWhenEnded(connection, result);
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 namespace Client
 {
     using System;
+    using System.Linq;
     using Client.Helpers;
     using Client.Windows;
     using Daldevel.RemoteDesktopManager.Kernel;
@@ -11,17 +12,14 @@ namespace Client
     {
         /// <summary>
         /// Starts the program; an argument may be an rdm:// link naming the data source and the
-        /// entry to show.
+        /// entry to show and what to do with it.
         /// </summary>
         public static void Main(string[] args)
         {
             OptionService.LoadOptions();
             OptionService.LoadOptionsSensitive();
             LocalizationService.Initialize(OptionService.Options.CurrentLanguage);
-            foreach (var argument in args)
-            {
-                ProtocolHandlerManager.Process(argument);
-            }
+            ProcessArguments(args);
 
             Gtk.Application.Init();
             ThreadManager.Initialize();
@@ -31,6 +29,11 @@ namespace Client
 
             new MainWindow().Show();
             CheckForUpdate();
+            GLib.Idle.Add(() =>
+            {
+                ActionManager.RunStartAction();
+                return false;
+            });
 
             Gtk.Application.Run();
             OptionService.SaveOptions(false);
@@ -52,6 +55,25 @@ namespace Client
             var window = new UpdateAvailableWindow(latest.Version, latest.VersionHistoryUrl);
             window.Run();
             window.Destroy();
+        }
+
+        /// <summary>
+        /// Reads the links given, and the command line of the Advanced page
+        /// (/DataSource:&lt;id&gt; /Repository:&lt;id&gt; /Session:&lt;id&gt;), which names the entry to select
+        /// as a link does.
+        /// </summary>
+        internal static void ProcessArguments(string[] args)
+        {
+            foreach (var argument in args)
+            {
+                ProtocolHandlerManager.Process(argument);
+            }
+
+            var named = args.Where(argument => argument.StartsWith('/') && argument.Contains(':')).Select(argument => string.Join("=", argument.Substring(1).Split(':', 2))).ToArray();
+            if (named.Length > 0)
+            {
+                ProtocolHandlerManager.Process("rdm://select?" + string.Join("&", named));
+            }
         }
     }
 }

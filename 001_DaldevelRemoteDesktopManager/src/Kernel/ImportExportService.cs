@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security;
+using System.Security.Cryptography;
 using System.Text;
 using Daldevel.Cryptography;
 using Daldevel.RemoteDesktopManager.Business;
@@ -105,7 +106,8 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         }
 
         /// <summary>
-        /// The entries of an .rdm file; a protected file needs its master key.
+        /// The entries of an .rdm file; a protected file needs its master key, and a wrong one throws
+        /// a <see cref="CryptographicException"/>.
         /// </summary>
         public static Connection[] ReadConnectionsFromRDMFile(string fileName, string masterkey)
         {
@@ -113,7 +115,16 @@ namespace Daldevel.RemoteDesktopManager.Kernel
             var document = SerializationManager.LoadObjectFromString<RDMExportDocument>(content);
             if (!string.IsNullOrEmpty(document.Data))
             {
-                document = SerializationManager.LoadObjectFromString<RDMExportDocument>(Unprotect(content, masterkey));
+                var data = Unprotect(content, masterkey);
+                try
+                {
+                    document = SerializationManager.LoadObjectFromString<RDMExportDocument>(data);
+                }
+                catch (InvalidOperationException)
+                {
+                    // A wrong key may still give valid padding; what it decrypts is then no document.
+                    throw new CryptographicException("The master key is not valid.");
+                }
             }
 
             return document.Connections ?? Array.Empty<Connection>();

@@ -1,5 +1,6 @@
 // Stand-in for the team server's sign-in (Daldevel.Server): checks the user against the local server store.
 using Daldevel.RemoteDesktopManager.Managers;
+using Daldevel.RemoteDesktopManager.Properties;
 
 namespace Daldevel.Server.ApiWrapper
 {
@@ -96,7 +97,9 @@ namespace Daldevel.Server.ApiWrapper
 
             if (tokens == null)
             {
+                // The server's sign-in page tells the user that it refused the credentials.
                 LogManager.LogError($"The local server refused the sign-in of {username}.");
+                UIManager.ShowErrorMessage(MsgResources.InvalidUserNameOrPasswordPleaseVerifyYourCredentials);
                 return false;
             }
 

@@ -307,7 +307,7 @@ namespace Daldevel.Server.ApiWrapper
 
                 return new DataSourceSettingsEntity
                 {
-                    Settings = data.Settings,
+                    Settings = data.Settings ?? NewServerSettings,
                     IncludeConnections = true,
                     ConnectionCacheID = data.CacheID.ToString(),
                     IntelligentCacheID = data.CacheID.ToString(),
@@ -364,10 +364,14 @@ namespace Daldevel.Server.ApiWrapper
 
         public DataSourceSettings GetEditDataSourceSettings()
         {
-            return this.Read((data, user) => string.IsNullOrEmpty(data.Settings)
-                ? new DataSourceSettings()
-                : SerializationManager.LoadObjectFromString<DataSourceSettings>(data.Settings));
+            return this.Read((data, user) => SerializationManager.LoadObjectFromString<DataSourceSettings>(data.Settings ?? NewServerSettings));
         }
+
+        /// <summary>
+        /// The settings of a server whose administrator has saved none: its entries are secured
+        /// by security groups (legacy security).
+        /// </summary>
+        private static string NewServerSettings => SerializationManager.SaveObjectToString(new DataSourceSettings { UseLegacySecurity = true });
 
         /// <summary>
         /// Signs in with the session the OAuth sign-in opened and tells how it went.

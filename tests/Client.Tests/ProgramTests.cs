@@ -1,7 +1,9 @@
 namespace Client.Tests
 {
+    using System.IO;
     using System.Linq;
     using Client.Windows;
+    using Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Managers;
     using Xunit;
 
@@ -21,6 +23,13 @@ namespace Client.Tests
                 Assert.Same(mainWindow, UIManager.FrmMain);
                 Assert.True(mainWindow.Visible);
             });
+        }
+
+        [Fact]
+        public void LocalDataSourceMadeAtStartIsSavedAtOnce()
+        {
+            var local = DataSourceService.GetDefaultDataSource();
+            Assert.Contains("<ID>" + local.ID + "</ID>", File.ReadAllText(FileService.DefaultConfigurationFileName));
         }
     }
 }

@@ -8,6 +8,7 @@ namespace Client.Tests
     using Daldevel.RemoteDesktopManager.Business.Options;
     using Daldevel.RemoteDesktopManager.Kernel;
     using Daldevel.RemoteDesktopManager.Managers;
+    using Daldevel.RemoteDesktopManager.Properties;
     using Xunit;
 
     /// <summary>
@@ -19,8 +20,11 @@ namespace Client.Tests
     {
         private readonly BaseConnectionDataSource current = DataSourceService.DataSource;
 
+        private readonly GtkProgram program;
+
         public ServerDataSourceTests(GtkProgram program)
         {
+            this.program = program;
         }
 
         /// <summary>
@@ -53,12 +57,29 @@ namespace Client.Tests
             dataSource.Logoff();
 
             dataSource.Password = "wrong";
-            Assert.Equal(ServerLoginResult.Failed, dataSource.Login(true));
+            Assert.Equal(ServerLoginResult.Failed, this.Refused(dataSource));
             Assert.False(dataSource.IsLogged);
 
             var other = new RDMSConnectionDataSource { Server = server, UserName = "admin", Password = "S3cret" };
-            Assert.Equal(ServerLoginResult.Failed, other.Login(true));
+            Assert.Equal(ServerLoginResult.Failed, this.Refused(other));
             Assert.False(other.IsLogged);
+        }
+
+        /// <summary>
+        /// Signs in with credentials the server refuses, as its sign-in page would: the user is
+        /// told so.
+        /// </summary>
+        private ServerLoginResult Refused(RDMSConnectionDataSource dataSource)
+        {
+            string shown = null;
+            this.program.Run(() => Ui.WhenShown<Gtk.MessageDialog>(dialog =>
+            {
+                shown = dialog.Text;
+                dialog.Respond(Gtk.ResponseType.Ok);
+            }));
+            var result = dataSource.Login(true);
+            Assert.Equal(MsgResources.InvalidUserNameOrPasswordPleaseVerifyYourCredentials, shown);
+            return result;
         }
 
         [Fact]

@@ -20,13 +20,22 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
         /// <summary>
         /// Makes the data source the current one: signs in, reads its settings and entries and
-        /// brings them to the current data version.
+        /// brings them to the current data version. A sign-in that is cancelled or refused (the
+        /// data source has told why) leaves it current but not signed in.
         /// </summary>
         public static void Open(BaseConnectionDataSource dataSource)
         {
             DataSource?.Logoff(false);
             DataSource = dataSource;
-            dataSource.Login();
+            try
+            {
+                dataSource.Login();
+            }
+            catch (UserCancelConnectionException exception)
+            {
+                LogManager.LogError(exception);
+            }
+
             if (!dataSource.IsLogged && !dataSource.IsOffline)
             {
                 // Not signed in (a refused or cancelled sign-in, a master key not given): nothing

@@ -98,13 +98,19 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         public static OptionSensitive OptionSensitive { get; private set; } = new OptionSensitive();
 
         /// <summary>
-        /// Reads the sensitive options file; a missing file gives the local data source alone.
+        /// Reads the sensitive options file; a missing file gives the local data source alone,
+        /// saved at once so that its ID stays the same at the next start.
         /// </summary>
         public static void LoadOptionsSensitive()
         {
             OptionSensitive = Load<OptionSensitive>(FileService.DefaultConfigurationFileName, out savedSensitive);
+            var count = OptionSensitive.DataSourceList.Count;
             OptionSensitive.InitializeOptionsSensitive();
             OptionSensitive.IsLoaded = true;
+            if (OptionSensitive.DataSourceList.Count != count)
+            {
+                SaveOptionsSensitive();
+            }
         }
 
         public static void SaveOptionsSensitive()

@@ -24,7 +24,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         internal static string DefaultRepositoryIDString => Guid.Empty.ToString();
 
-        internal static RepositoryEntity[] Repositories => DataSourceService.DataSource?.Security.GetRepositories() ?? Array.Empty<RepositoryEntity>();
+        /// <summary>
+        /// The vaults of the current data source; none while it is not signed in.
+        /// </summary>
+        internal static RepositoryEntity[] Repositories => (DataSourceService.IsReadyOrOffline ? DataSourceService.DataSource.Security.GetRepositories() : null) ?? Array.Empty<RepositoryEntity>();
 
         internal static string RepositoryID => DataSourceService.DataSource?.RepositoryID;
 

@@ -32,7 +32,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         internal static string UserInfoIDValue => UserInfoID?.ToString() ?? string.Empty;
 
-        private static UserEntity CurrentUser => DataSourceService.DataSource?.Security.GetUser();
+        /// <summary>
+        /// The signed-in user; none while the data source is not signed in (asking would sign in
+        /// again).
+        /// </summary>
+        private static UserEntity CurrentUser => DataSourceService.IsReadyOrOffline ? DataSourceService.DataSource.Security.GetUser() : null;
 
         /// <summary>
         /// Whether the user may see the protected password of the entry: administrators may, other

@@ -10,13 +10,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// <summary>
         /// Whether the user holds a data-source-wide right: administrators hold them all; other
         /// users through the data source's permission for the right (open to everyone, or to the
-        /// roles it lists).
+        /// roles it lists). A data source not signed in gives no right.
         /// </summary>
         internal static bool HasAccess(SecurityRoleDataSourceRight right)
         {
             if (SecurityManager.IsAdministrator)
             {
                 return true;
+            }
+
+            if (!DataSourceService.IsReadyOrOffline)
+            {
+                return false;
             }
 
             var permission = DataSourceService.DataSource?.GetPermissionsProvider()?.GetPermissions(right);

@@ -15,6 +15,11 @@ namespace Daldevel.RemoteDesktopManager.Forms
         void RefreshDashboard();
 
         /// <summary>
+        /// Shows or enables each menu item for the current data source and selection.
+        /// </summary>
+        void SetControlState();
+
+        /// <summary>
         /// Shows the current data source again; with <paramref name="reload"/>, read from it first.
         /// </summary>
         void RefreshView(bool reload);

@@ -35,6 +35,12 @@ namespace Client.Windows
         private BaseDashboardView dashboard;
 
         /// <summary>
+        /// The data source menu: one item a data source, the current one marked, then the
+        /// data source commands.
+        /// </summary>
+        private Menu dataSourceMenu;
+
+        /// <summary>
         /// The menu items, each over the state of its action; checked again at each selection.
         /// </summary>
         private readonly List<ActionButton> menuButtons = new List<ActionButton>();
@@ -116,6 +122,7 @@ namespace Client.Windows
             }
 
             this.storeEntries.Clear();
+            this.RefreshDataSourceMenu();
             if (dataSource == null)
             {
                 return;
@@ -177,6 +184,27 @@ namespace Client.Windows
                 this.tvEntries.Selection.SelectIter(iter);
                 return true;
             });
+        }
+
+        /// <summary>
+        /// Lists the data sources of the sensitive options at the top of the data source menu,
+        /// the current one marked; choosing one opens it.
+        /// </summary>
+        private void RefreshDataSourceMenu()
+        {
+            foreach (var item in this.dataSourceMenu.Children.TakeWhile(item => item is not SeparatorMenuItem))
+            {
+                this.dataSourceMenu.Remove(item);
+            }
+
+            var position = 0;
+            foreach (var dataSource in DataSourceService.DataSources)
+            {
+                var item = new CheckMenuItem(dataSource.Name) { DrawAsRadio = true, Active = dataSource == DataSourceService.DataSource };
+                item.Activated += (sender, args) => ActionManager.OpenDataSource(dataSource);
+                this.dataSourceMenu.Insert(item, position++);
+                item.Show();
+            }
         }
 
         private void OnDeleteEvent(object sender, DeleteEventArgs args)
@@ -244,6 +272,14 @@ namespace Client.Windows
                 this.CreateMenuItem("lblAddDataEntry", ActionStateManager.AddDataEntryState),
                 this.CreateMenuItem("lblAddCredentials", ActionStateManager.AddCredentialsState),
             });
+            this.dataSourceMenu = this.AppendMenu("gbDataSource", new Widget[]
+            {
+                new SeparatorMenuItem(),
+                this.CreateMenuItem("butAdd", ActionStateManager.AddDataSourceState),
+                this.CreateMenuItem("butEdit", ActionStateManager.EditDataSourceState),
+                this.CreateMenuItem("gbDataSourceSettings", ActionStateManager.DataSourceSettingsState),
+                this.CreateMenuItem("gbSecurityGroups", ActionStateManager.SecurityGroupsState),
+            });
             TranslateMenu(this.menuBar);
             this.menuBar.ShowAll();
         }
@@ -263,7 +299,7 @@ namespace Client.Windows
             }
         }
 
-        private void AppendMenu(string label, Widget[] items)
+        private Menu AppendMenu(string label, Widget[] items)
         {
             var menu = new Menu();
             foreach (var item in items)
@@ -272,6 +308,7 @@ namespace Client.Windows
             }
 
             this.menuBar.Append(new MenuItem(label) { Submenu = menu, UseUnderline = true });
+            return menu;
         }
 
         private MenuItem CreateMenuItem(string label, ActionState state)

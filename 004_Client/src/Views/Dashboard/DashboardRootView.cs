@@ -87,9 +87,11 @@ namespace Client.Views.Dashboard
                 DashboardViewsOption.ROOT_OVERVIEW,
             });
     
-            // Only the user action list is added to the container; the admin list is not placed in
-            // any container here.
-            this.actionContainer.Add(this.actionList);
+            // The admin list stands on its own line under the user actions.
+            var lists = new Box(Orientation.Vertical, 0);
+            lists.PackStart(this.actionList, false, false, 0);
+            lists.PackStart(this.adminList, false, false, 0);
+            this.actionContainer.Add(lists);
             this.splitView.Add2(this.SecondaryView);
             base.ShowAll();
         }
@@ -101,7 +103,7 @@ namespace Client.Views.Dashboard
         {
             this.actionList.Source = ((IMainForm)UIManager.FrmMain).TreeSource;
             this.actionList.RefreshActionButtons();
-            // The admin list gets no Source assigned here, unlike the user action list.
+            this.adminList.Source = this.actionList.Source;
             this.adminList.RefreshActionButtons();
         }
     }

@@ -63,6 +63,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
+        /// Makes the data source the current one, as at start: signed in, its tree and its root
+        /// dashboard shown.
+        /// </summary>
+        internal static void OpenDataSource(BaseConnectionDataSource dataSource)
+        {
+            DataSourceService.Open(dataSource);
+            UIManager.FrmMain.RefreshView(false);
+            UIManager.FrmMain.SetControlState();
+            UIManager.FrmMain.RefreshDashboard();
+        }
+
+        /// <summary>
         /// Adds a data source of the kind the user picks, edited in the data source editor, to
         /// the sensitive options, and saves them.
         /// </summary>
@@ -76,6 +88,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             OptionManager.OptionSensitive.AddDataSource(dataSource);
             OptionManager.SaveOptionsSensitive();
+            UIManager.FrmMain?.RefreshView(false);
         }
 
         /// <summary>
@@ -98,8 +111,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             OptionManager.SaveOptionsSensitive();
             if (dataSource == ConnectionManager.DataSource)
             {
-                DataSourceService.Open(dataSource);
-                UIManager.FrmMain?.RefreshView(false);
+                OpenDataSource(dataSource);
             }
         }
 

@@ -39,6 +39,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static ActionState copyPasswordState;
         private static ActionState copyDomainState;
         private static ActionState navigateUrlState;
+        private static ActionState addDataSourceState;
+        private static ActionState editDataSourceState;
+        private static ActionState dataSourceSettingsState;
+        private static ActionState vaultSettingsState;
+        private static ActionState securityGroupsState;
 
         /// <summary>
         /// The data source is signed in to, or works from its offline cache.
@@ -143,6 +148,53 @@ namespace Daldevel.RemoteDesktopManager.Managers
             Visible = (source, states) => !string.IsNullOrEmpty(states.Connection?.WebBrowserUrlMain),
             Enabled = (source, states) => AllowEnabledEvenOffline && states.IsSingle,
             Command = source => TrackingManager.OpenUrl(source.CurrentConnection.WebBrowserUrlMain),
+        };
+
+        /// <summary>
+        /// Adds a data source of the kind the user picks.
+        /// </summary>
+        public static ActionState AddDataSourceState => addDataSourceState ??= new ActionState
+        {
+            Command = source => ActionManager.AddDataSource(),
+        };
+
+        /// <summary>
+        /// Edits the current data source.
+        /// </summary>
+        public static ActionState EditDataSourceState => editDataSourceState ??= new ActionState
+        {
+            Enabled = (source, states) => ConnectionManager.DataSource != null,
+            Command = source => ActionManager.EditDataSource(),
+        };
+
+        /// <summary>
+        /// Opens the settings of the current data source, for its administrators.
+        /// </summary>
+        public static ActionState DataSourceSettingsState => dataSourceSettingsState ??= new ActionState
+        {
+            Visible = (source, states) => SecurityManager.IsAdministrator,
+            Enabled = (source, states) => AllowEnabled && !OfflineManager.IsOffline,
+            Command = source => ActionManager.ShowDataSourceSettings(),
+        };
+
+        /// <summary>
+        /// Opens the settings of the current data source at its vault settings, where it has them.
+        /// </summary>
+        public static ActionState VaultSettingsState => vaultSettingsState ??= new ActionState
+        {
+            Visible = (source, states) => SecurityManager.IsAdministrator && ConnectionManager.DataSource is { } dataSource && (dataSource.IsSystemSettingsPermissionsSupported || dataSource.IsRootTemplatesSupported),
+            Enabled = (source, states) => AllowEnabled && !OfflineManager.IsOffline,
+            Command = source => ActionManager.ShowDataSourceSettings(DataSourceSettingsSections.VAULT_SETTINGS),
+        };
+
+        /// <summary>
+        /// Opens the security groups of the current data source.
+        /// </summary>
+        public static ActionState SecurityGroupsState => securityGroupsState ??= new ActionState
+        {
+            Visible = (source, states) => SupportSecurityGroup(states),
+            Enabled = (source, states) => SecurityManager.IsAdministrator,
+            Command = source => ActionManager.ShowSecurityGroups(),
         };
 
         /// <summary>

@@ -72,6 +72,8 @@ namespace Client.Views.Controls.Dashboard
                 DashboardActionType.COPY_USERNAME => (ActionStateManager.CopyUsernameState, UIResources.lblCopyUserName, SvgNames.Root),
                 DashboardActionType.COPY_PASSWORD => (ActionStateManager.CopyPasswordState, UIResources.lblCopyPassword, SvgNames.Root),
                 DashboardActionType.COPY_DOMAIN => (ActionStateManager.CopyDomainState, UIResources.lblCopyDomain, SvgNames.Root),
+                DashboardActionType.ADMIN_VAULT_SETTINGS => (ActionStateManager.VaultSettingsState, UIResources.gbVaultSettings, SvgNames.Vault),
+                DashboardActionType.ADMIN_SYSTEM_SETTINGS => (ActionStateManager.DataSourceSettingsState, UIResources.gbDataSourceSettings, SvgNames.DPS),
                 _ => (null, null, null),
             };
         }

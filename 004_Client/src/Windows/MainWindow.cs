@@ -111,7 +111,8 @@ namespace Client.Windows
 
         /// <summary>
         /// Fills the tree with the entries of the current data source, under a node named after
-        /// it: each folder holds its sub-folders, then its entries.
+        /// it: each folder holds its sub-folders, then its entries. The data source menu lists the
+        /// data sources again.
         /// </summary>
         public void RefreshView(bool reload)
         {

@@ -118,7 +118,8 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
         /// <summary>
         /// Reads the sensitive options file; a missing file gives the local data source alone, and
-        /// so does a file that does not load, which is kept aside under its backup name.
+        /// so does a file that does not load, which is kept aside under its backup name. A local
+        /// data source made here is saved at once, so that its ID stays the same at the next start.
         /// </summary>
         public static void LoadOptionsSensitive()
         {
@@ -133,8 +134,13 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 OptionSensitive = new OptionSensitive();
             }
 
+            var count = OptionSensitive.DataSourceList.Count;
             OptionSensitive.InitializeOptionsSensitive();
             OptionSensitive.IsLoaded = true;
+            if (OptionSensitive.DataSourceList.Count != count)
+            {
+                SaveOptionsSensitive();
+            }
         }
 
         public static void SaveOptionsSensitive()

@@ -35,6 +35,12 @@ namespace Client.Windows
         private BaseDashboardView dashboard;
 
         /// <summary>
+        /// The data source menu: one item a data source, the current one marked, then the
+        /// data source commands.
+        /// </summary>
+        private Menu dataSourceMenu;
+
+        /// <summary>
         /// The menu items, each over the state of its action; checked again at each selection.
         /// </summary>
         private readonly List<ActionButton> menuButtons = new List<ActionButton>();
@@ -106,7 +112,8 @@ namespace Client.Windows
 
         /// <summary>
         /// Fills the tree with the entries of the current data source, under a node named after
-        /// it: each folder holds its sub-folders, then its entries.
+        /// it: each folder holds its sub-folders, then its entries. The data source menu lists the
+        /// data sources again.
         /// </summary>
         public void RefreshView(bool reload)
         {
@@ -119,6 +126,7 @@ namespace Client.Windows
             }
 
             this.storeEntries.Clear();
+            this.RefreshDataSourceMenu();
             if (dataSource == null)
             {
                 return;
@@ -180,6 +188,27 @@ namespace Client.Windows
                 this.tvEntries.Selection.SelectIter(iter);
                 return true;
             });
+        }
+
+        /// <summary>
+        /// Lists the data sources of the sensitive options at the top of the data source menu,
+        /// the current one marked; choosing one opens it.
+        /// </summary>
+        private void RefreshDataSourceMenu()
+        {
+            foreach (var item in this.dataSourceMenu.Children.TakeWhile(item => item is not SeparatorMenuItem))
+            {
+                this.dataSourceMenu.Remove(item);
+            }
+
+            var position = 0;
+            foreach (var dataSource in DataSourceService.DataSources)
+            {
+                var item = new CheckMenuItem(dataSource.Name) { DrawAsRadio = true, Active = dataSource == DataSourceService.DataSource };
+                item.Activated += (sender, args) => ActionManager.OpenDataSource(dataSource);
+                this.dataSourceMenu.Insert(item, position++);
+                item.Show();
+            }
         }
 
         /// <summary>
@@ -275,6 +304,14 @@ namespace Client.Windows
                 this.CreateMenuItem("lblAddDataEntry", ActionStateManager.AddDataEntryState),
                 this.CreateMenuItem("lblAddCredentials", ActionStateManager.AddCredentialsState),
             });
+            this.dataSourceMenu = this.AppendMenu("gbDataSource", new Widget[]
+            {
+                new SeparatorMenuItem(),
+                this.CreateMenuItem("butAdd", ActionStateManager.AddDataSourceState),
+                this.CreateMenuItem("butEdit", ActionStateManager.EditDataSourceState),
+                this.CreateMenuItem("gbDataSourceSettings", ActionStateManager.DataSourceSettingsState),
+                this.CreateMenuItem("gbSecurityGroups", ActionStateManager.SecurityGroupsState),
+            });
             TranslateMenu(this.menuBar);
             this.menuBar.ShowAll();
         }
@@ -294,7 +331,7 @@ namespace Client.Windows
             }
         }
 
-        private void AppendMenu(string label, Widget[] items)
+        private Menu AppendMenu(string label, Widget[] items)
         {
             var menu = new Menu();
             foreach (var item in items)
@@ -303,6 +340,7 @@ namespace Client.Windows
             }
 
             this.menuBar.Append(new MenuItem(label) { Submenu = menu, UseUnderline = true });
+            return menu;
         }
 
         private MenuItem CreateMenuItem(string label, ActionState state)

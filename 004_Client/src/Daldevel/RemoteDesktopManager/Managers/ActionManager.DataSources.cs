@@ -67,6 +67,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
         }
 
         /// <summary>
+        /// Makes the data source the current one, as at start: signed in, its tree and its root
+        /// dashboard shown.
+        /// </summary>
+        internal static void OpenDataSource(BaseConnectionDataSource dataSource)
+        {
+            DataSourceService.Open(dataSource);
+            UIManager.FrmMain.RefreshView(false);
+            UIManager.FrmMain.SetControlState();
+            UIManager.FrmMain.RefreshDashboard();
+        }
+
+        /// <summary>
         /// Adds a data source of the kind the user picks, edited in the data source editor, to
         /// the sensitive options, and saves them.
         /// </summary>
@@ -80,6 +92,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             OptionManager.OptionSensitive.AddDataSource(dataSource);
             OptionManager.SaveOptionsSensitive();
+            UIManager.FrmMain?.RefreshView(false);
         }
 
         /// <summary>
@@ -102,8 +115,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             OptionManager.SaveOptionsSensitive();
             if (dataSource == ConnectionManager.DataSource)
             {
-                DataSourceService.Open(dataSource);
-                UIManager.FrmMain?.RefreshView(false);
+                OpenDataSource(dataSource);
             }
         }
 

@@ -56,6 +56,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
         private static ActionState exportState;
         private static ActionState importState;
         private static ActionState runSessionToolState;
+        private static ActionState addDataSourceState;
+        private static ActionState editDataSourceState;
+        private static ActionState dataSourceSettingsState;
+        private static ActionState vaultSettingsState;
+        private static ActionState securityGroupsState;
 
         /// <summary>
         /// The data source is signed in to, or works from its offline cache.
@@ -328,6 +333,53 @@ namespace Daldevel.RemoteDesktopManager.Managers
             Enabled = (source, states) => AllowEnabledEvenOffline && states.CurrentConnectionSupported && IsActionAllowedByCheckOut(states)
                                           && ConnectionManager.DataSource.Engine.Connections.Any(c => ConnectionDefinitionManager.IsSessionToolType(c, false)),
             Command = source => ActionManager.RunSessionTool(source.CurrentConnection),
+        };
+
+        /// <summary>
+        /// Adds a data source of the kind the user picks.
+        /// </summary>
+        public static ActionState AddDataSourceState => addDataSourceState ??= new ActionState
+        {
+            Command = source => ActionManager.AddDataSource(),
+        };
+
+        /// <summary>
+        /// Edits the current data source.
+        /// </summary>
+        public static ActionState EditDataSourceState => editDataSourceState ??= new ActionState
+        {
+            Enabled = (source, states) => ConnectionManager.DataSource != null,
+            Command = source => ActionManager.EditDataSource(),
+        };
+
+        /// <summary>
+        /// Opens the settings of the current data source, for its administrators.
+        /// </summary>
+        public static ActionState DataSourceSettingsState => dataSourceSettingsState ??= new ActionState
+        {
+            Visible = (source, states) => SecurityManager.IsAdministrator,
+            Enabled = (source, states) => AllowEnabled && !OfflineManager.IsOffline,
+            Command = source => ActionManager.ShowDataSourceSettings(),
+        };
+
+        /// <summary>
+        /// Opens the settings of the current data source at its vault settings, where it has them.
+        /// </summary>
+        public static ActionState VaultSettingsState => vaultSettingsState ??= new ActionState
+        {
+            Visible = (source, states) => SecurityManager.IsAdministrator && ConnectionManager.DataSource is { } dataSource && (dataSource.IsSystemSettingsPermissionsSupported || dataSource.IsRootTemplatesSupported),
+            Enabled = (source, states) => AllowEnabled && !OfflineManager.IsOffline,
+            Command = source => ActionManager.ShowDataSourceSettings(DataSourceSettingsSections.VAULT_SETTINGS),
+        };
+
+        /// <summary>
+        /// Opens the security groups of the current data source.
+        /// </summary>
+        public static ActionState SecurityGroupsState => securityGroupsState ??= new ActionState
+        {
+            Visible = (source, states) => SupportSecurityGroup(states),
+            Enabled = (source, states) => SecurityManager.IsAdministrator,
+            Command = source => ActionManager.ShowSecurityGroups(),
         };
 
         /// <summary>

@@ -107,6 +107,8 @@ namespace Client.Views.Controls.Dashboard
                 DashboardActionType.COPY_USERNAME_PASSWORD => (ActionStateManager.CopyUsernamePasswordState, UIResources.lblCopyUserNameAndPassword, SvgNames.Root),
                 DashboardActionType.CHECK_IN => (ActionStateManager.CheckInState, UIResources.lblCheckIn, SvgNames.CheckIn),
                 DashboardActionType.CHECK_OUT => (ActionStateManager.CheckOutState, UIResources.gbCheckOut, SvgNames.CheckOut),
+                DashboardActionType.ADMIN_VAULT_SETTINGS => (ActionStateManager.VaultSettingsState, UIResources.gbVaultSettings, SvgNames.Vault),
+                DashboardActionType.ADMIN_SYSTEM_SETTINGS => (ActionStateManager.DataSourceSettingsState, UIResources.gbDataSourceSettings, SvgNames.DPS),
                 _ => (null, null, null),
             };
         }

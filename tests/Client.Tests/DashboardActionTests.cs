@@ -4,8 +4,12 @@ namespace Client.Tests
     using System.IO;
     using System.Linq;
     using System.Threading;
+    using Client.Views.Connections.DataEntrySettings;
+    using Client.Views.Connections;
     using Client.Views.Controls.Dashboard;
     using Client.Views.Dashboard;
+    using Client.Views.DataSourceSettings.GeneralDataSourceSettings;
+    using Client.Windows;
     using Daldevel.RemoteDesktopManager.Business;
     using Daldevel.RemoteDesktopManager.Business.DataSources;
     using Daldevel.RemoteDesktopManager.Kernel;
@@ -71,13 +75,20 @@ namespace Client.Tests
         [Fact]
         public void ACreditCardDashboardCopiesItsNumber()
         {
-            var card = new Connection { Name = "Visa", ConnectionType = ConnectionType.DataEntry };
-            card.DataEntry.ConnectionTypeInfos = new[] { new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.CreditCard } };
-            card.DataEntry.CreditCardNumber = "4111 1111 1111 1111";
-            this.Save(card);
-
             var copied = this.program.Run(() =>
             {
+                // The card is made in the editor that the root dashboard's Add data entry opens.
+                Ui.WhenShown<ConnectionEditorWindow>(editor =>
+                {
+                    Ui.Field<Box>(Ui.Field<TypeDescriptorSelectionView>(editor, "typeSelection"), "boxDescriptors").Children.SelectMany(e => ((Box)e).Children.OfType<RadioButton>()).First(r => r.Label == "Credit card").Active = true;
+                    Ui.Field<Entry>(editor, "txtName").Text = "Visa";
+                    Ui.Field<Entry>(Ui.Field<Stack>(editor, "stack").Children.OfType<CreditCardDataEntrySettingsView>().Single(), "txtCardNumber").Text = "4111 1111 1111 1111";
+                    Ui.Button(editor, "OK").Click();
+                });
+                Show(Guid.Empty);
+                Click("Add data entry");
+                var card = DataSourceService.DataSource.GetConnections().Single(c => c.Name == "Visa");
+                this.saved.Add(card);
                 Show(card.ID);
                 Assert.Null(Action("Copy account number"));
                 return Copy("Copy card number");
@@ -165,10 +176,16 @@ namespace Client.Tests
             Assert.Contains(before.Weakness, weakness => weakness.Id == (int)SecurityDashboardWeakness.MasterkeyConfigured);
             try
             {
-                var changed = settings.Clone();
-                changed.DisablePasswordVariable = !settings.DisablePasswordVariable;
-                DataSourceManager.SaveDataSourceSettings(dataSource, changed);
-                ConnectionManager.RefreshDataSourceSettings();
+                this.program.Run(() =>
+                {
+                    Ui.WhenShown<DataSourceSettingsWindow>(window =>
+                    {
+                        var page = Ui.Field<Stack>(window, "stack").Children.OfType<SecurityDataSourceSettingsView>().Single();
+                        Ui.Field<CheckButton>(page, "chkAllowPasswordVariable").Active = settings.DisablePasswordVariable;
+                        Ui.Button(window, "OK").Click();
+                    });
+                    ActionManager.ShowDataSourceSettings();
+                });
                 Assert.Equal(settings.DisablePasswordVariable ? -40 : 40, SecurityDashboardService.GetSecurityDashboardInfo().TotalScore - before.TotalScore);
             }
             finally

@@ -31,7 +31,7 @@ namespace Client.Tests.DataSources
             {
                 var window = new DataSourceSettingsWindow(dataSource);
                 var stack = Ui.Field<Stack>(window, "stack");
-                Assert.Equal(new[] { "vault" }, stack.Children.Where(page => page.Visible).Select(page => stack.ChildGetProperty(page, "name").Val));
+                Assert.Equal(new[] { "vault", "security" }, stack.Children.Where(page => page.Visible).Select(page => stack.ChildGetProperty(page, "name").Val));
                 var vault = stack.Children.OfType<VaultDataSourceSettingsView>().Single();
                 Assert.False(Ui.Field<CheckButton>(vault, "chkAllowVirtualFolders").Active);
                 Ui.Field<CheckButton>(vault, "chkAllowVirtualFolders").Active = true;

@@ -74,8 +74,19 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         public static string GetHostDomain(Connection connection, bool resolving = true)
             => Resolve(Find(connection)?.GetHostDomain(connection) ?? connection?.HostDomain, resolving);
 
+        /// <summary>
+        /// The passwords of the entry are first resolved by the current data source, which may
+        /// keep them encrypted until they are used (a hub does).
+        /// </summary>
         public static string GetHostPassword(Connection connection, bool resolving = true)
-            => Resolve(Find(connection)?.GetHostPassword(connection, resolving) ?? connection?.HostPassword, resolving);
+        {
+            if (connection != null)
+            {
+                ConnectionService.DataSource?.ResolvePasswords(connection);
+            }
+
+            return Resolve(Find(connection)?.GetHostPassword(connection, resolving) ?? connection?.HostPassword, resolving);
+        }
 
         public static string GetHostUserName(Connection connection, bool resolving = true)
             => Resolve(Find(connection)?.GetHostUserName(connection) ?? connection?.HostUserName, resolving);

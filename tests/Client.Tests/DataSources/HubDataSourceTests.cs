@@ -68,8 +68,7 @@ namespace Client.Tests
             Assert.False(again.SaveConnection(read));
             again.Engine.Load();
             read = again.Engine.FindConnection(entry.ID);
-            again.ResolvePasswords(read);
-            Assert.Equal(("Mail server", "S3cret!"), (read.Name, read.HostPassword));
+            Assert.Equal(("Mail server", "S3cret!"), (read.Name, ConnectionTypeService.GetHostPassword(read)));
 
             Assert.True(again.DeleteConnection(read));
             again.Engine.Load();

@@ -98,7 +98,10 @@ namespace Client.Tests
             borrowing.OTP.SourceMode = CredentialSourceMode.Repository;
             borrowing.OTP.ConnectionID = own.ID.ToString();
             var none = new Connection { Name = "Plain", ConnectionType = ConnectionType.WebBrowser };
-            this.Save(own, borrowing, none);
+            var database = new Connection { Name = "Database", ConnectionType = ConnectionType.Credential };
+            database.Credentials.CredentialType = CredentialResolverConnectionType.ConnectionString;
+            database.Credentials.ConnectionString = "Server=db;User ID=dbadmin;Password=S3cret";
+            this.Save(own, borrowing, none, database);
 
             var totp = new Totp(Base32Encoding.ToBytes(Key), 30, OtpHashMode.Sha256, 8);
             var before = totp.ComputeTotp();
@@ -109,14 +112,17 @@ namespace Client.Tests
                 var credentials = Copy("Copy user name and password");
                 Show(borrowing.ID);
                 var borrowedCode = Copy("Copy one-time password");
+                Show(database.ID);
+                var record = Copy("Copy user name and password");
                 Show(none.ID);
-                return (ownCode, credentials, borrowedCode, noneHasCode: Action("View one-time password") != null);
+                return (ownCode, credentials, borrowedCode, record, noneHasCode: Action("View one-time password") != null);
             });
             var after = totp.ComputeTotp();
 
             Assert.Contains(copied.ownCode, new[] { before, after });
             Assert.Contains(copied.borrowedCode, new[] { before, after });
             Assert.Equal("jane" + Environment.NewLine + "pw", copied.credentials);
+            Assert.Equal("dbadmin" + Environment.NewLine + "S3cret", copied.record);
             Assert.False(copied.noneHasCode);
         }
 

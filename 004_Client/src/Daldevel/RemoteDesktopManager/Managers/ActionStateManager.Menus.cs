@@ -252,13 +252,18 @@ namespace Daldevel.RemoteDesktopManager.Managers
         };
 
         /// <summary>
-        /// Copies the user name and the password of the entry, one line each.
+        /// Copies the user name and the password of the entry, one line each: those of the record a
+        /// credential entry names.
         /// </summary>
         public static ActionState CopyUsernamePasswordState => copyUsernamePasswordState ??= new ActionState
         {
-            Visible = (source, states) => CopyPasswordState.Visible(source, states) && !string.IsNullOrEmpty(ConnectionTypeService.GetHostUserName(states.Connection, false)),
+            Visible = (source, states) => CopyPasswordState.Visible(source, states) && (states.Connection.ConnectionType == ConnectionType.Credential || !string.IsNullOrEmpty(ConnectionTypeService.GetHostUserName(states.Connection, false))),
             Enabled = (source, states) => CopyPasswordState.Enabled(source, states),
-            Command = source => ClipboardManager.SetText(ConnectionTypeService.GetHostUserName(source.CurrentConnection) + System.Environment.NewLine + ConnectionTypeService.GetHostPassword(source.CurrentConnection)),
+            Command = source =>
+            {
+                var credentials = CredentialTypeManager.GetProcessedCredentials(source.CurrentConnection, DataEntryConnectionType.Username);
+                ClipboardManager.SetText(credentials.UserName + System.Environment.NewLine + credentials.Password);
+            },
         };
 
         /// <summary>

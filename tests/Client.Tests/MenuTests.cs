@@ -230,6 +230,10 @@ namespace Client.Tests
                 Assert.Equal("notes v1", Choose(embedded, "Save document as", "notes-copy.rtf"));
                 Choose(embedded, "Update document", "notes.txt");
                 Assert.Equal("notes v2", Choose(embedded, "Save document as", "notes-new.rtf"));
+
+                // Deleting the entry deletes the document kept beside it.
+                DataSourceService.DataSource.DeleteConnection(linked);
+                Assert.Null(AttachmentManager.GetDocumentData(linked));
             }
             finally
             {

@@ -117,9 +117,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             this.Execute(database, "VACUUM");
         }
 
+        /// <summary>
+        /// Deletes the entry with the document kept beside it.
+        /// </summary>
         public override bool DeleteConnection(Connection connection)
         {
             using var database = this.Open();
+            this.Execute(database, "DELETE FROM Attachments WHERE ConnectionID = $id", ("$id", connection.ID.ToString()));
             return this.Execute(database, "DELETE FROM Connections WHERE ID = $id", ("$id", connection.ID.ToString())) > 0;
         }
 

@@ -49,7 +49,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         {
             return ThreadManager.InvokeAndReturn(() =>
             {
-                using var dialog = new Dialog(title, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+                var dialog = new Dialog(title, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
                 dialog.DefaultResponse = ResponseType.Ok;
                 var store = new ListStore(typeof(string));
                 Array.ForEach(items, item => store.AppendValues(item));

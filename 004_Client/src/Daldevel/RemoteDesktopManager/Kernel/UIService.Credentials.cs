@@ -25,7 +25,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
             return ThreadManager.InvokeAndReturn(() =>
             {
-                using var dialog = new Dialog(UIResources.lblCredentials, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+                var dialog = new Dialog(UIResources.lblCredentials, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
                 dialog.DefaultResponse = ResponseType.Ok;
                 var combo = new ComboBoxText();
                 foreach (var candidate in candidates)

@@ -19,7 +19,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         {
             return ThreadManager.InvokeAndReturn(() =>
             {
-                using var dialog = new Dialog(UIResources.gbTemplate, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+                var dialog = new Dialog(UIResources.gbTemplate, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
                 dialog.DefaultResponse = ResponseType.Ok;
                 var combo = new ComboBoxText { BorderWidth = 12 };
                 foreach (var template in templates)
@@ -44,7 +44,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         {
             return ThreadManager.InvokeAndReturn(() =>
             {
-                using var dialog = new Dialog(BusinessResources.ConnectionType_SessionTool, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+                var dialog = new Dialog(BusinessResources.ConnectionType_SessionTool, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
                 dialog.DefaultResponse = ResponseType.Ok;
                 var combo = new ComboBoxText { BorderWidth = 12 };
                 foreach (var tool in tools)

@@ -17,7 +17,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         {
             return ThreadManager.InvokeAndReturn(() =>
             {
-                using var dialog = new Dialog(UIResources.lblRDM, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+                var dialog = new Dialog(UIResources.lblRDM, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
                 dialog.DefaultResponse = ResponseType.Ok;
                 var entry = new Entry { Visibility = false, ActivatesDefault = true };
                 var box = new Box(Orientation.Vertical, 6) { BorderWidth = 12 };

@@ -109,7 +109,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         {
             return ThreadManager.InvokeAndReturn(() =>
             {
-                using var dialog = new Dialog(UIResources.gbKeeperSingleSignOn, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+                var dialog = new Dialog(UIResources.gbKeeperSingleSignOn, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
                 dialog.DefaultResponse = ResponseType.Ok;
                 var token = new Entry { ActivatesDefault = true, Visibility = false, Hexpand = true };
                 var box = new Box(Orientation.Vertical, 6) { BorderWidth = 12 };

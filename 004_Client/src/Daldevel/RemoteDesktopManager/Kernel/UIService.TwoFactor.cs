@@ -33,7 +33,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
             return ThreadManager.InvokeAndReturn(() =>
             {
-                using var dialog = new Dialog(info.AccountName, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+                var dialog = new Dialog(info.AccountName, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
                 var grid = new Grid { RowSpacing = 6, ColumnSpacing = 12, BorderWidth = 12 };
                 var fields = new[]
                 {
@@ -108,7 +108,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         {
             return ThreadManager.InvokeAndReturn(() =>
             {
-                using var dialog = new Dialog(UIResources.lblDuoDevice, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+                var dialog = new Dialog(UIResources.lblDuoDevice, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
                 var combo = new ComboBoxText { BorderWidth = 12 };
                 foreach (var device in devices)
                 {

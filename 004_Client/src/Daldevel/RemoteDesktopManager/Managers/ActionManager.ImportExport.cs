@@ -29,7 +29,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 : selected.ConnectionType == ConnectionType.Group ? all.Where(c => (c.GroupMain + "\\").StartsWith(selected.GroupMain + "\\", StringComparison.CurrentCultureIgnoreCase)).ToArray()
                 : new[] { selected };
 
-            using var dialog = new Dialog(UIResources.lblExport, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
+            var dialog = new Dialog(UIResources.lblExport, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Ok);
             dialog.DefaultResponse = ResponseType.Ok;
             var rbSelected = new RadioButton(null, $"{UIResources.lblExportSelected} ({selection.Length})");
             var rbAll = new RadioButton(rbSelected, $"{UIResources.lblExportAll} ({all.Length})");

@@ -129,7 +129,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         private static void ShowEntryContent(Connection connection)
         {
-            using var dialog = new Dialog(connection.Name, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butClose, ResponseType.Close)
+            var dialog = new Dialog(connection.Name, UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, UIResources.butClose, ResponseType.Close)
             {
                 DefaultWidth = 700,
                 DefaultHeight = 500,
@@ -175,7 +175,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
 
             var credentials = CredentialTypeManager.GetProcessedCredentials(connection, DataEntryConnectionType.Username);
-            using var dialog = new MessageDialog(UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, MessageType.Info, ButtonsType.Close, false, string.Empty)
+            var dialog = new MessageDialog(UIManager.GetCurrentModalWindow(), DialogFlags.Modal | DialogFlags.DestroyWithParent, MessageType.Info, ButtonsType.Close, false, string.Empty)
             {
                 Text = connection.Name,
                 SecondaryText = $"{UIResources.lblUserName} {credentials.UserName}\n{UIResources.lblPassword} {credentials.Password}",
@@ -238,7 +238,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         private static string ChooseFile(string title, FileChooserAction action, string name)
         {
-            using var chooser = new FileChooserDialog(title, UIManager.GetCurrentModalWindow(), action, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Accept)
+            var chooser = new FileChooserDialog(title, UIManager.GetCurrentModalWindow(), action, UIResources.butCancel, ResponseType.Cancel, UIResources.butOk, ResponseType.Accept)
             {
                 DoOverwriteConfirmation = true,
             };

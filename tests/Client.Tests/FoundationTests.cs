@@ -130,7 +130,7 @@ namespace Client.Tests
             });
             Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref asked) != null, TimeSpan.FromSeconds(30)));
             Assert.Equal("rdm://open?entry=1", asked);
-            this.program.Run(window.Destroy);
+            this.program.Run(window.Dispose);
         }
 
         [Fact]

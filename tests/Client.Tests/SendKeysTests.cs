@@ -56,7 +56,7 @@ namespace Client.Tests
             finally
             {
                 options.DebugLevel = level;
-                this.program.Run(window.Destroy);
+                this.program.Run(window.Dispose);
             }
         }
     }

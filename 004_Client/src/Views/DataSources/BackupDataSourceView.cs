@@ -241,7 +241,7 @@ namespace Client.Views.DataSources
         
             }
             // The dialog is destroyed whether or not a folder was picked.
-            filechooser.Destroy();
+            filechooser.Dispose();
         }
 
         void OnVariables(Object sender, EventArgs args)

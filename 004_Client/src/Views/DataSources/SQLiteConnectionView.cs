@@ -62,7 +62,7 @@ namespace Client.Views.DataSources
                 this.txtDatabase.Text = chooser.Filename;
             }
 
-            chooser.Destroy();
+            chooser.Dispose();
         }
 
         /// <summary>

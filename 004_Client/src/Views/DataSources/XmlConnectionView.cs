@@ -57,7 +57,7 @@ namespace Client.Views.DataSources
                 this.txtFileName.Text = chooser.Filename;
             }
 
-            chooser.Destroy();
+            chooser.Dispose();
         }
     }
 }

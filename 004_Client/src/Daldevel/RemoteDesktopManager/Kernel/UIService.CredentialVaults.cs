@@ -66,7 +66,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.ContentArea.PackStart(scrolled, true, true, 0);
                 dialog.ShowAll();
                 var index = (ResponseType)dialog.Run() == ResponseType.Ok && list.Selection.GetSelected(out var iter) ? store.GetPath(iter).Indices[0] : -1;
-                dialog.Destroy();
+                dialog.Dispose();
                 return index;
             });
         }

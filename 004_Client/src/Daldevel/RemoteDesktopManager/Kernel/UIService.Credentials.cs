@@ -39,7 +39,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.ContentArea.PackStart(box, true, true, 0);
                 dialog.ShowAll();
                 var selected = (ResponseType)dialog.Run() == ResponseType.Ok && combo.Active >= 0 ? candidates[combo.Active] : null;
-                dialog.Destroy();
+                dialog.Dispose();
                 return selected;
             });
         }

@@ -50,7 +50,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.ContentArea.PackStart(grid, true, true, 0);
                 dialog.ShowAll();
                 var result = (ResponseType)dialog.Run() == ResponseType.Ok ? entry.Text : null;
-                dialog.Destroy();
+                dialog.Dispose();
                 return result;
             });
         }
@@ -107,7 +107,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 generate.Click();
                 dialog.ShowAll();
                 var result = (ResponseType)dialog.Run() == ResponseType.Ok && returnPassword ? password.Text : null;
-                dialog.Destroy();
+                dialog.Dispose();
                 return result;
             });
         }
@@ -134,7 +134,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.AddButton(no, ResponseType.No);
                 dialog.AddButton(yes, ResponseType.Yes);
                 var response = (ResponseType)dialog.Run();
-                dialog.Destroy();
+                dialog.Dispose();
                 return response == ResponseType.Yes ? DialogResult.Yes : response == ResponseType.No ? DialogResult.No : DialogResult.Cancel;
             });
         }
@@ -168,7 +168,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                     result = (string)store.GetValue(iter, 0);
                 }
 
-                dialog.Destroy();
+                dialog.Dispose();
                 return result;
             });
         }
@@ -228,7 +228,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.ContentArea.PackStart(box, true, true, 0);
                 dialog.ShowAll();
                 var result = (ResponseType)dialog.Run() == ResponseType.Ok && combo.Active >= 0 ? kinds[combo.Active]() : null;
-                dialog.Destroy();
+                dialog.Dispose();
                 return result;
             });
         }
@@ -268,7 +268,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                     }
                 }
 
-                dialog.Destroy();
+                dialog.Dispose();
                 return result;
             });
         }

@@ -31,7 +31,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.ContentArea.PackStart(combo, true, true, 0);
                 dialog.ShowAll();
                 var selected = (ResponseType)dialog.Run() == ResponseType.Ok && combo.Active >= 0 ? templates[combo.Active] : null;
-                dialog.Destroy();
+                dialog.Dispose();
                 return selected;
             });
         }
@@ -56,7 +56,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.ContentArea.PackStart(combo, true, true, 0);
                 dialog.ShowAll();
                 var selected = (ResponseType)dialog.Run() == ResponseType.Ok && combo.Active >= 0 ? tools[combo.Active] : null;
-                dialog.Destroy();
+                dialog.Dispose();
                 return selected;
             });
         }

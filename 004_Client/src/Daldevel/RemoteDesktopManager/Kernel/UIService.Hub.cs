@@ -27,7 +27,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.ShowAll();
                 var ok = (ResponseType)dialog.Run() == ResponseType.Ok;
                 var result = new HubOfflinePasswordResult { Canceled = !ok, PrivateKeyBytes = ok ? Encoding.UTF8.GetBytes(entry.Text) : null };
-                dialog.Destroy();
+                dialog.Dispose();
                 return result;
             });
         }

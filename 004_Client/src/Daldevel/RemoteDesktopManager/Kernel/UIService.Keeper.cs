@@ -119,7 +119,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.ContentArea.PackStart(box, true, true, 0);
                 dialog.ShowAll();
                 var result = (ResponseType)dialog.Run() == ResponseType.Ok && !string.IsNullOrEmpty(token.Text) ? (DialogResult.OK, token.Text) : (DialogResult.Cancel, null);
-                dialog.Destroy();
+                dialog.Dispose();
                 return result;
             });
         }

@@ -33,7 +33,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.ContentArea.PackStart(grid, true, true, 0);
                 dialog.ShowAll();
                 var password = (ResponseType)dialog.Run() == ResponseType.Ok ? txtPassword.Text : null;
-                dialog.Destroy();
+                dialog.Dispose();
                 return password;
             });
         }

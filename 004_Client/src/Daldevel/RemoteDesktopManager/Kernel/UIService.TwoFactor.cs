@@ -59,14 +59,14 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                         dataSource.DuoIntegrationKey = fields[1].Item2.Text;
                         dataSource.DuoSecretKey = fields[2].Item2.Text;
                         dataSource.DuoUsername = fields[3].Item2.Text;
-                        dialog.Destroy();
+                        dialog.Dispose();
                         return true;
                     }
 
                     ShowValidationMessage(MsgResources.InvalidUserNameOrPasswordPleaseVerifyYourCredentials);
                 }
 
-                dialog.Destroy();
+                dialog.Dispose();
                 return canConfigureLater;
             });
         }
@@ -119,7 +119,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.ContentArea.PackStart(combo, true, true, 0);
                 dialog.ShowAll();
                 var selected = (ResponseType)dialog.Run() == ResponseType.Ok && combo.Active >= 0 ? devices[combo.Active] : null;
-                dialog.Destroy();
+                dialog.Dispose();
                 return selected;
             });
         }

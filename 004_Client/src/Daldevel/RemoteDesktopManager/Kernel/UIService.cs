@@ -72,7 +72,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.ContentArea.PackStart(box, true, true, 0);
                 dialog.ShowAll();
                 var result = (ResponseType)dialog.Run() == ResponseType.Ok ? entry.Text : null;
-                dialog.Destroy();
+                dialog.Dispose();
                 return result;
             });
         }
@@ -128,7 +128,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.Text = message;
                 dialog.SecondaryText = detail;
                 var response = (ResponseType)dialog.Run();
-                dialog.Destroy();
+                dialog.Dispose();
                 return response;
             });
         }
@@ -149,7 +149,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
                 dialog.ShowAll();
                 var accepted = (ResponseType)dialog.Run() == ResponseType.Ok && combo.Active >= 0;
                 var result = new SelectRepositoryResult { Canceled = !accepted, Repository = accepted ? repositories[combo.Active] : null };
-                dialog.Destroy();
+                dialog.Dispose();
                 return result;
             });
         }

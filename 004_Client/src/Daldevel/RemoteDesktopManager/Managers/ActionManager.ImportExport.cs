@@ -53,7 +53,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 ImportExportManager.ExportToRDMFile(fileName, rbAll.Active ? all : selection, chkCredentials.Active, chkAttachments.Active, true, chkRelated.Active, txtMasterKey.Text.Length > 0 ? txtMasterKey.Text.ToSecureString() : null);
             }
 
-            dialog.Destroy();
+            dialog.Dispose();
         }
 
         /// <summary>

@@ -139,7 +139,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             view.LoadConnectionViews(connection);
             dialog.ShowAll();
             dialog.Run();
-            dialog.Destroy();
+            dialog.Dispose();
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 SecondaryText = $"{UIResources.lblUserName} {credentials.UserName}\n{UIResources.lblPassword} {credentials.Password}",
             };
             dialog.Run();
-            dialog.Destroy();
+            dialog.Dispose();
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
 
             var fileName = (ResponseType)chooser.Run() == ResponseType.Accept ? chooser.Filename : null;
-            chooser.Destroy();
+            chooser.Dispose();
             return fileName;
         }
 

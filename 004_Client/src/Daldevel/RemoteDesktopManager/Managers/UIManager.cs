@@ -44,7 +44,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             ThreadManager.Invoke(() =>
             {
-                waitWindow?.Destroy();
+                waitWindow?.Dispose();
                 waitWindow = new Gtk.Window(Gtk.WindowType.Toplevel) { TransientFor = GetCurrentModalWindow(), Modal = true, Decorated = false, WindowPosition = Gtk.WindowPosition.CenterOnParent };
                 waitWindow.Add(new Gtk.Label(message) { Margin = 24 });
                 waitWindow.ShowAll();
@@ -60,7 +60,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
             ThreadManager.Invoke(() =>
             {
-                waitWindow?.Destroy();
+                waitWindow?.Dispose();
                 waitWindow = null;
             });
         }

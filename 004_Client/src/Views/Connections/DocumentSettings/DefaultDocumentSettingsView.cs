@@ -257,14 +257,14 @@ namespace Client.Views.Connections.DocumentSettings
             {
                 if (fileChooser.Filenames.Length == 0)
                 {
-                    fileChooser.Destroy();
+                    fileChooser.Dispose();
                     return;
                 }
 
                 txtURI.Text = fileChooser.Filenames[0];
             }
 
-            fileChooser.Destroy();
+            fileChooser.Dispose();
         }
     }
 }

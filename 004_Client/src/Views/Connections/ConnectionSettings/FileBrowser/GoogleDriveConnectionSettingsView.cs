@@ -101,7 +101,7 @@ namespace Client.Views.Connections.ConnectionSettings.FileBrowser
             {
                 txtLocalPath.Text = fileChooser.Filename;
             }
-            fileChooser.Destroy();
+            fileChooser.Dispose();
 
             SetControlStates();
         }

@@ -73,7 +73,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void ACreditCardDashboardCopiesItsNumber()
+        public void ACreditCardDashboardCopiesItsNumberAndSecureCode()
         {
             var copied = this.program.Run(() =>
             {
@@ -82,7 +82,9 @@ namespace Client.Tests
                 {
                     Ui.Field<Box>(Ui.Field<TypeDescriptorSelectionView>(editor, "typeSelection"), "boxDescriptors").Children.SelectMany(e => ((Box)e).Children.OfType<RadioButton>()).First(r => r.Label == "Credit card").Active = true;
                     Ui.Field<Entry>(editor, "txtName").Text = "Visa";
-                    Ui.Field<Entry>(Ui.Field<Stack>(editor, "stack").Children.OfType<CreditCardDataEntrySettingsView>().Single(), "txtCardNumber").Text = "4111 1111 1111 1111";
+                    var page = Ui.Field<Stack>(editor, "stack").Children.OfType<CreditCardDataEntrySettingsView>().Single();
+                    Ui.Field<Entry>(page, "txtCardNumber").Text = "4111 1111 1111 1111";
+                    Ui.Field<Entry>(page, "txtSecureCode").Text = "7531";
                     Ui.Button(editor, "OK").Click();
                 });
                 Show(Guid.Empty);
@@ -91,9 +93,9 @@ namespace Client.Tests
                 this.saved.Add(card);
                 Show(card.ID);
                 Assert.Null(Action("Copy account number"));
-                return Copy("Copy card number");
+                return (Copy("Copy card number"), Copy("Copy secure code"));
             });
-            Assert.Equal("4111 1111 1111 1111", copied);
+            Assert.Equal(("4111 1111 1111 1111", "7531"), copied);
         }
 
         [Fact]

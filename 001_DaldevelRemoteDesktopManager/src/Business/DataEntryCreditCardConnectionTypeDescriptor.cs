@@ -8,13 +8,14 @@ namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>
 	/// Describes credit card entries: an HTML overview with secret fields masked unless reveal is
-	/// allowed, XML and CSV exports, and a clipboard action that copies the card number.
+	/// allowed, XML and CSV exports, and clipboard actions that copy the card number and the secure code.
 	/// </summary>
 	public class DataEntryCreditCardConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor
 	{
 		public DataEntryCreditCardConnectionTypeDescriptor() : base(Properties.BusinessResources.DataEntryConnectionType_CreditCard, DataEntryConnectionType.CreditCard, Managers.SvgNames.CreditCard)
 		{
 			this.ClipboardCustomActionList.Add(new ConnectionCustomAction(Properties.UIResources.butCreditCardNumber, Managers.SvgNames.CreditCard, this.OnClipboardCreditCardExecute, this.OnClipboadCreditCardIsEnabled));
+			this.ClipboardCustomActionList.Add(new ConnectionCustomAction(Properties.UIResources.butCreditCardSecureCode, Managers.SvgNames.CreditCard, this.OnClipboardCreditCardSecureCodeExecute, this.OnClipboadCreditCardSecureCodeIsEnabled));
 			this.IsGeneral = true;
 		}
 
@@ -128,6 +129,23 @@ namespace Daldevel.RemoteDesktopManager.Business
 			}
 
 			return CopyToClipboardCustomData(sender, connection, connection.DataEntry.CreditCardNumber, comment);
+		}
+
+		private bool OnClipboadCreditCardSecureCodeIsEnabled(object sender, Connection connection)
+		{
+			return connection.DataEntry.Find(this.ConnectionType, SubType) != null && !string.IsNullOrEmpty(connection.DataEntry.CreditCardSecureCode);
+		}
+
+		private bool OnClipboardCreditCardSecureCodeExecute(object sender, Connection connection)
+		{
+			var comment = Managers.ConnectionManager.GetMessagePasswordViewed(connection);
+
+			if (!Managers.ConnectionStatusUIManager.ProcessStatus(connection, true))
+			{
+				return false;
+			}
+
+			return CopyToClipboardCustomData(sender, connection, connection.DataEntry.CreditCardSecureCode, comment);
 		}
 	}
 }

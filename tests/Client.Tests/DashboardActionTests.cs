@@ -168,6 +168,29 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void AFolderOnlyNamedInItsEntriesPathGetsTheFolderDashboard()
+        {
+            this.Save(new Connection { Name = "Loose note", Group = "Loose", ConnectionType = ConnectionType.DataEntry });
+            var dashboard = this.program.Run(() =>
+            {
+                Ui.Field<TreeStore>(UIManager.FrmMain, "storeEntries").Foreach((model, path, iter) =>
+                {
+                    var found = (string)model.GetValue(iter, 0) == "Loose";
+                    if (found)
+                    {
+                        Ui.Field<TreeView>(UIManager.FrmMain, "tvEntries").Selection.SelectIter(iter);
+                    }
+
+                    return found;
+                });
+                UIManager.FrmMain.RefreshDashboard();
+                return (view: Ui.Field<BaseDashboardView>(UIManager.FrmMain, "dashboard"), open: Action("Open") != null);
+            });
+            Assert.IsType<DashboardGroupView>(dashboard.view);
+            Assert.True(dashboard.open);
+        }
+
+        [Fact]
         public void TheRootDashboardScoresTheSettingsItsDataSourceHas()
         {
             var dataSource = DataSourceService.DataSource;

@@ -63,7 +63,8 @@ namespace Client.Windows
         }
 
         /// <summary>
-        /// The entry selected in the tree; null for a folder that has no entry of its own.
+        /// The entry selected in the tree (a virtual folder entry for a folder that has no entry of
+        /// its own); null when nothing is selected.
         /// </summary>
         public Connection CurrentConnection
             => this.tvEntries.Selection.GetSelected(out var iter) ? this.storeEntries.GetValue(iter, ColumnConnection) as Connection : null;
@@ -156,7 +157,7 @@ namespace Client.Windows
 
         /// <summary>
         /// The node of a folder path, made with its parents when missing. A folder that has an
-        /// entry of its own shows that entry.
+        /// entry of its own shows that entry, one only implied by its entries' paths a virtual one.
         /// </summary>
         private TreeIter GetFolderNode(Dictionary<string, TreeIter> nodes, string path, List<Connection> folders)
         {
@@ -168,7 +169,8 @@ namespace Client.Windows
 
             var separator = path.LastIndexOf('\\');
             var parent = this.GetFolderNode(nodes, separator < 0 ? string.Empty : path.Substring(0, separator), folders);
-            var folder = folders.FirstOrDefault(f => string.Equals(f.GroupMain.Trim('\\'), path, System.StringComparison.CurrentCultureIgnoreCase));
+            var folder = folders.FirstOrDefault(f => string.Equals(f.GroupMain.Trim('\\'), path, System.StringComparison.CurrentCultureIgnoreCase))
+                ?? GroupConnectionManager.SplitInGroupConnections(null, path, false, false).Last();
             return nodes[path] = this.storeEntries.AppendValues(parent, path.Substring(separator + 1), folder);
         }
 

@@ -9,9 +9,10 @@ namespace Daldevel.RemoteDesktopManager.Kernel
     public static class ActionService
     {
         /// <summary>
-        /// The value as it is used: its variables expanded.
+        /// The value as it is used: decrypted by the current data source when it keeps it
+        /// encrypted (a Hub), then its variables expanded.
         /// </summary>
         public static string ResolveSensitiveOrPassword(Connection connection, string value)
-            => VariableManager.ExpandVariables(value);
+            => VariableManager.ExpandVariables(ConnectionService.DataSource?.ResolveSensitiveOrPassword(connection, value) ?? value);
     }
 }

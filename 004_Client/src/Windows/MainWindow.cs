@@ -126,6 +126,9 @@ namespace Client.Windows
                 dataSource?.Engine.Load();
             }
 
+            // Unselected first, so that no state is asked of the data source for an entry it may
+            // not have.
+            this.tvEntries.Selection.UnselectAll();
             this.storeEntries.Clear();
             this.RefreshDataSourceMenu();
             if (dataSource == null)

@@ -308,7 +308,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
             {
                 Visible = (source, states) => states.HasConnection && states.Connection.ConnectionType == ConnectionType.Credential && CredentialTypeManager.Find(states.Connection) == descriptor,
                 Enabled = (source, states) => AllowEnabledEvenOffline && IsActionAllowedByCheckOut(states) && (states.CanCopyPassword || !descriptor.GetCustomClipboardIsPassword(states.Connection, index)),
-                Command = source => descriptor.ExecuteCustomClipboard(source.CurrentConnection, index),
+                Command = source =>
+                {
+                    // A hub keeps the key encrypted until it is used.
+                    ConnectionManager.DataSource?.ResolveSensitives(source.CurrentConnection);
+                    descriptor.ExecuteCustomClipboard(source.CurrentConnection, index);
+                },
             };
 
         /// <summary>

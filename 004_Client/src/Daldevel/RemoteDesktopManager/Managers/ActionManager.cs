@@ -268,6 +268,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
             {
                 if (copy.ConnectionType == ConnectionType.Group)
                 {
+                    // A virtual folder saved is a folder entry of its own.
+                    copy.GroupDetails.IsVirtual = false;
                     MoveFolder(connection.GroupMain, copy);
                 }
 

@@ -8,7 +8,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>
 	/// Describes credit card entries: an HTML overview with secret fields masked unless reveal is
-	/// allowed, XML and CSV exports, and clipboard actions that copy the card number and the secure code.
+	/// allowed, XML and CSV exports, and clipboard actions that copy the card number and the secure
+	/// code.
 	/// </summary>
 	public class DataEntryCreditCardConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor
 	{

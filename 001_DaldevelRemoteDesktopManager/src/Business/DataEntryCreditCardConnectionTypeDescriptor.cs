@@ -118,6 +118,17 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 
 		private bool OnClipboardCreditCardExecute(object sender, Connection connection)
+			=> CopyCreditCardValue(sender, connection, connection.DataEntry.CreditCardNumber);
+
+		private bool OnClipboadCreditCardSecureCodeIsEnabled(object sender, Connection connection)
+		{
+			return connection.DataEntry.Find(this.ConnectionType, SubType) != null && !string.IsNullOrEmpty(connection.DataEntry.CreditCardSecureCode);
+		}
+
+		private bool OnClipboardCreditCardSecureCodeExecute(object sender, Connection connection)
+			=> CopyCreditCardValue(sender, connection, connection.DataEntry.CreditCardSecureCode);
+
+		private static bool CopyCreditCardValue(object sender, Connection connection, string value)
 		{
 			// The viewed-password message is built before the status check, and the copy is sent
 			// with it as its comment.
@@ -129,24 +140,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 				return false;
 			}
 
-			return CopyToClipboardCustomData(sender, connection, connection.DataEntry.CreditCardNumber, comment);
-		}
-
-		private bool OnClipboadCreditCardSecureCodeIsEnabled(object sender, Connection connection)
-		{
-			return connection.DataEntry.Find(this.ConnectionType, SubType) != null && !string.IsNullOrEmpty(connection.DataEntry.CreditCardSecureCode);
-		}
-
-		private bool OnClipboardCreditCardSecureCodeExecute(object sender, Connection connection)
-		{
-			var comment = Managers.ConnectionManager.GetMessagePasswordViewed(connection);
-
-			if (!Managers.ConnectionStatusUIManager.ProcessStatus(connection, true))
-			{
-				return false;
-			}
-
-			return CopyToClipboardCustomData(sender, connection, connection.DataEntry.CreditCardSecureCode, comment);
+			return CopyToClipboardCustomData(sender, connection, value, comment);
 		}
 	}
 }

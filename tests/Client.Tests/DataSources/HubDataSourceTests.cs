@@ -288,6 +288,46 @@ namespace Client.Tests
             Assert.Equal(("4242", "k-77"), (Copy(card.ID, "Copy secure code"), Copy(key.ID, "Copy API key")));
         }
 
+        [Fact]
+        public void APortForwardOpensWithItsKeyEntryDecrypted()
+        {
+            var dataSource = this.Open(NewHub(), "ivan@hub.test");
+            var key = new Connection { Name = "hub key", ConnectionType = ConnectionType.PrivateKey };
+            key.Credentials.CredentialType = CredentialResolverConnectionType.PrivateKey;
+            key.Credentials.PrivateKeyType = PrivateKeySource.Data;
+            key.Credentials.PrivateKeyData = "-----HUB-KEY-19----";
+            var tunnel = new Connection { Name = "hub tunnel", ConnectionType = ConnectionType.PortForward, PrivateKeyConnectionID = key.ID.ToString() };
+            tunnel.Terminal.PrivateKeyType = PrivateKeySource.Connection;
+            var searching = new Connection { Name = "vault tunnel", ConnectionType = ConnectionType.PortForward, PrivateKeySearchString = "vault key" };
+            searching.Terminal.PrivateKeyType = PrivateKeySource.Search;
+            var vaultKey = key.Copy();
+            (vaultKey.ID, vaultKey.Name) = (Guid.NewGuid(), "vault key");
+            dataSource.PrivateVaultDataSource.SaveConnection(vaultKey);
+            dataSource.PrivateVaultDataSource.Engine.Load();
+            new[] { key, tunnel, searching }.ToList().ForEach(c => dataSource.SaveConnection(c));
+            var options = (Daldevel.RemoteDesktopManager.Business.Options.Option)OptionService.Options;
+            var level = options.DebugLevel;
+            options.DebugLevel = DebugLevel.Info;
+            try
+            {
+                foreach (var entry in new[] { tunnel, searching, key })
+                {
+                    this.program.Run(() =>
+                    {
+                        UIManager.FrmMain.RefreshView(true);
+                        UIManager.FrmMain.SelectConnection(entry.ID);
+                        Ui.Field<Gtk.MenuBar>(UIManager.FrmMain, "menuBar").Children.OfType<Gtk.MenuItem>()
+                            .SelectMany(menu => ((Gtk.Menu)menu.Submenu).Children.OfType<Gtk.MenuItem>()).First(item => item.Label == "Open").Activate();
+                    });
+                    Assert.Matches($"Opening {entry.Name} .* with private key Data of 19 characters", File.ReadAllText(FileService.LogFileName));
+                }
+            }
+            finally
+            {
+                options.DebugLevel = level;
+            }
+        }
+
         private static string NewHub() => "https://hub-" + Guid.NewGuid().ToString("N") + ".test/";
 
         /// <summary>

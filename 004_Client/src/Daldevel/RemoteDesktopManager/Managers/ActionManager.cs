@@ -101,12 +101,14 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
             }
 
-            // An entry that signs in with a private key is opened with the key it points to.
+            // An entry that signs in with a private key is opened with the key it points to,
+            // decrypted by the data source (its own key, or the one taken from the key entry).
             if (PrivateKeyManager.SupportPrivateKey(connection))
             {
                 connection = connection.Copy();
                 ConnectionTypeManager.GetPrivateKey(connection, true);
                 PrivateKeyManager.ApplyPrivateKey(connection);
+                ConnectionManager.DataSource?.ResolveSensitives(connection);
             }
 
             var descriptor = ConnectionTypeService.FindConnectorDescriptor(connection);

@@ -128,6 +128,47 @@ namespace Client.Tests.DataSources
         }
 
         [Fact]
+        public void EditingTheOpenServerDataSourceSignsInAgainWithWhatWasTyped()
+        {
+            var server = new RDMSConnectionDataSource { Name = "Edited server", Server = "https://server-" + Guid.NewGuid().ToString("N") + ".test/dvls", UserName = "admin", Password = "S3cret!" };
+            OptionService.OptionSensitive.AddDataSource(server);
+            this.program.Run(() =>
+            {
+                UIManager.FrmMain.RefreshView(false);
+                Item("Edited server").Activate();
+            });
+            var token = server.OAuthRefreshToken;
+            var bob = new Daldevel.Server.ApiWrapper.LocalServerStore.StoredUser { Name = "bob", Email = "bob@team.test" };
+            Daldevel.Server.ApiWrapper.LocalServerStore.SetPassword(bob, "pw");
+            new Daldevel.Server.ApiWrapper.LocalServerStore(server.Server).Write(data => data.Users.Add(bob));
+
+            string Edit(string password) => this.program.Run(() =>
+            {
+                string told = null;
+                Ui.WhenShown<DataSourceEditorWindow>(window =>
+                {
+                    var panel = Ui.Field<BaseDataSourceView>(window, "dataSourceView");
+                    Ui.Field<Entry>(panel, "txtUserName").Text = "bob";
+                    Ui.Field<PasswordEntry>(panel, "txtPassword").Password = password;
+                    Ui.WhenShown<MessageDialog>(backup =>
+                    {
+                        Ui.WhenShown<MessageDialog>(dialog => { told = dialog.Text; dialog.Respond(ResponseType.Ok); });
+                        backup.Respond(ResponseType.No);
+                    });
+                    Ui.Button(window, "OK").Click();
+                });
+                Item(UIResources.butEdit).Activate();
+                return told;
+            });
+
+            Assert.Equal(MsgResources.InvalidUserNameOrPasswordPleaseVerifyYourCredentials, Edit("wrong"));
+            Assert.False(server.IsLogged);
+            Assert.DoesNotContain(token, File.ReadAllText(this.file));
+            Assert.Null(Edit("pw"));
+            Assert.Equal("bob", server.LoginInfo.User.Name);
+        }
+
+        [Fact]
         public void RefusedSignInsAreToldAndLeaveTheDataSourceChosenButNotSignedIn()
         {
             var address = "https://server-" + Guid.NewGuid().ToString("N") + ".test/dvls";

@@ -97,7 +97,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         /// <summary>
         /// Edits the data source (the current one by default) in the data source editor and saves
-        /// the sensitive options. The current data source is opened again with its new settings.
+        /// the sensitive options. The current data source is signed out first, its kept sign-in
+        /// dropped before the options are saved, and opened again with its new settings.
         /// </summary>
         internal static void EditDataSource(BaseConnectionDataSource dataSource = null)
         {
@@ -107,13 +108,19 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return;
             }
 
+            var current = dataSource == ConnectionManager.DataSource;
+            if (current)
+            {
+                dataSource.Logoff();
+            }
+
             if (!OptionManager.OptionSensitive.UpdateDataSource(dataSource))
             {
                 OptionManager.OptionSensitive.AddDataSource(dataSource);
             }
 
             OptionManager.SaveOptionsSensitive();
-            if (dataSource == ConnectionManager.DataSource)
+            if (current)
             {
                 OpenDataSource(dataSource);
             }

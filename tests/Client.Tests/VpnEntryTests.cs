@@ -61,11 +61,11 @@ namespace Client.Tests
                 var page = new ConnectionVPNSettingsView(saved);
                 Assert.Equal(new[] { "vpn.corp.example", "alice", "s3cret", "CORP" }, new[] { "txtHost", "txtUserName", "txtPassword", "txtDomain" }.Select(name => Field(page, name).Text));
 
-                // No credentials for an add-on without them, no domain for one without a domain.
+                // Only the fields that the add-on keeps are offered.
                 Choose<ViscosityAddOn>(page);
-                Assert.Equal((true, false), (Field(page, "txtHost").Visible, Field(page, "txtUserName").Visible));
+                Assert.Equal((false, false), (Field(page, "txtHost").Visible, Field(page, "txtUserName").Visible));
                 Choose<FortiClientAddOn>(page);
-                Assert.Equal((true, false), (Field(page, "txtUserName").Visible, Field(page, "txtDomain").Visible));
+                Assert.Equal((false, false, false), (Field(page, "txtHost").Visible, Field(page, "txtUserName").Visible, Field(page, "txtPassword").Visible));
 
                 // Sophos keeps credentials that it gives back only when they are set to be stored;
                 // a save that changes nothing keeps them.

@@ -102,8 +102,16 @@ namespace Client.Views.Connections
             => text == (get(parameters) ?? string.Empty) ? parameters : set(parameters, text);
 
         /// <summary>
-        /// Shows what the chosen add-on reads back from its settings: credentials only when it
-        /// supports them, and the domain only when it has one.
+        /// True when the add-on has a setter of its own for the value, so that what is typed is
+        /// kept; the base setters leave the settings unchanged.
+        /// </summary>
+        private static bool Writes(BaseVPNAddOnOptional addOn, string setter)
+            => addOn != null && addOn.GetType().GetMethod(setter).DeclaringType != typeof(BaseVPNAddOnOptional);
+
+        /// <summary>
+        /// Shows what the chosen add-on reads back from its settings, each field only when the
+        /// add-on keeps it: credentials only when it supports them, and the domain only when it
+        /// has one.
         /// </summary>
         private void LoadAddOnSettings(object sender, EventArgs e)
         {
@@ -116,9 +124,10 @@ namespace Client.Views.Connections
             this.txtDomain.Text = domain ?? string.Empty;
 
             var credentials = addOn?.SupportCredentials == true;
-            this.lblHost.Visible = this.txtHost.Visible = addOn != null;
-            this.lblUserName.Visible = this.txtUserName.Visible = this.lblPassword.Visible = this.txtPassword.Visible = credentials;
-            this.lblDomain.Visible = this.txtDomain.Visible = credentials && domain != null;
+            this.lblHost.Visible = this.txtHost.Visible = Writes(addOn, nameof(addOn.SetHost));
+            this.lblUserName.Visible = this.txtUserName.Visible = credentials && Writes(addOn, nameof(addOn.SetUserName));
+            this.lblPassword.Visible = this.txtPassword.Visible = credentials && Writes(addOn, nameof(addOn.SetPassword));
+            this.lblDomain.Visible = this.txtDomain.Visible = credentials && domain != null && Writes(addOn, nameof(addOn.SetDomain));
         }
     }
 }

@@ -133,6 +133,25 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void CancelAfterARefusedOkKeepsNothing()
+        {
+            var before = SerializationManager.SaveObjectToString(OptionManager.Options);
+            this.program.Run(() => Ui.WhenShown<PreferencesWindow>(window =>
+            {
+                var pages = Ui.Field<Stack>(window, "stack").Children.Cast<BasePreferencesView>().ToDictionary(page => page.Name);
+                Ui.Field<CheckButton>(pages["favorites"], "chkShowFavoriteIcon").Active = !OptionManager.Options.ShowFavoriteInConnectionList;
+                Ui.Field<ComboBox>(pages["sessionType"], "cbDuplicateEntrySuffixMethod").SetValue<DuplicateEntrySuffixMethod>(value => value == DuplicateEntrySuffixMethod.StartAtNumber);
+                Ui.Field<Entry>(pages["sessionType"], "txtStartAtFormat").Text = " (copy)";
+                Ui.WhenShown<MessageDialog>(dialog => dialog.Respond(ResponseType.Ok));
+                Ui.Button(window, UIResources.butOk).Click();
+                Ui.Button(window, UIResources.butCancel).Click();
+            }));
+            UIService.ShowPreferences();
+
+            Assert.Equal(before, SerializationManager.SaveObjectToString(OptionManager.Options));
+        }
+
+        [Fact]
         public void UpdateWindowOpensAtStartForANewerVersionUntilSkippedAndVisitsTheFreeDownloadPage()
         {
             // The stand-in's file names the latest version; null is no file.

@@ -22,7 +22,7 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
         public static OptionExtension OptionExtension { get; private set; } = new OptionExtension();
 
-        public static IOption Options { get; private set; } = new Option();
+        public static IOption Options { get; internal set; } = new Option();
 
         public static bool OptionsLoaded { get; set; }
 

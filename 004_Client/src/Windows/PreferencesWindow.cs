@@ -5,6 +5,8 @@ namespace Client.Windows
 	using Client.Views.Preferences;
 	using Client.Views.Preferences.SessionTypePreferences;
 	using Client.Views.Preferences.UserInterfacePreferences;
+	using Daldevel.RemoteDesktopManager.Business.Options;
+	using Daldevel.RemoteDesktopManager.Kernel;
 	using Daldevel.RemoteDesktopManager.Managers;
 	using Gtk;
 	using UI = Gtk.Builder.ObjectAttribute;
@@ -17,6 +19,11 @@ namespace Client.Windows
 	{
 		[UI]
 		private readonly Stack stack = null;
+
+		/// <summary>
+		/// The options as they were when the window opened.
+		/// </summary>
+		private readonly string options = SerializationManager.SaveObjectToString(OptionManager.Options);
 
 		public PreferencesWindow() : this(BuilderHelper.CreateBuilder()) { }
 
@@ -39,8 +46,10 @@ namespace Client.Windows
 		}
 
 		/// <summary>
-		/// Saves the pages in stack order. A page that refuses stops the loop and is shown, and
-		/// the dialog stays open; the options file is written only when every page has saved.
+		/// Saves the pages in stack order. A page that refuses stops the loop and is shown, the
+		/// options are given back as they were when the window opened (the next OK saves every
+		/// page again), and the dialog stays open; the options file is written only when every
+		/// page has saved.
 		/// </summary>
 		private void OnOk(object sender, System.EventArgs args)
 		{
@@ -48,6 +57,7 @@ namespace Client.Windows
 			{
 				if ((child as ISettingPage)?.Save() != true)
 				{
+					OptionService.Options = SerializationManager.LoadObjectFromString<Option>(this.options);
 					this.stack.VisibleChild = child;
 					return;
 				}

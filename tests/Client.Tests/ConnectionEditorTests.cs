@@ -57,6 +57,7 @@ namespace Client.Tests
                 {
                     Assert.Contains(Radios(editor), r => r.Label == "PDF");
                     Assert.Contains(Radios(editor), r => r.Label == Daldevel.RemoteDesktopManager.Properties.BusinessResources.SessionToolConnectionType_AppleScript);
+                    Radio(editor, "Wi-Fi").Active = true;
                     Radio(editor, "Web browser").Active = true;
                     editor.GetPreferredHeight(out minimum, out _);
                     Ui.Field<Gtk.Entry>(editor, "txtName").Text = "Intranet";
@@ -75,6 +76,7 @@ namespace Client.Tests
             var saved = DataSourceService.DataSource.GetConnections().Single(c => c.Name == "Intranet");
             this.added.Add(saved);
             Assert.Equal((ConnectionType.WebBrowser, "Editor"), (saved.ConnectionType, saved.Group));
+            Assert.DoesNotContain("<DataEntryConnectionType>", SerializationManager.SaveObjectToString(saved));
             Assert.Equal("intranet.example", ConnectionTypeService.GetHost(saved));
             Assert.Contains("Intranet", this.TreeNames());
 

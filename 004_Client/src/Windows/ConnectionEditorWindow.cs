@@ -166,10 +166,15 @@ namespace Client.Windows
         }
 
         /// <summary>
-        /// Gives the entry the type of the descriptor: the family's kind and sub-kind with it.
+        /// Gives the entry the type of the descriptor: the family's kind and sub-kind with it. The
+        /// entry keeps none of the data of the type it had before.
         /// </summary>
         public static void ApplyDescriptor(Connection connection, IConnectionTypeDescriptor descriptor)
         {
+            connection.DataEntry = new DataEntryConnection();
+            connection.Document = new DocumentConnection();
+            connection.Credentials = new CredentialsConnection();
+            (connection.SubMode, connection.ConnectionSubType) = (0, null);
             switch (descriptor)
             {
                 case DataEntryConnectionTypeDescriptor dataEntry:

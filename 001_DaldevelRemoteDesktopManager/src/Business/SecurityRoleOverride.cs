@@ -20,16 +20,17 @@ namespace Daldevel.RemoteDesktopManager.Business
         Administrators,
 
         /// <summary>
-        /// The names the vault settings give to the choices above: no one, and a custom list.
+        /// The names the vault settings give to the choices above: no one, and the vault's own
+        /// (custom) permissions.
         /// </summary>
         Never = Nobody,
         Deny = Nobody,
-        Custom = List,
+        Custom = Active,
 
         /// <summary>
         /// Granted to the roles listed.
         /// </summary>
-        Granted,
+        Granted = Active,
 
         /// <summary>
         /// Denied to the roles listed.

@@ -41,6 +41,11 @@ namespace Client.Windows
         private Menu dataSourceMenu;
 
         /// <summary>
+        /// File > My account settings, shown only when one of its items is.
+        /// </summary>
+        private MenuItem myAccountSettingsItem;
+
+        /// <summary>
         /// The menu items, each over the state of its action; checked again at each selection.
         /// </summary>
         private readonly List<ActionButton> menuButtons = new List<ActionButton>();
@@ -109,6 +114,8 @@ namespace Client.Windows
             {
                 button.SetControlState(this, states);
             }
+
+            this.myAccountSettingsItem.Visible = ((Menu)this.myAccountSettingsItem.Submenu).Children.Any(item => item.Visible);
         }
 
         /// <summary>
@@ -268,7 +275,7 @@ namespace Client.Windows
                 myAccountSettings.Append(this.CreateMenuItem(state.Item2, state.Item1));
             }
 
-            var myAccountSettingsItem = new MenuItem("mnuMyAccountSettings") { Submenu = myAccountSettings };
+            this.myAccountSettingsItem = new MenuItem("mnuMyAccountSettings") { Submenu = myAccountSettings };
 
             this.AppendMenu("mnuFile", new Widget[]
             {
@@ -276,7 +283,7 @@ namespace Client.Windows
                 this.CreateMenuItem("lblChangeMasterKey", ActionStateManager.ChangeMasterKeyState),
                 this.CreateMenuItem("lblChangePassword", ActionStateManager.ChangePasswordState),
                 this.CreateMenuItem("lblVaults", ActionStateManager.ChangeRepositoryState),
-                myAccountSettingsItem,
+                this.myAccountSettingsItem,
                 this.CreateMenuItem("gbPreferences", ActionStateManager.PreferencesState),
                 this.CreateMenuItem("lblImport", ActionStateManager.ImportState),
                 this.CreateMenuItem("lblExport", ActionStateManager.ExportState),

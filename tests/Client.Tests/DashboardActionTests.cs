@@ -4,7 +4,6 @@ namespace Client.Tests
     using System.IO;
     using System.Linq;
     using System.Threading;
-    using Client.Views.Connections.DataEntrySettings;
     using Client.Views.Connections;
     using Client.Views.Controls.Dashboard;
     using Client.Views.Dashboard;
@@ -53,49 +52,23 @@ namespace Client.Tests
             this.program.Run(() => UIManager.FrmMain.RefreshView(true));
         }
 
-        private static BaseDashboardView Show(Guid id)
+        internal static BaseDashboardView Show(Guid id)
         {
             UIManager.FrmMain.SelectConnection(id);
             UIManager.FrmMain.RefreshDashboard();
             return Ui.Field<BaseDashboardView>(UIManager.FrmMain, "dashboard");
         }
 
-        private static DashboardActionItem Action(string title)
+        internal static DashboardActionItem Action(string title)
             => Ui.Field<DashboardActionList>(Ui.Field<BaseDashboardView>(UIManager.FrmMain, "dashboard"), "actionList").Children.OfType<DashboardActionItem>()
                 .SingleOrDefault(item => item.Visible && Ui.Field<Label>(item, "lblTitle").Text == title);
 
         private static void Click(string title) => Ui.Field<Button>(Action(title), "button").Click();
 
-        private static string Copy(string title)
+        internal static string Copy(string title)
         {
             Click(title);
             return ClipboardManager.GetText();
-        }
-
-        [Fact]
-        public void ACreditCardDashboardCopiesItsNumberAndSecureCode()
-        {
-            var copied = this.program.Run(() =>
-            {
-                // The card is made in the editor that the root dashboard's Add data entry opens.
-                Ui.WhenShown<ConnectionEditorWindow>(editor =>
-                {
-                    Ui.Field<Box>(Ui.Field<TypeDescriptorSelectionView>(editor, "typeSelection"), "boxDescriptors").Children.SelectMany(e => ((Box)e).Children.OfType<RadioButton>()).First(r => r.Label == "Credit card").Active = true;
-                    Ui.Field<Entry>(editor, "txtName").Text = "Visa";
-                    var page = Ui.Field<Stack>(editor, "stack").Children.OfType<CreditCardDataEntrySettingsView>().Single();
-                    Ui.Field<Entry>(page, "txtCardNumber").Text = "4111 1111 1111 1111";
-                    Ui.Field<Entry>(page, "txtSecureCode").Text = "7531";
-                    Ui.Button(editor, "OK").Click();
-                });
-                Show(Guid.Empty);
-                Click("Add data entry");
-                var card = DataSourceService.DataSource.GetConnections().Single(c => c.Name == "Visa");
-                this.saved.Add(card);
-                Show(card.ID);
-                Assert.Null(Action("Copy account number"));
-                return (Copy("Copy card number"), Copy("Copy secure code"));
-            });
-            Assert.Equal(("4111 1111 1111 1111", "7531"), copied);
         }
 
         [Fact]

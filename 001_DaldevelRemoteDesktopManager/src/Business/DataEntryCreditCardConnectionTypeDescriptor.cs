@@ -8,15 +8,13 @@ namespace Daldevel.RemoteDesktopManager.Business
 {
 	/// <summary>
 	/// Describes credit card entries: an HTML overview with secret fields masked unless reveal is
-	/// allowed, XML and CSV exports, and clipboard actions that copy the card number and the secure
-	/// code.
+	/// allowed, XML and CSV exports, and a clipboard action that copies the card number.
 	/// </summary>
 	public class DataEntryCreditCardConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor
 	{
 		public DataEntryCreditCardConnectionTypeDescriptor() : base(Properties.BusinessResources.DataEntryConnectionType_CreditCard, DataEntryConnectionType.CreditCard, Managers.SvgNames.CreditCard)
 		{
 			this.ClipboardCustomActionList.Add(new ConnectionCustomAction(Properties.UIResources.butCreditCardNumber, Managers.SvgNames.CreditCard, this.OnClipboardCreditCardExecute, this.OnClipboadCreditCardIsEnabled));
-			this.ClipboardCustomActionList.Add(new ConnectionCustomAction(Properties.UIResources.butCreditCardSecureCode, Managers.SvgNames.CreditCard, this.OnClipboardCreditCardSecureCodeExecute, this.OnClipboadCreditCardSecureCodeIsEnabled));
 			this.IsGeneral = true;
 		}
 
@@ -118,17 +116,6 @@ namespace Daldevel.RemoteDesktopManager.Business
 
 
 		private bool OnClipboardCreditCardExecute(object sender, Connection connection)
-			=> CopyCreditCardValue(sender, connection, connection.DataEntry.CreditCardNumber);
-
-		private bool OnClipboadCreditCardSecureCodeIsEnabled(object sender, Connection connection)
-		{
-			return connection.DataEntry.Find(this.ConnectionType, SubType) != null && !string.IsNullOrEmpty(connection.DataEntry.CreditCardSecureCode);
-		}
-
-		private bool OnClipboardCreditCardSecureCodeExecute(object sender, Connection connection)
-			=> CopyCreditCardValue(sender, connection, connection.DataEntry.CreditCardSecureCode);
-
-		private static bool CopyCreditCardValue(object sender, Connection connection, string value)
 		{
 			// The viewed-password message is built before the status check, and the copy is sent
 			// with it as its comment.
@@ -140,7 +127,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 				return false;
 			}
 
-			return CopyToClipboardCustomData(sender, connection, value, comment);
+			return CopyToClipboardCustomData(sender, connection, connection.DataEntry.CreditCardNumber, comment);
 		}
 	}
 }

@@ -267,14 +267,13 @@ namespace Client.Tests
             var dataSource = this.Open(NewHub(), "lina@hub.test");
             var card = new Connection { Name = "Card", ConnectionType = ConnectionType.DataEntry };
             card.DataEntry.ConnectionTypeInfos = new[] { new DataEntryConnectionTypeInfo { DataEntryConnectionType = DataEntryConnectionType.CreditCard } };
-            card.DataEntry.CreditCardSecureCode = "4242";
+            card.DataEntry.CreditCardNumber = "4242";
             var key = new Connection { Name = "Key", ConnectionType = ConnectionType.Credential };
             key.Credentials.CredentialType = CredentialResolverConnectionType.ApiKey;
             key.Credentials.APIKey = "k-77";
             dataSource.SaveConnection(card);
             dataSource.SaveConnection(key);
             dataSource.Engine.Load();
-            Assert.NotEqual("4242", dataSource.Engine.FindConnection(card.ID).DataEntry.CreditCardSecureCode);
             Assert.NotEqual("k-77", dataSource.Engine.FindConnection(key.ID).Credentials.APIKey);
 
             string Copy(Guid id, string title) => this.program.Run(() =>
@@ -285,7 +284,7 @@ namespace Client.Tests
                 Ui.Field<Gtk.Button>(list.Children.OfType<Client.Views.Controls.Dashboard.DashboardActionItem>().Single(item => item.Visible && Ui.Field<Gtk.Label>(item, "lblTitle").Text == title), "button").Click();
                 return ClipboardManager.GetText();
             });
-            Assert.Equal(("4242", "k-77"), (Copy(card.ID, "Copy secure code"), Copy(key.ID, "Copy API key")));
+            Assert.Equal(("4242", "k-77"), (Copy(card.ID, "Copy card number"), Copy(key.ID, "Copy API key")));
         }
 
         [Fact]

@@ -95,8 +95,7 @@ namespace Client.Tests
                     text = dialog.Text;
                     dialog.Respond(Gtk.ResponseType.Ok);
                 });
-                Ui.Field<Gtk.MenuBar>(UIManager.FrmMain, "menuBar").Children.OfType<Gtk.MenuItem>()
-                    .SelectMany(menu => ((Gtk.Menu)menu.Submenu).Children.OfType<Gtk.MenuItem>()).First(item => item.Label == "Open").Activate();
+                MenuTests.FindItem("Open").Activate();
                 return (text, RootDashboardOverviewManager.GenerateHtml(false, false));
             });
 

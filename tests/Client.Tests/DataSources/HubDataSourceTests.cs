@@ -279,10 +279,8 @@ namespace Client.Tests
             string Copy(Guid id, string title) => this.program.Run(() =>
             {
                 UIManager.FrmMain.RefreshView(true);
-                UIManager.FrmMain.SelectConnection(id);
-                var list = Ui.Field<Client.Views.Controls.Dashboard.DashboardActionList>(Ui.Field<Client.Views.Dashboard.BaseDashboardView>(UIManager.FrmMain, "dashboard"), "actionList");
-                Ui.Field<Gtk.Button>(list.Children.OfType<Client.Views.Controls.Dashboard.DashboardActionItem>().Single(item => item.Visible && Ui.Field<Gtk.Label>(item, "lblTitle").Text == title), "button").Click();
-                return ClipboardManager.GetText();
+                DashboardActionTests.Show(id);
+                return DashboardActionTests.Copy(title);
             });
             Assert.Equal(("4242", "k-77"), (Copy(card.ID, "Copy card number"), Copy(key.ID, "Copy API key")));
         }
@@ -315,8 +313,7 @@ namespace Client.Tests
                     {
                         UIManager.FrmMain.RefreshView(true);
                         UIManager.FrmMain.SelectConnection(entry.ID);
-                        Ui.Field<Gtk.MenuBar>(UIManager.FrmMain, "menuBar").Children.OfType<Gtk.MenuItem>()
-                            .SelectMany(menu => ((Gtk.Menu)menu.Submenu).Children.OfType<Gtk.MenuItem>()).First(item => item.Label == "Open").Activate();
+                        MenuTests.FindItem("Open").Activate();
                     });
                     Assert.Matches($"Opening {entry.Name} .* with private key Data of 19 characters", File.ReadAllText(FileService.LogFileName));
                 }

@@ -290,6 +290,28 @@ namespace Client.Tests.TypePages
         }
 
         [Fact]
+        public void LinkedDocumentWithNoSuchFileIsSavedEmpty()
+        {
+            foreach (var path in new[] { "", Path.Combine(this.program.Home, "missing.xlsx") })
+            {
+                var sheet = new Connection { Name = "Sheet", ConnectionType = ConnectionType.Document };
+                sheet.Document.DocumentType = DocumentConnectionType.Excel;
+                this.program.Run(() =>
+                {
+                    var page = new DefaultDocumentSettingsView(sheet);
+                    Ui.Field<Entry>(page, "txtURI").Text = path;
+                    Assert.True(page.Save());
+                    page.Destroy();
+                    DataSourceService.DataSource.SaveConnection(sheet);
+                });
+
+                Assert.Equal((0L, null), (sheet.Document.Size, sheet.EmbeddedDataInfo.Data));
+                Assert.Null(AttachmentManager.GetDocumentData(sheet));
+                DataSourceService.DataSource.DeleteConnection(sheet);
+            }
+        }
+
+        [Fact]
         public void DocumentModeChangeIsSignalledToTheEditor()
         {
             var entry = new Connection { ConnectionType = ConnectionType.Document };

@@ -9,6 +9,9 @@ namespace Daldevel.Utils
         /// </summary>
         public static long GetFileSize(string path) => File.Exists(path) ? new FileInfo(path).Length : 0;
 
-        public static byte[] ReadAllBytes(string path) => File.ReadAllBytes(path);
+        /// <summary>
+        /// The content of the file; no data (null) when there is no such file.
+        /// </summary>
+        public static byte[] ReadAllBytes(string path) => File.Exists(path) ? File.ReadAllBytes(path) : null;
     }
 }

@@ -41,6 +41,10 @@ namespace Client.Views.Dashboard
         /// The actions list to perform on <see cref="Connection"><c>Connection</c></see> of type <see cref="ConnectionType.DataEntry"/>.
         /// </summary>
         private readonly DashboardActionList actionList;
+        /// <summary>
+        /// The width the action pane was last opened for.
+        /// </summary>
+        private int actionPaneWidth;
 
         /// <summary>
         /// Constructor
@@ -97,6 +101,14 @@ namespace Client.Views.Dashboard
             // The data entry widgets are built hidden until ShowAll is called once the action list
             // and secondary view are in place.
             base.ShowAll();
+            // The action pane opens again at a new width; a divider the user drags stays until then.
+            this.splitView.SizeAllocated += (sender, args) =>
+            {
+                if (args.Allocation.Width != this.actionPaneWidth)
+                {
+                    this.OpenActionPane();
+                }
+            };
         }
 
         /// <inheritdoc />
@@ -119,6 +131,17 @@ namespace Client.Views.Dashboard
             // tree selection.
             this.actionList.Source = ((IMainForm)UIManager.FrmMain).TreeSource;
             this.actionList.RefreshActionButtons();
+            this.OpenActionPane();
+        }
+
+        /// <summary>
+        /// Opens the action pane tall enough for every row of the buttons shown, at its width.
+        /// </summary>
+        private void OpenActionPane()
+        {
+            this.actionPaneWidth = this.splitView.AllocatedWidth;
+            this.actionList.GetPreferredHeightForWidth(this.actionPaneWidth, out var height, out _);
+            this.splitView.Position = height;
         }
     }
 }

@@ -82,7 +82,7 @@ namespace Daldevel.RemoteDesktopManager.Business
                         rowPasswordList.Add(new[] {
                             new OverviewTable.Entry(pwItem.User, false),
                             new OverviewTable.Entry(pwItem.Domain, false),
-                            new OverviewTable.Entry(pwItem.Password, parameters.Password, canReveal),
+                            new OverviewTable.Entry(parameters.IncludeConnectionPassword ? pwItem.Password : string.Empty, parameters.Password, canReveal),
                             new OverviewTable.Entry(pwItem.Description, false)
                         });
                     }

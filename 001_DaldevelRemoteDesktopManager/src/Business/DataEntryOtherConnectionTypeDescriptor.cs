@@ -21,7 +21,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 			if (parameters == null) return Array.Empty<OverviewRow>();
 
 			// Uses the same three-part reveal rule as the other entry types.
-			var allowReveal = parameters.Mode != HtmlExportMode.Dynamic
+			var allowReveal = parameters.Mode != HtmlExportMode.Protected
 				&& !Managers.SecurityManager.RevealPasswordDisabled
 				&& Managers.SecurityManager.AllowRevealPassword(connection, false); 
 

@@ -44,9 +44,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 			{
 				rows.Add(new OverviewRow { ClassName = "Renewal", Label = Properties.UIResources.lblRenewalDate, Value = Managers.HtmlExportManager.GetRowValueDate(entry.SoftwareExpiration, false) });
 			}
-			// Only an explicit True shows the serials in clear as keywords; False or the default
+			// Only an explicit Off shows the serials in clear as keywords; True or the default
 			// value masks them.
-			if (entry.SoftwareHidden == DefaultBoolean.True)
+			if (entry.SoftwareHidden == DefaultBoolean.Off)
 			{
 				rows.Add(new OverviewRowKeyword
 				{

@@ -118,6 +118,14 @@ namespace Client.Tests.Business
             Assert.True(rows.OfType<OverviewRowPassword>().Single().CanReveal);
             Assert.Equal("me", rows.Single(r => r.ClassName == "UserName").Value);
 
+            var software = new Connection { ConnectionType = ConnectionType.DataEntry };
+            software.DataEntry.SoftwareSerials = "AAAA-1111";
+            software.DataEntry.SoftwareHidden = DefaultBoolean.True;
+            var softwareDescriptor = DataEntryConnectionTypeService.Find(DataEntryConnectionType.Software, null);
+            Assert.DoesNotContain(softwareDescriptor.ExportToHtml(software, new HtmlExportParameters { Mode = HtmlExportMode.Advanced }), r => r is OverviewRowKeyword);
+            software.DataEntry.SoftwareHidden = DefaultBoolean.Off;
+            Assert.Equal(new[] { "AAAA-1111" }, softwareDescriptor.ExportToHtml(software, new HtmlExportParameters()).OfType<OverviewRowKeyword>().Single().Keywords);
+
             PolicyManager.Policy.DisableRevealPassword = true;
             try
             {

@@ -68,7 +68,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public override SortableBindingList<AttachmentItem> GetAttachments(Connection connection)
         {
             var dataSourceID = Parent.ID;
-            var repositoryID = Guid.Parse(connection.RepositoryID);
+            var repositoryID = string.IsNullOrEmpty(connection.RepositoryID) ? Guid.Empty : Guid.Parse(connection.RepositoryID);
             var nullGuid = Guid.Empty;
 
             // An entry with no repository has no attachments on the hub, so no request is made.

@@ -115,9 +115,9 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         protected override BaseConnector CreateConnector(IConnectorFactory connectorFactory, Connection connection, OpenConnectionMode openConnectionMode)
         {
-            // Normal mode always opens externally, even when the entry is set to open embedded.
+            // An explicit external open always opens externally.
             bool openEmbedded = false;
-            if (openConnectionMode != OpenConnectionMode.Normal)
+            if (openConnectionMode != OpenConnectionMode.ExternalApplication)
             {
                 // Any other mode opens embedded if the entry asks for it or the mode is
                 // ExecuteEmbedded.

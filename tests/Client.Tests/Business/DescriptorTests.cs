@@ -53,7 +53,8 @@ namespace Client.Tests.Business
         }
 
         [Theory]
-        [InlineData(ConnectionType.WebBrowser, OpenConnectionMode.Normal, true, "external")]
+        [InlineData(ConnectionType.WebBrowser, OpenConnectionMode.Normal, true, "embedded")]
+        [InlineData(ConnectionType.WebBrowser, OpenConnectionMode.External, true, "external")]
         [InlineData(ConnectionType.WebBrowser, OpenConnectionMode.Display, true, "embedded")]
         [InlineData(ConnectionType.FileExplorer, OpenConnectionMode.Preconnect, true, "external")]
         [InlineData(ConnectionType.FileExplorer, OpenConnectionMode.InternalApp, false, "embedded")]

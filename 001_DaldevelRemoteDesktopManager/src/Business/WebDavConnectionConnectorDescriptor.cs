@@ -13,9 +13,9 @@ namespace Daldevel.RemoteDesktopManager.Business
         protected override BaseConnector CreateConnector(IConnectorFactory connectorFactory, Connection connection, OpenConnectionMode openConnectionMode)
         {
             bool openEmbedded = false;
-            // Normal mode always opens externally; otherwise the entry's setting or
-            // ExecuteEmbedded opens it embedded.
-            if (openConnectionMode != OpenConnectionMode.Normal)
+            // An explicit external open always opens externally; otherwise the entry's setting
+            // or ExecuteEmbedded opens it embedded.
+            if (openConnectionMode != OpenConnectionMode.ExternalApplication)
             {
                 if (connection.OpenEmbedded || openConnectionMode == OpenConnectionMode.ExecuteEmbedded)
                     openEmbedded = true;

@@ -923,7 +923,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
                                 ViewEntries = true,
                                 AddEntries = false,
                                 EditEntries = false,
-                                DeleteEntries = shortcut.AggregatedUserPermissions.DeleteEntries,
+                                DeleteEntries = (shortcut.AggregatedUserPermissions ?? vaultPermission).DeleteEntries,
                                 ExecuteEntries = false,
                                 ViewPassword = false,
                                 ViewPasswordHistory = false,

@@ -142,7 +142,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
             // Disposes every entry before removing it; pass false when the connections are still
             // used elsewhere.
             if (dispose)
-                this.List.ForEach(c => c.Dispose());
+                this.List.ForEach(c => c?.Dispose());
 
             this.List.Clear();
 

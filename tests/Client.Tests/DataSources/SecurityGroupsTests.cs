@@ -2,6 +2,7 @@ namespace Client.Tests.DataSources
 {
     using System;
     using System.Linq;
+    using Client.Views.Connections;
     using Client.Views.Management;
     using Client.Windows.Management;
     using Daldevel.RemoteDesktopManager.Business;
@@ -64,6 +65,12 @@ namespace Client.Tests.DataSources
             var group = Assert.Single(dataSource.Security.GetAllGroupInfos());
             Assert.Equal(("Finance", "Bank entries"), (group.Name, group.Description));
             Assert.Equal(new[] { group.ID }, dataSource.Security.GetUserGroupInfos(admin.ID));
+
+            // An entry whose group is no longer on the server keeps it when its permissions are saved.
+            var removedGroup = Guid.NewGuid();
+            var entry = new Connection { Name = "Ledger", ConnectionType = ConnectionType.RDPConfigured, SecurityGroup = removedGroup };
+            this.program.Run(() => Assert.True(new ConnectionPermissionsSettingsView(entry, false).Save()));
+            Assert.Equal(removedGroup, entry.SecurityGroup);
             dataSource.Logoff();
         }
     }

@@ -553,7 +553,7 @@ namespace Client.Views.Connections
 				do
 				{
 					// Column 1 holds the group ID. When no row matches, nothing is selected and
-					// GetCurrentSecurityGroup has no active row to read.
+					// GetCurrentSecurityGroup keeps the stored group.
 					var groupInfo = (Guid)this.securityGroupStore.GetValue(iter, 1);
 					if (groupInfo == this.connection.SecurityGroup)
 					{
@@ -595,7 +595,10 @@ namespace Client.Views.Connections
 		private Guid GetCurrentSecurityGroup()
 		{
 			Gtk.TreeIter iter;
-			this.cbSecurityGroup.GetActiveIter(out iter);
+			if (!this.cbSecurityGroup.GetActiveIter(out iter))
+			{
+				return this.connection.SecurityGroup;
+			}
 			return (Guid)this.cbSecurityGroup.Model.GetValue(iter, 1);
 		}
 

@@ -358,8 +358,11 @@ namespace Client.Views.Connections.CredentialSettings {
                 DataSourceUserSettings userSettings = MyAccountSettingsManager.GetUserSettings(DataSourceManager.UserSettings.OnePasswordSaveLocation);
                 // With no stored username, the account settings dialog is offered; cancelling it
                 // stops the sign-in.
-                if (string.IsNullOrEmpty(userSettings.OnePasswordUsername) && !UIManager.ShowMyAccountSettings(MyAccountSettingsType.OnePassword)) {
-                    return;
+                if (string.IsNullOrEmpty(userSettings.OnePasswordUsername)) {
+                    if (!UIManager.ShowMyAccountSettings(MyAccountSettingsType.OnePassword)) {
+                        return;
+                    }
+                    userSettings = MyAccountSettingsManager.GetUserSettings(DataSourceManager.UserSettings.OnePasswordSaveLocation);
                 }
 
                 username = userSettings.OnePasswordUsername;

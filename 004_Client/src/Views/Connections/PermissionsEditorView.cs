@@ -311,8 +311,8 @@ namespace Client.Views.Connections
 
         private void RefreshRoleLabel()
         {
-            // Works on a copy of the array; this throws if roles is still null.
-            this.lblRolesUsers.Text = SecurityRoleManager.FormatRoles(this.roles.Clone() as string[]);
+            // Works on a copy of the array; a null roles array is shown as an empty list.
+            this.lblRolesUsers.Text = SecurityRoleManager.FormatRoles((this.roles ?? Array.Empty<string>()).Clone() as string[]);
         }
 
         /// <summary>

@@ -237,7 +237,7 @@ namespace Client.Views.DataSources
             filechooser.SetCurrentFolder(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
             if (filechooser.Run() == (int)Gtk.ResponseType.Accept)
             {
-                txtFolder.Text = (filechooser.CurrentFolder);
+                txtFolder.Text = (filechooser.Filename);
         
             }
             // The dialog is destroyed whether or not a folder was picked.

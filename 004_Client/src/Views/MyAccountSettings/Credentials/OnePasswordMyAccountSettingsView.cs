@@ -73,8 +73,8 @@ namespace Client.Views.MyAccountSettings.Credentials
             // The strength meter follows txtPassword, so it must be created after that entry
             // exists.
             new PasswordStrengthEntry(builder.GetRawOwnedObject(nameof(txtPasswordStrength)), txtPassword);
-            // SetControlStates below overwrites this sensitivity with the keep-in-memory state, so
-            // the policy only holds until the next state refresh.
+            // SetControlStates below combines this policy with the keep-in-memory state on every
+            // state refresh.
             butRevealPassword.Sensitive = !PolicyManager.Policy.DisableRevealPasswordInMyAccountSettings;
 
             // This runs before any settings are loaded, so the first state reflects the unchecked
@@ -128,7 +128,7 @@ namespace Client.Views.MyAccountSettings.Credentials
         {
             this.lblPassword.Sensitive = !this.chkKeepInMemory.Active;
             this.txtPassword.Sensitive = !this.chkKeepInMemory.Active;
-            this.butRevealPassword.Sensitive = !this.chkKeepInMemory.Active;
+            this.butRevealPassword.Sensitive = !this.chkKeepInMemory.Active && !PolicyManager.Policy.DisableRevealPasswordInMyAccountSettings;
             this.txtPasswordStrength.Sensitive = !this.chkKeepInMemory.Active;
             // The clear button appears only while an in-memory value exists under this identifier.
             // It must match the identifier cleared in OnClear.

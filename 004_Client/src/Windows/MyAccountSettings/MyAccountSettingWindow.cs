@@ -49,8 +49,7 @@ namespace Client.Windows.MyAccountSettings
             this.InitializeFrame(type);
             this.LoadFrameInControls();
 
-            // SetControlStates dereferences myAccountSettingsView without a null check, unlike
-            // OnClear and OnOk.
+            // SetControlStates, like OnClear and OnOk, checks myAccountSettingsView for null.
             this.SetControlStates();
         }
 
@@ -132,6 +131,11 @@ namespace Client.Windows.MyAccountSettings
 
         private void SetControlStates()
         {
+            if (this.myAccountSettingsView is null)
+            {
+                return;
+            }
+
             this.butOk.Visible = this.myAccountSettingsView.SupportConfirm;
             this.butClear.Visible = this.myAccountSettingsView.SupportClear;
             this.gridSettings.Visible = this.myAccountSettingsView.SupportSaveInDatabase;

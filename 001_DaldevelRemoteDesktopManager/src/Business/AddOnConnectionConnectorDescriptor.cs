@@ -27,7 +27,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// </summary>
         protected override BaseConnector CreateConnector(IConnectorFactory connectorFactory, Connection connection, OpenConnectionMode openConnectionMode)
         {
-            if (openConnectionMode == (OpenConnectionMode)OpenConnectionMode.ExternalApplication && this.Descriptor.SupportExternal)
+            if (openConnectionMode == OpenConnectionMode.ExternalApplication && this.Descriptor.SupportExternal)
             {
                 return connectorFactory.ConnectorForAddOnConnectionTypeDescriptor(this.AddOnDescriptor, false);
             }

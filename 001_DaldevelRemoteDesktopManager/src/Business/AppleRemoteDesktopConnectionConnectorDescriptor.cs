@@ -13,7 +13,7 @@ namespace Daldevel.RemoteDesktopManager.Business
             // Embeds only when external was not requested and either the mode or the entry asks
             // for embedding.
             bool shouldEmbed = false;
-            if (openConnectionMode != (OpenConnectionMode)OpenConnectionMode.ExternalApplication)
+            if (openConnectionMode != OpenConnectionMode.ExternalApplication)
             {
                 if (connection.OpenEmbedded || openConnectionMode == OpenConnectionMode.Embedded)
                 {

@@ -75,7 +75,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         protected override BaseConnector CreateConnector(IConnectorFactory connectorFactory, Connection connection, OpenConnectionMode openConnectionMode)
         {
             var shouldEmbed = false;
-            if (openConnectionMode != (OpenConnectionMode)OpenConnectionMode.ExternalApplication)
+            if (openConnectionMode != OpenConnectionMode.ExternalApplication)
             {
                 if (connection.OpenEmbedded || openConnectionMode == OpenConnectionMode.Embedded)
                 {

@@ -109,7 +109,7 @@ namespace Daldevel.RemoteDesktopManager.Business
             if (documentTypeDescriptor == null)
                 return null;
 
-            return documentTypeDescriptor.CreateConnector(connection, openConnectionMode);;
+            return documentTypeDescriptor.CreateConnector(connection, openConnectionMode);
         }
     }
 }

@@ -374,7 +374,7 @@ namespace Client.Views.Connections.CredentialSettings {
                     if (InMemoryFieldManager.SetupInMemoryFields(this.connection) == false) {
                         return;
                     }
-                    password = InMemoryFieldManager.GetInMemoryFieldValue("CD1047AF-3306-4A9D-9FA3-04259F0AC6CE");
+                    password = InMemoryFieldManager.GetInMemoryFieldValue(InMemoryFieldManager.OnePasswordPasswordFieldID);
                 }
             } else {
                 username = this.txtWebUsername.Text;
@@ -389,7 +389,6 @@ namespace Client.Views.Connections.CredentialSettings {
             }
 
             OnePasswordWebEndpoint selectedRegion = this.CurrentRegion;
-            _ = this.txtUrl.Text;
             string customUuid = this.txtWebUuid.Text;
             // A generated UUID is written back into the field so the following Save stores the
             // same UUID used for this sign-in.

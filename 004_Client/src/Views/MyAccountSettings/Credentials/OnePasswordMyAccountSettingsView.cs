@@ -131,8 +131,7 @@ namespace Client.Views.MyAccountSettings.Credentials
             this.butRevealPassword.Sensitive = !this.chkKeepInMemory.Active && !PolicyManager.Policy.DisableRevealPasswordInMyAccountSettings;
             this.txtPasswordStrength.Sensitive = !this.chkKeepInMemory.Active;
             // The clear button appears only while an in-memory value exists under this identifier.
-            // It must match the identifier cleared in OnClear.
-            this.butClear.Visible = InMemoryFieldManager.InMemoryFieldExists("CD1047AF-3306-4A9D-9FA3-04259F0AC6CE");
+            this.butClear.Visible = InMemoryFieldManager.InMemoryFieldExists(InMemoryFieldManager.OnePasswordPasswordFieldID);
         }
 
         /// <summary>Clears the settings.</summary>
@@ -191,7 +190,7 @@ namespace Client.Views.MyAccountSettings.Credentials
         {
             // SetControlStates is called afterwards so the clear button hides once the value is
             // gone.
-            InMemoryFieldManager.ClearInMemoryField("CD1047AF-3306-4A9D-9FA3-04259F0AC6CE");
+            InMemoryFieldManager.ClearInMemoryField(InMemoryFieldManager.OnePasswordPasswordFieldID);
             this.SetControlStates();
         }
     }

@@ -8,7 +8,7 @@ namespace Daldevel.RemoteDesktopManager.Business
     public class SecurityWeaknessAESForZipEncryption : SecurityWeakness
     {
 
-        public SecurityWeaknessAESForZipEncryption(bool useZipCrypto) : base(SecurityDashboardWeakness.AESForZipEncryption, useZipCrypto ? 0 : 40, 40, useZipCrypto ? SeverityLevel.High :  SeverityLevel.Low, Properties.MsgResources.SecurityWeakness_AESForZipEncryption, SecurityReportCategory.Datasource)
+        public SecurityWeaknessAESForZipEncryption(bool useZipCrypto) : base(SecurityDashboardWeakness.AESForZipEncryption, useZipCrypto ? 0 : SECURITY_DASHBOARD_SCORE_MEDIUM, SECURITY_DASHBOARD_SCORE_MEDIUM, useZipCrypto ? SeverityLevel.High :  SeverityLevel.Low, Properties.MsgResources.SecurityWeakness_AESForZipEncryption, SecurityReportCategory.Datasource)
         {
         }
     }

@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// <summary>
         /// The check passes when the password variable is not allowed, giving 40 of 40.
         /// </summary>
-        public SecurityWeaknessAllowPasswordVariable(bool allowPasswordVariable) : base(SecurityDashboardWeakness.AllowPasswordVariable, !allowPasswordVariable ? 40 : 0, 40, !allowPasswordVariable ? SeverityLevel.Low : SeverityLevel.High, Properties.MsgResources.SecurityWeakness_AllowDataSourcePasswordVariable)
+        public SecurityWeaknessAllowPasswordVariable(bool allowPasswordVariable) : base(SecurityDashboardWeakness.AllowPasswordVariable, !allowPasswordVariable ? SECURITY_DASHBOARD_SCORE_MEDIUM : 0, SECURITY_DASHBOARD_SCORE_MEDIUM, !allowPasswordVariable ? SeverityLevel.Low : SeverityLevel.High, Properties.MsgResources.SecurityWeakness_AllowDataSourcePasswordVariable)
         {
         }
     }

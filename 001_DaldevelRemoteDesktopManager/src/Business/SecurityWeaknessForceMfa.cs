@@ -7,7 +7,7 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// <summary>
         /// Enforced MFA scores 40 of 40, and High severity otherwise.
         /// </summary>
-        public SecurityWeaknessForceMfa(bool forceMfa) : base(SecurityDashboardWeakness.ForceMfa, forceMfa ? 40 : 0, 40, forceMfa ? SeverityLevel.Low :  SeverityLevel.High, Properties.MsgResources.SecurityWeakness_EnforceMfaRecommendation)
+        public SecurityWeaknessForceMfa(bool forceMfa) : base(SecurityDashboardWeakness.ForceMfa, forceMfa ? SECURITY_DASHBOARD_SCORE_MEDIUM : 0, SECURITY_DASHBOARD_SCORE_MEDIUM, forceMfa ? SeverityLevel.Low :  SeverityLevel.High, Properties.MsgResources.SecurityWeakness_EnforceMfaRecommendation)
         {
         }
     }

@@ -42,8 +42,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
             Id = (int)SecurityDashboardWeakness.MinimalVersion;
             Name = LocalizationManager.GetEnumText(SecurityDashboardWeakness.MinimalVersion);
-            // This 10 matches ScoreMax, so a fully configured result scores 10 of 10.
-            Score = missingPlatform.Any() ? 0 : 10;
+            Score = missingPlatform.Any() ? 0 : SECURITY_DASHBOARD_SCORE_RECOMMENDATION;
             ScoreMax = SECURITY_DASHBOARD_SCORE_RECOMMENDATION;
             Severity = SeverityLevel.Recommendation;
             RecommendationMessage = message;

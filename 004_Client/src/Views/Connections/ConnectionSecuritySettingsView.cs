@@ -489,9 +489,8 @@ namespace Client.Views.Connections
             var checkoutModeValue = CheckOutMode.Default;
             if (cbCheckoutMode.GetActiveIter(out var iter))
             {
-                // Column 1 is COMBOBOX_STORE_OBJECT. With no active row, the mode is treated as
-                // Default.
-                checkoutModeValue = (CheckOutMode)storeCheckoutMode.GetValue(iter, 1);
+                // With no active row, the mode is treated as Default.
+                checkoutModeValue = (CheckOutMode)storeCheckoutMode.GetValue(iter, COMBOBOX_STORE_OBJECT);
             }
 
             cbCheckoutMode.Sensitive = !PrivateConnectionManager.IsCurrent;

@@ -170,8 +170,7 @@ namespace Client.Views.Management
                 {
                     Daldevel.RemoteDesktopManager.Business.Entities.GroupInfoEntity item = (Daldevel.RemoteDesktopManager.Business.Entities.GroupInfoEntity)model.GetValue(iter, MODEL_ITEM_COLUMN_ID);
                     bool visible = item.Name.ToUpper().Contains(this.txtSearch.Text.ToUpper()) || item.Description.ToUpper().Contains(txtSearch.Text.ToUpper());
-                    // The literal 4 is the same column as MODEL_VISIBLE_COLUMN_ID.
-                    model.SetValue(iter, 4, visible);
+                    model.SetValue(iter, MODEL_VISIBLE_COLUMN_ID, visible);
                 }
 
                 // Returning false continues the walk over all rows.

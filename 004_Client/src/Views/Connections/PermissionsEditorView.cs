@@ -215,16 +215,16 @@ namespace Client.Views.Connections
                 // This list is passed to the combo populator as the values to leave out;
                 // Administrators is always left out, Everyone only when AllowEveryone is false,
                 // Nobody only when AllowNever is false.
-                List<SecurityRoleOverride> allowedOverrides = new List<SecurityRoleOverride> { SecurityRoleOverride.Administrators };
+                List<SecurityRoleOverride> excludedOverrides = new List<SecurityRoleOverride> { SecurityRoleOverride.Administrators };
 
                 if (!this.AllowEveryone)
                 {
-                    allowedOverrides.Add(SecurityRoleOverride.Everyone);
+                    excludedOverrides.Add(SecurityRoleOverride.Everyone);
                 }
 
                 if (!this.AllowNever)
                 {
-                    allowedOverrides.Add(SecurityRoleOverride.Nobody);
+                    excludedOverrides.Add(SecurityRoleOverride.Nobody);
                 }
                 
                 this.clonedDataSourceSettings = dataSourceSettings.Clone();
@@ -245,7 +245,7 @@ namespace Client.Views.Connections
                 Helpers.EnumHelper.PopulateLocalized(this.cbSecurityRoleOverride, value =>
                 {
                     return value == permission.Override;
-                }, allowedOverrides.ToArray());
+                }, excludedOverrides.ToArray());
 
                 this.SetDefaultLabel();
                 this.SetControlStates();
@@ -267,16 +267,16 @@ namespace Client.Views.Connections
 
             try
             {
-                List<SecurityRoleOverride> allowedOverrides = new List<SecurityRoleOverride> { SecurityRoleOverride.Administrators };
+                List<SecurityRoleOverride> excludedOverrides = new List<SecurityRoleOverride> { SecurityRoleOverride.Administrators };
 
                 if (!this.AllowEveryone)
                 {
-                    allowedOverrides.Add(SecurityRoleOverride.Everyone);
+                    excludedOverrides.Add(SecurityRoleOverride.Everyone);
                 }
 
                 if (!this.AllowNever)
                 {
-                    allowedOverrides.Add(SecurityRoleOverride.Nobody);
+                    excludedOverrides.Add(SecurityRoleOverride.Nobody);
                 }
 
                 // The clone, not the caller's connection, receives the permission when
@@ -298,7 +298,7 @@ namespace Client.Views.Connections
                 Helpers.EnumHelper.PopulateLocalized(this.cbSecurityRoleOverride, value =>
                 {
                     return value == permission.Override;
-                }, allowedOverrides.ToArray());
+                }, excludedOverrides.ToArray());
 
                 this.SetDefaultLabel();
                 this.SetControlStates();

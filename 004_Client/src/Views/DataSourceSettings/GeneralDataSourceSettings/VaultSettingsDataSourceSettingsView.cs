@@ -214,9 +214,9 @@ namespace Client.Views.DataSourceSettings.GeneralDataSourceSettings
         private void LoadSettings()
         {
             var settings = dataSource.GetDataSourceSettings();
-            // Only Everyone and Never are offered, but SetControlStates still checks Deny and
-            // Custom, for stored values that arrive from elsewhere.
-            List<SecurityRoleOverride> securityRoleList = new List<SecurityRoleOverride>
+            // Everyone and Never are left out of the list, but SetControlStates still checks Deny
+            // (the value of Never), for stored values that arrive from elsewhere.
+            List<SecurityRoleOverride> excludedOverrides = new List<SecurityRoleOverride>
             {
                 SecurityRoleOverride.Everyone,
                 SecurityRoleOverride.Never,
@@ -225,7 +225,7 @@ namespace Client.Views.DataSourceSettings.GeneralDataSourceSettings
             EnumHelper.PopulateLocalized(
                 cbSecurityRoleOverride, 
                 value => settings.VaultSecurityRoleOverride == value,
-                securityRoleList.ToArray());
+                excludedOverrides.ToArray());
             
             foreach (var permissionEditor in this.permissionEditors)
             {

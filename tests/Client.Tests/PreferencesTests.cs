@@ -22,7 +22,7 @@ namespace Client.Tests
     using Stack = global::Gtk.Stack;
 
     /// <summary>
-    /// The preferences pages (E1) and the update window (E2), through the options file. Each test
+    /// The preferences pages and the update window, through the options file. Each test
     /// gives back the options files and the options the program had.
     /// </summary>
     [Collection("Gtk")]

@@ -11,7 +11,7 @@ namespace Client.Tests.Business
     using Xunit;
 
     /// <summary>
-    /// Duo as the second factor of a data source (D7), against the local Duo application of
+    /// Duo as the second factor of a data source, against the local Duo application of
     /// stubs/Duo, with the passcode typed in the program's prompt.
     /// </summary>
     [Collection("Gtk")]

@@ -16,7 +16,7 @@ namespace Client.Tests.DataSources
     using ResponseType = global::Gtk.ResponseType;
 
     /// <summary>
-    /// The data source editor (D2): the panel of the data source's kind and its backup, saved
+    /// The data source editor: the panel of the data source's kind and its backup, saved
     /// into the sensitive options. The sensitive options and their file are given back at the end.
     /// </summary>
     [Collection("Gtk")]

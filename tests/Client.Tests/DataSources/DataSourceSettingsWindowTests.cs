@@ -12,7 +12,7 @@ namespace Client.Tests.DataSources
     using Stack = global::Gtk.Stack;
 
     /// <summary>
-    /// The data source settings window (D3): its pages save into the settings the data source
+    /// The data source settings window: its pages save into the settings the data source
     /// keeps.
     /// </summary>
     [Collection("Gtk")]

@@ -15,7 +15,7 @@ namespace Client.Tests.DataSources
     using ResponseType = global::Gtk.ResponseType;
 
     /// <summary>
-    /// The master key of the local SQLite data source (D1): set in the master key window, asked
+    /// The master key of the local SQLite data source: set in the master key window, asked
     /// when the data source opens. The program's data source is opened again at the end.
     /// </summary>
     [Collection("Gtk")]

@@ -14,7 +14,7 @@ namespace Client.Tests.DataSources
     using ListStore = global::Gtk.ListStore;
 
     /// <summary>
-    /// The security groups of the server data source (D6), managed in SecurityGroupsView over
+    /// The security groups of the server data source, managed in SecurityGroupsView over
     /// the local server. The program's data source is given back at the end.
     /// </summary>
     [Collection("Gtk")]

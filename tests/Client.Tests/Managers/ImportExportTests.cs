@@ -9,7 +9,7 @@ namespace Client.Tests.Managers
     using Xunit;
 
     /// <summary>
-    /// The .rdm export and import and the .rdp import (B7).
+    /// The .rdm export and import and the .rdp import.
     /// </summary>
     public class ImportExportTests
     {

@@ -12,7 +12,7 @@ namespace Client.Tests.Managers
     using UIManager = Daldevel.RemoteDesktopManager.Managers.UIManager;
 
     /// <summary>
-    /// The options files (A2), rdm:// links (A3) and the texts of the program (A6), as the
+    /// The options files, rdm:// links and the texts of the program, as the
     /// running program uses them.
     /// </summary>
     [Collection("Gtk")]

@@ -73,10 +73,6 @@ namespace Client.Views.MyAccountSettings.Credentials
             // The strength meter follows txtPassword, so it must be created after that entry
             // exists.
             new PasswordStrengthEntry(builder.GetRawOwnedObject(nameof(txtPasswordStrength)), txtPassword);
-            // SetControlStates below combines this policy with the keep-in-memory state on every
-            // state refresh.
-            butRevealPassword.Sensitive = !PolicyManager.Policy.DisableRevealPasswordInMyAccountSettings;
-
             // This runs before any settings are loaded, so the first state reflects the unchecked
             // default of the check box.
             this.SetControlStates();

@@ -118,6 +118,12 @@ namespace Client.Tests
             dataSource.ResolvePasswords(entry, read);
             Assert.Equal("pdf-pw", read.Password);
 
+            // A private note is found by its own subtype only.
+            var note = new AttachmentItem { ConnectionID = entry.ID, Title = "Note", IsPrivate = true, PrivateSubType = nameof(PrivateAttachmentType.Note) };
+            dataSource.Attachment.SaveAttachment(note, "note.txt", new byte[] { 4 });
+            Assert.Equal("Note", dataSource.Attachment.GetLastPrivateAttachment(entry, nameof(PrivateAttachmentType.Note)).Title);
+            Assert.Null(dataSource.Attachment.GetLastPrivateAttachment(entry, nameof(PrivateAttachmentType.ConnectionDocument)));
+
             dataSource.Attachment.DeleteAttachment(read);
             Assert.Empty(dataSource.Attachment.GetAttachments(entry));
         }

@@ -149,13 +149,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         }
 
         /// <summary>
-        /// The privateSubType argument is ignored and only notes are considered; Last throws when
-        /// the entry has no private note.
+        /// The last private attachment of the given subtype (a PrivateAttachmentType name); null
+        /// when the entry has none.
         /// </summary>
         public override AttachmentItem GetLastPrivateAttachment(Connection connection, string privateSubType)
         {
-            var privateAttachments = GetPrivateAttachments(connection, PrivateAttachmentType.Note);
-            var privateAttachment = privateAttachments.Last();
+            var privateAttachments = GetPrivateAttachments(connection, Enum.Parse<PrivateAttachmentType>(privateSubType));
+            var privateAttachment = privateAttachments.LastOrDefault();
 
             return privateAttachment;
         }

@@ -83,6 +83,8 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public bool ShowUrl { get; set; }
 
+        public bool SkipCredentialConfirmationWhenUsingBasicAuth { get; set; }
+
         public string SubmitControlID { get; set; }
 
         public WebTabPageMode TabPageMode { get; set; }

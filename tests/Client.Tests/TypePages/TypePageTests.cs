@@ -72,7 +72,9 @@ namespace Client.Tests.TypePages
                 Ui.Field<SpinButton>(page, "sbRefreshOnceDelay").Value = 5;
                 Ui.Field<ComboBox>(page, "cbAuthMode").SetValue<WebBrowserAuthenticationMode>(mode => mode == WebBrowserAuthenticationMode.BasicAuthentication);
                 Assert.False(controlIds.Visible);
-                Ui.Field<CheckButton>(Ui.Field<WebBrowserAuthenticationSettingsView>(page, "authSettings"), "chkUrlEncodeBasicAuthentication").Active = true;
+                var authSettings = Ui.Field<WebBrowserAuthenticationSettingsView>(page, "authSettings");
+                Ui.Field<CheckButton>(authSettings, "chkUrlEncodeBasicAuthentication").Active = true;
+                Ui.Field<CheckButton>(authSettings, "chkSkipCredentialConfirmationWhenUsingBasicAuth").Active = true;
                 Assert.True(page.Save());
                 page.Destroy();
             });
@@ -81,7 +83,7 @@ namespace Client.Tests.TypePages
             Assert.Equal("https://portal.example/$HOST$", saved.WebBrowserUrl);
             Assert.Equal(("alice", "s3cret!"), (saved.Web.UserName, saved.Web.Password));
             Assert.Equal(WebBrowserAuthenticationMode.BasicAuthentication, saved.Web.AuthenticationMode);
-            Assert.True(saved.Web.UrlEncodeBasicAuthentication);
+            Assert.Equal((true, true), (saved.Web.UrlEncodeBasicAuthentication, saved.Web.SkipCredentialConfirmationWhenUsingBasicAuth));
             Assert.Equal(("login", "pwd"), (saved.Web.UserNameControlID, saved.Web.PasswordControlID));
             Assert.Equal((BrowserExtensionLinkerCompareType.RegularExpression, "^https://portal"), (saved.Web.BrowserExtensionLinkerCompareType, saved.Web.RegularExpression));
             Assert.Equal((false, 0, 5), (saved.Web.AutomaticRefresh, saved.Web.AutomaticRefreshTime, saved.Web.DelayedRefreshTime));

@@ -43,6 +43,7 @@ namespace Client.Views.Connections.ConnectionSettings.WebBrowserConnectionSettin
             chkAutoSubmit.Active = connection.Web.AutoSubmit;
             chkUrlEncodeBasicAuthentication.Active = connection.Web.UrlEncodeBasicAuthentication;
             chkOnlySendPasswordInHtmlPasswordField.Active = connection.Web.OnlySendPasswordInPasswordField;
+            chkSkipCredentialConfirmationWhenUsingBasicAuth.Active = connection.Web.SkipCredentialConfirmationWhenUsingBasicAuth;
         }
 
         /// <summary>
@@ -74,6 +75,7 @@ namespace Client.Views.Connections.ConnectionSettings.WebBrowserConnectionSettin
             connection.Web.AutoSubmit = chkAutoSubmit.Active;
             connection.Web.UrlEncodeBasicAuthentication = chkUrlEncodeBasicAuthentication.Active;
             connection.Web.OnlySendPasswordInPasswordField = chkOnlySendPasswordInHtmlPasswordField.Active;
+            connection.Web.SkipCredentialConfirmationWhenUsingBasicAuth = chkSkipCredentialConfirmationWhenUsingBasicAuth.Active;
             return true;
         }
 

@@ -155,6 +155,10 @@ namespace Client.Views.DataSources
             connectionDataSource.BackupDirectory = String.Empty;
             connectionDataSource.BackupMasterkey = String.Empty;
             connectionDataSource.BackupConfirmed = backupConfirmed;
+            if (cbExportFileVersion.GetActiveIter(out var versionIter))
+            {
+                connectionDataSource.BackupFileVersion = (RDMExportVersion)storeExportFileVersion.GetValue(versionIter, 1);
+            }
 
             switch (BackupConnectionType)
             {

@@ -281,12 +281,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return null;
             }
 
-            // The link is decoded once here and again per parameter by GetParameter.
-            value = HtmlUtils.UrlDecode(value);
+            // Each value is decoded once, after the split, by GetParameter.
             value = value.TrimEnd('/');
 
-            // Backslashes and spaces are re-escaped so the decoded text still passes the
-            // well-formed URI check.
+            // Backslashes and spaces are escaped so the text passes the well-formed URI check.
             value = value.Replace("\\", "%5C");
             value = value.Replace(" ", "%20");
 

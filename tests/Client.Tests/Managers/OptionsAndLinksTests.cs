@@ -136,8 +136,8 @@ namespace Client.Tests.Managers
         [Fact]
         public void LinkFieldsFollowTheirPrecedenceAndUnknownLinksAreIgnored()
         {
-            ProtocolHandlerManager.Process("rdm://find?Hostname=fallback&Title=plain&TabTitle=wins&Filter=\"a/b\"");
-            Assert.Equal((ProtocolHandlerAction.Find, "fallback", "wins", "a/b"), (AutoOpenManager.Action, AutoOpenManager.HostName, AutoOpenManager.TabTitle, AutoOpenManager.Filter));
+            ProtocolHandlerManager.Process("rdm://find?Hostname=fallback&Title=plain&TabTitle=R%26D%3D1%2B1&Filter=\"a/b\"");
+            Assert.Equal((ProtocolHandlerAction.Find, "fallback", "R&D=1+1", "a/b"), (AutoOpenManager.Action, AutoOpenManager.HostName, AutoOpenManager.TabTitle, AutoOpenManager.Filter));
 
             AutoOpenManager.Action = ProtocolHandlerAction.None;
             ProtocolHandlerManager.Process("rdm://unknown?Host=x");

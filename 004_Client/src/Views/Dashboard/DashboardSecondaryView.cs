@@ -267,8 +267,8 @@ namespace Client.Views.Dashboard
 
             HtmlExportAppearance appearance = HtmlExportAppearance.Default;
 
-            // Light and Nebula themes get the dark export appearance.
-            if (OptionManager.Options.LinuxTheme == LinuxUITheme.Light || OptionManager.Options.LinuxTheme == LinuxUITheme.Nebula)
+            // Dark and Nebula themes get the dark export appearance.
+            if (OptionManager.Options.LinuxTheme == LinuxUITheme.Dark || OptionManager.Options.LinuxTheme == LinuxUITheme.Nebula)
             {
                 appearance = HtmlExportAppearance.Dark;
             }

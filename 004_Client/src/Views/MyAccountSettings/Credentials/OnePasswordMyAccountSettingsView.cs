@@ -128,6 +128,7 @@ namespace Client.Views.MyAccountSettings.Credentials
             this.txtPasswordStrength.Sensitive = !this.chkKeepInMemory.Active;
             // The clear button appears only while an in-memory value exists under this identifier.
             this.butClear.Visible = InMemoryFieldManager.InMemoryFieldExists(InMemoryFieldManager.OnePasswordPasswordFieldID);
+            base.SetControlStates();
         }
 
         /// <summary>Clears the settings.</summary>
